@@ -1,0 +1,178 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class MaterialData
+{
+	public int		itemId;
+	public int		quantity;
+
+	public MaterialData(int id, int qty)
+	{
+		itemId		= id;
+		quantity	= qty;
+	}
+
+	public MaterialData()
+	{
+	}
+}
+
+public class EquipmentData
+{
+	public int id;
+	public int heroGroupId;
+	public int equipType;
+	public int equipRank;
+	public int equipLevel;
+	public int rankUpPrice;
+	public int equipItemId;
+	public int optionGroup;
+	/// <summary>
+	/// Always five slots; LoadCSV reads five id/quantity pairs, and unused slots have itemId 0.
+	/// </summary>
+	public MaterialData[] listMaterial = new MaterialData[5];
+
+	// New - Upgrade
+	public int optionChangePrice;
+
+	// New - Upgrade : RankUp by cash
+	public int rankUpCashPrice;
+	public int rankUpAntimatter;
+	public bool autoLevelUp;
+
+	public static readonly int[] RAND_OPT_RANKS = { 1, 3, 6, 9, 12, 15, 17, 20 };
+
+	public bool IsRequiredAntimatter()
+	{
+		return 0 < rankUpAntimatter;
+	}
+
+	public bool IsRequiredPoint()
+	{
+		return Global.constant.ActiveEnchantPointMinRank <= equipRank;
+	}
+
+	public static bool IsEnableCashUpgrade(ref EquipmentData cur, ref EquipmentData next)
+	{
+		// Cash rank-up needs a cash price on the current rank and a next rank below the
+		// enchant-point threshold.
+		return cur.rankUpCashPrice > 0 && next.IsRequiredPoint() == false;
+	}
+
+	// 장비 그룹 아이디
+	public static int GroupId(int equipItemId)
+	{
+		// The last two digits are the rank, so 100120305 gives rank 5 and group 100120300.
+		return equipItemId - Rank(equipItemId);
+	}
+
+	// 장비 슬롯 랭크
+	public static int Rank(int equipItemId)
+	{
+		return equipItemId % 100;
+	}
+
+	public static bool CanUpgrade(ITEM_TYPE _itemType)
+	{
+		if (_itemType == ITEM_TYPE.EquipSpecial) return false;
+
+		// Relies on the enum order: every type from EquipWeapon to EquipComics is upgradeable
+		// except EquipSpecial.
+		return ITEM_TYPE.EquipWeapon <= _itemType && _itemType <= ITEM_TYPE.EquipComics;
+	}
+
+	public static void LoadCSV(string path, ref Dictionary<int, List<EquipmentData>> table)
+	{
+		CSVReadValue	reader = new CSVReadValue();
+		CSVLoader		loader = new CSVLoader();
+
+		if (loader.Load(ref reader, path) == false)
+		{
+			return;
+		}
+
+		while (reader.IsEOF() == false)
+		{
+			EquipmentData data = new EquipmentData();
+			int	column	= 0;
+
+			data.id				= reader.GetInt(column);
+			data.heroGroupId	= reader.GetInt(++column);
+			data.equipType		= reader.GetInt(++column);
+			data.equipRank		= reader.GetInt(++column);
+			data.equipLevel		= reader.GetInt(++column);
+			data.rankUpPrice	= reader.GetInt(++column);
+			data.equipItemId	= reader.GetInt(++column);
+			data.optionGroup	= reader.GetInt(++column);
+
+			int length;
+
+			length = data.listMaterial.Length;
+			
+			for (int i = 0; i < length; i++)
+			{
+				int id = reader.GetInt(++column);
+				MaterialData m = new MaterialData(id, reader.GetInt(++column));
+				data.listMaterial[i] = m;
+			}
+
+			data.optionChangePrice = reader.GetInt(++column);
+			data.rankUpCashPrice = reader.GetInt(++column);
+			data.rankUpAntimatter = reader.GetInt(++column);
+
+			data.autoLevelUp = reader.GetBool(++column);
+
+			// Rows are grouped by equipItemId with the rank removed, in CSV order within each
+			// group.
+			int gid = GroupId(data.equipItemId);
+			if (!table.ContainsKey(gid))
+			{
+				table.Add(gid, new List<EquipmentData>());
+			}
+
+			table[gid].Add(data);
+
+			reader.MoveNext();
+		}
+	}
+
+	public bool IsUpgradeEnable(MyHeroInfo heroInfo)
+	{
+		if (heroInfo == null) return false;
+		if (autoLevelUp) return false;
+
+		// The hero's level must reach the row's equipLevel.
+		if (equipLevel > heroInfo.Level) return false;
+		if (equipRank > Global.constant.MaxEquipmentRank) return false;
+		if (rankUpPrice > Global.me.Coin) return false;
+		if (rankUpAntimatter > Global.me.shieldLabInfo.Antimatter) return false;
+
+		int length = listMaterial.Length;
+		for (int i = 0; i < length; i++)
+		{
+			MaterialData material = listMaterial[i];
+
+			// Unused material slots with itemId 0 are also checked; they pass when their quantity
+			// is 0.
+			int itemCount = Global.me.inventory.GetItemCount(material.itemId);
+			if (material.quantity > itemCount) return false;
+		}
+
+		return true;
+	}
+
+	public int GetMaterialCount()
+	{
+		int count = 0;
+		int length = listMaterial.Length;
+		for (int i = 0; i < length; i++)
+		{
+			MaterialData material = listMaterial[i];
+			if (material.itemId != 0)
+			{
+				++count;
+			}
+		}
+		return count;
+	}
+}

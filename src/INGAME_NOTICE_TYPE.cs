@@ -1,0 +1,12 @@
+/// <summary>
+/// NONE is 0, the default; the SHIELDLAB notices take 3 to 5.
+/// </summary>
+public enum INGAME_NOTICE_TYPE
+{
+	NONE,
+	TEST,
+	ROTATION_GOODS_CHANGED,
+	SHIELDLAB_ANTIMATTER_READY,
+	SHIELDLAB_MISSION_COMPLETE,
+	SHIELDLAB_SHOP_CHANGED
+}

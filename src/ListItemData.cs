@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ListItemData 
+{
+	public UIButton button;
+	public UISprite targetSprite;
+}

@@ -1,0 +1,31 @@
+public enum MISSION_ACHIEVE_TYPE
+{
+	NONE,
+	/// <summary>
+	/// Values 1 to 47 have no name; TUTORIAL_CLEAR follows HERO_EXCHANGE as 52.
+	/// </summary>
+	MOVE_SCENE = 48,
+	HERO_EXCHANGE = 51,
+	TUTORIAL_CLEAR
+}
+
+public enum MISSION_CATEGORY
+{
+	NONE,
+	DAY,
+	WEEK,
+	SEQ,
+	EVENT,
+	ALLIANCE_DAY = 100,
+	ALLIANCE_WEEK,
+	EVENT_QUEST = 200,
+	GUIDE_HERO_QUEST = 300,
+	GUIDE_GROW_QUEST
+}
+
+public enum MISSION_STATUS
+{
+	PROGRESS,
+	ACHIEVE,
+	COMPLETE
+}

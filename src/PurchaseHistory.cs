@@ -1,0 +1,12 @@
+using UnityEngine;
+using JsonFx.Json;
+using JsonFx.IO;
+
+/// <summary>
+/// Purchase count per goods id.
+/// </summary>
+public class PurchaseHistory
+{
+	public int goodsID;
+	public int purchaseCount;
+}

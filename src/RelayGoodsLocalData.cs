@@ -1,0 +1,14 @@
+using UnityEngine;
+
+using JsonFx.Json;
+
+
+/// <summary>
+/// Wrapper so relay goods serialize as one JSON object.
+/// </summary>
+[JsonContract]
+public class RelayGoodsLocalData
+{
+	[JsonMember("relayGoods")]
+	public RelayGoods[] relayGoods;
+}

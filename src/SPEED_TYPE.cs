@@ -1,0 +1,10 @@
+public enum SPEED_TYPE
+{
+	/// <summary>
+	/// WALK_ADD is 3, after DASH_ADD 2; values are not paired by base.
+	/// </summary>
+	WALK,
+	DASH,
+	DASH_ADD,
+	WALK_ADD
+}

@@ -1,0 +1,12 @@
+public enum STATUS_FACTOR_TYPE
+{
+	/// <summary>
+	/// NONE is 0; TOURNAMENT_PVP is 5.
+	/// </summary>
+	NONE,
+	PVP_ENEMY,
+	PVP_MULTI,
+	BATTLE_WORLD_ENEMY,
+	BATTLE_WORLD_MULTI,
+	TOURNAMENT_PVP
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class ShieldAnimatterGeneratorPanel : MonoBehaviour {
+	
+	/// <summary>
+	/// Toggles the panel's visibility; no other setup happens here.
+	/// </summary>
+	public void Show(bool show)
+	{
+		gameObject.SetActive(show);
+	}
+	
+}

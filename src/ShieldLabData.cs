@@ -1,0 +1,9 @@
+/// <summary>
+/// Empty placeholder with no fields.
+/// </summary>
+public class ShieldLabData
+{
+	public ShieldLabData()
+	{
+	}
+}

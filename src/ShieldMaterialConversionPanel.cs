@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class ShieldMaterialConversionPanel : MonoBehaviour {
+
+	/// <summary>
+	/// Toggles the panel's visibility; no other setup happens here.
+	/// </summary>
+	public void Show(bool show)
+	{
+		gameObject.SetActive(show);
+	}
+	
+}

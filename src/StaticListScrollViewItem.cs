@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class StaticListScrollViewItem : MonoBehaviour 
+{
+	/// <summary>
+	/// Position of this item within its list, set from code.
+	/// </summary>
+	[HideInInspector]
+	public int index;
+}

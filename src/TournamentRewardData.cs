@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+
+public class TournamentRewardData
+{
+	public int groupId;
+	public int id;
+	public TOURNAMENT_REWARD_RANK_TYPE rankType;
+	public int rankMin;
+	public int rankMax;
+	public List<RewardData> rewards = new List<RewardData>();
+
+	public string rankName
+	{
+		get
+		{
+			if (rankType == TOURNAMENT_REWARD_RANK_TYPE.Mvp)
+			{
+				return Localization.Get("TOURNAMENT034");
+			}
+			// A single rank uses the "rank N" text; a range is shown by its upper bound rankMax
+			// only.
+			bool flag = rankType == TOURNAMENT_REWARD_RANK_TYPE.Win;
+			if (rankMin == rankMax)
+			{
+				if (rankMin == 1)
+				{
+					return Localization.Get((!flag) ? "TOURNAMENT124" : "TOURNAMENT121");
+				}
+				return string.Format(Localization.Get((!flag) ? "TOURNAMENT125" : "TOURNAMENT122"), rankMin);
+			}
+			return string.Format(Localization.Get((!flag) ? "TOURNAMENT126" : "TOURNAMENT123"), rankMax);
+		}
+	}
+
+	/// <summary>
+	/// Each CSV row is groupId, id, rankType, rankMin, rankMax, then three reward slots of type,
+	/// value and qty, 14 columns in all. If the file fails to load, the list is left untouched.
+	/// </summary>
+	public static void LoadCSV(string path, ref List<TournamentRewardData> list)
+	{
+		CSVReadValue stream = new CSVReadValue();
+		CSVLoader cSVLoader = new CSVLoader();
+		if (!cSVLoader.Load(ref stream, path))
+		{
+			return;
+		}
+		while (!stream.IsEOF())
+		{
+			TournamentRewardData tournamentRewardData = new TournamentRewardData();
+			int num = 0;
+			tournamentRewardData.groupId = stream.GetInt(num);
+			tournamentRewardData.id = stream.GetInt(++num);
+			tournamentRewardData.rankType = (TOURNAMENT_REWARD_RANK_TYPE)stream.GetInt(++num);
+			tournamentRewardData.rankMin = stream.GetInt(++num);
+			tournamentRewardData.rankMax = stream.GetInt(++num);
+			for (int i = 0; i < 3; i++)
+			{
+				int @int = stream.GetInt(++num);
+				if (@int == 0)
+				{
+					// An empty slot (type 0) still takes three columns, so the value and qty
+					// columns are skipped to keep later slots aligned.
+					num += 2;
+					continue;
+				}
+				RewardData rewardData = new RewardData();
+				rewardData.type = (REWARD_TYPE)@int;
+				rewardData.value = stream.GetInt(++num);
+				rewardData.qty = stream.GetInt(++num);
+				tournamentRewardData.rewards.Add(rewardData);
+			}
+			// Rewards are added in slot order and then reversed, so the last filled slot ends up
+			// first.
+			tournamentRewardData.rewards.Reverse();
+			list.Add(tournamentRewardData);
+			stream.MoveNext();
+		}
+	}
+}

@@ -3,8 +3,6 @@ using UnityEngine;
 
 public partial class AI : MonoBehaviour
 {
-	public delegate void ApplyAbilibyDelegate(int index, int stackCount);
-
 	public enum FindTargetCondition
 	{
 		Closest,

@@ -205,12 +205,6 @@ public partial class AI : MonoBehaviour
     private int guardPoint;
 
     protected ProfileImage profileImage;
-    public Monster.NetworkPlayer creator
-    {
-        get;
-        private set;
-    }
-
     /// <summary>
     /// Scale rates are fractions added to 1, where 1.0 means 100%. For example, an up rate of 0.3
     /// and a down rate of 0.1 give 1.2.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using JsonFx.Json;
 
 [System.Serializable]
 public class AbilityGroupData

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientDataTable;
 
 /// <summary>
 /// Starts the boss entrance once, when the controlled hero or something it owns enters the trigger.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using JsonFx.Json;
 
 [RequireComponent(typeof(UIInput))]
 [AddComponentMenu("NGUI/Examples/Chat InputEx")]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Pause-menu button; btnIndex picks the action, and replay or exit settle the stage or raid result

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ClientCommon;
 
 /// <summary>
 /// Costume table keyed by costume id, rebuilt by ComposeData.

@@ -8,7 +8,6 @@ using System.Net;
 using System.Security.Cryptography;
 
 using ICSharpCode.SharpZipLib.Zip;
-using ProudNet;
 using Monster;
 
 public static class Debug

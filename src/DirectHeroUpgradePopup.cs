@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SERVER;
 
 /// <summary>
 /// Confirms either obtaining a start hero from its hero-map item or evolving an owned hero, then

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SERVER;
 
 /// <summary>
 /// Floating "+points" notice, placed at a world position. The type selects which child root is

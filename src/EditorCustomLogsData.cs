@@ -1,7 +1,6 @@
 using System;
 using Nettention.Proud;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class EditorCustomLogsData : SingletonMono<EditorCustomLogsData>
 {

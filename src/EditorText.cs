@@ -2,7 +2,6 @@ using System.Text;
 using System.Xml.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
-using JsonFx.Json;
 
 /// <summary>
 /// Wraps text in the Unity rich-text tags used by editor and console log output; every helper here

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ClientCommon;
 
 /// <summary>
 /// Attached next to a character (its AI and bones are found through transform.parent). Effects are

@@ -1,4 +1,3 @@
-using SERVER;
 using UnityEngine;
 
 public class EquipCashUpgradeConfirmPopup : PopupBase {

@@ -1,7 +1,5 @@
-using Protocol;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class EquipComicsCardOptionPopup : AbstractPopupUI<EquipComicsCardOptionPopup>
 {

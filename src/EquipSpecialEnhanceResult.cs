@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using PROTOCOL.GAME;
 
 /// <summary>
 /// Result popup for special gear enhance. It runs the point animation, then enables OK. Its close

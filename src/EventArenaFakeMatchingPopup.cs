@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SERVER;
 
 /// <summary>
 /// The opponent is not matched here. A random delay of 1–4 seconds is shown as searching, then the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JsonFx.Json;
 using System.Collections.Generic;
 using System.Text;
 using System;

@@ -1,5 +1,3 @@
-using LaunchPattern;
-using JsonFx.Json;
 using UnityEngine;
 
 public class FreeMove : State

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Plugins;
 
 /// <summary>
 /// Account panel showing a Facebook login button or the friend list depending on the connection

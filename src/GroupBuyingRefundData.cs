@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using JsonFx.Json;
 
 /// <summary>
 /// Wrapper so the refund list serializes as one JSON object for local storage.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using Server;
 using UnityEngine;
 
 public class GuideQuest

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Protocol;
 
 /// <summary>
 /// Popup for the growth guide quest: the player picks a hero from a ranked random-pick list, with a

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TreeIO;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Server;
 using UnityEngine;
 
 public class HeroBuffEffectData

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using SimpleJSON;
 
 /// <summary>
 /// Shows one hero's stats, level, experience, equipment and module slots; it shows either the local

@@ -4,7 +4,6 @@ using System.Text;
 
 using UnityEngine;
 
-using SimpleJSON;
 
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using JsonFx.Json;
 using UnityEngine;
 
 // 특성 군, 진영, 물/불 속성 

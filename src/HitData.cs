@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using CustomItemData;
 
 /// <summary>
 /// Per-hit attack description. Only the fields without [NonSerialized] are stored in the prefab;

@@ -1,5 +1,4 @@
 using System;
-using CustomBuff;
 using System.Collections.Generic;
 
 /// <summary>

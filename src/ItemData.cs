@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
-using JsonFx.Json;
 
 public class ItemData
 {

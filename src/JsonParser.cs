@@ -203,7 +203,6 @@ public class JsonParser
                     case JsonToken.Int:
                     case JsonToken.Long:
                     case JsonToken.Double:
-                    case JsonToken.Single:
                     case JsonToken.String:
                     case JsonToken.Boolean:
                         if (string.IsNullOrEmpty(currentName))

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Monster;
-using JsonFx.Json;
 using UnityEngine;
-using MonsterPlatform;
 
 public class LevelManagerEvent : LevelManager 
 {

@@ -1,4 +1,3 @@
-using strange.extensions.context.api;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Plugins;
+using static Plugins;
 
 /// <summary>
 /// Schedules reminders when the app pauses or quits and cancels them on resume. dataList holds

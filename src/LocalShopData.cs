@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using JsonFx.Json;
 
 /// <summary>
 /// Cached shop snapshot with its shop version.

@@ -4,7 +4,6 @@ using UnityEngine;
 using System;
 using System.Text;
 using System.Security.Cryptography;
-using Rfc;
 
 public class Log
 {

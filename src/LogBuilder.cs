@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
-using JsonFx.Json;
 
 public class LogBuilder : NMLogBuilder
 {

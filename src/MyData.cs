@@ -1,5 +1,5 @@
 using LitJson;
-using PluginsFenretoS;
+using static PluginsFenretoS;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using LitJson;
 
-using UnityEngine.UI;
 
 using System.Linq;
 

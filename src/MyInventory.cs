@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using CustomBuff;
 
 /// <summary>
 /// Inventory of owned item stacks, each keyed by its serial number (isn); lookups scan the list

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using LitJson;
-using Global;
 
 [CustomBuffContract]
 public class MyItem

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using jsonReward;
 
 /// <summary>
 /// Popup listing a bundle's rewards with excluded entries marked, plus its original and sale price

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using jsonReward;
 
 /// <summary>
 /// Bundle popup that keeps its state across scene changes, so StoredShow can reopen it in the scene

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using jsonReward;
 
 /// <summary>
 /// Reward summary after purchase, filling a fixed row of icons and clearing the unused ones.

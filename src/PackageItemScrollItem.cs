@@ -1,5 +1,4 @@
 using UnityEngine;
-using jsonReward;
 
 public class PackageItemScrollItem : cUIScrollListBase
 {

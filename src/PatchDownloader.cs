@@ -1,4 +1,4 @@
-using PatchSystem;
+using static PatchSystem;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -4,7 +4,6 @@ using System.Text;
 using System.Net;
 using System.Net.Sockets;
 using System.IO;
-using Network;
 
 /// <summary>
 /// Defines the platform-neutral defaults. Platform subclasses override members with native calls,

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Nettention.Proud;
 using System;
-using Nettention.Proud.NetGame;
 
 public class PluginsNetwork
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using JsonFx.Json;
-using JsonFx.IO;
 
 /// <summary>
 /// Purchase count per goods id.

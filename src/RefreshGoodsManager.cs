@@ -4,7 +4,6 @@ using System.Text;
 
 using UnityEngine;
 
-using JsonFx.Json;
 
 public class LastPurchasedRefreshData
 {

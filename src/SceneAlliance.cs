@@ -1,6 +1,5 @@
 using UnityEngine;
 using Monster;
-using Initializer;
 
 public class SceneAlliance : SceneBase<SceneAlliance>
 {

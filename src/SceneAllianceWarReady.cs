@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Monster;
-using Initializer;
 
 public class SceneAllianceWarReady : SceneBase<SceneAllianceWarReady>
 {

@@ -1,4 +1,3 @@
-using System.Collections.Generic.LinqExtension;
 using Monster;
 using UnityEngine;
 

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Monster;
-using DataBase;
 using Nettention.Proud;
-using ProtoBuf;
 
 public class SceneChaoticMultiReady : SceneBase<SceneChaoticMultiReady>
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening;
 
 /// <summary>
 /// Hero detail scene with stat, skill and button panels over a 3D preview; selected hero is

@@ -1,4 +1,3 @@
-using ClientCommon;
 using LitJson;
 using System;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientCommon;
 using LitJson;
 
 public class SceneHeroTierEvolution : SceneBase<SceneHeroTierEvolution>

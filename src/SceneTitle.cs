@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Text;
 using UnityEngine;
-using com.peltazo.adventure;
 
 /// <summary>
 /// Title scene: checks server data and app version, signs in, patches, fetches notices, then logs

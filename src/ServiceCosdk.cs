@@ -1,4 +1,4 @@
-using Plugins;
+using static Plugins;
 using UnityEngine;
 using System.Text;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Plugins;
+using static Plugins;
 
 /// <summary>
 /// Global 빌드는 PlatformType으로 처리하고, CN쪽은 ServiceType으로 처리해준다.

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Text;
 using System;
 using System.Net.Sockets;
-using Plugins;
+using static Plugins;
 
 /// <summary>
 /// Tencent msdk(sns service) 전용 서비스

@@ -157,14 +157,6 @@ public enum CHARACTER_TYPE
 	Gimmick = 4,		// NpcGimmick.
 	IntrusionAlly = 5,	// 난입 - 아군.
 };
-public enum CHAT_ICON_TYPE
-{
-	None,
-	Hi,
-	Thanx,
-	Ready,
-	GoGo,
-};
 public enum CHAT_SERVER_TYPE
 {
 	LOBBY,

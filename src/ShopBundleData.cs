@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
-using JsonFx.Json;
 using System.IO;
 using System.Text;
 

@@ -1,7 +1,3 @@
-using Kampai.Game;
-using Kampai.Game.Mission;
-using MarbleUI;
-using SummonStatus;
 using System;
 using System.Collections.Generic;
 using System.Text;

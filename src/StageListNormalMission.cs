@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ProtocolBuffer;
-using ProtocolEnum;
 
 // 일반 미션 스테이지 보여주는 클래스
 public class StageListNormalMission : MonoBehaviour

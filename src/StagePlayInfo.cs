@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using JsonFx.Json;
 using LitJson;
 using UnityEngine;
 using JsonReader = LitJson.JsonReader;

@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif
 using System;
 using System.Text;
-using Cs;
-using NewResourceBundle;
-using ProtocolEnum;
 
 [System.Serializable]
 public class CharacterTestData

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DarkTonic.MasterAudio;
 /// <summary>
 /// 한개의 UIDragScrollView에서 쓸수 없는 터치이벤트를 사용할 때 사용하는 UI컴포넌트
 /// </summary>

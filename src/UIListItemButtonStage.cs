@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// 스테이지 목록의 스테이지 버튼 항목

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Galtavel;
 using LitJson;
 
 /// <summary>

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Galtavel;
-using ClientDataTable;
 using LitJson;
 
 /// <summary>

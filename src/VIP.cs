@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using ClientDataTable;
 
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using JsonFx.Json;
 
 public class test_time : MonoBehaviour
 {

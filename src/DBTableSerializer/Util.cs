@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using UnityEngine;
-using FastSerializer;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization;
 using System.Reflection;

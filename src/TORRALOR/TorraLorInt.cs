@@ -1,6 +1,5 @@
 #define USE_SECURE_VAR
 
-using NMHOOKING;
 using UnityEngine;
 using System;
 using TORRALOR;

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// This class stores things using a Hashtable and a corresponding List. This allows the
 /// order to be kept while maintaining the speed.
 /// </summary>
-public sealed class BetterDictionary<TKey, TValue> {
+public class BetterDictionary<TKey, TValue> {
     private Dictionary<TKey, TValue> dict;
     private List<TKey> list;
 
@@ -221,7 +221,7 @@ public sealed class BetterDictionary<TKey, TValue> {
             }
         }
 
-        public struct Enumerator : System.IDisposable {
+        public struct Enumerator : IEnumerator<TValue> {
             private int i;
             private List<TKey> keys;
             private Dictionary<TKey, TValue> dict;
@@ -241,6 +241,10 @@ public sealed class BetterDictionary<TKey, TValue> {
                     }
                     return dict[keys[i]];
                 }
+            }
+
+            object IEnumerator.Current {
+                get { return Current; }
             }
 
             public void Dispose() {

@@ -2,20 +2,20 @@ using UnityEngine;
 
 public static class Plugins
 {
-	private static PluginsChatClient chat_ = null;
+	private static PluginsNetwork chat_ = null;
 	
-	public static PluginsChatClient chat
+	public static PluginsNetwork chat
 	{
 		// Created on first access and cached; later calls return the same instance until Destroy
 		// clears it.
-		get{ return chat_ = chat_ ?? new PluginsChatClient();}
+		get{ return chat_ = chat_ ?? new PluginsNetwork();}
 	}
 
-	private static PluginsChatClientAlliance allianceChat_ = null;
+	private static PluginsNetwork allianceChat_ = null;
 
-	public static PluginsChatClientAlliance allianceChat
+	public static PluginsNetwork allianceChat
 	{
-		get{ return allianceChat_ = allianceChat_ ?? new PluginsChatClientAlliance();}
+		get{ return allianceChat_ = allianceChat_ ?? new PluginsNetwork();}
 	}
 
 	private static PluginsCommon common_ = null;

@@ -2,11 +2,14 @@ using UnityEngine;
 
 using Nettention.Proud;
 using System;
+using System.Collections.Generic;
 
 public class PluginsNetwork
 {
     private NetClient client;
     public ChatClient networkListener;
+    public ChatClientAlliance allianceListener;
+    MonoBehaviour Listener { get { return networkListener != null ? (MonoBehaviour)networkListener : allianceListener; } }
 
     ChatServerC2S.Proxy proxy = new ChatServerC2S.Proxy();
     ChatServerS2C.Stub stub = new ChatServerS2C.Stub();
@@ -40,6 +43,9 @@ public class PluginsNetwork
         stub.LoginResult = ProcessLoginResult;
         stub.JoinChannelResult = ProcessJoinChannel;
         stub.Chat = ProcessChatMessage;
+        stub.JoinGuildChannelResult = ProcessJoinGuildChannel;
+        stub.KickGuildUserResult = ProcessKickGuildUser;
+        stub.GuildChatHistory = ProcessGuildChatHistory;
 
     }
     /// <summary>
@@ -63,6 +69,17 @@ public class PluginsNetwork
         {
         }
 
+    }
+
+    public virtual void Connect(ChatClientAlliance listener, string ip, ushort port)
+    {
+        allianceListener = listener;
+        Connect((ChatClient)null, ip, port);
+    }
+
+    public virtual bool IsConnectState()
+    {
+        return client.GetServerConnectionState(new ServerConnectionState()) == ConnectionState.Connected;
     }
 
     public virtual void Disconnect()
@@ -108,6 +125,26 @@ public class PluginsNetwork
         }
     }
 
+    public virtual void Login(string hash, string uid, string nick, string timestamp)
+    {
+        Login(hash, 0, uid, nick, timestamp);
+    }
+
+    public virtual void Login(string hash, long guildid, string uid, string nick, string timestamp)
+    {
+        proxy.GuildLogin(HostID.HostID_Server, RmiContext.SecureReliableSend, hash, guildid.ToString(), uid, nick, timestamp);
+    }
+
+    public virtual void JoinChannel()
+    {
+        proxy.JoinGuildChannel(HostID.HostID_Server, RmiContext.ReliableSend);
+    }
+
+    public virtual void KickUser(long guildid, string uid, string msgType, string msg)
+    {
+        proxy.KickGuildUser(HostID.HostID_Server, RmiContext.ReliableSend, guildid.ToString(), uid, msgType, msg);
+    }
+
     public virtual void JoinChannel(int channelIndex)
     {
         try
@@ -130,13 +167,20 @@ public class PluginsNetwork
         }
     }
 
-    public virtual void SendChat(string chatType, string msg)
+    /// <summary>
+    /// The lobby passes (guild name, message) and goes to SendChat; the alliance passes (message,
+    /// guild info) and goes to SendGuildChat.
+    /// </summary>
+    public virtual void SendChat(string chatType, int heroId, string text1, string text2)
     {
         try
         {
             // chatType is already a string, so ToString returns the same value; a null chatType
             // throws there and is swallowed.
-            proxy.SendChat(HostID.HostID_Server, RmiContext.ReliableSend, chatType.ToString(), msg);
+            if (allianceListener != null)
+                proxy.SendGuildChat(HostID.HostID_Server, RmiContext.ReliableSend, chatType.ToString(), heroId, text2, text1);
+            else
+                proxy.SendChat(HostID.HostID_Server, RmiContext.ReliableSend, chatType.ToString(), heroId, text1, text2);
         }
         catch(Exception)
         {
@@ -147,27 +191,27 @@ public class PluginsNetwork
 
     void OnJoinServer(ErrorInfo info, ByteArray replyFromServer)
     {
-        if (networkListener != null)
+        if (Listener != null)
         {
             // Unity SendMessage is used with DontRequireReceiver, so a listener without a matching
             // method is ignored rather than logging an error.
-            networkListener.SendMessage("OnJoinServer", info.errorType, SendMessageOptions.DontRequireReceiver);
+            Listener.SendMessage("OnJoinServer", info.errorType, SendMessageOptions.DontRequireReceiver);
         }
     }
 
     void OnLeaveServer(ErrorInfo info)
     {
-        if (networkListener != null)
+        if (Listener != null)
         {
-            networkListener.SendMessage("OnLeaveServer", SendMessageOptions.DontRequireReceiver);  
+            Listener.SendMessage("OnLeaveServer", info.errorType, SendMessageOptions.DontRequireReceiver);  
         }
     }
 
     void OnError(ErrorInfo info)
     {
-        if (networkListener != null)
+        if (Listener != null)
         {
-            networkListener.SendMessage("OnError", SendMessageOptions.DontRequireReceiver);  
+            Listener.SendMessage("OnError", SendMessageOptions.DontRequireReceiver);  
         }
     }
 
@@ -183,9 +227,9 @@ public class PluginsNetwork
 
     void OnException(HostID hostId, System.Exception e)
     {
-        if (networkListener != null)
+        if (Listener != null)
         {
-            networkListener.SendMessage("OnException", SendMessageOptions.DontRequireReceiver);  
+            Listener.SendMessage("OnException", SendMessageOptions.DontRequireReceiver);  
         }
     }
 
@@ -211,6 +255,7 @@ public class PluginsNetwork
         {
             networkListener.ProcessLoginResult(result, recommand_channel_idx, message);
         }
+        if (allianceListener != null) allianceListener.ProcessLoginResult(result, recommand_channel_idx, message);
 
         return true;
     }
@@ -225,12 +270,32 @@ public class PluginsNetwork
         return true;
     }
 
-    bool ProcessChatMessage(HostID remote, RmiContext context, string message)
+    bool ProcessChatMessage(HostID remote, RmiContext context, string message, int server_time)
     {
         if (networkListener != null)
         {
-            networkListener.ProcessChatMessage(message);
+            networkListener.ProcessChatMessage(message, server_time);
         }
+        if (allianceListener != null) allianceListener.ProcessChatMessage(message, server_time);
+        return true;
+    }
+
+    bool ProcessJoinGuildChannel(HostID remote, RmiContext context, int result)
+    {
+        if (allianceListener != null) allianceListener.ProcessJoinChannel(result);
+        return true;
+    }
+
+    bool ProcessKickGuildUser(HostID remote, RmiContext context, int result, string msgType, string msg)
+    {
+        if (allianceListener != null) allianceListener.ProcessKickUser(result, msgType, msg);
+        return true;
+    }
+
+    bool ProcessGuildChatHistory(HostID remote, RmiContext context, List<string> history, int server_time)
+    {
+        foreach (string message in history)
+            if (allianceListener != null) allianceListener.ProcessChatMessage(message, server_time, true);
         return true;
     }
 

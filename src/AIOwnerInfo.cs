@@ -1,0 +1,7 @@
+/// <summary>
+/// The AI that summoned a mob; damage the summon deals is credited to it.
+/// </summary>
+public class AIOwnerInfo
+{
+	public AI ownerAI;
+}

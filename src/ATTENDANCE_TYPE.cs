@@ -1,0 +1,9 @@
+public enum ATTENDANCE_TYPE
+{
+	None,
+	byNormal,
+	byEvent,
+	byWeekly,
+	byNewUser,
+	byReturnUser,
+}

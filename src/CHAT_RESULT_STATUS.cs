@@ -1,0 +1,6 @@
+public enum CHAT_RESULT_STATUS
+{
+	OK,
+	LOGIN_HASH_FAILT,
+	JOIN_FAIL_FULL,
+}

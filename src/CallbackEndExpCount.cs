@@ -1,0 +1,4 @@
+/// <summary>
+/// Called when a hero's experience count-up has finished.
+/// </summary>
+public delegate void CallbackEndExpCount();

@@ -1,0 +1,5 @@
+public enum EnumUsePush
+{
+	DISABLE,
+	ENABLE,
+}

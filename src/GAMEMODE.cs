@@ -1,0 +1,9 @@
+public enum GAMEMODE
+{
+	Normal,
+	Stage,
+	Tutorial,
+	PVP,
+	Chaotic,
+	SkillPreview,
+}

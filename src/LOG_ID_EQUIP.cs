@@ -1,0 +1,12 @@
+/// <summary>
+/// Log ids sent with Plugins.FenretoS.SendLog as (int).
+/// </summary>
+public enum LOG_ID_EQUIP
+{
+	LOG_ID_EQUIPUPGRADE = 1,
+	LOG_ID_EQUIPCHANGEOPTION = 2,
+	LOG_ID_COMICSCARDEQUIP = 3,
+	LOG_ID_COMICSCARDUNEQUIP = 4,
+	LOG_ID_COMICSCARDUPGRADE = 5,
+	LOG_ID_COMICSCARDCONVERTQUALITY = 6,
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Log ids sent with Plugins.FenretoS.SendLog as (int).
+/// </summary>
+public enum LOG_ID_SHIELDLAB
+{
+	LOG_ID_SHIELD_LAB_ENTER = 1,
+	LOG_ID_SHIELDMACHINE_UPGRADE = 2,
+	LOG_ID_SHIELDLAB_ANTIMATTER_COLLECT = 3,
+	LOG_ID_HERO_DISPATCH_START = 4,
+	LOG_ID_HERO_DISPATCH_COMPLETE = 5,
+	LOG_ID_HERO_MAP_CONVERT = 6,
+}

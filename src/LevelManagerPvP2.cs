@@ -1,0 +1,224 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Arena and tournament PvP: the player's heroes against an enemy party, each side fighting with
+/// its active slots and tagging in its next living hero when one falls. A side loses when all its
+/// heroes are down; when the round time runs out the side with more HP left wins, equal HP is a
+/// draw.
+/// </summary>
+public class LevelManagerPvP2 : LevelManager
+{
+	protected override void Awake()
+	{
+		numHeroSlot = 3;
+		numActiveSlot = LevelPlayData.IsPvp3vs3() ? 3 : 1;
+		for (int i = 0; i < numHeroSlot; i++)
+			enemySlotAIList.Add(null);
+		base.Awake();
+		RemainTime = LevelPlayData.IsTournamentPvp() ? Global.constant.TournamentPvpRoundTime : Global.constant.MultiPVPPlayTime / 1000f;
+	}
+
+	public override void FadeIn()
+	{
+		base.FadeIn();
+		SetUpdateEnabled(true);
+		SetControlEnabled(true);
+	}
+
+	/// <summary>
+	/// Enemies take the enemy slots; the enemy side and the player's other active slots fight on
+	/// auto play.
+	/// </summary>
+	public override void SetSlot(int slot, AI ai)
+	{
+		if (ai == null)
+			return;
+		if (!ai.IsEnemy())
+		{
+			base.SetSlot(slot, ai);
+			ai.SetAutoPlayStateUsed(slot != 0 || LevelPlayData.AutoPlayOn);
+			return;
+		}
+		if (!enemySlotAIList.Valid(slot))
+			return;
+		enemySlotAIList[slot] = ai;
+		ai.SetAutoPlayStateUsed(true);
+	}
+
+	public override AI GetActiveEnemyAI()
+	{
+		for (int i = 0; i < numActiveSlot && i < enemySlotAIList.Count; i++)
+		{
+			if (enemySlotAIList[i] != null && !enemySlotAIList[i].IsDead())
+				return enemySlotAIList[i];
+		}
+		return enemySlotAIList.Count > 0 ? enemySlotAIList[0] : null;
+	}
+
+	public override GameObject GetActiveEnemyObject()
+	{
+		AI ai = GetActiveEnemyAI();
+		return ai != null ? ai.GetRootGameObject() : null;
+	}
+
+	public override AI GetInactiveEnemyAI(int slot)
+	{
+		return enemySlotAIList.Valid(slot + 1) ? enemySlotAIList[slot + 1] : null;
+	}
+
+	public override AI GetInactiveEnemyAI(PartyIndex.TYPE partyIndex)
+	{
+		for (int i = numActiveSlot; i < enemySlotAIList.Count; i++)
+		{
+			if (enemySlotAIList[i] != null && enemySlotAIList[i].partyIndex == partyIndex)
+				return enemySlotAIList[i];
+		}
+		return null;
+	}
+
+	public override bool IsTagHero(AI ai)
+	{
+		return ai != null && (ai.IsEnemy() ? enemySlotAIList.Contains(ai) : heroSlotAIList.Contains(ai));
+	}
+
+	public override int GetSummoningPoint(bool isEnemy)
+	{
+		return -1;
+	}
+
+	public override List<AI> GetActiveTeamAIList(AI ai)
+	{
+		List<AI> list = new List<AI>();
+		List<AI> slots = ai.IsEnemy() ? enemySlotAIList : heroSlotAIList;
+		for (int i = 0; i < numActiveSlot && i < slots.Count; i++)
+		{
+			if (slots[i] != null && slots[i] != ai)
+				list.Add(slots[i]);
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// A fallen enemy is replaced by its next living bench hero; the player's side is handled by
+	/// the base tag-in routine.
+	/// </summary>
+	public override void OnAIDead(AI deadAI)
+	{
+		if (deadAI == null || isStageGameOver)
+			return;
+		if (!deadAI.IsEnemy())
+		{
+			base.OnAIDead(deadAI);
+			return;
+		}
+		int slot = enemySlotAIList.IndexOf(deadAI);
+		if (slot < 0 || slot >= numActiveSlot)
+			return;
+		for (int i = numActiveSlot; i < enemySlotAIList.Count; i++)
+		{
+			AI next = enemySlotAIList[i];
+			if (next != null && !next.IsDead() && TagPlayer(HERO_SWITCH.ByDead, i, true, -1, deadAI, next))
+				return;
+		}
+	}
+
+	protected override void Update()
+	{
+		if (!IsUpdateEnabled() || isStageGameOver || LevelUIManager.IsFading())
+			return;
+
+		if (controlEnabled)
+		{
+			RemainTime -= Time.deltaTime;
+			LevelUIManager.Instance.SetTimer(RemainTime);
+		}
+
+		if (isHeroSwitching)
+			return;
+		bool heroAlive = IsAnyAlive(heroSlotAIList);
+		bool enemyAlive = IsAnyAlive(enemySlotAIList);
+		if (!heroAlive || !enemyAlive)
+			GameOver(!enemyAlive, !heroAlive);
+		else if (RemainTime <= 0f)
+		{
+			int heroHp = GetTotalHp(heroSlotAIList);
+			int enemyHp = GetTotalHp(enemySlotAIList);
+			GameOver(heroHp > enemyHp, heroHp < enemyHp);
+		}
+		else
+			UpdateTeamBuffTime();
+	}
+
+	protected override void GameFail(LEVEL_FAIL_REASON reason)
+	{
+		LevelPlayData.LevelFailReason = reason;
+		GameOver(false, true);
+	}
+
+	public override void OnGameOver(bool win)
+	{
+		GameOver(win, !win);
+	}
+
+	public override bool IsMultipleAIBattleEnd()
+	{
+		return !IsAnyAlive(heroSlotAIList) || !IsAnyAlive(enemySlotAIList);
+	}
+
+	/// <summary>
+	/// Both or neither side winning is a draw.
+	/// </summary>
+	void GameOver(bool isWin, bool isDefeat)
+	{
+		if (isStageGameOver)
+			return;
+		isStageGameOver = true;
+		SetUpdateEnabled(false);
+		for (int i = 0; i < numHeroSlot; i++)
+		{
+			if (heroSlotAIList.Valid(i) && heroSlotAIList[i] != null)
+				heroSlotAIList[i].OnClearLevel();
+			if (enemySlotAIList.Valid(i) && enemySlotAIList[i] != null)
+				enemySlotAIList[i].OnClearLevel();
+		}
+
+		if (isWin == isDefeat)
+		{
+			LevelPlayData.levelResult = LEVEL_RESULT.Draw;
+			LevelUIManager.Instance.SendMessage("OnPVPDraw");
+		}
+		else if (isDefeat)
+		{
+			LevelPlayData.levelResult = LEVEL_RESULT.Loss;
+			LevelUIManager.Instance.SendMessage("OnPVPDefeated");
+		}
+		else
+		{
+			LevelPlayData.levelResult = LEVEL_RESULT.Win;
+			LevelUIManager.Instance.SendMessage("OnPVPWin");
+		}
+		SetControlEnabled(false);
+	}
+
+	static bool IsAnyAlive(List<AI> slots)
+	{
+		for (int i = 0; i < slots.Count; i++)
+		{
+			if (slots[i] != null && !slots[i].IsDead())
+				return true;
+		}
+		return false;
+	}
+
+	static int GetTotalHp(List<AI> slots)
+	{
+		int hp = 0;
+		for (int i = 0; i < slots.Count; i++)
+		{
+			if (slots[i] != null)
+				hp += Mathf.Max(slots[i].GetHP(), 0);
+		}
+		return hp;
+	}
+}

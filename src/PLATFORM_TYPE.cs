@@ -1,0 +1,5 @@
+public enum PLATFORM_TYPE
+{
+	ANDROID = 1,
+	IOS = 2,
+}

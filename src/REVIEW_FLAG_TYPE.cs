@@ -1,0 +1,4 @@
+public enum REVIEW_FLAG_TYPE
+{
+	CHAT,
+}

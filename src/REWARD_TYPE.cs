@@ -1,0 +1,22 @@
+public enum REWARD_TYPE
+{
+	NONE = 0,
+	GOLD = 1,
+	CASH = 2,
+	ENERGY = 3,
+	FRIENDSHIPPOINT = 4,
+	TROPHY = 5,
+	CHAOTIC = 6,
+	SHIELDEXP = 7,
+	ANTIMATTER = 8,
+	ALLIANCE_POINT = 9,
+	// SelectHeroMapPopup wraps owned items as RewardData of type 100
+	ITEM = 100,
+	HERO = 101,
+	HERO_MAP = 102,
+	GACHA = 103,
+	CHAOTIC_GACHA = 104,
+	COSTUME = 105,
+	SELECT_HERO_ITEM = 106,
+	MATERIAL_AWAKEN = 107,
+}

@@ -1,0 +1,4 @@
+public enum SCENE_STATE
+{
+	SCENE_USER_INVENTORY,
+}

@@ -1,0 +1,4 @@
+public enum SCREEN_FAIL_TYPE
+{
+	ERROR_POPPER,
+}

@@ -1,0 +1,22 @@
+// Stand-in for the Unity engine (UnityEngine): the player's driver, for the host program and the tests (outside namespace UnityEngine).
+namespace UnityEngine.StandIn {
+    public static class Player {
+        public static bool IsQuit => Engine.quit;
+        public static int Frame => Time.frameCount;
+        public static void LoadFirstScene() => Load("logo");
+        public static void Load(string scene) => Engine.LoadScene(scene, false);
+        public static void Step() => Engine.Step();
+        // Sends OnApplicationPause(paused) to every script, as a device does when the app goes to or comes back from the background.
+        public static void Pause(bool paused) {
+            foreach (UnityEngine.MonoBehaviour mb in Engine.behaviours.ToArray()) if (!mb.destroyed) Engine.Invoke(mb, "OnApplicationPause", paused, true);
+        }
+        // Runs frames until Application.Quit or the frame limit; answers the number of frames run.
+        public static int Run(int maxFrames) {
+            int n = 0;
+            for (; n < maxFrames && !Engine.quit; n++) Engine.Step();
+            return n;
+        }
+        // Destroys every object and clears time, scene, PlayerPrefs (in memory) and caches, so that runs in one process start alike.
+        public static void Reset() => Engine.Reset();
+    }
+}

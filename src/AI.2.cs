@@ -601,7 +601,7 @@ public partial class AI : MonoBehaviour {
         UpdateStepEffect();
     }
 
-    public void RefreshTimeSchedule( AI targetAI ) {
+    public void RefreshTimeSchedule( AI targetAI = null ) {
         lastHitTargetAI = targetAI;
         findOtherTargetTime = Global.constant.FindOtherTargetTimeForEventpvp;
     }

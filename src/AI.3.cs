@@ -28,6 +28,11 @@ public partial class AI : MonoBehaviour
         }
     }
 
+	public void SetTargetObject()
+	{
+		SetTargetObject(TargetObject.NULL);
+	}
+
 	public void SetTargetObject(TargetObject newTargetObject)
 	{
 		if( LevelPlayData.IsPVPBattleWorld() )
@@ -849,7 +854,7 @@ public partial class AI : MonoBehaviour
 		}
 	}
 
-	public void GotoHitState(TargetObject hitterObject, HitData hitData, TargetObject projObject, bool isPassive)
+	public void GotoHitState(TargetObject hitterObject, HitData hitData, TargetObject projObject = null, bool isPassive = false)
 	{
 		if( isStriker ) return;
 		if( isUnion ) return;
@@ -925,7 +930,7 @@ public partial class AI : MonoBehaviour
 		// デバフ
 		if( hitData.hitBuffList != null) ProcessHitBuff(hitData, hitterObject.ai);
 
-		HItState(hitterObject, hitData, projObject);
+		HItState(hitterObject, hitData, projObject ?? TargetObject.NULL);
 		
 		if( hitterObject.IsNull() )
 		{
@@ -1009,4 +1014,21 @@ public partial class AI : MonoBehaviour
 	
     //増加量によってＨＰ増減
     public void AddHpByHealWithValue(float addHpValue){AddAbsoluteHp( (int)(addHpValue), true, null);}
+
+    // A heal pickup: a fixed amount of HP, with or without the party.
+    public void AddHP(float addHpValue, bool bParty){AddAbsoluteHp( (int)(addHpValue), bParty, null);}
+
+    // 인간 폭탄 (survivor drop): each blast pushes back the enemies around this hero, like a tag explosion.
+    public void ExplodeHumanBomb()
+    {
+        if (!IsDead())
+            LevelManager.Instance.TagExplosion(this, IsEnemy());
+    }
+
+    // 물기둥 기믹: the hero caught by the eruption is stunned for a second, like a guard crush.
+    public void HitWaterSpout(Waterspout waterspout)
+    {
+        if (!IsDead())
+            Ability.Apply(this, ABILITY.Stun, 0, 0, 0, 1.0f, false, true);
+    }
 }

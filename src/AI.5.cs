@@ -704,7 +704,7 @@ public partial class AI : MonoBehaviour
 		}
 	}
 
-	public int GetRandomComboSkillIndex(int skillIndex, bool applyCoolTime)
+	public int GetRandomComboSkillIndex(int skillIndex, bool applyCoolTime = true)
 	{
 		if (data.randomCombo != null)
 		{

@@ -11,7 +11,7 @@ public partial class AI : MonoBehaviour {
 	/// Returns true when a passive skill or a striker skill reacted to the condition. StatusSubType
 	/// and set buffs are also triggered here, but they never affect the result.
 	/// </summary>
-	public bool CheckAutoAbiliby(AUTOABILITY_CONDITION cond, AI other, HitData hitData = null, bool passive = false, int conditionValue = 0)
+	public bool CheckAutoAbiliby(AUTOABILITY_CONDITION cond, AI other = null, HitData hitData = null, bool passive = false, int conditionValue = 0)
 	{
 		bool bCollaborative = false;
 
@@ -734,13 +734,6 @@ public partial class AI : MonoBehaviour {
 		return TransformationInfo.GetOrigin(this);
 	}
 
-	public enum SUBTYPE_TYPE
-	{
-		None = 0,
-		Camps_Hero,      // A
-		Camps_Villain,   // B
-	};
-	
 	public SUBTYPE_TYPE camps
 	{
 		get

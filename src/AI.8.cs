@@ -413,7 +413,7 @@ public partial class AI : MonoBehaviour
         return true;
     }
 
-    public void MoveStop(bool stopUpdates)
+    public void MoveStop(bool allowSmallStop)
     {
         if (navAgent == null || !navAgent.enabled)
         {
@@ -425,7 +425,7 @@ public partial class AI : MonoBehaviour
             // Forces the next SetDest to re-path even to the same destination after stopping.
             forceNavAgentUpdate = true;
 
-            navAgent.Stop(stopUpdates);
+            navAgent.Stop(allowSmallStop);
         }
     }
 
@@ -669,7 +669,7 @@ public partial class AI : MonoBehaviour
 
     void OnHitEffect(AI targetAI, HitData hitData)
     {
-        if (hitData == null || hitData.subHitFxType == SubHitFx.TYPE.NONE)
+        if (hitData == null || hitData.subHitFxType == SubHitFxType.None)
         {
             return;
         }

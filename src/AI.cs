@@ -834,7 +834,7 @@ public partial class AI : MonoBehaviour
         IPlayer player = GetPlayer();
         // The local player's heroes come from the user manager by type and id; any other player's
         // come from that player object.
-        return player.GetPlayerType() == IPlayer.TYPE.SELF ? Global.userMgr.GetHeroInfo(characterType, characterId) : player.GetHero(characterId);
+        return player.GetPlayerType() == IPlayerType.Me ? Global.userMgr.GetHeroInfo(characterType, characterId) : player.GetHero(characterId);
     }
 
 
@@ -1234,7 +1234,7 @@ public partial class AI : MonoBehaviour
     /// null the states were never built by Start, so the method stops before touching any state or
     /// the HP bar.
     /// </summary>
-    public void Reset(int level, int bonus)
+    public void Reset(int level = 0, int bonus = 0)
     {
         if (level >= 1)
         {

@@ -13,12 +13,12 @@ public class AbilityListItem : MonoBehaviour
 	public UISprite spriteChange;
 	public GameObject selectedGo;
 
-	public void Init(bool isBase, string name, string value, bool isNew = false, string resultValue = null)
+	public void Init(bool isBase, string name, string param, bool isNew = false, string paramRight = null)
 	{
 		gameObject.SetActive(true);
-		// The change arrow and the highlight color apply only when both value and resultValue are
+		// The change arrow and the highlight color apply only when both param and paramRight are
 		// present.
-		bool flag = !string.IsNullOrEmpty(value) && !string.IsNullOrEmpty(resultValue);
+		bool flag = !string.IsNullOrEmpty(param) && !string.IsNullOrEmpty(paramRight);
 		if (spriteNew != null)
 		{
 			spriteNew.gameObject.SetActive(isNew);
@@ -37,8 +37,8 @@ public class AbilityListItem : MonoBehaviour
 		}
 		string arg = CommonColor.abilityValue;
 		string arg2 = (!flag) ? CommonColor.abilityValue : CommonColor.abilityNewValue;
-		this.SetLabelText(this.labelValue, string.Format("{0}{1}[-]", arg, value));
-		this.SetLabelText(this.labelResultValue, string.Format("{0}{1}[-]", arg2, resultValue));
+		this.SetLabelText(this.labelValue, string.Format("{0}{1}[-]", arg, param));
+		this.SetLabelText(this.labelResultValue, string.Format("{0}{1}[-]", arg2, paramRight));
 		this.SetLabelText(this.labelNew, Localization.Get("LB_EQUIPUPGRADE_OPTION_NEW"));
 	}
 

@@ -370,7 +370,7 @@ public class AbilityListView : MonoBehaviour
 		UpdateGrid();
 	}
 
-	public void SetChangedData(List<Ability> oldList, List<Ability> newList, bool showOptionAddMsg)
+	public void SetChangedData(List<Ability> oldList, List<Ability> newList, bool showOptionAddMsg = false)
 	{
 		DisableAbilityListViewItem();
 

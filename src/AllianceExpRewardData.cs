@@ -36,11 +36,10 @@ public class AllianceExpRewardData
             data.id = src.GetInt(++index);
             data.scoreType = (SCORE_TYPE)src.GetInt(++index);
             data.expScore = src.GetInt(++index);
-            // Columns run type, qty, value, while the constructor takes type, value, qty.
             int rewardType = src.GetInt(++index);
             int rewardQty = src.GetInt(++index);
             int rewardValue = src.GetInt(++index);
-            data.rewardData = new RewardData(rewardType, rewardValue, rewardQty);
+            data.rewardData = new RewardData(rewardType, rewardQty, rewardValue);
 
             list.Add(data);
 

@@ -854,7 +854,7 @@ public class AnimationController : MonoBehaviour
 		}
 	}
 
-	public void SendShaderSignal(ShaderController.ShaderType type, float value, bool byBuff = false)
+	public void SendShaderSignal(ShaderController.ShaderType type, float value = 0f, bool byBuff = false)
 	{
 		SetAI();
 
@@ -1723,7 +1723,7 @@ public class AnimationController : MonoBehaviour
 #endregion
 
 	#region public static Method
-	public static AnimationController Initialize(GameObject obj, CHARACTER_TYPE characterType, bool isMobSkillTest, bool isImmediateDestroy, int heroId)
+	public static AnimationController Initialize(GameObject obj, CHARACTER_TYPE characterType, bool isMobSkillTest, bool isImmediateDestroy, int heroId = 0)
 	{
 		AnimationController[] animationControllerArray = obj.GetComponentsInChildren<AnimationController>(true);
 		int animationControllerCount = animationControllerArray != null ? animationControllerArray.Length : 0;

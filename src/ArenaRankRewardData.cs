@@ -54,4 +54,17 @@ public class ArenaRankRewardData
 			csv.MoveNext();
 		}
 	}
+
+	/// <summary>
+	/// All rows of both tables in one list, ordered by id.
+	/// </summary>
+	public static void LoadCSV(string path, ref List<ArenaRankRewardData> list)
+	{
+		var rankRewardTable = new Dictionary<int, List<ArenaRankRewardData>>();
+		var participationRewardTable = new Dictionary<int, List<ArenaRankRewardData>>();
+		LoadCSV(path, ref rankRewardTable, ref participationRewardTable);
+		foreach (var rows in rankRewardTable.Values) list.AddRange(rows);
+		foreach (var rows in participationRewardTable.Values) list.AddRange(rows);
+		list.Sort((a, b) => a.id.CompareTo(b.id));
+	}
 }

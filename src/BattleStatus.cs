@@ -892,7 +892,7 @@ public class BattleStatus
 	}
 
 	// 현재 레벨에 의해서 산출된 물리 공격력 리턴
-	public int GetAtkPhysic(BattleStatus other, bool applyAccumDamage = true)
+	public int GetAtkPhysic(BattleStatus other = null, bool applyAccumDamage = true)
 	{
 		float add = GetAtkAddValue(other);
 		add += GetBuffParam(ABILITY.PhysicalAttackPowerUp, 1, other);	// 물리 공격력 증가
@@ -915,7 +915,7 @@ public class BattleStatus
 	}
 
 	// 현재 레벨에 의해서 산출된 기력 공격력 리턴
-	public int GetAtkEnergy(BattleStatus other, bool applyAccumDamage = true)
+	public int GetAtkEnergy(BattleStatus other = null, bool applyAccumDamage = true)
 	{
 		float add = GetAtkAddValue(other);
 		add += GetBuffParam(ABILITY.EnergyAttackPowerUp, 1, other);	// 기력 공격력 증가
@@ -957,7 +957,7 @@ public class BattleStatus
 	}
 
 	// 현재 레벨에 의해서 산출된 물리 방어력 리턴
-	public int GetDefPhysic(BattleStatus other)
+	public int GetDefPhysic(BattleStatus other = null)
 	{
 		float add = GetDefAddValue(other);
 		add += GetBuffParam(ABILITY.PhysicalDefencePowerUp, 1, other); // 물리 방어력 증가
@@ -973,7 +973,7 @@ public class BattleStatus
 	}
 
 	// 현재 레벨에 의해서 산출된 기력 방어력 리턴
-	public int GetDefEnergy(BattleStatus other)
+	public int GetDefEnergy(BattleStatus other = null)
 	{
 		float add = GetDefAddValue(other);
 		add += GetBuffParam(ABILITY.EnergyDefencePowerUp, 1, other); // 기력 방어력 증가
@@ -986,7 +986,7 @@ public class BattleStatus
 		return CommonUtil.RoundToInt(Mathf.Max(0, (defEnergy.value + add) * factor));
 	}
 	
-	public float GetCritical(BattleStatus other) 
+	public float GetCritical(BattleStatus other = null) 
 	{
 		float addCritical = 0.0f;
 		float critRate = 1.0f;
@@ -1029,7 +1029,7 @@ public class BattleStatus
 		return criticalRate;
 	}
 
-	public float GetCriticalDamage(BattleStatus other) 
+	public float GetCriticalDamage(BattleStatus other = null) 
 	{
 		float addCriticalDamage = 0.0f;
 		float critPowerRate = 1.0f;
@@ -1047,7 +1047,7 @@ public class BattleStatus
 			return (criticalDamage.value + addCriticalDamage) * critPowerRate;
 	}
 
-	public float GetDodgeRate(BattleStatus other) 
+	public float GetDodgeRate(BattleStatus other = null) 
 	{
 		float addDodgeRate = 0.0f;
 		float dodgeRate = 1.0f;

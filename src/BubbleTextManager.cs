@@ -62,7 +62,7 @@ public class BubbleTextManager : MonoBehaviour
     }
    
 
-    public void ShowBubbleText(AI _speakerAI, string _text, float _lifeTime, float _delayTime)
+    public void ShowBubbleText(AI _speakerAI, string _text, float _lifeTime, float _delayTime = 0f)
     {
         if (null == _speakerAI)
             return;

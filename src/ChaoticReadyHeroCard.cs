@@ -12,7 +12,7 @@ public class ChaoticReadyHeroCard : cUIScrollListBase
 
 	public delegate void OnClickDelegate(int heroId, int switchHeroId);
 
-	public void SetData(MyHeroInfo heroInfo, bool _greyScale, OnClickDelegate _onClickDelegate, bool _selected, bool isbonus)
+	public void SetData(MyHeroInfo heroInfo, bool _greyScale, OnClickDelegate _onClickDelegate, bool _selected = false, bool isbonus = false)
 	{
 		onClickDelegate	= _onClickDelegate;
 		greyScale		= _greyScale;

@@ -56,6 +56,12 @@ public class ChatClient : MonoBehaviour
 	private bool checkConnectState;
 
 	// ----------------------------------------------------------------------------- 
+	// The lobby chat UI hands over its views in Awake; the channel label follows each joined channel.
+	[System.NonSerialized] public ChatList chatList;
+	[System.NonSerialized] public ChatPreview chatPreview;
+	[System.NonSerialized] public UILabel channelLabel;
+
+	// ----------------------------------------------------------------------------- 
 	// Use this for initialization
 
 	void Start()
@@ -313,6 +319,8 @@ public class ChatClient : MonoBehaviour
 			disableEnterNotifyChannel = -1;
 			
 			curChannelIndex = channelIndex;
+			if (channelLabel != null)
+				channelLabel.text = string.Format(Localization.Get("CHAT_CH_NO"), channelIndex);
 			
 			UpdateNick();
 

@@ -7,14 +7,16 @@ public class ChatId: MonoBehaviour
 	
 	private string nick;
 	private ChatItemSystem chatItem;
+	// Set by the owning list item for a preview line: its name is no link.
+	[System.NonSerialized] public bool disableClick;
 
 	/// <summary>
-	/// A name link is off when there is no owning item, the item is a preview or disabled, or the
-	/// sender is the local user.
+	/// A name link is off when disableClick is set, there is no owning item, the item is a preview or
+	/// disabled, or the sender is the local user.
 	/// </summary>
 	public bool IsLinkUnavailable()
 	{
-		if (chatItem == null) {
+		if (disableClick || chatItem == null) {
 			return true;
 		}
 
@@ -87,6 +89,17 @@ public class ChatId: MonoBehaviour
 		return ret;
 	}
 	
+	/// <summary>
+	/// The form ChatListItem uses: with no owning ChatItemSystem the name is never a link.
+	/// </summary>
+	public Vector2 SetId(long uid, string id, bool isSystem)
+	{
+		this.nick = id;
+		label.text = GetString(uid, id, isSystem);
+		DisableClick();
+		return CommonUtil.CalculatePrintedSize(label);
+	}
+
 	private string GetString(long uid, string id, bool isSystem)
 	{
 		// Own non-system messages use the CHAT_ME format; system names are shown as given.

@@ -77,7 +77,7 @@ public static class ChatSystem
 		return Localization.Get(key);
 	}
 
-	public static string GetHeroLinkText(ChatData data, bool alliance)
+	public static string GetHeroLinkText(ChatData data, bool alliance = false)
 	{
 		ChatCharacterData chatCharacterData = ChatCharacterData.Decode(data.msg);
 		if (chatCharacterData == null || chatCharacterData.heroId == 0)

@@ -82,7 +82,7 @@ public class ComicsCard : cUIScrollListBase
 	/// Resets every visual state on each call because list cells are reused; the card is hidden
 	/// first and shown again only when item data exists.
 	/// </summary>
-	public void SetData(int index, MyItem myItem, OnComicsCardClicked onComicsCardClicked, bool showIconEffect, bool useTooltip = false)
+	public void SetData(int index, MyItem myItem, OnComicsCardClicked onComicsCardClicked = null, bool showIconEffect = false, bool useTooltip = false, bool showGrade = true, bool showQuality = true)
 	{
 		this.index = index;
 		this.myItem = myItem;
@@ -107,15 +107,15 @@ public class ComicsCard : cUIScrollListBase
 			for (int i = 0, end = gradeStars.Length; i < end; ++i)
 			{
 				if (gradeStars.Valid(i) && gradeStars[i] != null)
-					gradeStars[i].SetActive(i + 1 <= grade);
+					gradeStars[i].SetActive(showGrade && i + 1 <= grade);
 			}
 			int quality = myItem.Quality;
 			labelQuality.text = quality.ToString();
 
 			// Quality 6 and below use the normal icon, 7 and above use the special icon; the two
 			// ranges never overlap.
-			qualityIcon.SetActive(quality <= 6);
-			qualityIcon7.SetActive(quality >= 7);
+			qualityIcon.SetActive(showQuality && quality <= 6);
+			qualityIcon7.SetActive(showQuality && quality >= 7);
 
 			// The effect is set only while the quality 7 icon is active, so it is left as it was
 			// on lower qualities.

@@ -49,7 +49,7 @@ public class ComicsCardSlot : MonoBehaviour
 			card = Global.me.myComicsCard.CreateAndAttachCard(gameObject);
 	}
 
-	public void SetCard(int index, MyItem myItem, ComicsCard.OnComicsCardClicked onComicsCardClicked, bool showIconEffect)
+	public void SetCard(int index, MyItem myItem, ComicsCard.OnComicsCardClicked onComicsCardClicked, bool showIconEffect = true)
 	{
 		if (card == null)
 			return;
@@ -66,7 +66,7 @@ public class ComicsCardSlot : MonoBehaviour
 		card.SetData(index, myItem, onComicsCardClicked, showIconEffect);
 	}
 
-	public void SetEmpty(int index = -1, ComicsCard.OnComicsCardClicked onEmptySlotClicked = null, string desc = null)
+	public void SetEmpty(int index = -1, ComicsCard.OnComicsCardClicked func = null, string msg = null)
 	{
 		if (card == null)
 			return;
@@ -82,12 +82,12 @@ public class ComicsCardSlot : MonoBehaviour
 		card.SetData(-1, null, null, false);
 
 		this.index = index;
-		this.onEmptySlotClicked = onEmptySlotClicked;
+		this.onEmptySlotClicked = func;
 		// The description is shown only for a non empty text.
-		if (!string.IsNullOrEmpty(desc))
+		if (!string.IsNullOrEmpty(msg))
 		{
 			emptyDesc.SetActive(true);
-			labelEmptyDesc.text = desc;
+			labelEmptyDesc.text = msg;
 		}
 		else
 			emptyDesc.SetActive(false);

@@ -91,9 +91,9 @@ public static class CommonUtil
 	}
 
 	/// <summary>
-	/// The hero's portrait; a null hero clears the texture.
+	/// The hero's portrait; a null hero clears the texture. Also called as texture.SetCharacterTexture(hero).
 	/// </summary>
-	public static void SetCharacterTexture(UITexture dest, HeroData hero, bool greyscale = false)
+	public static void SetCharacterTexture(this UITexture dest, HeroData hero, bool greyscale = false)
 	{
 		if (hero == null)
 		{

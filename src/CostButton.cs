@@ -17,7 +17,7 @@ public class CostButton : MonoBehaviour {
 	private bool clickable;
 	public bool Clickable { get { return clickable; } }
 
-	public void SetData(RewardData data, OnCheckCondtion onCheckCondition)
+	public void SetData(RewardData data, OnCheckCondtion onCheckCondition = null)
     {
         // A null cost or a NONE type shows the no cost button and skips the icon, amount and
         // colour setup.

@@ -53,6 +53,8 @@ public class DBTable : MonoBehaviour
 	private Dictionary<int, Dictionary<int, ItemMixData>> itemMixTable_ = new Dictionary<int, Dictionary<int, ItemMixData>>();
 	
 	private Dictionary<int, List<HeroAwakeData>> heroAwakenTable_ = new Dictionary<int, List<HeroAwakeData>>();
+
+	private Dictionary<int, List<HeroBeyondData>> heroBeyondTable_ = new Dictionary<int, List<HeroBeyondData>>();
 	
 	private Dictionary<int, ShieldLevelData> shieldLevelTable_ = new Dictionary<int, ShieldLevelData>();
 
@@ -2537,6 +2539,17 @@ public class DBTable : MonoBehaviour
 		info.SetInited();
 	}
 
+	// 한계 돌파: the step that lifts the hero's current level cap (steps run in file order), or null.
+	public HeroBeyondData GetAvailableBeyondData(MyHeroInfo heroInfo)
+	{
+		if (heroBeyondTable_.Count == 0)
+			HeroBeyondData.LoadCSV("text/data/HERO_BEYOND.csv", ref heroBeyondTable_);
+		List<HeroBeyondData> steps;
+		if (heroInfo == null || !heroBeyondTable_.TryGetValue(heroInfo.HeroGroupId, out steps))
+			return null;
+		return steps.Find(d => d.requireLevel >= heroInfo.LevelMax);
+	}
+
 	public HeroAwakeData GetHeroAwakenData(int heroGroupId, int awakenLevel)
 	{
 
@@ -3479,7 +3492,7 @@ public class DBTable : MonoBehaviour
 		return null;
 	}
 
-	public void UpdateShopData(UpdateShopTableDelegate updateShopTableDelegate, bool enterShop)
+	public void UpdateShopData(UpdateShopTableDelegate updateShopTableDelegate, bool enterShop = false)
 	{
 		this.updateShopTableDelegate = updateShopTableDelegate;
 		
@@ -4004,6 +4017,12 @@ public class DBTable : MonoBehaviour
 		return (null == data) ? 0 : data.sales;
 	}
 	
+	// 공동구매 판매 수: group-buying goods are the refund goods.
+	public int GetGroupBuyingSalesCount(int goodsId)
+	{
+		return GetRefundSales(goodsId);
+	}
+
 	public int GetRefundSales(int goodsId)
 	{
 		SalesGoods data = refundSalesList_.Find( (SalesGoods d) => {
@@ -4312,7 +4331,7 @@ public class DBTable : MonoBehaviour
 		return retVal;
 	}
 
-	public RaidDifficultyData GetRaidDiffcultData(int raidId, int currentKillCount)
+	public RaidDifficultyData GetRaidDiffcultData(int raidId, int currentKillCount = 0)
 	{
 		if( RaidDiffcult.ContainsKey(raidId) )
 		{
@@ -4728,7 +4747,7 @@ public class DBTable : MonoBehaviour
 		return null;
 	}
 
-	public HeroData GetHeroDataByGroupIdAndCostumeId(int groupId, int costumeId)
+	public HeroData GetHeroDataByGroupIdAndCostumeId(int groupId, int costumeId = 0)
 	{
 		for (int i = 0, size = heroTable.Count; i < size; i++)
 		{

@@ -18,7 +18,10 @@ public class Deck
 		EVENT_ARENA = 2,
 		ALLIANCE = 3,
 		RAID = 4,
-		TOURNAMENT = 5
+		TOURNAMENT = 5,
+
+		// A multi room's deck before its mode sets one: the default deck.
+		READY = DEFAULT,
 	};
 	
 	public int aiBattleSlotLength { get { return aiBattleSlotLength_; } }

@@ -136,6 +136,49 @@ public class EquipmentData
 		}
 	}
 
+	/// <summary>
+	/// The table as the binary form Read takes back: the row count, then each row's CSV values in
+	/// table order.
+	/// </summary>
+	public static void Write(DBTableSerializer.SerializationWriter writer, Dictionary<int, List<EquipmentData>> table)
+	{
+		int count = 0;
+		foreach (List<EquipmentData> rows in table.Values)
+			count += rows.Count;
+		writer.Write(count);
+		foreach (List<EquipmentData> rows in table.Values)
+		{
+			foreach (EquipmentData d in rows)
+			{
+				writer.Write(d.id); writer.Write(d.heroGroupId); writer.Write(d.equipType); writer.Write(d.equipRank);
+				writer.Write(d.equipLevel); writer.Write(d.rankUpPrice); writer.Write(d.equipItemId); writer.Write(d.optionGroup);
+				foreach (MaterialData m in d.listMaterial)
+				{
+					writer.Write(m.itemId); writer.Write(m.quantity);
+				}
+				writer.Write(d.optionChangePrice); writer.Write(d.rankUpCashPrice); writer.Write(d.rankUpAntimatter); writer.Write(d.autoLevelUp);
+			}
+		}
+	}
+
+	public static void Read(DBTableSerializer.SerializationReader reader, ref Dictionary<int, List<EquipmentData>> table)
+	{
+		int count = reader.ReadInt32();
+		for (int n = 0; n < count; ++n)
+		{
+			EquipmentData d = new EquipmentData();
+			d.id = reader.ReadInt32(); d.heroGroupId = reader.ReadInt32(); d.equipType = reader.ReadInt32(); d.equipRank = reader.ReadInt32();
+			d.equipLevel = reader.ReadInt32(); d.rankUpPrice = reader.ReadInt32(); d.equipItemId = reader.ReadInt32(); d.optionGroup = reader.ReadInt32();
+			for (int i = 0; i < d.listMaterial.Length; ++i)
+				d.listMaterial[i] = new MaterialData(reader.ReadInt32(), reader.ReadInt32());
+			d.optionChangePrice = reader.ReadInt32(); d.rankUpCashPrice = reader.ReadInt32(); d.rankUpAntimatter = reader.ReadInt32(); d.autoLevelUp = reader.ReadBoolean();
+			int gid = GroupId(d.equipItemId);
+			if (!table.ContainsKey(gid))
+				table.Add(gid, new List<EquipmentData>());
+			table[gid].Add(d);
+		}
+	}
+
 	public bool IsUpgradeEnable(MyHeroInfo heroInfo)
 	{
 		if (heroInfo == null) return false;

@@ -225,7 +225,7 @@ public class EventArena
 		// Always allows the shortage popup, unlike the rematch check where the caller chooses.
 		return Global.me.Has(entranceCost_, true, "SYS");
 	}
-	public bool HasRematchCost(bool showPopup)
+	public bool HasRematchCost(bool showPopup = false)
 	{
 		return Global.me.Has(rematchCost_, showPopup, "SYS");
 	}

@@ -1,6 +1,5 @@
 using LitJson;
 using System;
-using JsonParser = LitJson.JsonMapper;
 
 /// <summary>
 /// Every field defaults to -1, meaning "not sent"; the Apply methods skip such fields.

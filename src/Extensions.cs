@@ -374,6 +374,10 @@ public static class Extensions
         return invalid;
     }
 
+    public static bool Valid<T>(this IList<T> list)
+    {
+        return list != null && list.Count > 0;
+    }
     public static bool Valid<T>(this IList<T> list, int i)
     {
         bool valid = list.Count > i && i >= 0;

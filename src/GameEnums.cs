@@ -67,6 +67,10 @@ public enum TARGET_HITTYPE
 	Ally = 1,
 	All = 2,
 	AllExceptForMe = 3,
+	/// <summary>
+	/// Only the user's team, never the hitter itself.
+	/// </summary>
+	UserTeamOnly = 4,
 }
 
 public enum TEAMSETBUFF_TYPE
@@ -159,7 +163,7 @@ public enum TOURNAMENT_REWARD_RANK_TYPE
 /// </summary>
 public enum TOURNAMENT_ROUND
 {
-	NONE = 0,
+	ROUND_NONE = 0,
 	ROUND_16 = 16,
 	ROUND_8 = 8,
 	ROUND_4 = 4,

@@ -338,6 +338,17 @@ public class Global
 		get { return GetPrefab<RaidRewardListPopup>(); }
 	}
 
+	// 몬스터 정보 툴팁
+	static public MobInfoTooltip MobInfoTooltip
+	{
+		get { return GetPrefab<MobInfoTooltip>(); }
+	}
+
+	static public VIPBenefitPopup VIPBenefitPopup
+	{
+		get { return GetPrefab<VIPBenefitPopup>(); }
+	}
+
 	/// <summary>
 	/// Maps a class name to its prefab file name under ui/ where the two differ. Any name not
 	/// listed here is loaded as-is, for example "DialogPopup" loads ui/DialogPopup.prefab.

@@ -111,6 +111,7 @@ public class GlobalConstants
     [Constant("HERO_MAX_GRADE")] public int MaxGrade = 6;
     [Constant("HERO_AWAKENING_MAX_STEP")] public int AwakenLevelMax = 6;
 	[Constant("HERO_BEYOND_PLUS_LV")] public int HERO_BEYOND_PLUS_LV = 2;
+	[Constant("HERO_BEYOND_AVAILABLE_GRADE")] public int HERO_BEYOND_AVAILABLE_GRADE;
 
 	[Constant("TAG_SKILLCOOLTIME")]   public float TAG_SKILLCOOLTIME = 1.0f;
 	[Constant("SKILL01_RESETCOOLTIME", true)] private float SKILL01_RESETCOOLTIME          = 0.2f;
@@ -152,6 +153,9 @@ public class GlobalConstants
     [Constant("DODGE_RATE_MIN", true)] public float DodgeRateMin = 0.01f;
     [Constant("MAX_CC_COUNT")] public int MaxCCCountForChaoticMulti = 5;
     [Constant("MAX_CC_COUNT_MIN_TIME", true)] public float MaxCCCountMinTimeForChaoticMulti = 1.0f;
+    // The same MAX_CC_COUNT keys, as the immunity counter reads them.
+    public int MaxCCCount { get { return MaxCCCountForChaoticMulti; } }
+    public float MaxCCCountMinTime { get { return MaxCCCountMinTimeForChaoticMulti; } }
 
     [Constant("MAX_CROWD_CONTROL_TIME", true)] private float _maxCrowdControlTime = 0.75f;
 	[Constant("MAX_SKILL_COOLTIME", true)] public float MAX_SKILL_COOLTIME = 0.5f;

@@ -144,7 +144,7 @@ public class HeroCard : MonoBehaviour
                         int level, 
                         int gradeAwakening, 
                         bool greyScale, 
-                        Type cardType)
+                        Type cardType = Type.Default)
 	{
         // A null hero clears the card instead of keeping the previous hero's visuals.
         if( heroData == null )

@@ -248,7 +248,7 @@ public class HeroChaoticMultiDeckHero : MonoBehaviour
 
                     if (player != null)
                     {
-                        MultiUserMenu.Show(player.nick, player.userId, gameObject);
+                        MultiUserMenu.Show(player.nick, (long)player.userId, gameObject);
                     }
                 }
                 // Show Details

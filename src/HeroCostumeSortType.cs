@@ -1,7 +1,7 @@
 /// <summary>
-/// Prices is the only member, so it is also the default value 0.
+/// Price is the only member, so it is also the default value 0.
 /// </summary>
 public enum HeroCostumeSortType
 {
-	Prices,
+	Price,
 }

@@ -20,7 +20,7 @@ public class HeroGrade : MonoBehaviour
     /// The first gradeAwaken stars show awaken and the rest up to grade show normal; stars from
     /// grade up to grey show grey, and all later stars are hidden.
     /// </summary>
-    public void SetGrade(int grade, int gradeAwaken, int grey = 0)
+    public void SetGrade(int grade, int gradeAwaken = 0, int grey = 0)
     {
         CollectGradeSprite();
         // Grade is clamped so that it never lights more stars than MaxGrade.

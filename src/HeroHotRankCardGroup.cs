@@ -5,14 +5,14 @@ public class HeroHotRankCardGroup : cUIScrollListBase {
 	public HeroHotRankCard[] heroCards;
 	public UILabel lbRank;
 
-	public void SetDataBySingle(HeroHotRankSingle data, bool showUseRate){
+	public void SetDataBySingle(HeroHotRankSingle data, bool showUseRate = true){
 		// Every card in the group gets the same single hero.
 		for(int i = 0 ; i < heroCards.Length ; ++i) {
 			heroCards[i].SetData(data.heroGroupId, data.usePercent, data.rank, showUseRate);
 		}
 	}
 
-	public void SetDataByTeam(HeroHotRankTeam.Team data, bool showUseRate){
+	public void SetDataByTeam(HeroHotRankTeam.Team data, bool showUseRate = true){
 		// Stops at the shorter of the card array and the team's hero list; extra cards keep old
 		// data.
 		for(int i = 0 ; i < heroCards.Length && i < data.heroGroupId.Length; ++i ){

@@ -36,7 +36,7 @@ public class HeroInfoBeyondPanel : MonoBehaviour {
 
 		// Below the required grade, or with no breakthrough data, the panel shows without
 		// refreshing its labels. beyondData keeps any earlier value.
-		if(heroInfo.Grade < Global.constant.GetValueInt("HERO_BEYOND_AVAILABLE_GRADE"))
+		if(heroInfo.Grade < Global.constant.HERO_BEYOND_AVAILABLE_GRADE)
 		{
 			return;
 		}
@@ -60,11 +60,11 @@ public class HeroInfoBeyondPanel : MonoBehaviour {
 		curHeroCard.SetData(heroInfo, heroInfo.Level, heroInfo.AwakenGrade, false);
 		nextHeroCard.SetData(heroInfo, beyondData.BeyondMaxLevel, heroInfo.AwakenGrade, false);
 		
-		materialSlot1.SetData(beyondData.heroMapId, 0, true, null, null);
+		materialSlot1.SetData(beyondData.heroMapId, 0, true, null);
 		materialSlot1Count.text = CommonUtil.GetRequiredItemCount(beyondData.heroMapId, beyondData.heroMapCount);
 		materialSlot1Name.text = Global.db.GetItemName(beyondData.heroMapId);
 
-		materialSlot2.SetData(beyondData.artefactItemId, 0, true, null, null);
+		materialSlot2.SetData(beyondData.artefactItemId, 0, true, null);
 		materialSlot2Count.text = CommonUtil.GetRequiredItemCount(beyondData.artefactItemId, beyondData.artefactCount);
 		materialSlot2Name.text = Global.db.GetItemName(beyondData.artefactItemId);
 				

@@ -86,7 +86,7 @@ public class HeroInfoStatPanel : MonoBehaviour
 	/// <summary>
 	/// heroInfo must not be null; most steps below dereference it without a check.
 	/// </summary>
-	public void SetData(MyHeroInfo heroInfo, MyInventory inventory, UserInfoData userInfoData, bool refreshBestCondition)
+	public void SetData(MyHeroInfo heroInfo, MyInventory inventory, UserInfoData userInfoData, bool refreshBestCondition = true)
 	{
 		// Hides the exp bonus effect only when a different hero is shown, so a pending bonus
 		// animation survives a refresh of the same hero.

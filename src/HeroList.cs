@@ -374,7 +374,7 @@ public class HeroList:MonoBehaviour
 			SkillData mySkill = Global.db.GetSkillData(mySkillId);
 			if (mySkill != null && mySkill.levelUpEnable) {
 				// The next skill level is looked up at id plus one.
-				SkillData nextSkill = Global.db.GetSkillData(mySkillId+1, minus:true);
+				SkillData nextSkill = Global.db.GetSkillData(mySkillId+1, ignoreError:true);
 				if (nextSkill != null) {
 					if (nextSkill.levelUpRequiredLevel <= heroLevel && nextSkill.levelUpGold <= myCoin) {			
 						return true;

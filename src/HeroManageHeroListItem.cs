@@ -24,7 +24,7 @@ public class HeroManageHeroListItem : cUIScrollListBase
         }
     }
 
-    public void SetData(GameObject eventTarget, HeroData heroData, bool greyScale, HeroCard.Type cardType, bool ignoreDrag = false)
+    public void SetData(GameObject eventTarget, HeroData heroData, bool greyScale = true, HeroCard.Type cardType = HeroCard.Type.Default, bool ignoreDrag = false)
     {
         if (heroCard == null)
         {
@@ -47,7 +47,7 @@ public class HeroManageHeroListItem : cUIScrollListBase
         SetGradePositionY(false);
     }
 
-    public void SetData(GameObject eventTarget, MyHeroInfo heroInfo, bool greyScale, HeroCard.Type cardType, bool ignoreDrag = false)
+    public void SetData(GameObject eventTarget, MyHeroInfo heroInfo, bool greyScale, HeroCard.Type cardType = HeroCard.Type.Default, bool ignoreDrag = false)
     {
         if (heroCard == null)
         {

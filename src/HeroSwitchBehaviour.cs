@@ -7,9 +7,9 @@ public class HeroSwitchBehaviour : MonoBehaviour
 {
 	public bool isSwitching;
 
-	public bool Execute(HERO_SWITCH switchType, bool isEnemy, int targetSlot, AI targetAI, int tagSlot, AI tagAI, int summonPoint, float duration)
+	public bool Execute(HERO_SWITCH switchType, bool isEnemy, int targetHeroSlot, AI targetAI, int tagSlot, AI tagAI, int summonPoint, float transAni)
 	{
-		SetAI(isEnemy, targetSlot, ref targetAI, tagSlot, ref tagAI);
+		SetAI(isEnemy, targetHeroSlot, ref targetAI, tagSlot, ref tagAI);
 
 		if (tagAI == null || targetAI == null) return false;
 		if (!IsSwitchEnable(switchType, targetAI, tagAI)) return false;
@@ -20,11 +20,11 @@ public class HeroSwitchBehaviour : MonoBehaviour
 		if (targetAI.isBroadcastReady)
 		{
 			isSwitching = true;
-			targetAI.BroadcastTagPlayer(switchType, targetSlot, tagSlot, summonPoint, HeroData.ComputeHeroGroupId(tagAI.characterId), duration);
+			targetAI.BroadcastTagPlayer(switchType, targetHeroSlot, tagSlot, summonPoint, HeroData.ComputeHeroGroupId(tagAI.characterId), transAni);
 		}
 		else
 		{
-			StartCoroutine(SwitchHero(switchType, targetSlot, targetAI, tagSlot, tagAI, summonPoint));
+			StartCoroutine(SwitchHero(switchType, targetHeroSlot, targetAI, tagSlot, tagAI, summonPoint));
 		}
 		return true;
 	}

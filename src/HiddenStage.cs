@@ -582,7 +582,7 @@ public class HiddenStage {
 		return myData.joined;
 	}
 
-	public void ShowErrorPopupByEnableResult(MyHiddenStageData.EnableResult res, GameObject eventListener, string okMethod) {
+	public void ShowErrorPopupByEnableResult(MyHiddenStageData.EnableResult res, GameObject eventListener = null, string okMethod = null) {
 		switch (res) {
 		case MyHiddenStageData.EnableResult.Fail_PlayCount:
 			Global.popup.ShowOk(Localization.Get("HIDDENSTAGE_26"), eventListener, okMethod);
@@ -780,6 +780,8 @@ public class MyHiddenStageData {
 		Fail_RemainTime,
 		Fail_RemainTimeByEvent,
 		Fail_NoData,
+		OK = Ok,
+		Success = Ok,
 	}
 
 	public int eventId;

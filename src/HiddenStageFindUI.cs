@@ -18,7 +18,7 @@ public class HiddenStageFindUI : AbstractSigletonUI<HiddenStageFindUI>
 		}
 	}
 
-	public static void Show(GameObject eventReciver, string method)
+	public static void Show(GameObject eventReciver = null, string method = "")
 	{
 		instance.Show_(eventReciver, method);
 	}

@@ -21,10 +21,7 @@ public class ISOSetItem : cUIScrollListBase
 		ISO8SetBuff iso8SetBuff = Global.db.GetISO8SetBuff(setData.setID);
 		if (iso8SetBuff == null)
 		{
-			Debug.LogError("ISO8SetBuff is null", new object[]
-			{
-				LogFilter.SYSTEM
-			});
+			Debug.LogError("ISO8SetBuff is null", LogFilter.SYSTEM);
 			return;
 		}
 		this.lbSetName.text = setData.Name;

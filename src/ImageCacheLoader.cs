@@ -130,14 +130,14 @@ public class ImageCacheLoader : SingletonMono_DestoryType<ImageCacheLoader>
     /// The cache lookup runs before the download is queued, so the coroutine knows whether it can
     /// skip the network.
     /// </summary>
-    public void LoadImage(string url, UITexture texture, long userid, GameObject eventReceiver = null, string eventMethod = "")
+    public void LoadImage(string url, UITexture texture, long userId = 0, GameObject eventReceiver = null, string eventMethod = "")
     {
         this.eventReceiver = eventReceiver;
         this.eventMethod = eventMethod;
 
         if (IsValidURL(url))
         {
-            ImageDownloadData download = new ImageDownloadData(url, userid);
+            ImageDownloadData download = new ImageDownloadData(url, userId);
             download.texture = texture;
 
             LoadFromCache(download);

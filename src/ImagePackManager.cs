@@ -42,10 +42,7 @@ public class ImagePackManager
 	{
 		if (data == null)
 		{
-			Debug.LogError("stage data null!", new object[]
-			{
-				LogFilter.SYSTEM
-			});
+			Debug.LogError("stage data null!", LogFilter.SYSTEM);
 			data = Global.db.GetStageData(10101, false);
 		}
 		string textureFile = this.GetTextureFile(data);
@@ -129,10 +126,7 @@ public class ImagePackManager
 	{
 		if (data == null)
 		{
-			Debug.LogError("DimensionShiftingData data null!", new object[]
-			{
-				LogFilter.SYSTEM
-			});
+			Debug.LogError("DimensionShiftingData data null!", LogFilter.SYSTEM);
 			return;
 		}
 		if (this.table.ContainsKey(data.textureName))

@@ -19,7 +19,7 @@ public class IntrusionUI : AbstractSigletonUI<IntrusionUI>
         get { return instance.hiddenTime; }
     }
 
-    public static void Show(GameObject eventReciver, string method)
+    public static void Show(GameObject eventReciver = null, string method = "")
     {
         instance.Show_(eventReciver, method);
     }

@@ -181,6 +181,43 @@ public class ItemData
 		itemData.abilities.Add(ability);
 	}
 
+	/// <summary>
+	/// The table as the binary form Read takes back: the count, then each item's CSV values and
+	/// abilities.
+	/// </summary>
+	public static void Write(DBTableSerializer.SerializationWriter writer, Dictionary<int, ItemData> table)
+	{
+		writer.Write(table.Count);
+		foreach (ItemData d in table.Values)
+		{
+			writer.Write(d.itemID); writer.Write(d.iconName ?? string.Empty); writer.Write((int)d.itemType); writer.Write(d.grade);
+			writer.Write(d.maxStackCount); writer.Write(d.sellPrice); writer.Write(d.useValue);
+			writer.Write(d.abilities.Count);
+			foreach (Ability a in d.abilities)
+			{
+				writer.Write((int)a.Id); writer.Write(a.Param);
+			}
+			writer.Write(d.obtainText); writer.Write(d.prefab ?? string.Empty); writer.Write(d.equip_hero); writer.Write(d.itemGroup);
+			writer.Write(d.largeIconName ?? string.Empty);
+		}
+	}
+
+	public static void Read(DBTableSerializer.SerializationReader reader, ref Dictionary<int, ItemData> table)
+	{
+		int count = reader.ReadInt32();
+		for (int n = 0; n < count; ++n)
+		{
+			ItemData d = new ItemData();
+			d.itemID = reader.ReadInt32(); d.iconName = reader.ReadString(); d.itemType = (ITEM_TYPE)reader.ReadInt32(); d.grade = reader.ReadInt32();
+			d.maxStackCount = reader.ReadInt32(); d.sellPrice = reader.ReadInt32(); d.useValue = reader.ReadInt32();
+			for (int i = reader.ReadInt32(); i > 0; --i)
+				d.abilities.Add(new Ability((ABILITY)reader.ReadInt32(), reader.ReadSingle()));
+			d.obtainText = reader.ReadInt32(); d.prefab = reader.ReadString(); d.equip_hero = reader.ReadInt32(); d.itemGroup = reader.ReadInt32();
+			d.largeIconName = reader.ReadString();
+			table.Add(d.itemID, d);
+		}
+	}
+
     public static void LoadCSV(string path, ref Dictionary<int, ItemData> list)
 	{
 		CSVReadValue rv = new CSVReadValue();

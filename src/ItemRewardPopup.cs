@@ -58,7 +58,7 @@ public class ItemRewardPopup : AbstractPopupUI_NonDestroy<ItemRewardPopup>
     /// </summary>
     /// <param name="reward"></param>
     /// <param name="desc2"></param>
-    public static void Show(string title, RewardData reward, string desc2)
+    public static void Show(string title, RewardData reward, string desc2 = "")
     {
         instance.isJackPot = false;
         instance.aniName = string.Empty;

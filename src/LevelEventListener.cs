@@ -345,7 +345,7 @@ public class LevelEventListener : MonoBehaviour {
     public void OnMonsterNet_ViewDataPropertyUpdated(List<int> viewIdList)
     {
         // Only runs at verbose logging, and it just reports views or properties that are missing.
-        if (MonsterNetwork.logLevel >= MonsterNetwork.LogLevel.VERBOSE)
+        if (MonsterNetwork.logLevel >= LogLevel.Full)
         {
             // just for debugging
             foreach (var viewId in viewIdList)

@@ -25,11 +25,13 @@ public class LevelManager: MonoBehaviour
     protected List<int> listOpenGate;
     protected List<int> listOpenSwitch;
 
-    private bool updateEnabled = false;
+    protected bool updateEnabled = false;
     protected bool controlEnabled = false;
     protected bool isOpenDoor = false;
     protected bool isClearLevel = false;
     protected bool isStageGameOver = false;
+    // The modes' own name for the same game-over flag.
+    protected bool isGameOver { get { return isStageGameOver; } set { isStageGameOver = value; } }
     protected bool isAllMonserDead = false;
 
     private GameObject startPointObj = null;
@@ -1990,7 +1992,7 @@ public class LevelManager: MonoBehaviour
         this.SetKeepBuffData(buffList, ai, isHitBuffDealloc);
     }
 
-    public void SetKeepBuffData(List<HitBuffInfo> buffList, AI ai, bool isHitBuffDealloc)
+    public void SetKeepBuffData(List<HitBuffInfo> buffList, AI ai, bool isHitBuffDealloc = false)
     {
         ai.buffManager.AddBuff(buffList, false, true);
         // The list is freed and emptied only when asked. Otherwise the caller keeps ownership of
@@ -2366,7 +2368,7 @@ public class LevelManager: MonoBehaviour
         return ai == this.GetSlotAI(0, ai.IsEnemy());
     }
 
-    public virtual AI GetSlotAI(int slot, bool isEnemy)
+    public virtual AI GetSlotAI(int slot, bool isEnemy = false)
     {
         if (isEnemy)
         {
@@ -2678,6 +2680,10 @@ public class LevelManager: MonoBehaviour
     public virtual bool IsUpdateEnabled()
     {
         return this.updateEnabled;
+    }
+
+    public virtual void HumanBomb()
+    {
     }
 
     public bool IsStageGameOver()

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using static Interfaces;
 using TORRALOR;
 
 /// <summary>
@@ -38,7 +37,7 @@ public class LevelManagerBoss : LevelManager
 		LevelUIManager.Instance.SetTimer(RemainTime);
 	}
 
-	public override void OnHeroDead(AI deadHeroAI)
+	public override void OnAIDead(AI deadHeroAI)
 	{
 		if (deadHeroAI != null)
 		{
@@ -68,6 +67,12 @@ public class LevelManagerBoss : LevelManager
 			}
 		}
 	}
+	// The living bench hero at slot (bench numbering) replaces the dead one.
+	void TagPlayerForBoss(int slot)
+	{
+		TagPlayer(HERO_SWITCH.ByDead, slot);
+	}
+
 	void GameFail()
 	{
 		SetUpdateEnabled(false);

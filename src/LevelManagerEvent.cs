@@ -762,7 +762,7 @@ public class LevelManagerEvent : LevelManager
 
 			// The end timer is the shared start time plus the round length; EventPvpRoundTime is
 			// in seconds, so it is multiplied by 1000 to match the millisecond start time.
-			if(false == multiEndTimer.Setup(MonsterNetwork.room.startMs + Global.constant.EventPvpRoundTime * 1000))
+			if(false == multiEndTimer.Setup(MonsterNetwork.room.startMs + (ulong)(Global.constant.EventPvpRoundTime * 1000)))
 			{
 				multiEndTimer = null;
 			}

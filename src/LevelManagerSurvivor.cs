@@ -5,7 +5,6 @@ using UnityEngine;
 using stdmap = System.Collections.Generic.Dictionary<int, object>;
 using stdvector = System.Collections.Generic.List<object>;
 using LitJson;
-using static Interfaces;
 
 /// <summary>
 /// Survival mode: rounds regenerate until the final one, and the result is reported to the server
@@ -150,7 +149,7 @@ public class LevelManagerSurvivor : LevelManager
 			yield return new WaitForSeconds(1.0f);
 		}
 	}
-	public override float GetPowerUpRate()
+	public float GetPowerUpRate()
 	{
 		// Power-up starts 55 seconds after regeneration ends and rises by 0.01 per second, for
 		// example 0.5 at 105 seconds.

@@ -1320,6 +1320,7 @@ public class LevelPlayData
 		NoRemainCount	,
 		NoCash		,
 		NotEnabled	,
+		Success = Ok,
 	}
 
 	public static int GetReviveRemainCount()

@@ -1243,7 +1243,7 @@ public class LevelUIManager : MonoBehaviour
 		}
 	}
 	
-	public void PushNormalInfoMessage(string msg, float time, int tag)
+	public void PushNormalInfoMessage(string msg, float time = 3f, int tag = 0)
 	{
 		if( infoMessageBox != null )
 		{
@@ -1251,7 +1251,7 @@ public class LevelUIManager : MonoBehaviour
 		}
 	}
 
-	public void PushCountDownInfoMessage(string msg, float countDownTime, int tag)
+	public void PushCountDownInfoMessage(string msg, float countDownTime, int tag = 1)
 	{
 		if( infoMessageBox != null )
 		{

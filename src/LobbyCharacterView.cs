@@ -44,7 +44,7 @@ public class LobbyCharacterView : MonoBehaviour
         return (previewType_ == type);
     }
 
-    public void LoadDeckHero(int slot, int heroId, bool hideShadow, OnDeckHeroLoadedDelegate _delegatLoaded = null)
+    public void LoadDeckHero(int slot, int heroId, bool hideShadow = true, OnDeckHeroLoadedDelegate _delegatLoaded = null)
     {
         if (previewType_ != PreviewType.DeckHero)
             previewType_ = PreviewType.DeckHero;

@@ -7,5 +7,6 @@ public enum MULTITARGET_TYPE
 	Player,
 	Target,
 	SavedPosition,
-	NoHit
+	NoHit,
+	NONE = None,
 }

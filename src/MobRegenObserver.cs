@@ -113,7 +113,7 @@ public class MobRegenObserver
         }
     }
     
-    public static void SortForRaidHiddenStageResult(ref List<MobRegenObserver> list, bool sortHpAsc)
+    public static void SortForRaidHiddenStageResult(ref List<MobRegenObserver> list, bool sortHpAsc = true)
     {
         if (list != null && list.Count > 0)
         {

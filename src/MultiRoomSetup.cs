@@ -20,6 +20,7 @@ public class MultiRoomSetup : MonoBehaviour {
         , Fail_Gps
         , Fail_LoginHash
         , Fail_MyHeroInfoIsNull
+        , SUCCESS = Ok
     }
 
     public class ConnectInfo

@@ -140,6 +140,8 @@ public class MyData : MonoBehaviour, IPlayer
 	private int prevFriendPoint = -1;
 
 	public MyPVP myPVP = new MyPVP();
+	// 복수전 상대: arena opponents the player may take revenge on, as the arena info lists them.
+	public List<BattleInfo> revengeBattleList = new List<BattleInfo>();
 
 	private TimerData renewTimer = new TimerData();
 
@@ -1123,7 +1125,7 @@ public class MyData : MonoBehaviour, IPlayer
 	/// <summary>
 	/// A dummy hero's slot returns the original hero it stands in for, when one exists.
 	/// </summary>
-	public MyHeroInfo GetCurrentDeckHero(int slot)
+	public MyHeroInfo GetCurrentDeckHero(int slot = 0)
 	{
 		int currentHeroId = deck.GetCurrentHeroId(slot);
 		if (currentHeroId == 0)
@@ -1162,6 +1164,11 @@ public class MyData : MonoBehaviour, IPlayer
 		return list;
 	}
 
+	public List<BattleInfo> GetRevengeBattleList()
+	{
+		return revengeBattleList;
+	}
+
 	public bool IsEmptyCurrentDeck()
 	{
 		return deck.IsEmptyCurrent();
@@ -1175,6 +1182,11 @@ public class MyData : MonoBehaviour, IPlayer
 	public void SetDeckHeroId(int deckNo, int slot, int heroId)
 	{
 		deck.SetHeroId(deckNo, slot, heroId);
+	}
+
+	public void SetDeckHero(int deckNo, int slot, int heroId)
+	{
+		SetDeckHeroId(deckNo, slot, heroId);
 	}
 
 	public void SetCurrentDeckHeroId(int slot, int heroId)
@@ -3097,7 +3109,7 @@ public class MyData : MonoBehaviour, IPlayer
 	/// The callback is stored even when renewing is disabled. In that case it is not called here
 	/// and stays pending until a later OnRenewed.
 	/// </summary>
-	public void UpdateRenewData(OnUpdatedDelegate onRenewDelegate, bool forceUpdate = false)
+	public void UpdateRenewData(OnUpdatedDelegate onRenewDelegate = null, bool forceUpdate = false, bool IsActiveTimerCallInfo = true)
 	{
 		this.onRenewDelegate = onRenewDelegate;
 		if (!renewEnable)
@@ -3113,7 +3125,7 @@ public class MyData : MonoBehaviour, IPlayer
 		}
 		if (Global.me.isConnected)
 		{
-			Global.packetTransfer.RenewData(base.gameObject, true);
+			Global.packetTransfer.RenewData(base.gameObject, IsActiveTimerCallInfo);
 			if (Global.service.IsMSDK() && ServerInfo.content.MSDK_REFRESH_TOKEN)
 			{
 				Global.packetTransfer.UpdateMPayInfoCN();
@@ -3341,7 +3353,7 @@ public class MyData : MonoBehaviour, IPlayer
 	/// Stats arrive as an array of leaderboard values in order. Leaderboard ids are 1-based
 	/// positions. During login the values are only stored and not reported.
 	/// </summary>
-	public void ParseStats(JsonReader reader, bool isLogin)
+	public void ParseStats(JsonReader reader, bool isLogin = false)
 	{
 		int num = 0;
 		while (reader.Read())
@@ -4291,7 +4303,7 @@ public class MyData : MonoBehaviour, IPlayer
 	/// Returns false when the cost is more than the balance, and shows a popup keyed by prefix and
 	/// type if asked. Types not listed always pass.
 	/// </summary>
-	public bool Has(RewardData cost, bool popup, string popupMsgKeyPrefix = "SYS")
+	public bool Has(RewardData cost, bool popup = false, string popupMsgKeyPrefix = "SYS")
 	{
 		switch (cost.type)
 		{
@@ -4539,7 +4551,7 @@ public class MyData : MonoBehaviour, IPlayer
 		}
 	}
 
-	public void SetupDeckForStartStage(Deck.STATE deckState)
+	public void SetupDeckForStartStage(Deck.STATE deckState = Deck.STATE.DEFAULT)
 	{
 		Global.me.SetDeckState(deckState);
 	}

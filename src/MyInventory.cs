@@ -849,7 +849,7 @@ public class MyInventory
 		return item;
 	}
 
-	public void EquipISO(long isn, bool equip)
+	public void EquipISO(long isn, bool equip = true)
 	{
 		MyItem item = GetItem(isn);
 		if(item != null)

@@ -167,7 +167,7 @@ public class MyMailInfo
 	/// rewardList from "attachList". Both out lists are always created, empty if the reply names
 	/// nothing.
 	/// </summary>
-	public void ParseReward(string result, out List<RewardData> rewardList, out List<MailData> delList, bool merge)
+	public void ParseReward(string result, out List<RewardData> rewardList, out List<MailData> delList, bool merge = false)
 	{
 		rewardList = new List<RewardData>();
 		delList = new List<MailData>();

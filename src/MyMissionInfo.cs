@@ -6,7 +6,11 @@ public enum MISSION_ACHIEVE_TYPE
 	/// </summary>
 	MOVE_SCENE = 48,
 	HERO_EXCHANGE = 51,
-	TUTORIAL_CLEAR
+	TUTORIAL_CLEAR,
+	/// <summary>
+	/// Completing a quest of this type shows the mission alarm popup.
+	/// </summary>
+	ENFORCE_GACHA
 }
 
 public enum MISSION_CATEGORY
@@ -20,7 +24,11 @@ public enum MISSION_CATEGORY
 	ALLIANCE_WEEK,
 	EVENT_QUEST = 200,
 	GUIDE_HERO_QUEST = 300,
-	GUIDE_GROW_QUEST
+	GUIDE_GROW_QUEST,
+	/// <summary>
+	/// The guide quest of a player who is not on the growth track.
+	/// </summary>
+	GUIDE_QUEST = GUIDE_HERO_QUEST,
 }
 
 public enum MISSION_STATUS

@@ -439,6 +439,8 @@ public class RaidDataHelper
         None,
         Default,
         HiddenStage,
+        // A raid entered from a hidden stage reads its data from that stage.
+        HiddenRaid = HiddenStage,
     }
 
     private Dictionary<int, RaidData.Stage> hiddenStage = new Dictionary<int, RaidData.Stage>();

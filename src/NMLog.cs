@@ -587,7 +587,7 @@ public class NMLog
 		else ShopBuy_Internal((int)LOG_ID.LOG_ID_SHOP, (int)LOG_ID_SHOP.LOG_ID_SHOPBUY, data, usedItemList, null, randomPickList, ability, freeNowYN);
 	}
 
-	public void DimensionShopBuy(DimensionShopItemData data, List<RandomPickResult> randomPickList, int ability, bool freeNowYN)
+	public void DimensionShopBuy(DimensionShopItemData data, List<RandomPickResult> randomPickList = null, int ability = 0, bool freeNowYN = false)
 	{
 		ShopBuy_Internal((int)LOG_ID.LOG_ID_SHOP, (int)LOG_ID_SHOP.LOG_ID_DIMENSIONSHOPBUY, null, null, data, randomPickList, ability, freeNowYN);
 	}
@@ -860,7 +860,7 @@ public class NMLog
     /// Returns false only when logging is disabled; it returns true even when building or sending
     /// failed. The level-up check runs after the record either way.
     /// </summary>
-    public bool GameOver(List<MyItem> gainItemList, int useClearTicket = 0, List<MyItem> usedItemList = null)
+    public bool GameOver(List<MyItem> gainItemList = null, int useClearTicket = 0, List<MyItem> usedItemList = null)
 	{
         if (EnableLog == false) return false;
 		try
@@ -2733,7 +2733,7 @@ public class NMLog
         catch (Exception e) { Debug.LogException(e); }
     }
 
-    public void ChangeSpecialEquipOption(List<long> materialList, EquipmentInfo oldEquip, EquipmentInfo newEquip, MyItem oldItem, MyItem newItem, int heroGroupId)
+    public void ChangeSpecialEquipOption(List<long> materialList, EquipmentInfo oldEquip, EquipmentInfo newEquip, MyItem oldItem, MyItem newItem, int heroGroupId = 0)
     {
         if (EnableLog == false) return;
         try

@@ -8,5 +8,13 @@ public enum NOTICE_TYPE
 	EVENT,
 	EVENT_DRAW_HERO,
 	PUSH_REWARD,
-	UNDER_MAINTENANCE
+	UNDER_MAINTENANCE,
+
+	/// <summary>
+	/// Ranges read by MailData: mailbox notices run from BASIC to EVENT, hidden-event notices from
+	/// EVENT_MOB_HUNT to EVENT_LAST (the draw-hero event is the one hidden event).
+	/// </summary>
+	BASIC = URGENT,
+	EVENT_MOB_HUNT = EVENT_DRAW_HERO,
+	EVENT_LAST = EVENT_DRAW_HERO,
 }

@@ -13,6 +13,7 @@ public enum eErrorCode
 	ErrorCode_Disconnect = -995,
 	ErrorCode_Empty = -1,
 	ErrorCode_Ok = 0,
+	Ok = ErrorCode_Ok,
 	ErrorCode_ShouldNotOccur = 1,
 	ErrorCode_NotImplemented = 2,
 	ErrorCode_Deprecated = 3,

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public static class PacketErrorcode
 {
-    public static void Show(string errorCode, GameObject eventReceiver)
+    public static void Show(string errorCode, GameObject eventReceiver = null)
     {
         int errorNo = WWWResult.GetErrorCode(errorCode);
 
@@ -133,7 +133,7 @@ public static class PacketErrorcode
     /// Returns the parsed code so the caller can branch on it after the popup. When isFinishGame is
     /// true, most cases route OK to exitMethod on gameObject so the player leaves the raid.
     /// </summary>
-    public static PErrorCode RaidFail(string errorCode, GameObject gameObject, string exitMethod, bool isFinishGame)
+    public static PErrorCode RaidFail(string errorCode, GameObject gameObject = null, string exitMethod = null, bool isFinishGame = false)
     {
         PErrorCode code = PacketErrorcode.Parse(errorCode);
 
@@ -208,7 +208,7 @@ public static class PacketErrorcode
         return code;
     }
 
-    public static void EventArenaFail(string errorCode, GameObject gameObject, string exitMethod)
+    public static void EventArenaFail(string errorCode, GameObject gameObject = null, string exitMethod = null)
     {
         PErrorCode code = PacketErrorcode.Parse(errorCode);
 
@@ -477,7 +477,7 @@ public static class PacketErrorcode
         }
     }
 
-    public static void BuyGoodsFail(string errorCode, DBTable.UpdateShopTableDelegate updateShopTableDelegate, GameObject go = null, string methodName="")
+    public static void BuyGoodsFail(string errorCode, DBTable.UpdateShopTableDelegate updateShopTableDelegate = null, GameObject go = null, string methodName="")
     {
         PErrorCode code = PacketErrorcode.Parse(errorCode);
 

@@ -41,6 +41,92 @@ public partial class PacketTransfer : MonoBehaviour
 		NotifyResult(result.scene, "EquipSpecialChangeOptionOk", result.text);
 	}
 
+	/// <summary>
+	/// 특수 장비 강화
+	/// </summary>
+	public void EquipSpecialEnhance(GameObject scene, ref List<long> listMaterialIsn, int heroGroupId, long isn, long gemIsn)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("EquipSpecialEnhance?sourceISN=").Append(isn);
+		m.Append("&heroGroupID=").Append(heroGroupId);
+		m.Append("&equipYN=").Append((heroGroupId == 0) ? "0" : "1");
+		m.Append("&materialISN=").Append(CryptUtil.Base64Encode(CommonUtil.Join(",", listMaterialIsn)));
+		m.Append("&gemISN=").Append(gemIsn);
+		Global.www.Get(m.ToString(), scene, "EquipSpecialEnhanceOk", "EquipSpecialEnhanceFail");
+	}
+
+	public void ChangeSpecialEquipment(GameObject scene, long isn, int heroGroupId)
+	{
+		MyHeroInfo hero = Global.me.GetHeroByGroupId(heroGroupId);
+		if (hero != null)
+			Global.nmlog.Proprocess_SpecialEquip(hero.HeroId);
+
+		StringBuilder m = new StringBuilder();
+		m.Append("ChangeSpecialEquipment?isn=").Append(isn);
+		m.Append("&heroGroupID=").Append(heroGroupId);
+		WWWData data = Global.www.Get(m.ToString(), scene, "ChangeSpecialEquipmentOk", "OnEquipFail");
+		data.AddHash("isn", isn);
+	}
+
+	/// <summary>
+	/// "Hero" holds the hero with its new equipment, "updateItemList" the items put on and taken off.
+	/// </summary>
+	public void ChangeSpecialEquipmentOk(WWWResult result)
+	{
+		ParseHeroAndItems(result.text);
+		MyItem item = Global.me.inventory.GetItem(result.data.hashtable.GetValueLong("isn"));
+		if (item != null)
+			Global.nmlog.SpecialEquip(item.isn, item.itemId);
+		NotifyResult(result.scene, "OnEquipOk", result.text);
+	}
+
+	public void ClearSpecialEquipment(GameObject scene, int heroGroupId)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("ClearSpecialEquipment?heroGroupID=").Append(heroGroupId);
+		Global.www.Get(m.ToString(), scene, "ClearSpecialEquipmentOK", string.Empty);
+	}
+
+	/// <summary>
+	/// items: isn to count; sent as comma-joined "isn-count".
+	/// </summary>
+	public void SellSeveralItems(GameObject scene, BetterDictionary<long, int> items)
+	{
+		StringBuilder list = new StringBuilder();
+		BetterDictionary<long, int>.Enumerator e = items.GetEnumerator();
+		while (e.MoveNext())
+		{
+			if (list.Length > 0)
+				list.Append(",");
+			list.Append(e.Current.Key).Append("-").Append(e.Current.Value);
+		}
+
+		StringBuilder m = new StringBuilder();
+		m.Append("SellSeveralItems?items=").Append(CryptUtil.Base64Encode(list.ToString()));
+		Global.www.Get(m.ToString(), scene, "SellSeveralItemsOk", string.Empty);
+	}
+
+	public void SellSeveralItemsOk(WWWResult result)
+	{
+		ParseHeroAndItems(result.text);
+		NotifyResult(result.scene, "SellSeveralItemsOk", result.text);
+	}
+
+	public void ExpandInventory(GameObject scene)
+	{
+		Global.www.Get("ExpandInventory", scene, "ExpandInventoryOk", string.Empty);
+	}
+
+	public void ExpandInventoryOk(WWWResult result)
+	{
+		int before = Global.me.MaxItemCount;
+		int max = JsonUtil.GetValueInt(result.text, "maxis");
+		if (max > 0)
+			Global.me.MaxItemCount = max;
+		Global.nmlog.ExpandInventory(before, Global.me.MaxItemCount);
+		NotifyResult(result.scene, "ExpandInventoryOk", null);
+	}
+
 	public void StartGuideQuest(GameObject scene, int heroid, GUIDE_QUEST_TYPE type)
 	{
 		StringBuilder m = new StringBuilder();
@@ -469,6 +555,33 @@ public partial class PacketTransfer : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Applies what item and hero answers carry: "Hero" (whole hero records, replacing the owned
+	/// ones) and "updateItemList" (stacks with their new count, 0 removes). Returns the item
+	/// changes, counts as differences.
+	/// </summary>
+	List<MyItem> ParseHeroAndItems(string text, ref List<MyHeroInfo> before, ref List<MyHeroInfo> after)
+	{
+		List<MyItem> changedList = new List<MyItem>();
+		JsonReader reader = new JsonReader(text);
+		while (reader.Read())
+		{
+			if (JsonUtil.IsPropertyName(reader, "Hero"))
+				Global.me.UpdateInfoJson(reader, ref before, ref after, true);
+			else if (JsonUtil.IsPropertyName(reader, "updateItemList"))
+				Global.me.inventory.AddJson(reader, ref changedList);
+		}
+
+		Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, null, null));
+		return changedList;
+	}
+
+	List<MyItem> ParseHeroAndItems(string text)
+	{
+		List<MyHeroInfo> before = null, after = null;
+		return ParseHeroAndItems(text, ref before, ref after);
+	}
+
 	public void XiaomiUpdateRID(string regId)
 	{
 		StringBuilder m = new StringBuilder();
@@ -477,6 +590,91 @@ public partial class PacketTransfer : MonoBehaviour
 
 		Global.www.Get(m.ToString(), null, string.Empty, string.Empty);
 	}
+
+	#region Shop/Billing
+	public void GetGoodsList(GameObject scene, string shopVersion, bool enterShop)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("GetGoodsList?shopVersion=").Append(shopVersion);
+		m.Append("&enterShop=").Append(enterShop ? 1 : 0);
+		Global.www.Get(m.ToString(), scene, "OnGetGoodsListOk_", string.Empty);
+	}
+
+	public void GetRotationGoodsList(GameObject scene)
+	{
+		Global.www.Get("GetRotationGoodsList", scene, "OnGetRotationGoodsListOk_", string.Empty);
+	}
+
+	/// <summary>
+	/// option: the choice of goods that offer one, -1 for none.
+	/// </summary>
+	public void BuyGoods(GameObject scene, int goodsId, bool isFree = false, int option = -1)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("BuyGoods?goodsID=").Append(goodsId);
+		m.Append("&isFree=").Append(isFree ? 1 : 0);
+		if (option >= 0)
+			m.Append("&option=").Append(option);
+		Global.www.Get(m.ToString(), scene, "BuyGoodsOk", "BuyGoodsFail");
+	}
+
+	/// <summary>
+	/// The buyer applies the reply (MyData.OnBuyGoodsOk); BuyGoodsResult takes the gains its "ugi"
+	/// made.
+	/// </summary>
+	public void BuyGoodsOk(WWWResult result)
+	{
+		NotifyResult(result.scene, "BuyGoodsOk", new BuyGoodsResult(result.text));
+	}
+
+	/// <summary>
+	/// Asks the game server to open a purchase of itemCode (PluginFenretoIAP builds the request).
+	/// Nothing is paid here: StartBillingOk hands the server's answer to the store, and only a
+	/// store purchase that the server then verifies (VerifyBilling) pays anything.
+	/// </summary>
+	public void StartBilling(GameObject scene, string itemCode)
+	{
+		Plugins.FenretosIAP.StartBilling(scene, itemCode);
+	}
+
+	public void StartBillingOk(WWWResult result)
+	{
+		isPurchaseProgress = true;
+		Global.progress.Show();
+		Plugins.FenretosIAP.Purchase(result.text);
+	}
+
+	/// <summary>
+	/// The store has answered (PluginsCallback.OnPurchase / OnPurchaseFailed).
+	/// </summary>
+	public void HidePurchaseProgress()
+	{
+		if (!isPurchaseProgress)
+			return;
+		isPurchaseProgress = false;
+		Global.progress.Hide();
+	}
+
+	public void VerifyBillingOk(WWWResult result)
+	{
+		NotifyResult(result.scene, "OnVerifyBillingOk", result.text);
+	}
+
+	public void VerifyBillingFail(WWWResult result)
+	{
+		NotifyResult(result.scene, "OnVerifyBillingFail", result.text);
+	}
+
+	public void ConsumeBillingOk(WWWResult result)
+	{
+		NotifyResult(result.scene, "OnConsumeBillingOk", result.text);
+	}
+
+	public void ConsumeBillingFail(WWWResult result)
+	{
+		NotifyResult(result.scene, "OnConsumeBillingFail", result.text);
+	}
+	#endregion Shop/Billing
 
 	/// <summary>
 	/// 연맹 정보 열람 
@@ -681,7 +879,7 @@ public partial class PacketTransfer : MonoBehaviour
 	/// </summary>
 	/// <param name="allianceId"></param>
 	/// <param name="allianceIdToJoin"></param>
-	public void GetMyAllianceInfo(GameObject scene, long allianceId, long allianceIdToJoin)
+	public void GetMyAllianceInfo(GameObject scene, long allianceId, long allianceIdToJoin = 0)
 	{
 		StringBuilder m = new StringBuilder();
 		m.Append("GetMyGuildInfo?guID=").Append(allianceId);
@@ -1004,4 +1202,332 @@ public partial class PacketTransfer : MonoBehaviour
 		Global.www.Get(m.ToString(), scene, "ChangeAllianceSettingOk", string.Empty);
 		Global.nmlog.Preprocess_AllianceSettings(allianceId, notice, countryCode, autoJoin);
 	}
+
+	/// <summary>
+	/// 연맹 미션 보상 받기
+	/// </summary>
+	public void GetAchievementReward(GameObject scene, int missionId)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("GetAchievementReward?missionID=").Append(missionId);
+		WWWData data = Global.www.Get(m.ToString(), scene, "GetAchievementRewardOk", "GetAchievementRewardFail");
+		data.AddHash("missionID", missionId);
+	}
+
+	void GetAchievementRewardOk(WWWResult result)
+	{
+		AchievementRewardResult reward = new AchievementRewardResult();
+		reward.rewards = new List<RewardData>();
+		JsonReader reader = new JsonReader(result.text);
+		while (reader.Read())
+		{
+			if (JsonUtil.IsPropertyName(reader, "attachedItemList"))
+				RewardData.LoadJson(reader, out reward.rewards);
+			else if (JsonUtil.IsPropertyName(reader, "unreadMailCount"))
+				Global.me.myMail.UnreadMailCount = JsonUtil.GetValueInt(reader);
+		}
+		ParseHeroAndItems(result.text);
+
+		int missionId = result.data.hashtable.GetValueInt("missionID");
+		Global.me.SetMission(missionId, MISSION_STATUS.COMPLETE);
+		Global.nmlog.Mission(missionId, reward.rewards);
+		NotifyResult(result.scene, "GetAchievementRewardOk", reward);
+	}
+
+	#region Buddy
+	public void ListBuddy(GameObject scene)
+	{
+		Global.www.Get("ListBuddy", scene, "ParseListBuddy", string.Empty);
+	}
+
+	public void ListReqBuddy(GameObject scene)
+	{
+		Global.www.Get("ListReqBuddy", scene, "ParseListReqBuddy", string.Empty);
+	}
+
+	/// <summary>
+	/// Game accounts of the player's SNS friends; playerIds is the Base64 of comma-joined ids.
+	/// </summary>
+	public void ListSNSBuddy(GameObject scene, string playerIds, int page)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("ListSNSBuddy?cIDList=").Append(playerIds);
+		m.Append("&page=").Append(page);
+		Global.www.Get(m.ToString(), scene, "ParseListSNSBuddy", string.Empty);
+	}
+
+	public void ViewBuddyInfo(GameObject scene, long userId)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("ViewBuddyInfo?buddyUID=").Append(userId);
+		Global.www.Get(m.ToString(), scene, "ViewBuddyInfoOK", string.Empty);
+	}
+
+	public void SearchUID(GameObject scene, string nick)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("SearchUID?nick=").Append(CryptUtil.Base64Encode(nick));
+		Global.www.Get(m.ToString(), scene, "SearchUIDOk", "SearchUIDFail");
+	}
+
+	public void ReqBuddy(GameObject scene, long userId)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("ReqBuddy?buddyUID=").Append(userId);
+		Global.www.Get(m.ToString(), scene, "ReqBuddyOk", "ReqBuddyFail");
+	}
+
+	/// <summary>
+	/// deny: 0 accepts the request, 1 refuses it.
+	/// </summary>
+	public void AcceptBuddy(GameObject scene, long userId, int deny)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("AcceptBuddy?buddyUID=").Append(userId);
+		m.Append("&deny=").Append(deny);
+		Global.www.Get(m.ToString(), scene, "AcceptBuddyOk", "AcceptBuddyFail");
+	}
+
+	public void DeleteBuddy(GameObject scene, long userId)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("DeleteBuddy?buddyUID=").Append(userId);
+		Global.www.Get(m.ToString(), scene, "DeleteBuddyOk", "DeleteBuddyFail");
+	}
+
+	void DeleteBuddyOk(WWWResult result)
+	{
+		Global.me.deleteBuddyCount = JsonUtil.GetValueInt(result.text, "deleteBuddyCount");
+		NotifyResult(result.scene, "DeleteBuddyOk", JsonUtil.GetValueLong(result.text, "buddy"));
+	}
+
+	/// <summary>
+	/// userId -1 gives to every friend who can receive.
+	/// </summary>
+	public void GiveBuddyPoint(GameObject scene, long userId)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("GiveBuddyPoint?buddyUID=").Append(userId);
+		Global.www.Get(m.ToString(), scene, "GiveBuddyPointOk", "GiveBuddyPointFail");
+	}
+
+	/// <summary>
+	/// userIds: comma-joined user ids of SNS friends.
+	/// </summary>
+	public void GiveSNSBuddyPoint(GameObject scene, string userIds)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("GiveSNSBuddyPoint?buddyUIDList=").Append(CryptUtil.Base64Encode(userIds));
+		Global.www.Get(m.ToString(), scene, "GiveBuddyPointOk", "GiveBuddyPointFail");
+	}
+	#endregion Buddy
+
+	#region ISO8
+	public void UseItemISO8(GameObject scene, long isn, ITEM_TYPE itemType, int heroId, int isoDeckNo, int slotIndex)
+	{
+		Global.nmlog.Preprocess_IsoEquip(heroId, isoDeckNo);
+
+		StringBuilder m = new StringBuilder();
+		m.Append("UseItemISO8?isn=").Append(isn);
+		m.Append("&itemType=").Append((int)itemType);
+		m.Append("&heroID=").Append(heroId);
+		m.Append("&isoDeckNo=").Append(isoDeckNo);
+		m.Append("&slot=").Append(slotIndex);
+		Global.www.Get(m.ToString(), scene, "OnUseItemOk", string.Empty);
+	}
+
+	/// <summary>
+	/// An unequipped target sends 0 and -1 for deck, slot and hero.
+	/// </summary>
+	public void AwakenISO8(GameObject scene, long isn, List<long> listMaterialIsn, int isoDeckNo, int slotIndex, int heroId, int heroGroupId)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("AwakenISO8?isn=").Append(isn);
+		m.Append("&materialISN=").Append(CryptUtil.Base64Encode(CommonUtil.Join(",", listMaterialIsn)));
+		m.Append("&isoDeckNo=").Append(isoDeckNo);
+		m.Append("&slot=").Append(slotIndex);
+		m.Append("&heroID=").Append(heroId);
+		m.Append("&heroGroupID=").Append(heroGroupId);
+		Global.www.Get(m.ToString(), scene, "OnAwakenISO8", string.Empty);
+	}
+
+	public void ChangeISODeck(GameObject scene, int heroGroupId, int isoDeckNo)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("ChangeISODeck?heroGroupID=").Append(heroGroupId);
+		m.Append("&curIsoDeckNo=").Append(isoDeckNo);
+		Global.www.Get(m.ToString(), scene, "ChangeISODeckOK", "ChangeISODeckFail", false);
+	}
+
+	/// <summary>
+	/// Draws a new ISO set for the hero's deck; auto 1 keeps drawing until targetCount pieces match.
+	/// </summary>
+	public void ChangeISOSet(GameObject scene, int heroId, int heroGroupId, int isoDeckNo, int auto, int targetCount)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("ChangeISOSet?heroID=").Append(heroId);
+		m.Append("&heroGroupID=").Append(heroGroupId);
+		m.Append("&isoDeckNo=").Append(isoDeckNo);
+		m.Append("&auto=").Append(auto);
+		m.Append("&targetCount=").Append(targetCount);
+		WWWData data = Global.www.Get(m.ToString(), scene, "ChangeISOSetOk", string.Empty);
+		data.AddHash("heroGroupID", heroGroupId);
+	}
+
+	void ChangeISOSetOk(WWWResult result)
+	{
+		int setId = JsonUtil.GetValueInt(result.text, "isoSetID");
+		MyHeroInfo hero = Global.me.GetHeroByGroupId(result.data.hashtable.GetValueInt("heroGroupID"));
+		if (hero != null && setId > 0)
+		{
+			hero.ISOSetId = setId;
+			Global.nmlog.IsoChangeSet(hero.HeroId, hero.HeroGroupId, setId, hero.iso8DeckCurrentNo);
+		}
+		NotifyResult(result.scene, "OnChangeISOSetOk", result.text);
+	}
+
+	public void UnlockIsoDeck(GameObject scene, int heroId, int heroGroupId)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("UnlockIsoDeck?heroID=").Append(heroId);
+		m.Append("&heroGroupID=").Append(heroGroupId);
+		Global.www.Get(m.ToString(), scene, "UnlockIsoDeckOK", string.Empty);
+	}
+	#endregion ISO8
+
+	#region ShieldLab
+	public void EnterShieldLab(GameObject scene)
+	{
+		Global.www.Get("EnterShieldLab", scene, "EnterShieldLabOk", string.Empty);
+	}
+
+	void EnterShieldLabOk(WWWResult result)
+	{
+		LoadShieldLab(result.text);
+		Global.nmlog.ShieldLabEnter();
+		NotifyResult(result.scene, "EnterShieldLabOk", result.text);
+	}
+
+	/// <summary>
+	/// "shieldLab" is the lab as at login (machines, dispatches, dimension shop), "antimatter" the
+	/// amount held.
+	/// </summary>
+	void LoadShieldLab(string text)
+	{
+		JsonReader reader = new JsonReader(text);
+		while (reader.Read())
+		{
+			if (JsonUtil.IsPropertyName(reader, "shieldLab"))
+				Global.me.shieldLabInfo.LoadJsonAtRefresh(reader, WWWUtil.recentNow);
+			else if (JsonUtil.IsPropertyName(reader, "antimatter"))
+				Global.me.shieldLabInfo.Antimatter = JsonUtil.GetValueInt(reader);
+		}
+	}
+
+	/// <summary>
+	/// Renews the dimension shop's goods for cash before its timer runs out.
+	/// </summary>
+	public void ChangeShieldGoodsList(GameObject scene)
+	{
+		Global.www.Get("ChangeShieldGoodsList", scene, "ChangeShieldGoodsListOk", string.Empty);
+	}
+
+	void ChangeShieldGoodsListOk(WWWResult result)
+	{
+		LoadShieldLab(result.text);
+		Global.nmlog.ShopListRenew();
+		NotifyResult(result.scene, "ChangeShieldGoodsListOk", result.text);
+	}
+
+	public void BuyShieldGoods(GameObject scene, int goodsId)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("BuyShieldGoods?goodsID=").Append(goodsId);
+		Global.www.Get(m.ToString(), scene, "BuyShieldGoodsOk", "BuyShieldGoodsFail");
+	}
+
+	/// <summary>
+	/// type: SHIELD_LAB; itemIsnList: one stack of each required material.
+	/// </summary>
+	public void UpgradeShieldMachine(GameObject scene, int type, List<string> itemIsnList)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("UpgradeShieldMachine?type=").Append(type);
+		m.Append("&isn=").Append(CryptUtil.Base64Encode(string.Join(",", itemIsnList.ToArray())));
+		WWWData data = Global.www.Get(m.ToString(), scene, "UpgradeShieldMachineOk", string.Empty);
+		data.AddHash("type", type);
+	}
+
+	void UpgradeShieldMachineOk(WWWResult result)
+	{
+		SHIELD_LAB type = (SHIELD_LAB)result.data.hashtable.GetValueInt("type");
+		int level = JsonUtil.GetValueInt(result.text, "machineLv");
+		List<MyItem> usedItems = ParseHeroAndItems(result.text);
+		Global.me.shieldLabInfo.UpgradeMachineLevel(type, level);
+		Global.nmlog.ShieldMachineUpgrade((int)type, level, usedItems);
+		NotifyResult(result.scene, "UpgradeShieldMachineOk", result.text);
+	}
+
+	public void CollectAntimatter(GameObject scene)
+	{
+		Global.www.Get("CollectAntimatter", scene, "CollectAntimatterOk", string.Empty);
+	}
+
+	void CollectAntimatterOk(WWWResult result)
+	{
+		MyShieldLabInfo lab = Global.me.shieldLabInfo;
+		JsonReader reader = new JsonReader(result.text);
+		while (reader.Read())
+		{
+			if (JsonUtil.IsPropertyName(reader, "antimatter"))
+				lab.Antimatter = JsonUtil.GetValueInt(reader);
+			else if (JsonUtil.IsPropertyName(reader, "pa"))
+				lab.AntimatterProductAmount = JsonUtil.GetValueInt(reader);
+			else if (JsonUtil.IsPropertyName(reader, "napt"))
+				Global.timerManager.SetupAntimatterGenerateTimer(WWWUtil.recentNow, JsonUtil.GetValueLong(reader));
+		}
+
+		lab.lastPacket_AntimatterHash = Time.realtimeSinceStartup.ToString();
+		Global.nmlog.AntimatterCollect();
+		NotifyResult(result.scene, "CollectAntimatterOk", result.text);
+	}
+
+	/// <summary>
+	/// pickId: today's random pick of the converter; items: comma-joined "isn-count".
+	/// </summary>
+	public void ConvertMachine(GameObject scene, int pickId, List<string> items, int convertType)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("ConvertMachine?pickID=").Append(pickId);
+		m.Append("&items=").Append(CryptUtil.Base64Encode(string.Join(",", items.ToArray())));
+		m.Append("&convertType=").Append(convertType);
+		Global.www.Get(m.ToString(), scene, "ConvertMachineOk", "ConvertMachineFail");
+	}
+
+	public void DispatchHero(GameObject scene, int missionId, List<string> heroGroupIds)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("DispatchHero?missionID=").Append(missionId);
+		m.Append("&heroGroupIDList=").Append(CryptUtil.Base64Encode(string.Join(",", heroGroupIds.ToArray())));
+		Global.www.Get(m.ToString(), scene, "DispatchHeroOk", string.Empty);
+	}
+
+	void DispatchHeroOk(WWWResult result)
+	{
+		Global.me.shieldLabInfo.lastPacket_DispatchHeroOk = result.text;
+		Global.me.shieldLabInfo.DispatchHeroOk(result.text);
+		NotifyResult(result.scene, "DispatchHeroOk", result.text);
+	}
+
+	/// <summary>
+	/// missionId -1 collects every finished mission; useCash ends the mission early.
+	/// </summary>
+	public void GetDispatchReward(GameObject scene, int missionId, bool useCash)
+	{
+		StringBuilder m = new StringBuilder();
+		m.Append("GetDispatchReward?missionID=").Append(missionId);
+		m.Append("&useCash=").Append(useCash ? 1 : 0);
+		Global.www.Get(m.ToString(), scene, "GetDispatchRewardOk", string.Empty);
+	}
+	#endregion ShieldLab
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public partial class PacketTransfer : MonoBehaviour
 {
-	public void FinishStage(GameObject scene, int isCleared)
+	public void FinishStage(GameObject scene, int isCleared = 0)
 	{
 		// Marked before the request goes out, so the stage is known to be awaiting the finish
 		// reply even if the reply never arrives.
@@ -635,6 +635,366 @@ public partial class PacketTransfer : MonoBehaviour
 		Global.nmlog.MultiGameInfo();
 
 		BattleLogCollector.Instance.Reset();
+	}
+
+	/// <summary>
+	/// Starts the villain siege of LevelPlayData.StageIndex with the current team; retry restarts
+	/// it inside the running level with a new team, so no scene is loaded.
+	/// </summary>
+	public void StartVillainSiege(GameObject scene, bool retry = false)
+	{
+		List<string> heroGroupIds = new List<string>();
+		for (int i = 0; i < Global.me.deck.slotLength; ++i)
+		{
+			MyHeroInfo hero = Global.me.GetCurrentDeckHero(i);
+			if (hero != null)
+				heroGroupIds.Add(hero.HeroGroupId.ToString());
+		}
+
+		StringBuilder sb = new StringBuilder();
+		sb.Append("StartVillainSiege?stageID=").Append(LevelPlayData.StageIndex);
+		sb.Append("&chapter=").Append(Global.me.stagePlayInfo.VillainSiegeCurrentChapter);
+		sb.Append("&heroGroupIDList=").Append(CryptUtil.Base64Encode(string.Join(",", heroGroupIds.ToArray())));
+		sb.Append("&retry=").Append(retry ? 1 : 0);
+
+		WWWData data = Global.www.Get(sb.ToString(), scene, "StartVillainSiegeOk", "StartVillainSiegeFail");
+		data.AddHash("retry", retry);
+	}
+
+	public void StartVillainSiegeOk(WWWResult result)
+	{
+		bool retry = result.data.GetHashBool("retry");
+		try
+		{
+			if (!retry)
+				LevelPlayData.SaveHeroData();
+			LevelPlayData.Progress = STAGE_PROGRESS.StartOk;
+
+			JsonReader reader = new JsonReader(result.text);
+			while (reader.Read())
+			{
+				if (reader.Token != JsonToken.PropertyName)
+					continue;
+
+				string propertyName = JsonUtil.GetPropertyName(reader);
+				if (propertyName.Equals("stageID"))
+					LevelPlayData.StageIndex = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("gameKey"))
+					LevelPlayData.GameKey = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("stats"))
+					Global.me.ParseStats(reader, false);
+			}
+
+			// The team is used up for today's siege of this chapter.
+			Global.me.UseChoticHero();
+			if (!retry)
+			{
+				Global.me.SetupDeckForStartStageWithStageIndex(LevelPlayData.StageIndex);
+				MissionAlarmUI.Lock();
+				Global.nmlog.GameStart(null, Global.me.currentDeckNo);
+				SceneLoading.LoadLevel("sceneLevel", SCENE.None);
+			}
+			NotifyResult(result.scene, "StartVillainSiegeOk", result.text);
+		}
+		catch (Exception e)
+		{
+			Debug.LogError("[E] StartVillainSiegeOk exception:" + e.ToString(), LogFilter.NETWORK);
+			Debug.LogException(e);
+			Global.popup.ShowError4(e.GetType().ToString());
+		}
+	}
+
+	public void FinishVillainSiege(GameObject scene, int isCleared)
+	{
+		LevelPlayData.Progress = STAGE_PROGRESS.FinishReq;
+
+		StringBuilder sb = new StringBuilder();
+		sb.Append("FinishVillainSiege?stageID=").Append(LevelPlayData.StageIndex);
+		sb.Append("&gameKey=").Append(LevelPlayData.GameKey);
+		sb.Append("&finishType=").Append(isCleared);
+		sb.Append("&clearTime=").Append(LevelPlayData.ClearTime);
+		sb.Append("&battleLog=").Append(CryptUtil.Base64Encode(BattleLogCollector.Instance.ToString()));
+
+		Global.www.Get(sb.ToString(), scene, "FinishVillainSiegeOk", string.Empty, true, 0, false, 20f, true);
+	}
+
+	/// <summary>
+	/// Applies the rewards to Global.me; the result panel reads the rest from the text.
+	/// </summary>
+	public void FinishVillainSiegeOk(WWWResult result)
+	{
+		LevelPlayData.Progress = STAGE_PROGRESS.FinishOk;
+		List<MyItem> rewardItemList = new List<MyItem>();
+		try
+		{
+			JsonReader reader = new JsonReader(result.text);
+			while (reader.Read())
+			{
+				if (reader.Token != JsonToken.PropertyName)
+					continue;
+
+				string propertyName = JsonUtil.GetPropertyName(reader);
+				if (propertyName.Equals("dayOfWeek"))
+					Global.me.dayOfWeek = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("unreadMailCount"))
+					Global.me.myMail.UnreadMailCount = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("attendanceNew"))
+					Global.me.attendance.isNew = JsonUtil.GetValueBoolean(reader);
+				else if (propertyName.Equals("shieldExp"))
+					Global.me.ShieldExp = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("shieldLevel"))
+					Global.me.ShieldLevel = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("chaoticStone"))
+					Global.me.ChaoticStone = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("updateItemList"))
+					Global.me.inventory.AddJson(reader, ref rewardItemList);
+				else if (propertyName.Equals("newHeroInfo"))
+					Global.me.AddNewHeroJson(reader);
+				else if (propertyName.Equals("newCostume"))
+					Global.me.myCostume.LoadCostumeInfo(reader);
+				else if (propertyName.Equals("villainSiegeUsedHeroList"))
+					Global.me.stagePlayInfo.LoadChaoticModeUsedHeroListJson(reader, false);
+				else if (propertyName.Equals("stats"))
+					Global.me.ParseStats(reader, false);
+			}
+
+			Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, null, null));
+			Global.nmlog.GameOver(rewardItemList, 0, null);
+			BattleLogCollector.Instance.Reset();
+		}
+		catch (Exception e)
+		{
+			Debug.LogError("[E] FinishVillainSiegeOk exception:" + e.ToString(), LogFilter.NETWORK);
+			Debug.LogException(e);
+		}
+
+		NotifyResult(result.scene, "OnFinishVillainSiegeOk", result.text);
+	}
+
+	/// <summary>
+	/// A reset ticket frees the given heroes (comma-joined hero group ids) for today's siege.
+	/// </summary>
+	public void UseVillainSiegeHeroReset(GameObject scene, string heroGroupIds, long isn)
+	{
+		Global.nmlog.Preprocess_VillainSiegeHeroReset(heroGroupIds);
+
+		StringBuilder sb = new StringBuilder();
+		sb.Append("UseVillainSiegeHeroReset?heroGroupIDList=").Append(CryptUtil.Base64Encode(heroGroupIds));
+		sb.Append("&isn=").Append(isn);
+		Global.www.Get(sb.ToString(), scene, "UseVillainSiegeHeroResetOk", string.Empty);
+	}
+
+	public void UseVillainSiegeHeroResetOk(WWWResult result)
+	{
+		JsonReader reader = new JsonReader(result.text);
+		while (reader.Read())
+		{
+			if (JsonUtil.IsPropertyName(reader, "villainSiegeUsedHeroList"))
+				Global.me.stagePlayInfo.LoadChaoticModeUsedHeroListJson(reader, false);
+		}
+
+		Global.nmlog.VillainSiegeHeroReset(ParseHeroAndItems(result.text));
+		NotifyResult(result.scene, "OnVillainSiegeHeroReset", null);
+	}
+
+	/// <summary>
+	/// The raid state: daily play counts, "raidInfo" stages, used heroes and raid buffs.
+	/// </summary>
+	public void GetBossRaidInfo(GameObject scene, CacheCmd cmd)
+	{
+		StringBuilder sb = new StringBuilder();
+		sb.Append("GetBossRaidInfo");
+
+		if (CacheCmd_IsRemoveCache(cmd))
+			Global.www.RemoveCache(sb.ToString());
+		if (CacheCmd_IsSend(cmd))
+			Global.www.CachedGet(sb.ToString(), scene, "GetBossRaidInfoOk", "GetBossRaidInfoFail");
+	}
+
+	public void GetBossRaidInfoOk(WWWResult result)
+	{
+		// RaidData.LoadJson reads the answer's top level until the first object closes.
+		Global.me.raidData.LoadJson(new JsonReader(result.text));
+		NotifyResult(result.scene, "GetBossRaidInfoOk", result.text);
+	}
+
+	/// <summary>
+	/// Starts the raid of LevelPlayData.StageIndex with the raid team and its assists; the scene
+	/// loads the level when the answer came.
+	/// </summary>
+	public void StartGameRaid(GameObject scene, int eventId)
+	{
+		StringBuilder sb = new StringBuilder();
+		sb.Append("StartGameRaid?stageID=").Append(LevelPlayData.StageIndex);
+		sb.Append("&eventID=").Append(eventId);
+		sb.Append("&heroList=").Append(CryptUtil.Base64Encode(CommonUtil.Join(",", Global.me.raidDataHelper.GetDeck(Deck.DeckGroup.MainDeck).HeroIdList)));
+		sb.Append("&assistList=").Append(CryptUtil.Base64Encode(CommonUtil.Join(",", Global.me.raidDataHelper.GetDeck(Deck.DeckGroup.Assist).HeroIdList)));
+		if (Global.me.hiddenStage.IsActive)
+		{
+			sb.Append("&ownerUID=").Append(Global.me.hiddenStage.ActiveUserId);
+			sb.Append("&hsg=").Append(Global.me.hiddenStage.ActiveGroupId);
+			sb.Append("&ei=").Append(Global.me.hiddenStage.ActiveEventId);
+		}
+		Global.www.Get(sb.ToString(), scene, "StartGameRaidOk", "OnStartGameRaidFail");
+	}
+
+	public void StartGameRaidOk(WWWResult result)
+	{
+		try
+		{
+			LevelPlayData.SaveHeroData();
+			LevelPlayData.Progress = STAGE_PROGRESS.StartOk;
+
+			JsonReader reader = new JsonReader(result.text);
+			while (reader.Read())
+			{
+				if (reader.Token != JsonToken.PropertyName)
+					continue;
+
+				string propertyName = JsonUtil.GetPropertyName(reader);
+				if (propertyName.Equals("stageID"))
+					LevelPlayData.StageIndex = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("gameKey"))
+					LevelPlayData.GameKey = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("item"))
+					LevelPlayData.ItemDrop.LoadItemJson(reader);
+				else if (propertyName.Equals("revive"))
+					LoadReviveInfo(reader);
+				else if (propertyName.Equals("stats"))
+					Global.me.ParseStats(reader, false);
+			}
+
+			Global.me.SetupDeckForStartStageWithStageIndex(LevelPlayData.StageIndex);
+			MissionAlarmUI.Lock();
+			Global.nmlog.GameStart(null, Global.me.currentDeckNo);
+			NotifyResult(result.scene, "OnStartRaidOk", result.text);
+		}
+		catch (Exception e)
+		{
+			Debug.LogError("[E] StartGameRaidOk exception:" + e.ToString(), LogFilter.NETWORK);
+			Debug.LogException(e);
+			Global.popup.ShowError4(e.GetType().ToString());
+		}
+	}
+
+	/// <summary>
+	/// "revive": {"enable", "maxCnt", "cash", "useCnt", "vipDiscount", "raidCash"}, what a revive
+	/// in the raid may cost (LevelPlayData.CanRevive).
+	/// </summary>
+	static void LoadReviveInfo(JsonReader reader)
+	{
+		bool enable = false;
+		int maxCount = 0, cash = 0, useCount = 0, vipDiscount = 0, raidCash = 0;
+		while (reader.Read() && reader.Token != JsonToken.ObjectEnd)
+		{
+			if (reader.Token != JsonToken.PropertyName)
+				continue;
+
+			string name = JsonUtil.GetPropertyName(reader);
+			if (name.Equals("enable")) enable = JsonUtil.GetValueBoolean(reader);
+			else if (name.Equals("maxCnt")) maxCount = JsonUtil.GetValueInt(reader);
+			else if (name.Equals("cash")) cash = JsonUtil.GetValueInt(reader);
+			else if (name.Equals("useCnt")) useCount = JsonUtil.GetValueInt(reader);
+			else if (name.Equals("vipDiscount")) vipDiscount = JsonUtil.GetValueInt(reader);
+			else if (name.Equals("raidCash")) raidCash = JsonUtil.GetValueInt(reader);
+		}
+		LevelPlayData.SetupReviveInfo(enable, maxCount, cash, useCount, vipDiscount, raidCash);
+	}
+
+	/// <summary>
+	/// Continues the failed raid for cash; the cost comes off through the reply's "ugi".
+	/// </summary>
+	public void ContinueBossRaid(GameObject scene)
+	{
+		StringBuilder sb = new StringBuilder();
+		sb.Append("ContinueBossRaid?stageID=").Append(LevelPlayData.StageIndex);
+		sb.Append("&gameKey=").Append(LevelPlayData.GameKey);
+		Global.www.Get(sb.ToString(), scene, "ContinueBossRaidOk", "OnContinueBossRaidFail");
+	}
+
+	public void ContinueBossRaidOk(WWWResult result)
+	{
+		JsonReader reader = new JsonReader(result.text);
+		while (reader.Read())
+		{
+			if (JsonUtil.IsPropertyName(reader, "revive"))
+				LoadReviveInfo(reader);
+		}
+
+		Global.nmlog.RaidContinue(Global.me.CashLoss);
+		NotifyResult(result.scene, "OnContinueBossRaidOk", null);
+	}
+
+	/// <summary>
+	/// Ends the raid; isCleared 0 when given up from the pause menu.
+	/// </summary>
+	public void FinishRaid(GameObject scene, int isCleared = 0)
+	{
+		LevelPlayData.Progress = STAGE_PROGRESS.FinishReq;
+
+		StringBuilder sb = new StringBuilder();
+		sb.Append("FinishRaid?stageID=").Append(LevelPlayData.StageIndex);
+		sb.Append("&gameKey=").Append(LevelPlayData.GameKey);
+		sb.Append("&finished=").Append(isCleared);
+		sb.Append("&clearTime=").Append(LevelPlayData.ClearTime);
+		sb.Append("&idx=").Append(LevelPlayData.ItemDrop.GetPickItemInfo());
+		if (Global.me.hiddenStage.IsActive)
+		{
+			sb.Append("&ownerUID=").Append(Global.me.hiddenStage.ActiveUserId);
+			sb.Append("&hsg=").Append(Global.me.hiddenStage.ActiveGroupId);
+			sb.Append("&ei=").Append(Global.me.hiddenStage.ActiveEventId);
+		}
+		sb.Append("&battleLog=").Append(CryptUtil.Base64Encode(BattleLogCollector.Instance.ToString()));
+
+		Global.www.Get(sb.ToString(), scene, "FinishRaidOk", "FinishRaidFail", true, 0, false, 20f, true);
+	}
+
+	public void FinishRaidOk(WWWResult result)
+	{
+		FinishRaidResult raidResult = new FinishRaidResult();
+		raidResult.rewardItemList = new List<MyItem>();
+		LevelPlayData.Progress = STAGE_PROGRESS.FinishOk;
+		try
+		{
+			JsonReader reader = new JsonReader(result.text);
+			while (reader.Read())
+			{
+				if (reader.Token != JsonToken.PropertyName)
+					continue;
+
+				string propertyName = JsonUtil.GetPropertyName(reader);
+				if (propertyName.Equals("Hero"))
+					Global.me.UpdateInfoJson(reader);
+				else if (propertyName.Equals("updateItemList"))
+					Global.me.inventory.AddJson(reader, ref raidResult.rewardItemList);
+				else if (propertyName.Equals("rewardList"))
+					raidResult.LoadRewardDataWithJson(reader);
+				else if (propertyName.Equals("raidInfo"))
+					Global.me.raidData.LoadJsonStageInfo(reader);
+				else if (propertyName.Equals("raidBuffList"))
+					Global.me.termAbilityRaid.LoadJson(reader, WWWUtil.recentNow);
+				else if (propertyName.Equals("sLv"))
+					Global.me.ShieldLevel = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("sExp"))
+					Global.me.ShieldExp = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("unreadMailCount"))
+					Global.me.myMail.UnreadMailCount = JsonUtil.GetValueInt(reader);
+				else if (propertyName.Equals("stats"))
+					Global.me.ParseStats(reader, false);
+			}
+
+			Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, null, null));
+			Global.nmlog.GameOver(raidResult.rewardItemList, 0, null);
+			BattleLogCollector.Instance.Reset();
+		}
+		catch (Exception e)
+		{
+			Debug.LogError("[E] FinishRaidOk exception:" + e.ToString(), LogFilter.NETWORK);
+			Debug.LogException(e);
+			result.text = "invalid-response";
+		}
+
+		NotifyResult(result.scene, "OnFinishRaid", raidResult);
 	}
 
 	public void GetRealtimePVPServerList(GameObject scene)

@@ -7,6 +7,92 @@ using UnityEngine;
 
 public partial class PacketTransfer : MonoBehaviour
 {
+    public void GetGuildTournamentInfo(GameObject scene, long allianceId)
+    {
+        if (Global.tournament.isTest)
+        {
+            NotifyResult(scene, "GetGuildTournamentInfoOk", string.Empty);
+            return;
+        }
+
+        StringBuilder sb = new StringBuilder();
+        sb.Append(@"GetGuildTournamentInfo?");
+        sb.Append(@"gID=").Append(allianceId);
+
+        Global.www.CachedGet(sb.ToString(), scene, "GetGuildTournamentInfoOk", "GetGuildTournamentInfoFail", Global.constant.TOURNAMENT_PAKCET_CACHETIME);
+    }
+
+    private void GetGuildTournamentInfoOk(WWWResult result)
+    {
+        var reader = new JsonReader(result.text);
+        while (reader.Read())
+        {
+            if (!JsonUtil.IsPropertyToken(reader))
+                continue;
+
+            if (JsonUtil.IsPropertyName(reader, "atOperate"))
+                Global.tournament.LoadJson(reader);
+            else if (JsonUtil.IsPropertyName(reader, "atRound"))
+                Global.tournament.LoadJsonRound(reader);
+            else if (JsonUtil.IsPropertyName(reader, "atGuildDetail"))
+                Global.tournament.LoadJsonDetail(reader);
+            else if (JsonUtil.IsPropertyName(reader, "atSetHeroGroupIDList"))
+                Global.tournament.LoadHeroGroupList(reader);
+            else if (JsonUtil.IsPropertyName(reader, "isTournamentMeber"))
+                Global.tournament.isTournamentMember = JsonUtil.GetValueBoolean(reader);
+        }
+
+        Global.tournament.SyncFromDetail();
+        NotifyResult(result.scene, "GetGuildTournamentInfoOk", result.text);
+    }
+
+    public void GetGuildTournamentHallOfFame(GameObject scene)
+    {
+        Global.www.CachedGet(@"GetGuildTournamentHallOfFame", scene, "GetGuildTournamentHallOfFameOk", "GetGuildTournamentHallOfFameFail", Global.constant.TOURNAMENT_PAKCET_CACHETIME);
+    }
+
+    /// <summary>
+    /// The player's vote for the guild expected to win.
+    /// </summary>
+    public void CheerGuildTournament(GameObject scene, long allianceId)
+    {
+        StringBuilder sb = new StringBuilder();
+        sb.Append(@"CheerGuildTournament?");
+        sb.Append(@"gID=").Append(allianceId);
+
+        Global.www.Get(sb.ToString(), scene, "CheerGuildTournamentOk", "CheerGuildTournamentFail");
+    }
+
+    private void CheerGuildTournamentOk(WWWResult result)
+    {
+        var reader = new JsonReader(result.text);
+        while (reader.Read())
+        {
+            if (JsonUtil.IsPropertyName(reader, "atOperate"))
+                Global.tournament.LoadJson(reader);
+        }
+
+        // The cached tournament answers predate the vote.
+        Global.www.ClearCache();
+        Global.nmlog.TournamentCheer();
+        NotifyResult(result.scene, "CheerGuildTournamentOk", result.text);
+    }
+
+    public void SetGuildTournamentTeam(GameObject scene, int heroId1, int heroId2, int heroId3)
+    {
+        if (Global.tournament.isTest)
+        {
+            NotifyResult(scene, "SetGuildTournamentTeamOk", string.Empty);
+            return;
+        }
+
+        StringBuilder sb = new StringBuilder();
+        sb.Append(@"SetGuildTournamentTeam?");
+        sb.Append(@"heroIDList=").Append(CryptUtil.Base64Encode(string.Format("{0},{1},{2}", heroId1, heroId2, heroId3)));
+
+        Global.www.Get(sb.ToString(), scene, "SetGuildTournamentTeamOk", "SetGuildTournamentTeamFail");
+    }
+
     private void SetGuildTournamentTeamOk(WWWResult result)
 	{
 		var reader = new JsonReader(result.text);

@@ -292,6 +292,158 @@ public partial class PacketTransfer : MonoBehaviour
 	}
 	#endregion PreLogin/Login
 
+	#region IamAlive/RenewData/Options/Tutorial/Account
+
+	/// <summary>
+	/// Tells the server the session is still in use; with repeat (LoginOK) again every five
+	/// minutes.
+	/// </summary>
+	public void IamAlive(bool repeat)
+	{
+		if (Global.me.isConnected)
+			Global.www.Get("IamAlive", null, string.Empty, string.Empty, false);
+
+		if (repeat)
+		{
+			CancelInvoke("IamAliveAgain");
+			InvokeRepeating("IamAliveAgain", 300f, 300f);
+		}
+	}
+
+	void IamAliveAgain()
+	{
+		IamAlive(false);
+	}
+
+	/// <summary>
+	/// Failure handler of requests the session cannot go on without (friendlist): back to the
+	/// title.
+	/// </summary>
+	public void LoadTitle(WWWResult result)
+	{
+		LevelLoader.LoadTitleLevel();
+	}
+
+	public void RenewData(GameObject scene, bool timerCallInfo)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("RenewData?timerCallInfo=").Append(timerCallInfo ? 1 : 0);
+		Global.www.Get(param.ToString(), scene, "OnRenewDataOk", "OnRenewDataFail", false);
+	}
+
+	/// <summary>
+	/// optData is already Base64 (ConfigUI); PreLogin's answer hands it back as "optData".
+	/// </summary>
+	public void SaveOptions(string optData)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("SaveOptions?optData=").Append(optData);
+		Global.www.Get(param.ToString(), null, string.Empty, string.Empty, false);
+	}
+
+	public void FinishTutorial(GameObject scene, long tutorialStep)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("FinishTutorial?tutorialInfo=").Append(tutorialStep);
+		Global.www.Get(param.ToString(), scene, "FinishTutorialOk", "OnErrorFinish");
+	}
+
+	public void FinishTutorialOk(WWWResult result)
+	{
+		long step = JsonUtil.GetValueLong(result.text, "tutorialInfo");
+		if (step != 0)
+			Global.me.SetTutorialEnd(step);
+		NotifyResult(result.scene, "OnFinishTutorialOk", result.text);
+	}
+
+	public void AttendanceInfo(GameObject scene)
+	{
+		Global.www.Get("AttendanceInfo", scene, "AttendanceInfoOk", string.Empty);
+	}
+
+	public void GetTermServiceReward(GameObject scene, int heroId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("GetTermServiceReward?heroID=").Append(heroId);
+		Global.www.Get(param.ToString(), scene, "GetTermServiceRewardOk", string.Empty);
+	}
+
+	public void GetTermServiceRewardOk(WWWResult result)
+	{
+		List<RewardData> rewardList = new List<RewardData>();
+		List<MyItem> changedList = new List<MyItem>();
+		LitJson.JsonReader r = new LitJson.JsonReader(result.text);
+		while (r.Read())
+		{
+			if (JsonUtil.IsPropertyName(r, "attachedItemList"))
+				RewardData.LoadJson(r, out rewardList);
+			else if (JsonUtil.IsPropertyName(r, "updateItemList"))
+				Global.me.inventory.AddJson(r, ref changedList);
+		}
+
+		Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, null, null));
+		Global.nmlog.GetTermServiceReward(rewardList, changedList);
+		NotifyResult(result.scene, "GetTermServiceRewardOK", rewardList);
+	}
+
+	public void GetAccountInfo(GameObject scene, string playerId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("GetAccountInfo?cID=").Append(playerId);
+		Global.www.Get(param.ToString(), scene, "GetAccountInfoOk", string.Empty);
+	}
+
+	/// <summary>
+	/// Moves the channel link from playerId's account to newPlayerId's.
+	/// </summary>
+	public void ChangeAccount(GameObject scene, string playerId, string newPlayerId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("ChangeAccount?cID=").Append(playerId);
+		param.Append("&newCID=").Append(newPlayerId);
+		Global.www.Get(param.ToString(), scene, "ChangeAccountOk", string.Empty);
+	}
+
+	public void CompleteQuest(GameObject scene, string questId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("CompleteQuest?questID=").Append(questId);
+		Global.www.Get(param.ToString(), scene, string.Empty, string.Empty, false);
+	}
+
+	/// <summary>
+	/// Sends the refreshed pay tokens, the fields the service adds to Login.
+	/// </summary>
+	public void UpdateMPayInfoCN()
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("UpdateMPayInfoCN?cID=").Append(Plugins.FenretoS.PlayerId);
+		Global.service.Login(ref param);
+		Global.www.Get(param.ToString(), null, string.Empty, string.Empty, false);
+	}
+
+	public void AbusingReport(ulong userId, ulong targetId, int abusingType, string json, int penalty, int count)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("AbusingReport?reporterUID=").Append(userId);
+		param.Append("&targetUID=").Append(targetId);
+		param.Append("&type=").Append(abusingType);
+		param.Append("&penalty=").Append(penalty);
+		param.Append("&count=").Append(count);
+		param.Append("&data=").Append(CryptUtil.Base64Encode(json ?? string.Empty));
+		Global.www.Get(param.ToString(), null, string.Empty, string.Empty, false);
+	}
+
+	public void ReportChat(GameObject scene, long targetId, string nick, string message)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("ReportChat?targetUID=").Append(targetId);
+		param.Append("&nick=").Append(CryptUtil.Base64Encode(nick));
+		param.Append("&msg=").Append(CryptUtil.Base64Encode(message));
+		Global.www.Get(param.ToString(), scene, string.Empty, string.Empty);
+	}
+	#endregion IamAlive/RenewData/Options/Tutorial/Account
+
 	#region GetMessageList/ViewMessage/ClaimNoticeReward/ClaimRM
 
 	public void GetReadNoticeList( GameObject scene)
@@ -390,6 +542,33 @@ public partial class PacketTransfer : MonoBehaviour
 	{
 		// This is sent without a scene or callbacks, so the reply is not delivered anywhere.
 		Global.www.Get("ClaimRM", null, string.Empty, string.Empty, false, 0, false, 20f, true, false);
+	}
+
+	public void MailList(GameObject scene)
+	{
+		Global.www.Get("MailList", scene, "OnMessageMailListOk", "OnMessageMailListFail");
+	}
+
+	/// <summary>
+	/// Claims one mail; a mail that lets the player choose also sends the choice (selectId > 0).
+	/// </summary>
+	public void MailReceiveItem(GameObject scene, long mailNo, int selectId = 0, ItemSelectChosenType chosenType = ItemSelectChosenType.Hero)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("MailReceiveItem?no=").Append(mailNo);
+		if (selectId > 0)
+		{
+			param.Append("&selectID=").Append(selectId);
+			param.Append("&chosenType=").Append((int)chosenType);
+		}
+		Global.www.Get(param.ToString(), scene, "OnMessageReceiveOk", string.Empty);
+	}
+
+	public void MailReceiveItemAll(GameObject scene, MAIL_CATEGORY category)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("MailReceiveItemAll?category=").Append((int)category);
+		Global.www.Get(param.ToString(), scene, "OnMessageReceiveAllOk", string.Empty);
 	}
 	#endregion GetMessageList/ViewMessage/ClaimNoticeReward/ClaimRM
 	#region UpgradeHero/UpgradeEquip/Evolution
@@ -542,6 +721,196 @@ public partial class PacketTransfer : MonoBehaviour
 		Global.Event.dispatchEvent( new CustomEventObj( CUSTOM_EVENT.ITEM_CHANGED, null, null ) ); // Network.ChangeItemByServer => MyData.RecalcHero()
 	}
 
+
+	public void Awaken(GameObject scene, long heroMapIsn, long awakeningItemIsn, int heroGroupId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("Awaken?heroMapISN=").Append(heroMapIsn);
+		param.Append("&awakeningItemISN=").Append(awakeningItemIsn);
+		param.Append("&heroGroupID=").Append(heroGroupId);
+		Global.www.Get(param.ToString(), scene, "AwakenOk", string.Empty);
+	}
+
+	public void AwakenOk(WWWResult result)
+	{
+		MyHeroInfo newHero;
+		Global.me.OnAwakenOk(result.text, out newHero);
+		NotifyResult(result.scene, "OnEventAwakenOk", newHero);
+	}
+
+	public void Beyond(GameObject scene, long heroMapIsn, long artefactItemIsn, int heroGroupId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("Beyond?heroMapISN=").Append(heroMapIsn);
+		param.Append("&artefactItemISN=").Append(artefactItemIsn);
+		param.Append("&heroGroupID=").Append(heroGroupId);
+		Global.www.Get(param.ToString(), scene, "BeyondOk", string.Empty);
+	}
+
+	/// <summary>
+	/// The reply's "Hero" holds the hero with its raised level cap, "updateItemList" the materials.
+	/// </summary>
+	public void BeyondOk(WWWResult result)
+	{
+		List<MyHeroInfo> before = null, after = null;
+		List<MyItem> usedItems = ParseHeroAndItems(result.text, ref before, ref after);
+		if (before != null && after != null)
+			Global.nmlog.CharacterBeyond(after[0].HeroId, before[0].LevelMax, after[0].LevelMax, usedItems);
+		NotifyResult(result.scene, "OnEventBeyondOk", null);
+	}
+
+	public void EnhanceSkill(GameObject scene, int heroId, string skillInfo)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("EnhanceSkill?heroID=").Append(heroId);
+		param.Append("&skill=").Append(CryptUtil.Base64Encode(skillInfo));
+		Global.www.Get(param.ToString(), scene, "OnEnhanceSkillOk", string.Empty);
+	}
+
+	/// <summary>
+	/// items: comma-joined "heroGroupId-isn-count" (type 1 from a hero's popup, 0 from the item's).
+	/// </summary>
+	public void UseItemExpPotion(GameObject scene, string items, int totalCount, int type)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("UseItemExpPotion?items=").Append(CryptUtil.Base64Encode(items));
+		param.Append("&count=").Append(totalCount);
+		param.Append("&type=").Append(type);
+		Global.www.Get(param.ToString(), scene, "UseItemExpPotionOk", string.Empty);
+	}
+
+	/// <summary>
+	/// Exp items of a new-tier hero; items: comma-joined "isn-count".
+	/// </summary>
+	public void T2UseHeroMap(GameObject scene, string items, int totalCount, int heroGroupId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("T2UseHeroMap?items=").Append(CryptUtil.Base64Encode(items));
+		param.Append("&count=").Append(totalCount);
+		param.Append("&heroGroupID=").Append(heroGroupId);
+		WWWData data = Global.www.Get(param.ToString(), scene, "UseItemExpPotionOk", string.Empty);
+		data.AddHash("t2", true);
+	}
+
+	/// <summary>
+	/// Both exp item uses answer with "updateItemList" (the stacks left) and "hero" (the heroes
+	/// after). The popup gets who levelled up; item popups get the text.
+	/// </summary>
+	public void UseItemExpPotionOk(WWWResult result)
+	{
+		List<MyHeroInfo> before, after;
+		ExpPotionResult expResult;
+		List<MyItem> usedItems = ParseHeroAndItems(result.text);
+		Global.me.UpdateExpJson(result.text, out before, out after, out expResult);
+
+		ITEM_TYPE itemType = usedItems.Count > 0 ? usedItems[0].itemType : ITEM_TYPE.None;
+		if (result.data.GetHashBool("t2"))
+			Global.nmlog.TierExpUpUse(before, after, usedItems, itemType);
+		else
+			Global.nmlog.ExpChipUse(before, after, usedItems, itemType);
+
+		NotifyResult(result.scene, "OnUseExpPotionOk", expResult);
+		NotifyResult(result.scene, "OnUseItemOk", result.text);
+	}
+
+	public void T2UpgradeHeroMap(GameObject scene, int grade, long materialIsn)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("T2UpgradeHeroMap?grade=").Append(grade);
+		param.Append("&isn=").Append(materialIsn);
+		Global.www.Get(param.ToString(), scene, "T2UpgradeHeroMapOk", string.Empty);
+	}
+
+	public void T2UpgradeHeroMapOk(WWWResult result)
+	{
+		List<MyItem> changedList = ParseHeroAndItems(result.text);
+		Global.nmlog.MaterialMix(changedList.FindAll(item => item.itemCount > 0), changedList.Find(item => item.itemCount < 0));
+		NotifyResult(result.scene, "T2UpgradeHeroMapOk", changedList);
+	}
+
+	/// <summary>
+	/// Turns hero maps into the hero of heroGroupId.
+	/// </summary>
+	public void UseItemHeroMap(GameObject scene, long isn, ITEM_TYPE itemType, int heroGroupId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("UseItemHeroMap?isn=").Append(isn);
+		param.Append("&itemType=").Append((int)itemType);
+		param.Append("&heroGroupID=").Append(heroGroupId);
+		Global.www.Get(param.ToString(), scene, "UseItemHeroMapOk", string.Empty);
+	}
+
+	public void UseItemHeroMapOk(WWWResult result)
+	{
+		int heroId = 0;
+		LitJson.JsonReader r = new LitJson.JsonReader(result.text);
+		while (r.Read())
+		{
+			if (JsonUtil.IsPropertyName(r, "newHero"))
+				Global.me.AddNewHeroJson(r, out heroId);
+		}
+
+		List<MyItem> usedItems = ParseHeroAndItems(result.text);
+		if (usedItems.Count > 0)
+			Global.nmlog.HeroMapUse(usedItems[0].itemId, -usedItems[0].itemCount, heroId);
+		NotifyResult(result.scene, "OnUseItemOk", result.text);
+	}
+
+	/// <summary>
+	/// An evolution or awakening ticket used on the hero; the reply is read as Evolution's or
+	/// Awaken's.
+	/// </summary>
+	public void UseItemEvoluteAwakeHero(GameObject scene, long isn, ITEM_TYPE itemType, int heroGroupId, int heroId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("UseItemEvoluteAwakeHero?isn=").Append(isn);
+		param.Append("&itemType=").Append((int)itemType);
+		param.Append("&heroGroupID=").Append(heroGroupId);
+		param.Append("&heroID=").Append(heroId);
+		WWWData data = Global.www.Get(param.ToString(), scene, "UseItemEvoluteAwakeHeroOk", string.Empty);
+		data.AddHash("awake", itemType == ITEM_TYPE.ConsumableAwakeHero || itemType == ITEM_TYPE.ConsumableLuxuryAwakeHero);
+	}
+
+	public void UseItemEvoluteAwakeHeroOk(WWWResult result)
+	{
+		MyHeroInfo newHero;
+		if (result.data.GetHashBool("awake"))
+		{
+			Global.me.OnAwakenOk(result.text, out newHero);
+			NotifyResult(result.scene, "OnUseAwakeHeroOk", newHero);
+		}
+		else
+		{
+			Global.me.OnEvolutionOk(result.text, out newHero);
+			NotifyResult(result.scene, "OnUseEvoluteHeroOk", newHero);
+		}
+	}
+
+	public void UseItemTierEvoluteHero(GameObject scene, long isn, ITEM_TYPE itemType, int heroGroupId, int heroId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("UseItemTierEvoluteHero?isn=").Append(isn);
+		param.Append("&itemType=").Append((int)itemType);
+		param.Append("&heroGroupID=").Append(heroGroupId);
+		param.Append("&heroID=").Append(heroId);
+		Global.www.Get(param.ToString(), scene, "UseItemTierEvoluteHeroOk", string.Empty);
+	}
+
+	public void UseItemTierEvoluteHeroOk(WWWResult result)
+	{
+		MyHeroInfo newHero;
+		Global.me.OnTicketTierEvolutionOk(result.text, out newHero);
+		NotifyResult(result.scene, "OnUseTierEvoluteHeroOk", newHero);
+	}
+
+	public void CostumeEquip(GameObject scene, int heroId, int heroGroupId, int costumeId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("CostumeEquip?heroID=").Append(heroId);
+		param.Append("&heroGroupID=").Append(heroGroupId);
+		param.Append("&costumeID=").Append(costumeId);
+		Global.www.Get(param.ToString(), scene, "OnCostumeEquipOk", "OnCostumeEquipFail");
+	}
 	#endregion UpgradeHero/UpgradeEquip/Evolution
 
 	#region StartStageGame/StartStageOK
@@ -735,10 +1104,171 @@ public partial class PacketTransfer : MonoBehaviour
 	{
         SceneLoading.LoadLevel("sceneLevel", SCENE.None);
 	}
+
+	/// <summary>
+	/// Stores deck deckNo as the client now holds it: hero ids by slot, 0 for an empty slot.
+	/// </summary>
+	public void ChangeDeck(GameObject scene, int deckNo)
+	{
+		List<int> heroIds = new List<int>();
+		for (int slot = 0; slot < Global.me.deck.slotLength; slot++)
+			heroIds.Add(Global.me.GetDeckHeroId(deckNo, slot));
+
+		StringBuilder param = new StringBuilder();
+		param.Append("ChangeDeck?deckNo=").Append(deckNo);
+		param.Append("&heroList=").Append(CryptUtil.Base64Encode(CommonUtil.Join(",", heroIds)));
+		Global.www.Get(param.ToString(), scene, "OnChangeDeckOk", string.Empty);
+	}
+
+	public void UnlockDeck(GameObject scene)
+	{
+		Global.www.Get("UnlockDeck", scene, "UnlockDeckOk", string.Empty);
+	}
+
+	public void UnlockDeckOk(WWWResult result)
+	{
+		Global.me.numDecksPurchased = JsonUtil.GetValueInt(result.text, "numDecksPurchased");
+		Global.nmlog.UnlockTeamSlot();
+		NotifyResult(result.scene, "UnlockDeckOk", null);
+	}
+
+	public void UseItemClearTicket(GameObject scene, long clearTicketIsn, int stageId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("UseItemClearTicket?isn=").Append(clearTicketIsn);
+		param.Append("&stageID=").Append(stageId);
+		Global.www.Get(param.ToString(), scene, "OnUseClearTicketOk", "OnUseClearTicketFail");
+	}
+
+	/// <summary>
+	/// How many more hero map charges the stage allows today; the answer opens the charge popup.
+	/// </summary>
+	public void HeroMapChargeCountLeft(GameObject scene, int stageId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("HeroMapChargeCountLeft?stageID=").Append(stageId);
+		WWWData data = Global.www.Get(param.ToString(), scene, "HeroMapChargeCountLeftOk", string.Empty);
+		data.AddHash("stageID", stageId);
+	}
+
+	public void HeroMapChargeCountLeftOk(WWWResult result)
+	{
+		HeroMapChargeCountLeftResult left = new HeroMapChargeCountLeftResult();
+		left.stageId = result.data.hashtable.GetValueInt("stageID");
+		left.leftResetForStage = JsonUtil.GetValueInt(result.text, "leftResetForStage");
+		Global.me.stagePlayInfo.ShowHeroMapChargeCount(result.scene, left);
+	}
+
+	public void HeroMapChargeCount(GameObject scene, int stageId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("HeroMapChargeCount?stageID=").Append(stageId);
+		WWWData data = Global.www.Get(param.ToString(), scene, "HeroMapChargeCountOk", string.Empty);
+		data.AddHash("stageID", stageId);
+	}
+
+	public void HeroMapChargeCountOk(WWWResult result)
+	{
+		int stageId = result.data.hashtable.GetValueInt("stageID");
+		int remainCount = JsonUtil.GetValueInt(result.text, "todayRemainHeroMapCount");
+		Global.me.stagePlayInfo.SetTodayStageRemainHeroMapCount(stageId, remainCount);
+		Global.nmlog.HeroMapCHargeCount(stageId, remainCount);
+		NotifyResult(result.scene, "HeroMapChargeCountOK", null);
+	}
+
+	/// <summary>
+	/// Statistics only: the stage cleared with the hero a friend lent (0s without one).
+	/// </summary>
+	public void StatStageClear(int stageId, int heroId, int heroLevel, long buddyUserId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("StatStageClear?stageID=").Append(stageId);
+		param.Append("&heroID=").Append(heroId);
+		param.Append("&heroLv=").Append(heroLevel);
+		param.Append("&buddyUID=").Append(buddyUserId);
+		Global.www.Get(param.ToString(), null, string.Empty, string.Empty, false);
+	}
+
+	/// <summary>
+	/// Revives the team in the running stage; the cost comes off through the reply's "ugi".
+	/// </summary>
+	public void Revival(GameObject scene)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("Revival?stageID=").Append(LevelPlayData.StageIndex);
+		param.Append("&gameKey=").Append(LevelPlayData.GameKey);
+		Global.www.Get(param.ToString(), scene, "RevivalOk", string.Empty);
+	}
+
+	public void RevivalOk(WWWResult result)
+	{
+		Global.nmlog.GameContinue();
+		NotifyResult(result.scene, "OnMessageRevivalOk", null);
+	}
+
+	public void EnterSpecialMissionHotTime(GameObject scene, int stageAct)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("EnterSpecialMissionHotTime?act=").Append(stageAct);
+		Global.www.Get(param.ToString(), scene, "EnterSpecialMissionHotTimeOk", string.Empty);
+	}
+
+	public void EnterSpecialMissionHotTimeOk(WWWResult result)
+	{
+		LitJson.JsonReader r = new LitJson.JsonReader(result.text);
+		while (r.Read())
+		{
+			if (JsonUtil.IsPropertyName(r, "specialMissionsInfo"))
+				Global.me.specialMission.LoadJson(r, WWWUtil.recentNow);
+		}
+		ParseHeroAndItems(result.text);
+		NotifyResult(result.scene, "EnterSpecialMissionHotTimeOk", null);
+	}
+
+	public void GetFirstFailReward(GameObject scene, int heroId)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("GetFirstFailReward?heroID=").Append(heroId);
+		Global.www.Get(param.ToString(), scene, "GetFirstFailRewardOk", string.Empty);
+	}
+
+	/// <summary>
+	/// showProgress: the list screen waits for it; the lobby's timed refresh does not.
+	/// </summary>
+	public void ListHiddenStage(GameObject scene, bool showProgress)
+	{
+		Global.www.Get("ListHiddenStage", scene, "ListHiddenStageSuccess", string.Empty, showProgress);
+	}
+
+	public void SearchDimensionalRift(GameObject scene)
+	{
+		Global.www.Get("SearchDimensionalRift", scene, "SearchDimensionalRiftOk", string.Empty);
+	}
+
+	public void SearchDimensionalRiftOk(WWWResult result)
+	{
+		MyHiddenStageData data = Global.me.hiddenStage.LoadJsonForSearch(result.text);
+		Global.nmlog.DimensionRiftSearch(data);
+		NotifyResult(result.scene, "SearchDimensionalRiftOk", data);
+	}
+
+	public void OpenDimensionRift(GameObject scene)
+	{
+		Global.www.Get("OpenDimensionRift", scene, "OpenDimensionRiftOk", string.Empty);
+	}
+
+	public void OpenDimensionRiftOk(WWWResult result)
+	{
+		// LoadJsonForOpen resets the search count, which the log still needs.
+		int searchCount = Global.me.hiddenStage.searchCount;
+		MyHiddenStageData data = Global.me.hiddenStage.LoadJsonForOpen(result.text);
+		Global.nmlog.DimensionRiftOpen(data, searchCount);
+		NotifyResult(result.scene, "OpenDimensionRiftOk", result.text);
+	}
 	#endregion StartStageGame/StartStageOK
 
 	#region StartPvp/PvpRoundOverOK
-	public void RenewalMatchingArena( GameObject scene, RewardData cost )
+	public void RenewalMatchingArena( GameObject scene, RewardData cost = null )
 	{
 		// A null cost means a free rematch. The cost is kept until the reply arrives so it can be
 		// logged, and it is cleared on both success and failure.
@@ -850,6 +1380,81 @@ public partial class PacketTransfer : MonoBehaviour
 	public void RenewalStartArenaFail(WWWResult result)
 	{
 		NotifyResult( result.scene, "RenewalStartArenaFail", result.text);
+	}
+
+	public void ArenaInfo(GameObject scene)
+	{
+		Global.www.Get("ArenaInfo", scene, "ArenaInfoOk", string.Empty);
+	}
+
+	public void ArenaOpponentList(GameObject scene)
+	{
+		Global.www.Get("ArenaOpponentList", scene, "SuccessOpponentList", string.Empty);
+	}
+
+	public void ArenaOpponentInfo(GameObject scene, long opponentUserId, PVPLeague league)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("ArenaOpponentInfo?opponentUID=").Append(opponentUserId);
+		param.Append("&league=").Append((int)league);
+		Global.www.Get(param.ToString(), scene, "ArenaOpponentInfoOk", string.Empty);
+	}
+
+	public void GetArenaReward(GameObject scene)
+	{
+		Global.www.Get("GetArenaReward", scene, "GetArenaRewardOk", string.Empty);
+	}
+
+	/// <summary>
+	/// gameRet: 1 win, 2 loss, 0 draw.
+	/// </summary>
+	public void RenewalFinishArena(GameObject scene, int gameRet)
+	{
+		StringBuilder param = new StringBuilder();
+		param.Append("RenewalFinishArena?gameKey=").Append(LevelPlayData.GameKey);
+		param.Append("&gameRet=").Append(gameRet);
+		param.Append("&clearTime=").Append(LevelPlayData.ClearTime);
+		param.Append("&battleLog=").Append(CryptUtil.Base64Encode(BattleLogCollector.Instance.ToString()));
+		Global.www.Get(param.ToString(), scene, "RenewalFinishArenaOk", string.Empty, true, 0, false, 20f, true);
+	}
+
+	public void RenewalFinishArenaOk(WWWResult result)
+	{
+		PvPResult pvpResult = new PvPResult();
+		try
+		{
+			LitJson.JsonReader r = new LitJson.JsonReader(result.text);
+			while (r.Read())
+			{
+				if (r.Token != LitJson.JsonToken.PropertyName)
+					continue;
+				string name = JsonUtil.GetPropertyName(r);
+				if (name.Equals("addArenaPoint")) pvpResult.addArenaPoint = JsonUtil.GetValueInt(r);
+				else if (name.Equals("winStreakBonusPoint")) pvpResult.winStreakBonusPoint = JsonUtil.GetValueInt(r);
+				else if (name.Equals("allKillBonus")) pvpResult.allKillBonus = JsonUtil.GetValueInt(r);
+				else if (name.Equals("vipBonusTrophy")) pvpResult.vipBonusTrophy = JsonUtil.GetValueInt(r);
+				else if (name.Equals("rewardArenaTrophy")) pvpResult.rewardArenaTrophy = JsonUtil.GetValueInt(r);
+				else if (name.Equals("dailyRewardCnt")) pvpResult.dailyRewardCnt = JsonUtil.GetValueInt(r);
+				else if (name.Equals("maxDailyRewardCnt")) pvpResult.maxDailyRewardCnt = JsonUtil.GetValueInt(r);
+				else if (name.Equals("rewardArenaTrophyStatus")) pvpResult.rewardArenaTrophyStatus = (ARENATROPHY_REWARD_STATUS)JsonUtil.GetValueInt(r);
+				else if (name.Equals("arenaPoint")) Global.me.myPVP.thisWeekPoint = JsonUtil.GetValueInt(r);
+				else if (name.Equals("arenaTrophy")) Global.me.myPVP.trophy = JsonUtil.GetValueInt(r);
+				else if (name.Equals("arenaLife")) Global.me.myPVP.life = JsonUtil.GetValueInt(r);
+				else if (name.Equals("unreadMailCount")) Global.me.myMail.UnreadMailCount = JsonUtil.GetValueInt(r);
+				else if (name.Equals("stats")) Global.me.ParseStats(r, false);
+			}
+
+			Global.nmlog.GameOver(null, 0, null);
+			ConfigUI.SaveOptionsOnServer();
+			BattleLogCollector.Instance.Reset();
+		}
+		catch (Exception e)
+		{
+			Debug.LogError("[E] RenewalFinishArenaOk exception:" + e, LogFilter.NETWORK);
+			Debug.LogException(e);
+		}
+
+		NotifyResult(result.scene, "OnRenewalFinishArenaOk", pvpResult);
 	}
 	#endregion
 

@@ -102,7 +102,7 @@ public class PanelComicsCardUpgrade_UpgradeInfo : MonoBehaviour
         }
         
         int goldValue = Global.db.GetComicsCardUpgradeGoldPrice(targetItem.Data.grade);
-        RewardData rewardDataCost = new RewardData(REWARD_TYPE.GOLD, goldValue, 0, 0);
+        RewardData rewardDataCost = new RewardData((int)REWARD_TYPE.GOLD, goldValue, 0, 0);
         buttonUpgradeForCost.SetData(rewardDataCost);
         UpdateButton();
     }

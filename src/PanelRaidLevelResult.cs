@@ -507,7 +507,7 @@ public class PanelRaidLevelResult : MonoBehaviour
 
                     appearedMobGroup.Add(o.RegenData_.mobGroup);
                     widget.gameObject.SetActive(true);
-                    MobData data = o.RegenData_.mob;
+                    int data = o.RegenData_.mob;
                     widget.SetData(data);
                     lbBossHpHiddenStage[i].text = o.GetHpString();
                     sprBossHpHiddenStage[i].fillAmount = Mathf.Min(1f, o.GetHpRate());

@@ -41,6 +41,12 @@ public struct PartyIndex
                             SummonerMax = 28,
                             TagTransform        = 30,
                             FriendTransform     = 31,
+                            Max                 = 32,   // past every index: no index
+
+        // The first hero of a party (slot 0), and the first PvP hero of each side.
+        Hero1           = Tag0,
+        PlayerCharacter = Tag0PVP,
+        EnemyCharacter  = Tag0Enemy,
     }
 
     /// <summary>

@@ -437,7 +437,7 @@ public class PassiveSkills : MonoBehaviour
 		//? 2014-08-08 Set Cooltime.
 		if (autoSkillInfo.HasCooltime())
 		{
-			AutoSkillInfo.CoolTimeType coolTimeType = autoSkillInfo.GetCoolTimeType();
+			SkillCoolTimeType coolTimeType = autoSkillInfo.GetCoolTimeType();
 			//? 2015-05-27 스킬 PASSIVE / 합성 조건, COOLTIME / 16:피격 시 발동 으로 되어 있는 패시브 스킬에 대해 쿨타임 공유 기능 추가
 			skillManager.SetSkillCoolTime(autoSkillInfo.SkillId, SKILL_TYPE.Passive, -1, autoSkillInfo.CoolTime, coolTimeType );
 		}

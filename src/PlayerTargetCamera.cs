@@ -587,7 +587,7 @@ public class PlayerTargetCamera : MonoBehaviour {
 	/// <summary>
 	/// 줌 대상 및 속도 변경 
 	/// </summary>
-	public virtual void Zoom(float rate, float speed = 0f, int zoomType = 0)
+	public virtual void Zoom(float rate = 0f, float speed = 0f, int zoomType = 0)
 	{
 		if(false == this.gameObject.activeSelf)
 			return;
@@ -646,7 +646,7 @@ public class PlayerTargetCamera : MonoBehaviour {
 		signalZoomType = SignalZoomType.Normal;
 	}
 
-	public void FixTargetPosition(bool on)
+	public void FixTargetPosition(bool on = false)
 	{
 		this.fixedTarget = on;
 		if(on == true)

@@ -339,7 +339,7 @@ public class PlayerTargetCameraAIBattle : PlayerTargetCamera
 	/// <summary>
 	/// Ignored while a ZoomIn is held; the rate becomes the camDelta target.
 	/// </summary>
-	public override void Zoom (float rate, float speed = 0, int zoomType = 0 )
+	public override void Zoom (float rate = 0, float speed = 0, int zoomType = 0 )
 	{
 		if(isZoomed)
 			return;

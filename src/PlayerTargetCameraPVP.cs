@@ -270,7 +270,7 @@ public class PlayerTargetCameraPVP : PlayerTargetCamera
 		return true;
 	}
 	
-	public override void Zoom (float rate, float speed = 0, int zoomType = 0 )
+	public override void Zoom (float rate = 0, float speed = 0, int zoomType = 0 )
 	{
 		if(isZoomed)
 			return;

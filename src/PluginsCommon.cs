@@ -176,11 +176,28 @@ public abstract class PluginsCommon
     public virtual Int64 GetMemoryThreshold() { return 0; }
     public virtual bool IsLowMemory() { return false; }
 
-    public bool IsGpsServiceEnabled()
+    // The service's country code, or the device country when the service gives none.
+    string CountryCode()
     {
         var countryCode = Plugins.FenretoS.GetCountryCode();
-        if (string.IsNullOrEmpty(countryCode))
-            countryCode = Plugins.common.country;
+        return string.IsNullOrEmpty(countryCode) ? Plugins.common.country : countryCode;
+    }
+
+    /// <summary>
+    /// The country's representative coordinates (x latitude, y longitude), for when the GPS gives
+    /// none; false for a country the location table lacks.
+    /// </summary>
+    public bool GetCoordinatesFromCountry(out Vector2 coord)
+    {
+        var countryCode = CountryCode();
+        LocationData location = string.IsNullOrEmpty(countryCode) ? null : Global.db.GetLocationData(countryCode);
+        coord = location != null ? new Vector2(location.latitude, location.longitude) : Vector2.zero;
+        return location != null;
+    }
+
+    public bool IsGpsServiceEnabled()
+    {
+        var countryCode = CountryCode();
 
         // Only the "kr" country code disables GPS, and the match ignores case. The code from the
         // service is preferred, and the device country is used only when that code is null or
@@ -504,7 +521,7 @@ public class PluginsKakao
     public PluginsKakao() { }
 
     public PluginsCallback callback { get { return PluginsCallback.instance; } }
-    public virtual bool SendLinkMessage(string text, string imgUrl, float imgWidth, float imgHeight, string appLinkText, string appBtnText, string appLinkExeParam, string appLinkMarketParam, string webLinkText, string webBtnText, string webLink) { return false; }
+    public virtual bool SendLinkMessage(string text, string imgUrl = "", float imgWidth = 0, float imgHeight = 0, string appLinkText = "", string appBtnText = "", string appLinkExeParam = "", string appLinkMarketParam = "", string webLinkText = "", string webBtnText = "", string webLink = "") { return false; }
     public virtual void PostPhoto(GameObject listener, string message, byte[] imageData) { }
     public virtual void PostNote(GameObject listener, string storyContent) { }
 }

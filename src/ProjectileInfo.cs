@@ -13,7 +13,7 @@ public enum PROJECTILE_COLLISION
 
 public enum PROJECTILE_DESTPOSITION
 {
-	Center,
+	Middle,
 	Top,
 	Bottom,
 	RandomPos,

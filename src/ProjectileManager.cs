@@ -572,14 +572,14 @@ public class SkillAutoProjectile
     }
 
     /// <summary>
-    /// Fires at most once per SetAutoProjectile, for WhenDestroy entries only, once timeline
+    /// Fires at most once per SetAutoProjectile, for WhenTime entries only, once timeline
     /// reaches conditionParam. UseAutoProjectile clears the entry after it fires.
     /// </summary>
     public void CheckWhenUpdateTime(float timeline)
     {
         if (autoProjectile != null) 
         {
-            if(autoProjectile.condition == UseSkillDataByProjectile.Condition.WhenDestroy &&
+            if(autoProjectile.condition == AutoProjectileData.Condition.WhenTime &&
                autoProjectile.conditionParam <= timeline)
             {
                 UseAutoProjectile();

@@ -4,18 +4,20 @@ using UnityEngine;
 [System.Serializable]
 public class RandomCombo
 {
-    public enum Condition
+    public enum CONDITIONTYPE
     {
         None,
         RangeDown,
-        RangeUp
+        RangeUp,
+        // A combo with no condition of its own: AI gives way to a combo whose condition passes.
+        INVALID_ABILITY = None,
     }
 
     public int percent;
 
     public string skillAniNames;
 
-    public Condition conditon;
+    public CONDITIONTYPE conditon;
 
     public float conditionValue;
 
@@ -72,7 +74,7 @@ public class RandomCombo
 
     public bool HasConditonRange()
     {
-        if (conditon == Condition.RangeUp || conditon == Condition.RangeDown)
+        if (conditon == CONDITIONTYPE.RangeUp || conditon == CONDITIONTYPE.RangeDown)
         {
             return true;
         }
@@ -105,7 +107,7 @@ public class RandomCombo
     /// </summary>
     public bool CheckConditon(AI self, ref float usableSkillRange, bool checkCoolTime)
     {
-        if (conditon == Condition.None)
+        if (conditon == CONDITIONTYPE.None)
         {
             return true;
         }
@@ -115,7 +117,7 @@ public class RandomCombo
         }
         if (self != null)
         {
-            if (conditon == Condition.RangeUp)
+            if (conditon == CONDITIONTYPE.RangeUp)
             {
                 float num = self.DistanceToTarget();
                 if (0f <= num && num >= conditionValue)
@@ -124,7 +126,7 @@ public class RandomCombo
                     return true;
                 }
             }
-            else if (conditon == Condition.RangeDown)
+            else if (conditon == CONDITIONTYPE.RangeDown)
             {
                 float num = self.DistanceToTarget();
                 if (0f <= num && num <= conditionValue)

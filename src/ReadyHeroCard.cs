@@ -41,7 +41,7 @@ public class ReadyHeroCard : cUIScrollListBase
 	}
 
 	//------------------------------------------------
-	public void SetData(MyHeroInfo heroInfo, bool _greyScale, OnClickDelegate _onClickDelegate, bool _selected = false, bool _requiredHero = false, bool includeSubTypeSkillName = false)
+	public void SetData(MyHeroInfo heroInfo = null, bool _greyScale = false, OnClickDelegate _onClickDelegate = null, bool _selected = false, bool _requiredHero = false, bool includeSubTypeSkillName = false)
 	{
 		this.onClickDelegate = _onClickDelegate;
 

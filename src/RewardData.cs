@@ -22,7 +22,7 @@ public class RewardData
 	/// <summary>
 	/// Argument order is type, qty, value, option, which differs from the field order.
 	/// </summary>
-	public RewardData(int t, int q, int v, int o)
+	public RewardData(int t, int q, int v, int o = 0)
 	{
 		type = (REWARD_TYPE)t;
 		value = v;

@@ -6,5 +6,10 @@ public enum SPEED_TYPE
 	WALK,
 	DASH,
 	DASH_ADD,
-	WALK_ADD
+	WALK_ADD,
+	/// <summary>
+	/// An escape moves like a regen-point move: walk when walking, dash otherwise.
+	/// </summary>
+	ESCAPE_WALK = WALK,
+	ESCAPE_RUN = DASH,
 }

@@ -5,6 +5,7 @@
 public enum SUBTYPE_TYPE
 {
 	None = 0,
+	NONE = None,
 	Gen_Min = 99,
 	Gen_male = 100,
 	Gen_female = 101,

@@ -344,7 +344,7 @@ public class SceneChaoticReady : SceneBase<SceneChaoticReady>
 
     private void GoToLobby()
     {
-        Global.sceneMgr.SwitchToPrevScene(SCENE.Lobby, adHistory:true);
+        Global.sceneMgr.SwitchToPrevScene(SCENE.Lobby);
     }
 
 	private void UpdateRenewData()

@@ -147,7 +147,7 @@ public class SceneManager : MonoBehaviour {
  		}
  	}
  	
- 	public void SetActiveToBgLight(bool activeLight01, bool activeLight02, bool activeLight03)
+ 	public void SetActiveToBgLight(bool activeLight01, bool activeLight02 = false, bool activeLight03 = false)
  	{
  		if( bg_light01 != null )
  		{

@@ -23,6 +23,9 @@ public class ServerEvent
     /// An event counts as new for 172800 seconds after its start.
     /// </summary>
     public static readonly long NEW_TIME = 172800; // 2 days
+    // The event types of a hidden stage a server event opens; a raid one comes as a Raid event.
+    public const EVENT_TYPE ServerEvent_HiddenStage = EVENT_TYPE.HiddenStage;
+    public const EVENT_TYPE ServerEvent_RaidHiddenStage = EVENT_TYPE.Raid;
 
     /// <summary>
     /// For most events, eventValue is the group id; stage events use their chapter as the icon

@@ -203,6 +203,14 @@ public class ServerInfo
 		get { return content.REALTIME_BATTLE_WORLD_CHECK_PING; }
 	}	
 
+	/// <summary>
+	/// Content the server switches off while the build is under store review.
+	/// </summary>
+	public static bool IsReview(REVIEW_FLAG_TYPE type)
+	{
+		return type == REVIEW_FLAG_TYPE.CHAT && !content.CHAT;
+	}
+
 	public static bool AllianceLock
 	{
 		get { return !content.ALLIANCE; }
@@ -668,6 +676,12 @@ public class ServerInfo
 
 	public static void ReadLocalCDNPathFile()
 	{
+		// The build's own setting (Resources/cdn.txt) names the patch server unless one is set; a
+		// device file below still overrides it.
+		TextAsset shipped = string.IsNullOrEmpty(PatchSystem.custom_base_url) ? Resources.Load<TextAsset>("cdn") : null;
+		if (shipped != null && shipped.text.Trim().Length > 0)
+			PatchSystem.custom_base_url = shipped.text.Trim().TrimEnd('/') + "/";
+
 		string externalPath = Plugins.common.GetExternalFilesDir ();
 		if (string.IsNullOrEmpty (externalPath)) 
 			return;

@@ -13,6 +13,16 @@ public class Service
         CN_MSDK,    //중국 안드로이드
         CN_COSDK,   //360
         CN_XIAOMI,  //샤오미
+        KR_GLOBAL = GLOBAL,
+    }
+
+    /// <summary>
+    /// The production build's service: the global store release uses the crash reporter's
+    /// production key.
+    /// </summary>
+    public static class Type
+    {
+        public const TYPE PROD = TYPE.GLOBAL;
     }
 
     /// <summary>

@@ -314,7 +314,7 @@ public class ShaderController : MonoBehaviour
         }
     }
 
-	public void OnSignal(ShaderType type, float value, bool byBuff, string shaderDataName)
+	public void OnSignal(ShaderType type, float value, bool byBuff, string shaderDataName = null)
 	{
 		// Snapshots the original materials before any change, so there is something to restore
 		// later.

@@ -8,6 +8,12 @@ public enum AUTOABILITY_CONDITION
 	/// different conditions.
 	/// </summary>
 	None = 0,			//< 없음.
+	NONE = None,
+	NULL = None,
+	/// <summary>
+	/// Invalid is the unused value 1: no condition may carry it (the striker table check reports it).
+	/// </summary>
+	Invalid = 1,
 	/// <summary>
 	/// The value 1 is unused; HpUp starts at 2, so HpDown is 3, StrikeDamage is 4, and so on.
 	/// </summary>
@@ -63,6 +69,15 @@ public enum AUTOPLAY
 	Move,			//< 이동만 함.
 	Skill,			//< 스킬 사용. 
 	SkillAndGimmick,//< 스킬과 기믹.
+	/// <summary>
+	/// Full auto, set for raid, alliance, realtime PvP, single chaotic and skill preview; it is the
+	/// highest level, so it enables the auto button like every level above Lock.
+	/// </summary>
+	Ultimate,
+	/// <summary>
+	/// Lock is Disable: only levels above it show the auto button.
+	/// </summary>
+	Lock = Disable,
 };
 
 public enum AttackType
@@ -139,7 +154,7 @@ public enum CALL_TYPE
 
 public enum CHAOTICSTONE_REWARD_STATUS
 {
-	NONE = 0,
+	DEFAULT = 0,
 	ALREADY_ENOUGH,				//< 이미 충분함
 	AFTER_ENOUGH,				//< 곧 충분해짐
 };
@@ -156,12 +171,26 @@ public enum CHARACTER_TYPE
 
 	Gimmick = 4,		// NpcGimmick.
 	IntrusionAlly = 5,	// 난입 - 아군.
+
+	/// <summary>
+	/// Other names of the player's own hero (type 0, see AI.GetCharacterType) and of a gimmick.
+	/// </summary>
+	Me = Player,
+	Hero = Player,
+	HERO = Player,
+	PLAYER = Player,
+	None = Player,
+	GIMMICK = Gimmick,
 };
 public enum CHAT_SERVER_TYPE
 {
 	LOBBY,
 	ALLIANCE,	
 	MULTI,
+	/// <summary>
+	/// One past the real servers: the type of a chat list not yet bound to one.
+	/// </summary>
+	MAX,
 	/// <summary>
 	/// CURRENT sits at 99, outside the 0..2 range of the real servers, so it cannot collide with
 	/// them as more server types are added.
@@ -328,7 +357,8 @@ public enum EFFECT_PLAYTYPE
 	All = 0,		//< 전체.
 	Player,			//< 유저.
 	Mob,			//< 몬스터.
-	PlayerAndMob	//< 유저 및 몬스터.
+	PlayerAndMob,	//< 유저 및 몬스터.
+	ALL = All,
 }
 
 public enum EFFECT_TIER
@@ -343,7 +373,9 @@ public enum EFFECT_TIER
 	Tier3 = 103,
 
 	AppearanceTier2 = 201,
-	AppearanceTier3 = 202
+	AppearanceTier3 = 202,
+
+	NORMAL = Normal,
 };
 
 public enum EVENTARENA_REWARD_RANK_TYPE
@@ -374,6 +406,10 @@ public enum EVENT_STATE
 	PROGRESS = 1,		//진행중
 	WAIT = 2,			//보상대기
 	FINISHED = 3,		//보상받음
+	/// <summary>
+	/// An event not started yet (PREVIOUS): it shows the time left until its start.
+	/// </summary>
+	READY = PREVIOUS,
 };
 
 // 로비 단계 전용 Executor
@@ -462,6 +498,11 @@ public enum GAMECAMERA_TYPE
 	PVP,				//< PVP.
 	AIBattle,
 	Tournament,
+	/// <summary>
+	/// The stage camera whose preset follows the control mode (touch or virtual pad); set on the
+	/// camera prefab.
+	/// </summary>
+	X360,
 };
 
 public enum GIMMICK_PHASE_CONDITION
@@ -543,7 +584,12 @@ public enum HERO_SWITCH
 	ByDead,						//< 죽어서 교체.
 	ByTransformationBegin,		//< 변신 교체.
 	ByTransformationEnd,		//< 변신 끝 교체.
-	BySwap						//< 스왑 시스템
+	BySwap,						//< 스왑 시스템
+	/// <summary>
+	/// The user's own tag (a click); tag-maintained projectiles react to it.
+	/// </summary>
+	ByUser = ByClick,
+	ByManual = ByClick,
 };
 
 //< 공격 타입입니다. 그에 따른 경직, fx 이펙트 등등을 나누는 값입니다.
@@ -560,11 +606,16 @@ public enum HITTYPE
 	ForceMoveToCurrentPos,	//< 현재 좌표로 되돌림.
 	KnockBackJump,
 	AirCombo,			//< 에어 콤보.
+	/// <summary>
+	/// A hit that missed: it does no hit reaction, and in PvP it does not count as a hit.
+	/// </summary>
+	Miss,
 }
 
 public enum HUD_TYPE
 {
 	Dodge,				//< 회피
+	DODGE = Dodge,
 };
 
 public enum HeroCostumeSortList

@@ -80,7 +80,7 @@ public class ShopGoodsGridItem : UICustomGridItem
 	/// A non-null groupList switches the cell to bundle mode, where goodsData becomes the bundle's
 	/// leading product after sorting.
 	/// </summary>
-	public void SetData(ShopItemData data, BuyDeleage buyDelegate, int option = 0, List<ShopItemData> groupList = null)
+	public void SetData(ShopItemData data, BuyDeleage buyDelegate = null, int option = 0, List<ShopItemData> groupList = null)
 	{
 		goodsData = data;
 		buyDelegate_ = buyDelegate;

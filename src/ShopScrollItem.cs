@@ -444,7 +444,7 @@ public class ShopScrollItem : UICustomGridItem
 	
 	public void OnClickPackage()
 	{
-		PackageItemPopup.Show(data_.goods.value, Localization.Get("PACKAGE_01"), 
+		PackageItemPopup.Show(data_, Localization.Get("PACKAGE_01"), 
 		                      PACKAGE_SHOW_TYPE.PREVIEW, SCENE.Shop);
 	}
 

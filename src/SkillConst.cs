@@ -18,7 +18,15 @@ public enum SKILL_TYPE
 {
 	Combo,
 	Active,
-	Passive
+	Passive,
+	/// <summary>
+	/// An entry that is no hero skill (a UI window entry).
+	/// </summary>
+	None,
+	/// <summary>
+	/// The base attack is the combo skill (FreeMove counts it as the normal attack).
+	/// </summary>
+	BASE = Combo,
 }
 
 public enum SKILL_KIND
@@ -28,7 +36,9 @@ public enum SKILL_KIND
 	UniformSkill,
 	EquipSkill,
 	ISO8SetSkill,
-	ComicsCardSkill
+	ComicsCardSkill,
+	ACTIVE = Normal,
+	LEADER = LeaderSkill,
 }
 
 public enum SkillCoolTimeType
@@ -55,5 +65,9 @@ public enum SkillRotateType
 	RotateAngleValueLegacy,
 	RotateAngleValue,
 	RotateTargetLeft,
-	RotateTargetRight
+	RotateTargetRight,
+	/// <summary>
+	/// Rotate is 0 and the angle value 1 (SkillRotateData).
+	/// </summary>
+	Rotate = RotateAngleValueLegacy,
 }

@@ -676,7 +676,7 @@ public class SkillData
 	//스킬설명 가져오기
 	//appendTargetType : 타겟유형 넣을까말까
 	//appendCooltime : 쿨타임 넣을까 말까
-	public string GetDesc( SKILL_KIND skillKind, bool appendTargetType=true, bool appendCooltime=true, bool coolTimeEnter=true)
+	public string GetDesc( SKILL_KIND skillKind = SKILL_KIND.Normal, bool appendTargetType=true, bool appendCooltime=true, bool coolTimeEnter=true)
 	{
 		System.Text.StringBuilder results = new System.Text.StringBuilder();
 		

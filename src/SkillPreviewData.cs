@@ -23,7 +23,7 @@ public class SkillPreviewData {
 	}
 
 	// SkillPreview 씬에서 종료될 때(게임을 종료했다가 다시 시작할 때) 이전 씬 정보 보관됨.
-	public void ReserveInfo(SCENE _sceneWhenExitGame, int _heroId) {
+	public void ReserveInfo(SCENE _sceneWhenExitGame, int _heroId = 0) {
 		SceneWhenExitGame = _sceneWhenExitGame;
 		HeroIdSceneWhenExitGame = _heroId;
 	}

@@ -1226,7 +1226,7 @@ public class StagePlayInfo
 	/// Daily missions and boss siege require clearing a configured stage first, and raids require
 	/// enough eligible heroes. Other types are always unlocked.
 	/// </summary>
-	public bool IsUnlock(STAGE_TYPE stageType, bool showPopup)
+	public bool IsUnlock(STAGE_TYPE stageType, bool showPopup = false)
 	{
 		if (stageType != STAGE_TYPE.DailyMission)
 		{

@@ -144,12 +144,12 @@ public class StageRetry : MonoBehaviour
 		{
 			Global.me.SetCurrentDeckHeroId(i, 0);
 			herocards[i].SetData(
-				info: null,
-				bDisable: false,
-				selectDelegate: null,
-				bSelected: false,
-				bRequired: false,
-                bMaster: false
+				heroInfo: null,
+				_greyScale: false,
+				_onClickDelegate: null,
+				_selected: false,
+				_requiredHero: false,
+                includeSubTypeSkillName: false
 				);
 		}
 
@@ -258,24 +258,24 @@ public class StageRetry : MonoBehaviour
 			if (info != null)
 			{
 				herocards[i].SetData(
-					info: info,
-					bDisable: false,
-					selectDelegate: OnClickHero,
-					bSelected: false, 
-					bRequired: false,
-                    bMaster: false
+					heroInfo: info,
+					_greyScale: false,
+					_onClickDelegate: OnClickHero,
+					_selected: false, 
+					_requiredHero: false,
+                    includeSubTypeSkillName: false
 					);
 			}
 			else
 			{
 				Global.me.SetCurrentDeckHeroId(i, 0);
 				herocards[i].SetData(
-					info: null,
-					bDisable: false, 
-					selectDelegate: null, 
-					bSelected: false,
-					bRequired: false,
-                    bMaster: false
+					heroInfo: null,
+					_greyScale: false, 
+					_onClickDelegate: null, 
+					_selected: false,
+					_requiredHero: false,
+                    includeSubTypeSkillName: false
 					);
 			}
 		}

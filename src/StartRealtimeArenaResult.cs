@@ -1,5 +1,4 @@
 using System;
-using JsonParser = LitJson.JsonMapper;
 using JsonData = LitJson.JsonData;
 
 /// <summary>

@@ -124,6 +124,27 @@ public partial class TargetSwitchCamera : MonoBehaviour {
 		return pos;
 	}
 
+	/// <summary>
+	/// The ground extent (x, z) of the living heroes of both sides; with none, both ends are the
+	/// target's position.
+	/// </summary>
+	private void GetPVPMinMaxPosition(out Vector2 min, out Vector2 max) {
+		Vector3 target = targetObject.transform.position;
+		min = new Vector2(float.MaxValue, float.MaxValue);
+		max = new Vector2(float.MinValue, float.MinValue);
+		foreach (List<AI> side in new[] { LevelManager.Instance.GetHeroSlotAIList(), LevelManager.Instance.GetEnemySlotAIList() }) {
+			if (side == null) continue;
+			foreach (AI ai in side) {
+				if (ai == null || ai.IsDead()) continue;
+				Vector3 p = ai.GetPosition();
+				min = new Vector2(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.z));
+				max = new Vector2(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.z));
+			}
+		}
+		if (min.x > max.x)
+			min = max = new Vector2(target.x, target.z);
+	}
+
 	private Vector3 GetCenterPosition() {
 		// Assumes the hero slot list has at least one entry; only element 0's height is kept, and
 		// x and z come from the PVP extent.

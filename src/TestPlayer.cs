@@ -125,7 +125,7 @@ public abstract class TestPlayer
         get { return false; }
     }
 
-    virtual public bool ShowPopupCsvCheckErrorResult(int index)
+    virtual public bool ShowPopupCsvCheckErrorResult(int index = 0)
     {
         return true;
     }

@@ -99,7 +99,7 @@ public class TimerData : System.ICloneable
 		timeStampTick = 0;
 	}
 
-	public void Setup(long now, long dest, bool managed = false)
+	public void Setup(long now, long dest, bool additionTimer = false)
 	{
 		if (now == 0 || dest == 0 || dest < now) {
 			remainTick = 0;
@@ -110,7 +110,7 @@ public class TimerData : System.ICloneable
 		timeStampTick = realtimeSinceStartupTick;
 		prevDest = dest;
 
-		if (managed) {
+		if (additionTimer) {
 			Global.timerManager.AddManagedTimer(this);
 		}
 

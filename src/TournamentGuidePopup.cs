@@ -7,6 +7,16 @@ public class TournamentGuidePopup : AbstractPopupUI<TournamentGuidePopup> {
 	public Transform mvpRewardIconRoot;	// MVP 아이콘 루트
 
 	/// <summary>
+	/// Which part the popup opens on: the whole guide (tab 0) or the reward guide alone (tab 1).
+	/// </summary>
+	public enum SIZE { LARGE, SMALL }
+
+	public static void Show(SIZE size)
+	{
+		Show((int)size);
+	}
+
+	/// <summary>
 	/// Shows the popup, then selects tab index; only the toggle whose position in the child order
 	/// equals index is switched on, so an out-of-range index leaves every tab off.
 	/// </summary>

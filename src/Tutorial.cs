@@ -127,6 +127,20 @@ public class Tutorial : MonoBehaviour
         }
     }
 
+    TutorialEventManager eventMgr_;
+    public TutorialEventManager eventMgr
+    {
+        get
+        {
+            if (eventMgr_ == null)
+            {
+                eventMgr_ = gameObject.AddComponent<TutorialEventManager>();
+            }
+
+            return eventMgr_;
+        }
+    }
+
     public bool isOpenEvolution
     {
         get
@@ -403,7 +417,7 @@ public class Tutorial : MonoBehaviour
         return step != 0;
     }
 
-    public bool Show(SCENE scene, TutorialUI.OnFinishDelegate onCloseDelegate)
+    public bool Show(SCENE scene, TutorialUI.OnFinishDelegate onCloseDelegate = null)
     {
         TUTORIAL_MAINSTEP step;
         int subStep = GetTutorialStep(scene, out step);

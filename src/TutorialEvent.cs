@@ -273,7 +273,7 @@ public class TutorialEvent : MonoBehaviour
             label.fontSize = textSize;
             label.pivot = textSide;
             label.text = Localization.Get(text);
-			GameObject textPanel = Global.Tutorial.UI.textPanel;
+			GameObject textPanel = Global.Tutorial.UI.textPanel.gameObject;
 			if (textPanel != null)
 			{
 				textPanel.transform.SetLocalPosition(textCoord.x, textCoord.y);

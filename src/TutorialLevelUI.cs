@@ -772,6 +772,11 @@ public class TutorialStep
 
         return false;
     }
+
+    protected bool NextStep()
+    {
+        return NextStep(step + 1);
+    }
 }
 
 public class TutorialStepBegin : TutorialStep
@@ -947,7 +952,7 @@ public class TutorialStepTutorialStageStart : TutorialStep
         ConfigUI.Controls = 0;
         ConfigUI.Controls = 1;
 
-        AI ai = HUDManager.instance.player;
+        PlayerImage ai = HUDManager.instance.player;
         ai.tweenscale.enabled = false;
 
         ui.SetControlEnable(true);

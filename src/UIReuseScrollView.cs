@@ -15,6 +15,11 @@ public class UIReuseScrollView : UIScrollView
 	{
 		Init,
 		Click,
+		/// <summary>
+		/// The selection follows the list snapping onto an item.
+		/// </summary>
+		SnapScroll,
+		Initialize = Init,
 	}
 
     public enum EArrangement

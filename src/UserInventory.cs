@@ -53,7 +53,7 @@ public class UserHeroInfo : MyHeroInfo
         }
     }
 
-    protected override int GetEquipCostumeId()
+    protected int GetEquipCostumeId()
     {
         return costumeId;
     }

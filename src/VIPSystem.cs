@@ -15,6 +15,13 @@ public class VIPSystem
     public int remainGainExpCount;    // 경험치 증가효과 남은 횟수
     public int gainExpRate; // 경험치 증가효과의 비율
 
+    // 차원의 틈 남은 횟수: the hidden stage's open chances left (leftHiddenEncounters).
+    public int remainingDimensionRiftCount
+    {
+        get { return Global.me.hiddenStage.remainOpenChanceCount; }
+        set { Global.me.hiddenStage.remainOpenChanceCount = value; }
+    }
+
     private int level;
     public int Level
     {

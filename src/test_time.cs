@@ -478,6 +478,21 @@ public class ChatCharacter : MonoBehaviour
 		}
 		return printedSize;
 	}
+
+	/// <summary>
+	/// The form ChatListItem uses: with no owning ChatItemSystem the hero name is never a link.
+	/// </summary>
+	public Vector2 SetCharacter (int heroId, int level, int awaken, ref int len, bool isPreview)
+	{
+		characterData = new ChatCharacterData();
+		characterData.heroId = heroId;
+		characterData.level = level;
+		characterData.awaken = awaken;
+		HeroData heroData = Global.db.GetHeroData(heroId);
+		label.text = heroData != null ? heroData.Name : string.Empty;
+		DisableClick();
+		return CommonUtil.CalculatePrintedSize(label);
+	}
 }
 
 [JsonContract]

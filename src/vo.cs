@@ -88,6 +88,17 @@ public class PkHeroInfo
 	public PkHeroInfo()
 	{
 	}
+
+	// The room calls take a hero list: one hero makes a list of one.
+	public System.Collections.Generic.List<T> ToList<T>() where T : PkHeroInfo
+	{
+		return new System.Collections.Generic.List<T> { (T)this };
+	}
+
+	public System.Collections.Generic.List<PkHeroInfo> ToList()
+	{
+		return ToList<PkHeroInfo>();
+	}
 }
 public class PktRoomInfo
 {

@@ -16,7 +16,7 @@ namespace DBTableSerializer
         /// The formatter skips this field; the table travels only inside the custom writer data.
         /// </summary>
         [NonSerialized]
-        Dictionary<int, EquipmentData> equipmentTable = new Dictionary<int, EquipmentData>();
+        Dictionary<int, List<EquipmentData>> equipmentTable = new Dictionary<int, List<EquipmentData>>();
 
         public EquipmentSerializer()
         {
@@ -43,7 +43,7 @@ namespace DBTableSerializer
         /// 장비 CSV데이터 읽어오기.
         /// </summary>
         /// <param name="equipmentTable_"></param>
-        public static void LoadCSV(ref Dictionary<int, EquipmentData> equipmentTable_)
+        public static void LoadCSV(ref Dictionary<int, List<EquipmentData>> equipmentTable_)
         {
             // The verbatim string makes no difference here, because the path contains no
             // backslashes.
@@ -54,7 +54,7 @@ namespace DBTableSerializer
         /// 장비 BIN데이터 읽어오기.
         /// </summary>
         /// <param name="equipmentTable"></param>
-        public static void LoadBin(ref Dictionary<int, EquipmentData> equipmentTable)
+        public static void LoadBin(ref Dictionary<int, List<EquipmentData>> equipmentTable)
         {
             // A missing asset makes Deserialize return null, so reading equipmentTable then throws
             // and Load reverts to the CSV.
@@ -76,7 +76,7 @@ namespace DBTableSerializer
             Util.Serialize(equipSerializer, AssetBundleLoader.assetBundlePath + "bytes/HERO_EQUIPMENT.bytes");
         }
 
-        public static void Load(ref Dictionary<int, EquipmentData> equipmentTable)
+        public static void Load(ref Dictionary<int, List<EquipmentData>> equipmentTable)
         {
             if(Util.IsBin())
             {

@@ -931,7 +931,7 @@ namespace Monster
 		{
 			// The room record is updated before the views so listeners receiving the message see
 			// consistent room ownership.
-			NetworkingMessage message = removed ? NetworkingMessage.OnMonsterNet_OwnershipRemoved : NetworkingMessage.OnMonsterNet_OwnershipTransfered;
+			NetworkingMessage message = removed ? NetworkingMessage.OnMonsterNet_ViewOwnerRemoved : NetworkingMessage.OnMonsterNet_ViewOwnerChanged;
 
 			MonsterNetwork.room.TransferOwnershipWithGroup(group, ownerUid);
 			
@@ -946,7 +946,7 @@ namespace Monster
 		
 		public void TransferOwnershipWithGroup(eObjectGroup group, ulong preOwnerUid, ulong ownerUid, bool removed = false)
 		{
-			NetworkingMessage message = removed ? NetworkingMessage.OnMonsterNet_OwnershipRemoved : NetworkingMessage.OnMonsterNet_OwnershipTransfered;
+			NetworkingMessage message = removed ? NetworkingMessage.OnMonsterNet_ViewOwnerRemoved : NetworkingMessage.OnMonsterNet_ViewOwnerChanged;
 
 			MonsterNetwork.room.TransferOwnershipWithGroup(group, preOwnerUid, ownerUid);
 

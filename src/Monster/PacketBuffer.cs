@@ -178,7 +178,7 @@ namespace Monster
         /// <summary>
         /// Returns null and logs the error instead of throwing when packing fails.
         /// </summary>
-        public byte[] ToByteArray(bool compress)
+        public byte[] ToByteArray(bool compress = true)
         {
             try
             {
@@ -202,7 +202,7 @@ namespace Monster
             return new ByteArray();
         }
 
-        public static PacketBuffer<TKey> FromByteArray(byte[] bytes, bool compress)
+        public static PacketBuffer<TKey> FromByteArray(byte[] bytes, bool compress = true)
         {
             // Null or zero-length input yields null. Input that unpacks to null yields an empty
             // buffer instead.

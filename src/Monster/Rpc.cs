@@ -143,7 +143,7 @@ namespace Monster
 		}
 
 		// Replay에서 사용하는 Rpc.
-		public static RpcEvent Create(byte[] bytes, bool compress)
+		public static RpcEvent Create(byte[] bytes, bool compress = true)
 		{
 			var rpcEvent = new RpcEvent();
 			rpcEvent.mPacketBuffer = PacketBuffer<sbyte>.FromByteArray(bytes, compress);

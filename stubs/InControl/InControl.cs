@@ -1,14 +1,52 @@
 // Stand-in for the InControl input plug-in: the device and binding types the game names; no input device is ever attached.
+using UnityEngine;
+
 namespace InControl
 {
-	/// <summary>An input device; the stand-in never has one attached.</summary>
+	/// <summary>The input manager; with no device attached the active device is the null device.</summary>
+	public static class InputManager
+	{
+		public static InputDevice ActiveDevice { get { return InputDevice.Null; } }
+	}
+
+	/// <summary>An input device; the stand-in never has one attached, so every control reads idle.</summary>
 	public class InputDevice
 	{
+		public static readonly InputDevice Null = new InputDevice();
+
+		readonly InputControl idle = new InputControl();
+
+		public TwoAxisInputControl Direction { get; } = new TwoAxisInputControl();
+
+		public InputControl AnyButton { get { return idle; } }
+
+		public InputControl GetControl(InputControlType controlType)
+		{
+			return idle;
+		}
+	}
+
+	/// <summary>One button or axis of a device: never pressed here.</summary>
+	public class InputControl
+	{
+		public bool IsPressed { get { return false; } }
+		public bool WasPressed { get { return false; } }
+	}
+
+	/// <summary>A stick or direction pad: at rest here.</summary>
+	public class TwoAxisInputControl
+	{
+		public Vector2 Vector { get { return Vector2.zero; } }
 	}
 
 	public enum InputControlType
 	{
 		None = 0,
+		Action1,
+		Action2,
+		Action3,
+		Action4,
+		RightBumper,
 		Button11,
 	}
 

@@ -113,6 +113,15 @@ public class LevelManagerTutorial : LevelManager
 	}
 
 	/// <summary>
+	/// A TutorialTrigger the active hero entered: the running step that waits for it goes on.
+	/// </summary>
+	public void OnTutorialTrigger(string name)
+	{
+		if (CurrentStep != null && CurrentStep.trigger != null && CurrentStep.trigger.gameObject.name == name)
+			CurrentStep.OnTriggerEnter();
+	}
+
+	/// <summary>
 	/// Passes an order (such as "Move" to a point) to the state the active hero is in.
 	/// </summary>
 	public void SendMessageToState(string method, object value)

@@ -6,8 +6,8 @@ using UnityEngine;
 public class MoreInfoPopup : AbstractPopupUI<MoreInfoPopup>
 {
 	public UILabel nameLabel;
-	public UILabel[] statLabels;
-	public UILabel[] valueLabels;
+	public UILabel[] statLabels = new UILabel[0];
+	public UILabel[] valueLabels = new UILabel[0];
 
 	public static void Show(MyHeroInfo heroInfo, UserInfoData user)
 	{

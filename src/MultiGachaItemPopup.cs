@@ -10,24 +10,23 @@ public class MultiGachaItemPopup : AbstractPopupUI_NonDestroy<MultiGachaItemPopu
 {
 	public delegate void OnBuyDelegate(BuyGoodsResult result, ShopItemData data);
 
-	public UIReuseScrollView scrollView;
+	public GachaItemSlot[] slots = new GachaItemSlot[0];
 	public ShopGoodsPrice price;
 
 	ShopItemData goods;
 	OnBuyDelegate onBuy;
-	readonly List<RewardData> rewards = new List<RewardData>();
 	bool hiddenByScene;
 
 	/// <summary>
-	/// results are the draws; onBuy takes the reply of a new draw; onClose runs when the popup is
-	/// closed. prevHeroList holds the heroes owned before the draw (their draws show as repeats).
+	/// results are the draws, one slot each; onBuy takes the reply of a new draw; onClose runs when
+	/// the popup is closed. prevHeroList (the owned heroes the draws replace) is not shown here.
 	/// </summary>
 	public static void Show(ShopItemData goods, OnBuyDelegate onBuy, List<RandomPickResult> results, OnCloseDelegate onClose, List<int> prevHeroList)
 	{
-		instance.Show_(goods, onBuy, results, onClose, prevHeroList);
+		instance.Show_(goods, onBuy, results, onClose);
 	}
 
-	void Show_(ShopItemData goods, OnBuyDelegate onBuy, List<RandomPickResult> results, OnCloseDelegate onClose, List<int> prevHeroList)
+	void Show_(ShopItemData goods, OnBuyDelegate onBuy, List<RandomPickResult> results, OnCloseDelegate onClose)
 	{
 		this.goods = goods;
 		this.onBuy = onBuy;
@@ -35,19 +34,12 @@ public class MultiGachaItemPopup : AbstractPopupUI_NonDestroy<MultiGachaItemPopu
 		SetOnCloseDelegate(onClose);
 		OnShow();
 
-		rewards.Clear();
-		foreach (RandomPickResult result in results)
+		for (int i = 0; i < slots.Length; i++)
 		{
-			RewardData reward = result.reward;
-			reward.highlight = reward.type == REWARD_TYPE.HERO && (prevHeroList == null || !prevHeroList.Contains(reward.value));
-			rewards.Add(reward);
+			slots[i].gameObject.SetActive(i < results.Count);
+			if (i < results.Count)
+				slots[i].SetData(results[i]);
 		}
-		scrollView.Init(rewards.Count, (item, index) =>
-		{
-			ItemRewardSlot content = item.GetContent<ItemRewardSlot>();
-			if (content != null && rewards.Valid(index))
-				content.SetData(rewards[index]);
-		}, null, true);
 		if (price != null)
 			price.SetPrice(goods);
 	}

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class PanelISO8Equipped : MonoBehaviour
 {
-	public ISO8EquippedSlot[] slots;
+	public ISO8EquippedSlot[] slots = new ISO8EquippedSlot[0];
 	public ISO8Popup popup;
 
 	public void Init()

@@ -15,7 +15,7 @@ public class PanelISO8List : MonoBehaviour
 	/// One tab per enhancement item kind, in ITEM_TYPE order; a tab after those lists upgrade
 	/// boosts.
 	/// </summary>
-	public UIToggle[] tabs;
+	public UIToggle[] tabs = new UIToggle[0];
 	public PanelISO8Sell panelSell;
 
 	int curTab;
@@ -115,7 +115,11 @@ public class PanelISO8List : MonoBehaviour
 		{
 			sellList.Add(isn);
 			// Clicking the tray slot unpicks the item in the list too.
-			panelSell.Regist(isn, slotIsn => listItem.UnRegistSell());
+			panelSell.Regist(isn, slotIsn =>
+			{
+				sellList.Remove(slotIsn);
+				scrollView.Refresh();
+			});
 		}
 		else if (!add && sellList.Remove(isn))
 		{

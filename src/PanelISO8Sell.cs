@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class PanelISO8Sell : MonoBehaviour
 {
-	public ISO8SellSlot[] slots;
+	public ISO8SellSlot[] slots = new ISO8SellSlot[0];
 	public UILabel labelPrice;
 
 	public int getSlotCount()
@@ -23,7 +23,13 @@ public class PanelISO8Sell : MonoBehaviour
 		{
 			if (!slot.IsRegisted())
 			{
-				slot.Regist(isn, onClick);
+				ISO8SellSlot registered = slot;
+				registered.Regist(isn, clicked =>
+				{
+					registered.UnRegist();
+					UpdatePrice();
+					onClick(clicked);
+				});
 				break;
 			}
 		}
@@ -50,7 +56,32 @@ public class PanelISO8Sell : MonoBehaviour
 		UpdatePrice();
 	}
 
-	void UpdatePrice()
+	/// <summary>
+	/// Sells what the tray holds, after asking; the items then leave the inventory, and the list
+	/// hears of it through the item change event.
+	/// </summary>
+	public void OnClickSell()
+	{
+		BetterDictionary<long, int> items = new BetterDictionary<long, int>();
+		foreach (ISO8SellSlot slot in slots)
+		{
+			if (slot.IsRegisted())
+				items.Add(slot.isn, 1);
+		}
+		if (items.Count == 0 || !Global.me.myShop.ValidateToSell(-1))
+			return;
+		SellItemPopup.Show(string.Format(Localization.Get("SELL_ITEM_QTY"), items.Count), GetPrice(), () =>
+		{
+			Global.packetTransfer.SellSeveralItems(gameObject, items);
+		});
+	}
+
+	void SellSeveralItemsOk(string text)
+	{
+		Clear();
+	}
+
+	int GetPrice()
 	{
 		int price = 0;
 		foreach (ISO8SellSlot slot in slots)
@@ -59,6 +90,11 @@ public class PanelISO8Sell : MonoBehaviour
 			if (item != null)
 				price += item.Data.sellPrice;
 		}
-		labelPrice.text = price.ToString();
+		return price;
+	}
+
+	void UpdatePrice()
+	{
+		labelPrice.text = GetPrice().ToString();
 	}
 }

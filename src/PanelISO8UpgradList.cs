@@ -9,7 +9,7 @@ using UnityEngine;
 public class PanelISO8UpgradList : MonoBehaviour
 {
 	public UIReuseScrollView scrollView;
-	public UIToggle[] tabs;
+	public UIToggle[] tabs = new UIToggle[0];
 	public UILabel labelCount;
 
 	ISO8TargetReceiver receiver;

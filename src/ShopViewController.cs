@@ -12,7 +12,7 @@ public class ShopViewController : MonoBehaviour
 	/// </summary>
 	public static ShopViewControllerArg Arg = new ShopViewControllerArg();
 
-	public ShopTabGroupItem[] tabs;
+	public ShopTabGroupItem[] tabs = new ShopTabGroupItem[0];
 	public UICustomGrid grid;
 	public GameObject itemPrefab;
 
@@ -71,7 +71,7 @@ public class ShopViewController : MonoBehaviour
 	/// <summary>
 	/// The goods of the category on sale now, in the table's sort order.
 	/// </summary>
-	static List<ShopItemData> GetGoods(SHOP_CATEGORY category)
+	public static List<ShopItemData> GetGoods(SHOP_CATEGORY category)
 	{
 		List<ShopItemData> list = new List<ShopItemData>();
 		BetterDictionary<int, ShopItemData>.Enumerator enumerator = Global.db.shopTable.GetEnumerator();

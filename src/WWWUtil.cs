@@ -219,6 +219,14 @@ public class WWWUtil : MonoBehaviour
 			yield break;
 		}
 
+		// Every game-server reply may carry the shared blocks ("ugi": gold, cash, energy; missions;
+		// guide quests): they update Global.me before the handler runs, so its gains are this reply's.
+		if (!data.url.Contains("://") && result.text.TrimStart().StartsWith("{"))
+		{
+			Global.me.RestoreAllPrevData();
+			Global.packetTransfer.ParseDefault(new JsonReader(result.text));
+		}
+
 		if (data.cacheLifetime > 0)
 		{
 			cached = new CachedReply();

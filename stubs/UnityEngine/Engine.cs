@@ -87,7 +87,8 @@ namespace UnityEngine {
                     yield return f;
         }
 
-        // A component the stand-in makes for a scene or placeholder gets a blank child for each empty object field.
+        // A component the stand-in makes for a scene or placeholder gets a blank descendant for each empty object field
+        // and an empty array or list for each null one.
         static List<GameObject> Fill(Component c) {
             var kids = new List<GameObject>();
             if (fillDepth >= 3 || c.GetType().Assembly == typeof(Engine).Assembly) return kids;
@@ -96,9 +97,16 @@ namespace UnityEngine {
                 foreach (FieldInfo f in Fields(c.GetType(), typeof(MonoBehaviour))) {
                     Type ft = f.FieldType;
                     if (!Serialized(f) || f.GetValue(c) != null || ft.IsAssignableFrom(c.GetType())) continue;
+                    // Unity's serializer never leaves a serialized array or list null: they stay empty.
+                    if (ft.IsArray) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                     if (ft != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(ft) && (CanAdd(ft) || ft == typeof(Transform)))) continue;
+                    // Each sits under a blank holder of its own, as a widget sits in its own branch of a prefab,
+                    // so that hiding a field's parent hides that branch and not the whole object.
+                    var holder = new GameObject(f.Name + " holder", c.go.isAsset);
+                    holder.tr.Attach(c.go.tr);
                     var kid = new GameObject(f.Name, c.go.isAsset) { placeholder = true };
-                    kid.tr.Attach(c.go.tr);
+                    kid.tr.Attach(holder.tr);
                     kids.Add(kid);
                     f.SetValue(c, ft == typeof(GameObject) ? kid : ft == typeof(Transform) ? kid.tr : (object)AddComponent(kid, ft, true));
                 }

@@ -1,0 +1,124 @@
+// Stand-in for the game's HTTP server: one player's state, kept only while the process runs, and its
+// JSON forms as the game reads them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed class Hero
+    {
+        public int Id, Gid, Lv = 1, Exp, Awaken, LvMax = 60;
+        public List<int> Skills = new List<int>();
+
+        public JsonObject Json() => new JsonObject
+        {
+            ["id"] = Id, ["gid"] = Gid, ["lv"] = Lv, ["exp"] = Exp, ["aLv"] = Awaken, ["mLv"] = LvMax,
+            ["skill"] = new JsonArray(Skills.Select(s => (JsonNode)s).ToArray()),
+        };
+    }
+
+    public sealed class Item
+    {
+        public long Isn;
+        public int Id, Qty, Type, EnLv;
+        public bool Wear;
+
+        /// <summary>qty 0 tells the game the item is gone.</summary>
+        public JsonObject Json() => new JsonObject { ["isn"] = Isn, ["id"] = Id, ["qty"] = Qty, ["type"] = Type, ["enLv"] = EnLv, ["wear"] = Wear };
+    }
+
+    public sealed class Mail
+    {
+        public long No;
+        public int RewardType, RewardValue, RewardQty;
+        public string Title;
+    }
+
+    public sealed class Player
+    {
+        // The heroes a new player owns: the rows of Assets/Resources/text/data/HERO_LIST.csv (skills in HERO_SKILL.csv).
+        static readonly (int id, int gid)[] StartHeroes = { (1000101, 10001), (1000201, 10002), (1000301, 10003) };
+
+        public readonly long Uid;
+        public readonly string Cid;
+        public string Session, Nick, OptData = "";
+        public int Gold = 10000, Cash = 300, Energy = 60, EnergyMax = 60, ShieldLevel = 1, ShieldExp;
+        public int FriendshipPoint, ChaoticStone, Trophy, ArenaPoint, ArenaLife = 5, RepHero, CurDeck = 1;
+        public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;
+        public int Antimatter, MaxItems = 300, DecksPurchased, ArenaWinStreak, AttendanceCount;
+        // Every tutorial step is done: the start goes straight into the lobby.
+        public long Tutorial = long.MaxValue;
+        public long AllianceId, AllianceToJoin;
+        public bool IsNew = true;
+        public readonly List<Hero> Heroes = new List<Hero>();
+        public readonly List<Item> Items = new List<Item>();
+        public readonly List<Mail> Mails = new List<Mail>();
+        public readonly List<long> ReadNotices = new List<long>();
+        public readonly HashSet<int> ClearedStages = new HashSet<int>();
+        public readonly HashSet<long> Friends = new HashSet<long>(), FriendRequests = new HashSet<long>();
+        public readonly Dictionary<int, int> Machines = new Dictionary<int, int>();   // shield lab machine -> level
+        public int[] Decks = new int[3 * 5];
+        public int GameKey, StageId;
+        long nextIsn = 1000;
+
+        public Player(long uid, string cid)
+        {
+            Uid = uid;
+            Cid = cid;
+            Nick = "Player" + uid;
+            foreach (var (id, gid) in StartHeroes)
+                Heroes.Add(new Hero { Id = id, Gid = gid, Skills = { gid * 1000 + 101, gid * 1000 + 201 } });
+            for (int i = 0; i < 3; i++) Decks[i] = Heroes[i].Id;
+            RepHero = Heroes[0].Id;
+            Mails.Add(new Mail { No = 1, RewardType = 1, RewardQty = 5000, Title = "Welcome" });
+        }
+
+        public Hero HeroById(int id) => Heroes.FirstOrDefault(h => h.Id == id);
+        public Hero HeroByGroup(int gid) => Heroes.FirstOrDefault(h => h.Gid == gid);
+        public Item ItemByIsn(long isn) => Items.FirstOrDefault(i => i.Isn == isn);
+
+        /// <summary>Adds qty of an item (stacking on one of the same id) and returns the changed entry.</summary>
+        public Item AddItem(int id, int qty, int type = 0)
+        {
+            Item item = Items.FirstOrDefault(i => i.Id == id && !i.Wear);
+            if (item == null) Items.Add(item = new Item { Isn = nextIsn++, Id = id, Type = type });
+            item.Qty += qty;
+            return item;
+        }
+
+        /// <summary>Takes qty from the item; the entry stays in the returned list with qty 0 when it is used up.</summary>
+        public Item UseItem(long isn, int qty)
+        {
+            Item item = ItemByIsn(isn);
+            if (item == null) return null;
+            item.Qty = Math.Max(0, item.Qty - qty);
+            if (item.Qty == 0) Items.Remove(item);
+            return item;
+        }
+
+        public long NewIsn() => nextIsn++;
+
+        public string NickBase64 => Convert.ToBase64String(Encoding.UTF8.GetBytes(Nick));
+
+        public JsonArray HeroList() => new JsonArray(Heroes.Select(h => (JsonNode)h.Json()).ToArray());
+        public JsonArray ItemList() => new JsonArray(Items.Select(i => (JsonNode)i.Json()).ToArray());
+        public static JsonArray ItemList(IEnumerable<Item> items) => new JsonArray(items.Where(i => i != null).Select(i => (JsonNode)i.Json()).ToArray());
+        public JsonArray DeckList() => new JsonArray(Decks.Select(d => (JsonNode)d).ToArray());
+
+        /// <summary>The currencies as the game's common "ugi" object carries them.</summary>
+        public JsonObject Ugi() => new JsonObject
+        {
+            ["gcoin"] = Gold, ["gcash"] = Cash, ["ge"] = Energy, ["gmaxE"] = EnergyMax, ["geCTime"] = 0,
+        };
+
+        /// <summary>The summary other players see of this one (friend lists, rankings, alliance members).</summary>
+        public JsonObject Summary() => new JsonObject
+        {
+            ["uID"] = Uid, ["nick"] = NickBase64, ["sLv"] = ShieldLevel, ["repHeroId"] = RepHero,
+            ["heroList"] = new JsonArray(Heroes.Take(3).Select(h => (JsonNode)h.Json()).ToArray()),
+        };
+    }
+}

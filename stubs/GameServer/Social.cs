@@ -1,0 +1,283 @@
+// Stand-in for the game's HTTP server: requests between players — alliances and their co-op mode,
+// notices, friends — and the timed events, which this server never schedules (none is running).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed class Alliance
+    {
+        public long Id, Owner;
+        public string Name, Country = "en", Notice = "";
+        public bool AutoJoin = true;
+        public int Level = 1, Exp;
+        public readonly Dictionary<long, int> Members = new Dictionary<long, int>();   // uID -> grade (1 master ... 6 member)
+        public readonly List<long> Requests = new List<long>();
+    }
+
+    public sealed partial class WebServer
+    {
+        readonly Dictionary<long, Alliance> alliances = new Dictionary<long, Alliance>();
+        const int AllianceNotFound = 190001, AllianceAlready = 190028, FriendNotExist = 50004;
+
+        static string B64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text ?? ""));
+
+        /// <summary>Another player as lists show them (friends, alliance members).</summary>
+        JsonObject User(long uid)
+        {
+            Player p = PlayerOf(uid);
+            Hero rep = p.HeroById(p.RepHero);
+            return new JsonObject
+            {
+                ["uID"] = uid, ["nick"] = p.NickBase64, ["llTime"] = Now, ["sLv"] = p.ShieldLevel, ["hID"] = rep?.Id ?? 0,
+                ["lv"] = rep?.Lv ?? 1, ["aLv"] = rep?.Awaken ?? 0, ["ngTime"] = 0, ["ntTime"] = 0,
+            };
+        }
+
+        JsonObject Member(long uid, int grade) { JsonObject m = User(uid); m["mGrade"] = grade; return m; }
+
+        JsonObject AllianceJson(Alliance a) => a == null ? new JsonObject() : new JsonObject
+        {
+            ["guID"] = a.Id, ["gname"] = B64(a.Name), ["glv"] = a.Level, ["gExp"] = a.Exp, ["gpt"] = 0, ["country"] = a.Country,
+            ["autoJoinYN"] = a.AutoJoin, ["owner"] = a.Owner, ["ownNick"] = PlayerOf(a.Owner).NickBase64, ["notice"] = B64(a.Notice),
+            ["cMemCnt"] = a.Members.Count, ["mems"] = Array(a.Members.Select(m => (JsonNode)Member(m.Key, m.Value))),
+        };
+
+        Alliance AllianceOf(Request q, string key = "guID") => alliances.TryGetValue(q.Long(key) ?? 0, out Alliance a) ? a : null;
+
+        void Join(Alliance a, Player p, int grade)
+        {
+            a.Members[p.Uid] = grade;
+            a.Requests.Remove(p.Uid);
+            p.AllianceId = a.Id;
+            p.AllianceToJoin = 0;
+        }
+
+        JsonObject MyAlliance(Player p) => new JsonObject
+        {
+            ["pgld"] = AllianceJson(alliances.GetValueOrDefault(p.AllianceId)), ["guID"] = p.AllianceId,
+            ["lastReqJoinGuID"] = p.AllianceToJoin, ["guPenalty"] = 0,
+        };
+
+        static JsonObject NoTournament() => new JsonObject { ["atOperate"] = new JsonObject { ["isActive"] = false } };
+
+        void AddSocialRoutes()
+        {
+            // ---- alliances
+            Route("CreateGuild", q =>
+            {
+                Player p = q.Player;
+                if (p.AllianceId != 0) return Err(AllianceAlready);
+                var a = new Alliance { Id = 5001 + alliances.Count, Owner = p.Uid, Name = q.Base64("guildName"), Country = q.Text("country") };
+                alliances[a.Id] = a;
+                Join(a, p, 1);
+                return MyAlliance(p);
+            });
+            Route("ViewGuildInfo", q => new JsonObject { ["pgld"] = AllianceJson(AllianceOf(q)) });
+            Route("SearchGuild", q =>
+            {
+                Alliance a = alliances.Values.FirstOrDefault(x => x.Name == q.Base64("guildName"));
+                return a == null ? new JsonObject() : new JsonObject { ["pgld"] = AllianceJson(a) };
+            });
+            Route("GetSuggestionGuildList", q =>
+            {
+                string lang = q.Text("lang");
+                JsonArray List() => Array(alliances.Values.Where(a => lang.Length == 0 || a.Country == lang).Select(a => (JsonNode)AllianceJson(a)));
+                return new JsonObject { ["sgl"] = List(), ["sgs"] = List() };
+            });
+            Route("JoinGuild", q =>
+            {
+                Player p = q.Player;
+                Alliance a = AllianceOf(q);
+                if (a == null) return Err(AllianceNotFound);
+                if (p.AllianceId != 0) return Err(AllianceAlready);
+                if (a.AutoJoin) Join(a, p, 6);
+                else { a.Requests.Add(p.Uid); p.AllianceToJoin = a.Id; }
+                var answer = MyAlliance(p);
+                answer["pgld"] = AllianceJson(a);
+                return answer;
+            });
+            Route("CancelGuildJoin", q =>
+            {
+                AllianceOf(q)?.Requests.Remove(q.Player.Uid);
+                q.Player.AllianceToJoin = 0;
+                return new JsonObject { ["guPenalty"] = 0, ["lastReqJoinGuID"] = 0 };
+            });
+            Route("GetMyGuildInfo", q =>
+            {
+                Player p = q.Player;
+                var answer = MyAlliance(p);
+                answer["pgAccept"] = p.AllianceId != 0 && q.Long("lastReqID") == p.AllianceId;
+                answer["pgExile"] = false;
+                return answer;
+            });
+            Route("GetGuildJoinReqList", q => new JsonObject
+            {
+                ["reqUserList"] = Array((AllianceOf(q)?.Requests ?? new List<long>()).Select(uid => (JsonNode)Member(uid, 6))),
+            });
+            Route("DecideGuildJoinReq", q =>
+            {
+                Alliance a = AllianceOf(q);
+                if (a == null) return Err(AllianceNotFound);
+                long target = q.Long("targetID") ?? 0;
+                Player t = PlayerOf(target);
+                if (q.Flag("decide"))
+                {
+                    if (t.AllianceId != 0 && t.AllianceId != a.Id) return Err(AllianceAlready);
+                    Join(a, t, 6);
+                }
+                else { a.Requests.Remove(target); t.AllianceToJoin = 0; }
+                return new JsonObject { ["pgld"] = AllianceJson(a) };
+            });
+            Route("ChangeGuildMemberClass", q =>
+            {
+                Alliance a = AllianceOf(q);
+                if (a == null) return Err(AllianceNotFound);
+                long target = q.Long("targetID") ?? 0;
+                int grade = q.Int("grade");
+                if (grade == -10) { a.Members.Remove(target); PlayerOf(target).AllianceId = 0; }
+                else if (a.Members.ContainsKey(target))
+                {
+                    if (grade == 1) { a.Members[a.Owner] = 6; a.Owner = target; }
+                    a.Members[target] = grade == -20 ? 3 : grade;
+                }
+                return new JsonObject { ["pgld"] = AllianceJson(a) };
+            });
+            Route("ChangeGuildSetting", q =>
+            {
+                Alliance a = AllianceOf(q);
+                if (a == null) return Err(AllianceNotFound);
+                a.AutoJoin = q.Flag("autoJoinYN");
+                a.Notice = q.Base64("notice");
+                a.Country = q.Text("country");
+                return new JsonObject { ["pgld"] = AllianceJson(a) };
+            });
+            Route("WithdrawGuild", q =>
+            {
+                Alliance a = AllianceOf(q);
+                a?.Members.Remove(q.Player.Uid);
+                q.Player.AllianceId = 0;
+                if (a != null && a.Members.Count == 0) alliances.Remove(a.Id);
+                return new JsonObject { ["guPenalty"] = 0, ["lastReqJoinGuID"] = 0 };
+            });
+            Route("DisbandGuild", q =>
+            {
+                Alliance a = AllianceOf(q);
+                if (a == null) return Err(AllianceNotFound);
+                foreach (long uid in a.Members.Keys) PlayerOf(uid).AllianceId = 0;
+                alliances.Remove(a.Id);
+                return new JsonObject();
+            });
+
+            // ---- friends: players of this process
+            Route("ListBuddy", q => new JsonObject { ["buddies"] = Array(q.Player.Friends.Select(uid => (JsonNode)User(uid))) });
+            Route("ListSNSBuddy", q => new JsonObject { ["buddies"] = new JsonArray() });
+            Route("ListReqBuddy", q => new JsonObject
+            {
+                ["reqBuddy"] = Array(q.Player.FriendRequests.Select(uid => (JsonNode)User(uid))),
+                ["suggestion"] = Array(players.Keys.Where(uid => uid != q.Player.Uid && !q.Player.Friends.Contains(uid)).Take(10).Select(uid => (JsonNode)User(uid))),
+            });
+            Route("ViewBuddyInfo", q =>
+            {
+                Player o = PlayerOf(q.Long("buddyUID") ?? 0);
+                return new JsonObject
+                {
+                    ["sLv"] = o.ShieldLevel, ["sExp"] = o.ShieldExp, ["heroID"] = o.DeckList(), ["curDeckNo"] = o.CurDeck, ["heroList"] = o.HeroList(),
+                    ["inventory"] = new JsonArray(), ["allv"] = 0, ["an"] = "", ["countryCode"] = "en", ["repHeroId"] = o.RepHero,
+                };
+            });
+            Route("SearchUID", q =>
+            {
+                Player o = players.Values.FirstOrDefault(x => x.Nick == q.Base64("nick"));
+                return o == null ? Err(FriendNotExist) : User(o.Uid);
+            });
+            Route("ReqBuddy", q =>
+            {
+                long uid = q.Long("buddyUID") ?? 0;
+                if (!players.ContainsKey(uid)) return Err(FriendNotExist);
+                PlayerOf(uid).FriendRequests.Add(q.Player.Uid);
+                return new JsonObject { ["buddy"] = uid };
+            });
+            Route("AcceptBuddy", q =>
+            {
+                long uid = q.Long("buddyUID") ?? 0;
+                q.Player.FriendRequests.Remove(uid);
+                if (q.Flag("deny")) return new JsonObject { ["deny"] = uid };
+                q.Player.Friends.Add(uid);
+                PlayerOf(uid).Friends.Add(q.Player.Uid);
+                return new JsonObject { ["add"] = uid, ["openHiddenGroup"] = 0 };
+            });
+            Route("DeleteBuddy", q =>
+            {
+                long uid = q.Long("buddyUID") ?? 0;
+                q.Player.Friends.Remove(uid);
+                PlayerOf(uid).Friends.Remove(q.Player.Uid);
+                return new JsonObject { ["buddy"] = uid, ["deleteBuddyCount"] = 1 };
+            });
+            Route("GiveBuddyPoint", q => new JsonObject { ["ePt"] = 0 });
+            Route("GiveSNSBuddyPoint", q => new JsonObject { ["ePt"] = 0 });
+
+            // ---- the alliance co-op mode
+            Route("EnterGuildPveLobby", q => new JsonObject { ["pgld"] = AllianceJson(alliances.GetValueOrDefault(q.Player.AllianceId)) });
+            Route("GetGuildPveRankByPage", q => new JsonObject
+            {
+                ["gwRank"] = Array(alliances.Values.Select(a => (JsonNode)AllianceJson(a))),
+            });
+            Route("StartGuildPve", q =>
+            {
+                q.Player.GameKey++;
+                return new JsonObject
+                {
+                    ["pgld"] = AllianceJson(alliances.GetValueOrDefault(q.Player.AllianceId)), ["stageID"] = q.Player.StageId,
+                    ["gameKey"] = q.Player.GameKey, ["item"] = new JsonArray(),
+                };
+            });
+            Route("FinishGuildPve", q => new JsonObject
+            {
+                ["Hero"] = new JsonArray(), ["updateItemList"] = new JsonArray(), ["sLv"] = q.Player.ShieldLevel,
+                ["sExp"] = q.Player.ShieldExp, ["pgld"] = AllianceJson(alliances.GetValueOrDefault(q.Player.AllianceId)),
+            });
+
+            // ---- timed events: none is running
+            foreach (string name in new[]
+            {
+                "GetGuildTournamentInfo", "CheerGuildTournament", "SetGuildTournamentTeam",
+                "GetGuildTournamentMatchInfo", "GetGuildTournamentOpponentInfo",
+            })
+                Route(name, q => NoTournament());
+            Route("GetGuildTournamentHallOfFame", q => new JsonObject { ["hallOfFameList"] = new JsonArray() });
+            Route("StartGuildTournament", q => { q.Player.GameKey++; var a = NoTournament(); a["gameKey"] = q.Player.GameKey; return a; });
+            Route("FinishGuildTournament", q => { var a = NoTournament(); a["finishType"] = q.Int("finishType"); return a; });
+            Route("FactionChoice", q => new JsonObject());
+            Route("GetFactionUserInfo", q => new JsonObject());
+            Route("GetEventArenaInfo", q => new JsonObject());
+            Route("MatchingEventArena", q => new JsonObject { ["oppositeData"] = Opponent(q.Player, 900002), ["rematchCnt"] = 0, ["rematchMaxCnt"] = 3 });
+            Route("RenewalStartEventArena", q => { q.Player.GameKey++; return new JsonObject { ["gameKey"] = q.Player.GameKey }; });
+            Route("RealtimeEventArenaStart", q => new JsonObject
+            {
+                ["myGameInfo"] = new JsonObject { ["uID"] = q.Player.Uid }, ["opponentGameInfo"] = new JsonObject { ["uID"] = q.Long("opponentUID") ?? 0 },
+            });
+            Route("RealtimeEventArenaAbnormalStart", q =>
+            {
+                q.Player.GameKey++;
+                return new JsonObject { ["gameKey"] = q.Player.GameKey, ["oppositeData"] = Opponent(q.Player, 900002), ["winPoint"] = 20, ["losePoint"] = 10 };
+            });
+            Route("FinishEventArena", q => new JsonObject { ["gameRet"] = q.Int("gameRet"), ["dayOfWeek"] = q.Player.DayOfWeek });
+            Route("RealtimeEventArenaAbusingReport", q => new JsonObject());
+
+            // ---- notices (none is sent), friends (none) and the rest
+            Route("ViewCandidate", q => new JsonObject());
+            Route("ClaimNoticeReward", q =>
+            {
+                q.Player.ReadNotices.Add(q.Long("no") ?? 0);
+                return new JsonObject();
+            });
+            Route("friendlist", q => new JsonObject { ["friendList"] = new JsonArray() });
+            Route("XiaomiUpdateRID", q => new JsonObject());
+            Route("survivallevelend", q => new JsonObject());
+        }
+    }
+}

@@ -55,7 +55,7 @@ namespace BestHTTP
 		{
 			HTTPUpdateDelegator.CheckInstance();
 			State = HTTPRequestStates.Queued;
-			Task.Run(Run);
+			UnityEngine.StandIn.Player.Track(Task.Run(Run));	// the engine stand-in waits for it before the next frame
 			return this;
 		}
 

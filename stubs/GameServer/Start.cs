@@ -12,7 +12,9 @@ namespace GameServer
 {
     public sealed partial class WebServer
     {
-        public const int ChatPort = 20100, RoomPort = 9010;
+        public const int RoomPort = 9010;
+        /// <summary>The chat servers' port the server data file names (the chat stand-in's default); a test sets its own.</summary>
+        public int ChatPort = 20100;
         const string Version = "1.0.0";
         // The patch list names one bundle. Its name makes it a scene bundle that no level asks for,
         // so the game fetches it once and never opens it; its bytes stand for art.

@@ -70,6 +70,7 @@ namespace UnityEngine {
             c.go = go;
             go.components.Add(c);
             if (c is MonoBehaviour mb && !go.isAsset) behaviours.Add(mb);
+            if (c.GetType().Assembly != typeof(Engine).Assembly) EmptyCollections(c);
             List<GameObject> kids = fill ? Fill(c) : null;
             if (!go.isAsset && go.activeInHierarchy && fillDepth == 0) {
                 if (kids != null) foreach (GameObject k in kids) if (k.self) ActivateTree(k);
@@ -87,8 +88,17 @@ namespace UnityEngine {
                     yield return f;
         }
 
-        // A component the stand-in makes for a scene or placeholder gets a blank descendant for each empty object field
-        // and an empty array or list for each null one.
+        // Unity's serializer never leaves a serialized array or list of a script null: it starts empty.
+        static void EmptyCollections(Component c) {
+            foreach (FieldInfo f in Fields(c.GetType(), typeof(MonoBehaviour))) {
+                Type ft = f.FieldType;
+                if (!Serialized(f) || f.GetValue(c) != null) continue;
+                if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+            }
+        }
+
+        // A component the stand-in makes for a scene or placeholder gets a blank descendant for each empty object field.
         static List<GameObject> Fill(Component c) {
             var kids = new List<GameObject>();
             if (fillDepth >= 3 || c.GetType().Assembly == typeof(Engine).Assembly) return kids;
@@ -97,9 +107,6 @@ namespace UnityEngine {
                 foreach (FieldInfo f in Fields(c.GetType(), typeof(MonoBehaviour))) {
                     Type ft = f.FieldType;
                     if (!Serialized(f) || f.GetValue(c) != null || ft.IsAssignableFrom(c.GetType())) continue;
-                    // Unity's serializer never leaves a serialized array or list null: they stay empty.
-                    if (ft.IsArray) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
-                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                     if (ft != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(ft) && (CanAdd(ft) || ft == typeof(Transform)))) continue;
                     // Each sits under a blank holder of its own, as a widget sits in its own branch of a prefab,
                     // so that hiding a field's parent hides that branch and not the whole object.
@@ -320,7 +327,9 @@ namespace UnityEngine {
         internal static void Step() {
             if (quit) return;
             Application.inFrame = true;
+            StandIn.Player.WaitForTransfers();
             Time.Advance();
+            StandIn.AndroidDevice.Deliver();
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (!mb.destroyed && !mb.started && mb.awoken && Running(mb)) { mb.started = true; Call(mb, "Start"); }
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time) {
@@ -390,6 +399,7 @@ namespace UnityEngine {
             quit = false; fixedSteps = 0;
             Application.Reset();
             Time.Reset();
+            StandIn.AndroidDevice.Reset();
             Resources.cache.Clear();
             PlayerPrefs.Clear();
             Object.nextId = 0;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): WWW/WWWForm over real HTTP (or local files), and AndroidJavaClass with no Java side.
+// Stand-in for the Unity engine (UnityEngine): WWW/WWWForm over real HTTP (or local files), and AndroidJavaClass handing calls to the device stand-in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +30,7 @@ namespace UnityEngine {
         public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
             this.url = url;
             task = Fetch(postData, headers);
+            StandIn.Player.Track(task);
         }
 
         async Task Fetch(byte[] postData, Dictionary<string, string> headers) {
@@ -84,14 +85,16 @@ namespace UnityEngine {
         }
     }
 
-    // There is no Java side: each call is logged and answers the asked type's default.
+    // Each call is logged and answered by the Java side's stand-in (StandIn.AndroidDevice); what it doesn't answer gives the asked type's default.
     public class AndroidJavaClass : IDisposable {
         readonly string className;
         public AndroidJavaClass(string className) { this.className = className; }
-        void Log(string method, object[] args) =>
+        object Call(string method, object[] args) {
             Debug.Log("AndroidJavaClass " + className + "." + method + "(" + string.Join(", ", args ?? new object[0]) + ")");
-        public void CallStatic(string methodName, params object[] args) => Log(methodName, args);
-        public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return default; }
+            return StandIn.AndroidDevice.Call(method, args ?? new object[0]);
+        }
+        public void CallStatic(string methodName, params object[] args) => Call(methodName, args);
+        public T CallStatic<T>(string methodName, params object[] args) => Call(methodName, args) is T t ? t : default;
         public void Dispose() { }
     }
 }

@@ -16,6 +16,15 @@ namespace UnityEngine.StandIn {
             for (; n < maxFrames && !Engine.quit; n++) Engine.Step();
             return n;
         }
+        // Network transfers in flight (WWW, the HTTP plug-in): each frame first waits for them (10 s at most each),
+        // so an answer always arrives in the frame after its request and runs repeat exactly, whatever the wall clock.
+        static readonly System.Collections.Generic.List<System.Threading.Tasks.Task> transfers = new System.Collections.Generic.List<System.Threading.Tasks.Task>();
+        public static void Track(System.Threading.Tasks.Task transfer) { lock (transfers) transfers.Add(transfer); }
+        internal static void WaitForTransfers() {
+            System.Threading.Tasks.Task[] all;
+            lock (transfers) { all = transfers.ToArray(); transfers.Clear(); }
+            foreach (var t in all) t.Wait(System.TimeSpan.FromSeconds(10));
+        }
         // Destroys every object and clears time, scene, PlayerPrefs (in memory) and caches, so that runs in one process start alike.
         public static void Reset() => Engine.Reset();
     }

@@ -103,10 +103,10 @@ public partial class AI : MonoBehaviour
     [HideInInspector]
     public GameObject[] linkedObjects;
 
-    [System.NonSerialized] [HideInInspector] public TargetObject targetObject;
-    [System.NonSerialized] [HideInInspector] public TargetObject provokeTargetObject;
-    [System.NonSerialized] [HideInInspector] public TargetObject myHitterObject;
-    [System.NonSerialized] [HideInInspector] public TargetObject myHitterProjObject;
+    [System.NonSerialized] [HideInInspector] public TargetObject targetObject = new TargetObject();
+    [System.NonSerialized] [HideInInspector] public TargetObject provokeTargetObject = new TargetObject();
+    [System.NonSerialized] [HideInInspector] public TargetObject myHitterObject = new TargetObject();
+    [System.NonSerialized] [HideInInspector] public TargetObject myHitterProjObject = new TargetObject();
 
     [System.NonSerialized]
     [HideInInspector]

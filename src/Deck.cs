@@ -88,11 +88,10 @@ public class Deck
 		case STATE.CHAOTIC:
 			{
 				if (isClear)
-				{
 					chaoticHeroIdList_.Clear();
-					for (int i = 0; i < 3; i++)
-						chaoticHeroIdList_.Add(0);
-				}
+				// Its three slots, empty until heroes are picked (as the other modes' decks are padded).
+				while (chaoticHeroIdList_.Count < 3)
+					chaoticHeroIdList_.Add(0);
 				slotLength_ = 3;
 				deckLength_ = 1;
 			}

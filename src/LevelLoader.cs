@@ -162,6 +162,8 @@ public class LevelLoader : MonoBehaviour
 			model.transform.position = startPoint.transform.position + offset;
 			model.transform.rotation = startPoint.transform.rotation;
 		}
+		// The model's controller of the side (player or mob) plays its clips; the other one goes.
+		AnimationController.Initialize(model, characterType, false, false, characterType == CHARACTER_TYPE.Player ? heroId : 0);
 
 		GameObject aiPrefab = AssetBundleLoader.Load<GameObject>("monster/ai/" + prefabName + "_AI.prefab");
 		GameObject aiObject = (GameObject)Instantiate(aiPrefab);

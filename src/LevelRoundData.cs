@@ -461,6 +461,7 @@ public class LevelRoundData : MonoBehaviour
 		model.transform.position = position;
 		model.transform.rotation = rotation;
 		model.transform.localScale = Vector3.one * data.scale;
+		AnimationController.Initialize(model, CHARACTER_TYPE.Monster, false, false);
 
 		GameObject aiPrefab = AssetBundleLoader.Load<GameObject>("monster/ai/" + mobData.prefabName + "_MobAI.prefab");
 		GameObject aiObject = (GameObject)Object.Instantiate(aiPrefab);

@@ -24,7 +24,9 @@ public class ShopViewController : MonoBehaviour
 
 	public void Show(bool isBack, object opt)
 	{
+		// Entering the shop asks for the goods list; the layout follows its answer.
 		InitLayout();
+		Global.db.UpdateShopData(InitLayout, true);
 	}
 
 	/// <summary>

@@ -3,10 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Runs a character's skills. The skill list comes from the model prefab; a skill plays its clip,
-/// faces its target, lands its hits on the clip's skill signals (or once at the end of a clip that
-/// has none), moves the body as its move data says, and starts its cooldown. It also keeps the
-/// passive skills, the skill summons, the damage accumulated for accumulate-damage skills and the
-/// cooldowns of passive skills.
+/// faces its target, lands its hits on the clip's skill signals, moves the body as its move data
+/// says, and starts its cooldown. It also keeps the passive skills, the skill summons, the damage
+/// accumulated for accumulate-damage skills and the cooldowns of passive skills.
 /// </summary>
 public class SkillManager : MonoBehaviour
 {
@@ -566,13 +565,7 @@ public class SkillManager : MonoBehaviour
 		if (moveSkill)
 			UpdateMove();
 
-		if (skillTime < skillEndTime)
-			return;
-
-		// A clip with no skill signal still lands its hit once, when it ends.
-		if (!signalReceived && usingSkill.multiTargetType != MULTITARGET_TYPE.NoHit)
-			OnSignal(string.Empty, SIGNAL_SKILLSTEP.FirstAndLast);
-		if (usingSkill != null)
+		if (skillTime >= skillEndTime)
 			EndSkill(true);
 	}
 

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -20,10 +19,7 @@ public class WebTests
     [Fact]
     public void RequestsReachTheServerInTurnAndAnswerTheAskingScene()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = Game.FreePort();
         var http = new HttpListener();
         http.Prefixes.Add("http://127.0.0.1:" + port + "/");
         http.Start();

@@ -70,6 +70,7 @@ namespace GameServer
                 {
                     ["dayOfWeek"] = q.Player.DayOfWeek, ["nextMidnight"] = NextMidnight, ["attendanceCount"] = q.Player.AttendanceCount,
                     ["clearTicketsLeft"] = 0, ["deleteBuddyCount"] = 0, ["leftHiddenEncounters"] = 0,
+                    ["arenaInfo"] = new JsonObject { ["arenaLife"] = q.Player.ArenaLife, ["arenaMaxLife"] = 5, ["arenaPoint"] = q.Player.ArenaPoint },
                 },
             });
             Route("SaveOptions", q => { q.Player.OptData = q.Text("optData"); return new JsonObject(); });

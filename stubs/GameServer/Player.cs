@@ -40,7 +40,8 @@ namespace GameServer
     public sealed class Player
     {
         // The heroes a new player owns: the rows of Assets/Resources/text/data/HERO_LIST.csv (skills in HERO_SKILL.csv).
-        static readonly (int id, int gid)[] StartHeroes = { (1000101, 10001), (1000201, 10002), (1000301, 10003) };
+        // A hero id is 1000000 + group * 100 + grade, as the game computes it.
+        static readonly (int id, int gid)[] StartHeroes = { (1000101, 1), (1000201, 2), (1000301, 3) };
 
         public readonly long Uid;
         public readonly string Cid;
@@ -70,7 +71,7 @@ namespace GameServer
             Cid = cid;
             Nick = "Player" + uid;
             foreach (var (id, gid) in StartHeroes)
-                Heroes.Add(new Hero { Id = id, Gid = gid, Skills = { gid * 1000 + 101, gid * 1000 + 201 } });
+                Heroes.Add(new Hero { Id = id, Gid = gid, Skills = { (10000 + gid) * 1000 + 101, (10000 + gid) * 1000 + 201 } });
             for (int i = 0; i < 3; i++) Decks[i] = Heroes[i].Id;
             RepHero = Heroes[0].Id;
             Mails.Add(new Mail { No = 1, RewardType = 1, RewardQty = 5000, Title = "Welcome" });

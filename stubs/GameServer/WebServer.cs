@@ -34,6 +34,9 @@ namespace GameServer
             AddPlayerRoutes();
             AddStageRoutes();
             AddSocialRoutes();
+            AddItemsRoutes();
+            AddHeroesRoutes();
+            AddSocialJobsRoutes();
         }
 
         public void Start()
@@ -163,7 +166,7 @@ namespace GameServer
             return request;
         }
 
-        Player PlayerOf(long uid)
+        public Player PlayerOf(long uid)
         {
             // A uID this process has not seen (the server was restarted) gets a fresh player.
             if (!players.TryGetValue(uid, out Player player))

@@ -116,7 +116,7 @@ namespace UnityEngine {
     public class AudioClip : Object { }
 
     public class AnimationClip : Object {
-        readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();   // fired by AnimationState.FireEvents
         public float length { get; internal set; }
         public void AddEvent(AnimationEvent evt) => events.Add(evt);
     }

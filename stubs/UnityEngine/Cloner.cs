@@ -28,7 +28,7 @@ namespace UnityEngine {
         }
 
         static GameObject Copy(GameObject src, Dictionary<Object, Object> map) {
-            var dst = new GameObject(src.name) { self = src.self, tag = src.tag, layer = src.layer, placeholder = src.placeholder };
+            var dst = new GameObject(src.name) { self = src.self, tag = src.tag, layer = src.layer, placeholder = src.placeholder, laid = src.laid };
             map[src] = dst;
             map[src.tr] = dst.tr;
             dst.tr.localPosition = src.tr.localPosition;

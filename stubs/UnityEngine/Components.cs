@@ -171,7 +171,24 @@ namespace UnityEngine {
             return false;
         }
     }
+    // An agent with a path walks straight to its destination at its speed, each frame after Update (Advance).
     public class NavMeshAgent : Behaviour {
+        static readonly List<NavMeshAgent> live = new List<NavMeshAgent>();
+        public NavMeshAgent() { live.Add(this); }
+        internal static void Advance(float deltaTime) {
+            live.RemoveAll(a => a.destroyed);
+            foreach (NavMeshAgent a in live.ToArray())
+                if (a.hasPath && a.enabled && a.gameObject.activeInHierarchy) a.Walk(deltaTime);
+        }
+        void Walk(float deltaTime) {
+            Vector3 to = destination - transform.position;
+            to.y = 0f;
+            float step = speed * deltaTime, left = to.magnitude;
+            if (!updatePosition) return;
+            if (updateRotation && left > 0.0001f) transform.rotation = Quaternion.LookRotation(to);
+            if (left <= step) { transform.position = new Vector3(destination.x, transform.position.y, destination.z); hasPath = false; }
+            else transform.position += to * (step / left);
+        }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
         public float speed { get; set; } = 3.5f;
@@ -211,7 +228,7 @@ namespace UnityEngine {
     public class AnimationState {
         internal Animation owner;
         internal bool playing;
-        internal float startedAt;
+        internal float startedAt, eventsUpTo = -1f;
         float timeValue;
         public string name { get; internal set; }
         public AnimationClip clip { get; internal set; }
@@ -222,14 +239,43 @@ namespace UnityEngine {
         public float weight { get; set; }
         public float time {
             get => playing ? timeValue + (Time.time - startedAt) * speed : timeValue;
-            set { timeValue = value; startedAt = Time.time; }
+            set { timeValue = value; startedAt = Time.time; eventsUpTo = value > 0f ? value : -1f; }
         }
         public float normalizedTime { get => length > 0 ? time / length : 0f; set => time = value * length; }
-        internal bool Running => playing && ((wrapMode == WrapMode.Default ? owner.wrapMode : wrapMode) == WrapMode.Loop || time < length);
+        internal bool Loops => (wrapMode == WrapMode.Default ? owner.wrapMode : wrapMode) == WrapMode.Loop;
+        internal bool Running => playing && (Loops || time < length);
+        // The clip's events whose time the state passed since the last frame go to the scripts on the Animation's object.
+        internal void FireEvents() {
+            float from = eventsUpTo, to = time, len = length;
+            eventsUpTo = to;
+            if (clip.events.Count == 0 || len <= 0f) return;
+            if (!Loops) to = Mathf.Min(to, len);
+            // A looping clip goes round: its events fire once in each round the time passed.
+            for (float round = Loops ? Mathf.Floor(Mathf.Max(from, 0f) / len) * len : 0f; round <= to; round += len) {
+                foreach (AnimationEvent e in clip.events.ToArray())
+                    if (round + e.time > from && round + e.time <= to && !owner.destroyed)
+                        owner.gameObject.SendMessage(e.functionName, e, SendMessageOptions.DontRequireReceiver);
+                if (!Loops) break;
+            }
+        }
     }
 
-    // Clips are blank placeholders: an Animation on a placeholder object makes a state of no length for any name asked.
+    // Clips are blank placeholders: an Animation on a placeholder object makes a state for any name asked, of a fixed
+    // length (a blank clip's). Each frame after Update (Advance) the playing clips fire their events and a queued clip
+    // starts once nothing else plays.
     public class Animation : Behaviour, IEnumerable {
+        internal const float BlankClipLength = 1f;
+        static readonly List<Animation> live = new List<Animation>();
+        string queued;
+        public Animation() { live.Add(this); }
+        internal static void Advance() {
+            live.RemoveAll(a => a.destroyed);
+            foreach (Animation a in live.ToArray()) {
+                if (!a.enabled || !a.gameObject.activeInHierarchy) continue;
+                foreach (AnimationState s in a.states.ToArray()) if (s.playing) s.FireEvents();
+                if (a.queued != null && !a.isPlaying) { string q = a.queued; a.queued = null; a.Play(q); }
+            }
+        }
         [NonSerialized] readonly List<AnimationState> states = new List<AnimationState>();
         public WrapMode wrapMode { get; set; }
         public bool playAutomatically { get; set; } = true;
@@ -240,7 +286,7 @@ namespace UnityEngine {
             get {
                 foreach (AnimationState s in states) if (s.name == name) return s;
                 if (name == null || !gameObject.placeholder) return null;
-                var st = new AnimationState { owner = this, name = name, clip = new AnimationClip { name = name } };
+                var st = new AnimationState { owner = this, name = name, clip = new AnimationClip { name = name, length = BlankClipLength } };
                 states.Add(st);
                 return st;
             }
@@ -264,9 +310,10 @@ namespace UnityEngine {
         public AnimationState CrossFadeQueued(string name, float fadeLength) => PlayQueued(name);
         public AnimationState PlayQueued(string name) {
             if (!isPlaying) Play(name);
+            else if (this[name] != null) queued = name;
             return this[name];
         }
-        public void Stop() { foreach (AnimationState s in states) { s.playing = s.enabled = false; s.time = 0f; } }
+        public void Stop() { queued = null; foreach (AnimationState s in states) { s.playing = s.enabled = false; s.time = 0f; } }
         public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
         public void Sample() { }
     }

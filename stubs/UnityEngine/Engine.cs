@@ -89,12 +89,21 @@ namespace UnityEngine {
         }
 
         // Unity's serializer never leaves a serialized array or list of a script null: it starts empty.
-        static void EmptyCollections(Component c) {
-            foreach (FieldInfo f in Fields(c.GetType(), typeof(MonoBehaviour))) {
+        // Nor a field of a [Serializable] class of the scripts: it holds a fresh one (nested up to Unity's 7 levels).
+        static void EmptyCollections(Component c) => EmptyCollections(c, typeof(MonoBehaviour), 0);
+        static void EmptyCollections(object o, Type stop, int depth) {
+            foreach (FieldInfo f in Fields(o.GetType(), stop)) {
                 Type ft = f.FieldType;
-                if (!Serialized(f) || f.GetValue(c) != null) continue;
-                if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+                if (!Serialized(f) || f.GetValue(o) != null) continue;
+                if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+                else if (depth < 7 && ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && ft.IsDefined(typeof(SerializableAttribute), false)
+                         && ft.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                         && ft.GetConstructor(Type.EmptyTypes) != null) {
+                    object v = Activator.CreateInstance(ft);
+                    f.SetValue(o, v);
+                    EmptyCollections(v, typeof(object), depth + 1);
+                }
             }
         }
 
@@ -347,6 +356,8 @@ namespace UnityEngine {
                     Debug.LogError("Trying to Invoke method: " + i.mb.GetType().Name + "." + i.method + " couldn't be called.");
             }
             Resume(Phase.Update);
+            NavMeshAgent.Advance(Time.deltaTime);   // agents walk their paths, animations play on (Components.cs)
+            Animation.Advance();
             Broadcast("LateUpdate", mb => mb.started && Running(mb));
             Resume(Phase.EndOfFrame);
             FlushDestroy();
@@ -376,6 +387,11 @@ namespace UnityEngine {
                 if (k == withPrefix) return t;
                 if (k == plain && k.StartsWith("scene")) fallback = t;
             }
+            // A scene whose script's name goes on past the scene's ("mail" holds SceneMailBox), when only one does.
+            if (fallback == null) {
+                Type[] longer = Scripts().Where(t => Key(t.Name).StartsWith(withPrefix)).ToArray();
+                if (longer.Length == 1) fallback = longer[0];
+            }
             return fallback;
         }
 
@@ -388,7 +404,14 @@ namespace UnityEngine {
             }
             Type t = SceneType(scene);
             if (t == null) Debug.LogError("Scene '" + scene + "' couldn't be loaded: no MonoBehaviour named Scene" + scene + ".");
-            else AddComponent(new GameObject(t.Name) { placeholder = true }, t, true);
+            // The root wakes (after the placeholders of its fields, as AddComponent wakes them) once the driver has laid the scene.
+            GameObject root = t == null ? null : new GameObject(t.Name) { placeholder = true, self = false };
+            StandIn.Player.OnSceneLoading(scene, root == null ? null : (MonoBehaviour)AddComponent(root, t, true));
+            if (root != null) {
+                root.self = true;
+                foreach (Transform ch in root.tr.children.ToArray()) if (ch.go.self) ActivateTree(ch.go);
+                foreach (Component c in root.components.ToArray()) Activate(c);
+            }
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (!mb.destroyed && Methods(mb.GetType(), "OnLevelWasLoaded").Length > 0) Invoke(mb, "OnLevelWasLoaded", 0, true);
         }

@@ -6,7 +6,7 @@ namespace UnityEngine {
     public sealed class GameObject : Object {
         internal readonly List<Component> components = new List<Component>();
         internal Transform tr;
-        internal bool self = true, keep, isAsset, placeholder;
+        internal bool self = true, keep, isAsset, placeholder, laid;   // laid: a placeholder holding all a driver laid (Player.Laid)
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
@@ -36,8 +36,9 @@ namespace UnityEngine {
         // --- components
         internal Component Find(Type t, bool autoAdd) {
             foreach (Component c in components) if (!c.destroyed && t.IsInstanceOfType(c)) return c;
-            return autoAdd && placeholder && Engine.CanAdd(t) ? Engine.AddComponent(this, t, true) : null;
+            return autoAdd && placeholder && !laid && Engine.CanAdd(t) ? Engine.AddComponent(this, t, true) : null;
         }
+        internal void Lay() { laid = true; foreach (Transform c in tr.children) c.go.Lay(); }
         internal void Collect<T>(List<T> into, bool children, bool inactive) {
             if (!inactive && !activeInHierarchy) return;
             foreach (Component c in components) if (!c.destroyed && c is T t) into.Add(t);
@@ -47,7 +48,8 @@ namespace UnityEngine {
         public Component GetComponent(Type type) => Find(type, true);
         public Component GetComponent(string type) {
             foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
+            Type t = placeholder ? Engine.ScriptType(type) : null;   // a placeholder answers a script asked by name too
+            return t != null ? Find(t, true) : null;
         }
         public T[] GetComponents<T>() { var l = new List<T>(); Collect(l, false, true); return l.ToArray(); }
         public T GetComponentInChildren<T>() {

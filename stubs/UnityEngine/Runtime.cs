@@ -154,6 +154,7 @@ namespace UnityEngine {
                     asset.name = name;
                 } else return null;
                 cache[key] = asset;
+                if (prefab) StandIn.Player.OnPlaceholderLoaded(path, (GameObject)asset);
             }
             return typeof(Component).IsAssignableFrom(type) ? ((GameObject)asset).GetComponent(type) : asset;
         }

@@ -14,6 +14,8 @@ namespace UnityEngine {
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays) {
             if (ReferenceEquals(p, parentT)) return;
+            // The hierarchy stays a tree: a parent that is this transform or one below it is refused, as in Unity.
+            for (Transform a = p; a != null; a = a.parentT) if (ReferenceEquals(a, this)) return;
             Vector3 wp = position, ws = lossyScale;
             Quaternion wr = rotation;
             bool was = go.activeInHierarchy;

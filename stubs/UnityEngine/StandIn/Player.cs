@@ -25,7 +25,17 @@ namespace UnityEngine.StandIn {
             lock (transfers) { all = transfers.ToArray(); transfers.Clear(); }
             foreach (var t in all) t.Wait(System.TimeSpan.FromSeconds(10));
         }
+        // Scenes and prefabs are Unity assets and are not written: a loaded scene is its root script only, a prefab with no file
+        // a blank placeholder. A driver (a test) lays here what the asset would hold:
+        // SceneLoading: the scene's name and its root script (null when it has none), before anything of the scene wakes;
+        public static event System.Action<string, MonoBehaviour> SceneLoading;
+        internal static void OnSceneLoading(string scene, MonoBehaviour root) => SceneLoading?.Invoke(scene, root);
+        // PlaceholderLoaded: the asset's path and its placeholder, when Resources or an asset bundle first makes it;
+        public static event System.Action<string, GameObject> PlaceholderLoaded;
+        internal static void OnPlaceholderLoaded(string path, GameObject placeholder) => PlaceholderLoaded?.Invoke(path, placeholder);
+        // Laid: the driver laid all a prefab holds on its placeholder; it and its parts then add no script that GetComponent asks for.
+        public static void Laid(GameObject prefab) => prefab.Lay();
         // Destroys every object and clears time, scene, PlayerPrefs (in memory) and caches, so that runs in one process start alike.
-        public static void Reset() => Engine.Reset();
+        public static void Reset() { SceneLoading = null; PlaceholderLoaded = null; Engine.Reset(); }
     }
 }

@@ -204,6 +204,7 @@ public class Tournament : MonoBehaviour
 				case "rewardGroupID": rewardGourpId = JsonUtil.GetValueInt(reader); break;
 				case "isActive": isActive = JsonUtil.GetValueBoolean(reader); break;
 				case "gID": myAllianceId = JsonUtil.GetValueLong(reader); break;
+				case "cheerGID": voteAllianceId = JsonUtil.GetValueLong(reader); break;
 				case "isTournamentMember": isTournamentMember = JsonUtil.GetValueBoolean(reader); break;
 				case "periodTime":
 					List<long> times = JsonParser.ParseArray<long>(reader);

@@ -75,4 +75,87 @@ public class ItemsTests
             Assert.NotNull(game.Open<SceneMissionList>(SCENE.MissionList));
         }
     }
+
+    [Fact]
+    public void TheInventorySellsSeveralItemsForGold()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The scene's tab panels, in INVENTORY_TAB order; the consumables' tab opens first.
+            Game.OnScene<SceneInventory>(s => Game.Fill(s, "panels", 6));
+            SceneInventory inventory = game.Open<SceneInventory>(SCENE.Inventory);
+            InventoryPanel consumables = inventory.panels[0];
+            int shown = consumables.scrollView.ItemCount, coin = Global.me.Coin;
+
+            // The two stacks of grade 2 (clear tickets, siege resets) picked, sold after the confirm popup at their price (5 x 50 + 2 x 100).
+            inventory.OnClickMultipleChoice();
+            Assert.True(consumables.OnGradeSelected(new System.Collections.Generic.List<int> { 2 }));
+            inventory.OnClickSell();
+            Global.GetPrefab<CashPopup>().OnClickUse();
+            game.StepUntil(() => Global.me.Coin == coin + 450);
+            Assert.DoesNotContain(Global.me.inventory.myItems, i => i.itemType == ITEM_TYPE.ConsumableClearTicket);
+            Assert.Equal(shown - 2, consumables.scrollView.ItemCount);
+        }
+    }
+
+    [Fact]
+    public void AnIso8PieceGoesIntoAHeroSlotAndOnePutOverItReplacesIt()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The scene's eight hero slots and the popups' slots, joined to the scene as its asset joins them.
+            Game.OnScene<SceneIso8>(s =>
+            {
+                Game.Fill(s.panelEquipped, "slots", 8);
+                Game.Fill(s.cameraPopup.equipPopup, "listSlot", 8);
+                s.panelEquipped.popup = s.cameraPopup;
+                s.cameraPopup.equipPopup.scene = s.cameraPopup.warningPopup.scene = s;
+            });
+            // Opened for the hero the hero screen shows (its ISO-8 button).
+            LobbyPreviewManager.PreviewHeroId = Global.me.GetCurrentDeckHero().HeroId;
+            SceneIso8 iso = game.Open<SceneIso8>(SCENE.ISO8);
+            MyHeroInfo hero = Global.lobbyPreviewMgr.GetPreviewHeroInfo();
+            long[] pieces = Global.me.inventory.myItems.Where(i => i.itemType == ITEM_TYPE.ISO8_WEAPON).Select(i => i.isn).ToArray();
+            Assert.Equal(2, iso.panelItemList.scrollView.ItemCount);
+
+            // A piece picked in the list, then the hero's open first slot: the equip popup sends it.
+            Global.me.TargetItemISN = pieces[0];
+            iso.panelItemList.OnClickEquip(true);
+            iso.panelEquipped.slots[0].SendMessage("OnClick");
+            iso.cameraPopup.equipPopup.OnClickSlot(0);
+            iso.cameraPopup.equipPopup.OnClickEquip();
+            game.StepUntil(() => hero.GetISO8(0) == pieces[0]);
+            Assert.Equal(1, iso.panelItemList.scrollView.ItemCount);
+
+            // The second piece over it, through the replace warning: the first is gone.
+            Global.me.TargetItemISN = pieces[1];
+            iso.panelItemList.OnClickEquip(true);
+            iso.panelEquipped.slots[0].SendMessage("OnClick");
+            iso.cameraPopup.warningPopup.OnClickEquip();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => hero.GetISO8(0) == pieces[1]);
+            Assert.Null(Global.me.inventory.GetItem(pieces[0]));
+            Assert.Equal(0, iso.panelItemList.scrollView.ItemCount);
+        }
+    }
+
+    [Fact]
+    public void TheLobbyTakesTheDaysAttendanceOnceTheStoryStageIsCleared()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // A new day: Login says so, but before the tutorial's story stage is cleared the lobby doesn't ask.
+            Assert.True(Global.me.attendance.isNew);
+            Assert.Equal(0, Global.me.attendance.monthAttendCount);
+
+            // The stage cleared (as its won result records it, see StageTests), back in the lobby: the day is attended.
+            int coin = Global.me.Coin;
+            Global.me.stagePlayInfo.ClearStage(Global.constant.TutorialStoryStage, 3);
+            Global.sceneMgr.SwitchScene(SCENE.Lobby);
+            game.StepUntil(() => Global.me.attendance.monthAttendCount == 1);
+            Assert.Equal(coin + 1000, Global.me.Coin);
+            Assert.True(Global.me.attendance.enableAttendMonth);
+            Assert.False(Global.me.attendance.isNew);
+        }
+    }
 }

@@ -1,3 +1,5 @@
+extern alias room;
+
 using System;
 using System.Linq;
 using UnityEngine;
@@ -5,8 +7,9 @@ using Xunit;
 
 /// <summary>
 /// The play-mode screens from the lobby up to the start of a battle, against the game server stand-in:
-/// the stage list, the stage ready screen and its start, the mode list, the villain siege alone, the
-/// raid shortcut, the options.
+/// the stage list, the stage ready screen and its start, the mode list, the villain siege alone and in a room
+/// of the room server stand-in, the raid shortcut and a scheduled raid, a dimension rift, the running events'
+/// stages and missions, the options.
 /// </summary>
 public class ModesTests
 {
@@ -142,6 +145,208 @@ public class ModesTests
             Assert.False(Global.me.raidData.IsEnableRaid);
             StageListNormalMission list = Game.Screen<SceneStageList>().stageListNormalMission;
             Assert.Equal((false, true), (list.raid_root.activeSelf, list.scrollView.gameObject.activeSelf));
+        }
+    }
+
+    /// <summary>Runs action as a client of its own: MonsterNetwork's singleton and its (static) listeners are that client's meanwhile.</summary>
+    sealed class Use : Monster.MonsterNetwork
+    {
+        public static void As(Monster.MonsterNetwork network, Action action)
+        {
+            var kept = (mInstance, mEventListeners, mAddEventListeners, mRemoveEventListeners);
+            (mInstance, mEventListeners, mAddEventListeners, mRemoveEventListeners) = (network, new(), new(), new());
+            try { action(); }
+            finally { (mInstance, mEventListeners, mAddEventListeners, mRemoveEventListeners) = kept; }
+        }
+    }
+
+    /// <summary>Another player's client in the room stand-in, run beside the game's own (as in MonsterTests).</summary>
+    sealed class Friend
+    {
+        public readonly Monster.NetworkingPeer peer;
+        readonly Monster.MonsterNetwork network;
+
+        public Friend(string name, ulong uid)
+        {
+            var go = new GameObject(name);
+            network = go.AddComponent<Monster.MonsterNetwork>();
+            go.SetActive(false);   // pumped here, not by the game's frames
+            peer = go.GetComponent<Monster.NetworkingPeer>();
+            (peer.localPlayer.userId, peer.localPlayer.nick, peer.isClientLoadLevelComplete) = (uid, name, true);
+        }
+
+        public void Do(Action action) => Use.As(network, action);
+    }
+
+    /// <summary>Runs the game's frames and the friends' network until done holds.</summary>
+    static void Pump(Game game, Func<bool> done, params Friend[] friends) => game.StepUntil(() =>
+    {
+        foreach (Friend f in friends) f.Do(() => f.peer.netClient.RunFrameMove());
+        System.Threading.Thread.Sleep(2);
+        return done();
+    }, 2000);
+
+    [Fact]
+    public void CoopVillainSiegeMakesARoomOfThreeOnTheRoomServerAndItsStartLoadsTheBattle()
+    {
+        var rooms = new room::GameRoomService();
+        rooms.Start(0);
+        try
+        {
+            using (Game game = ToLobby())
+            {
+                game.Server.RoomServerPort = rooms.Port;
+                GrowFirstHero(game);
+                Game.OnScene<SceneChaoticMultiReady>(r => Game.Fill(r.preview, "previewDatas", 3));
+                SceneChaoticMultiReady ready = game.Open<SceneChaoticMultiReady>(SCENE.ChaoticMultiReady);
+                // The player picks the grown hero and makes a secret room: the server list names the room server.
+                ready.heroListScrollView.mList[0].GetContent<HeroManageHeroListItem>().OnClick();
+                Assert.Equal(1000104, Global.me.GetCurrentDeckHeroId(0));
+                ready.OnClickCreateSecretRoom();
+                game.StepUntil(() => Monster.MonsterNetwork.isInRoom && Monster.MonsterNetwork.player.isReady);
+                Assert.Equal(((ushort)rooms.Port, true), (Monster.MonsterNetwork.serverPort, Monster.MonsterNetwork.isMasterClient));
+                Assert.False(ready.readyButton.isEnabled);
+
+                // Two friends join the room by its number and password and get ready: the master may start.
+                Monster.MonsterNetwork.roomIndex = Monster.MonsterNetwork.netPeer.currentRoom.roomNumber;
+                Friend[] friends = { new Friend("friend1", 900001), new Friend("friend2", 900002) };
+                foreach (Friend f in friends)
+                {
+                    f.Do(() => f.peer.TryConnectAndJoinRoom());
+                    Pump(game, () => f.peer.isInRoom, friends);
+                    f.Do(() => f.peer.SetReady(true));
+                }
+                Pump(game, () => ready.readyButton.isEnabled, friends);
+
+                ready.OnClickReady();
+                Pump(game, () => SceneLoading.instance != null, friends);
+                Assert.Equal((190101, game.Server.PlayerOf(Global.me.userId).GameKey), (LevelPlayData.StageIndex, LevelPlayData.GameKey));
+                Assert.Equal(190101, Monster.MonsterNetwork.room.stageId);
+            }
+        }
+        finally
+        {
+            rooms.Stop();
+        }
+    }
+
+    [Fact]
+    public void TheScheduledRaidBossIsPickedOnTheStageListAndItsStartLoadsTheRaidBattle()
+    {
+        using (Game game = ToLobby())
+        {
+            // A raid on now, and the three heroes of the top grade a raid takes.
+            game.Server.Raid = (1, 2000101, 80101);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            for (int i = 0; i < 3; i++)
+            {
+                player.Heroes[i].Id += 5;
+                Global.me.myHeroes[i].SetData(player.Heroes[i].Id, 1, 0);
+            }
+            // The ready screen's three view roots (boss, team, assists), as its scene holds them.
+            Game.OnScene<SceneRaidReady>(r => Game.Fill(r, "viewRoot", 3));
+
+            Global.sceneMgr.SwitchSceneWithOption(SCENE.StageList, STAGE_TYPE.Raid);
+            game.StepUntil(() => Global.me.raidData.IsOpenCurrentStage());
+            game.Step(5);
+            StageListNormalMission list = Game.Screen<SceneStageList>().stageListNormalMission;
+            Assert.True(list.raid_root.activeSelf);
+            list.raidScrollView.mList[0].GetContent<RaidBossCard>().OnClickSingle();
+            SceneRaidReady ready = game.Shown<SceneRaidReady>();
+            Assert.Equal((SceneRaidReady.View.Boss, "0/100"), (SceneRaidReady.ViewState, ready.lbScore.text));
+
+            // The team: the three heroes picked on the team view; no assists, confirmed on the popup.
+            ready.OnClickGoTeamDeck();
+            foreach (UIListItem hero in ready.selectHeroDeck.heroScrollview.mList)
+                hero.GetContent<ReadyHeroCard>().OnClick();
+            ready.OnClickGoAssistDeck();
+            Assert.Equal(SceneRaidReady.View.AssistDeck, SceneRaidReady.ViewState);
+            ready.OnClickStart();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => SceneLoading.instance != null, 300);
+            Assert.Equal((STAGE_PROGRESS.StartOk, 80101, player.GameKey), (LevelPlayData.Progress, LevelPlayData.StageIndex, LevelPlayData.GameKey));
+            Assert.Equal(1, player.RaidPlays);
+        }
+    }
+
+    [Fact]
+    public void ADimensionRiftIsSearchedAndOpenedUntilTheDaysEnd()
+    {
+        using (Game game = ToLobby())
+        {
+            // The rift opens once its unlock stage is cleared; the login gave the day's one chance.
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            player.ClearedStages.Add(Global.constant.DimensionRiftUnlock);
+            Global.me.stagePlayInfo.ClearStage(Global.constant.DimensionRiftUnlock, 3);
+            Assert.Equal(1, Global.me.hiddenStage.remainOpenChanceCount);
+
+            // The screen's first show comes before its Start, which leaves the list to the next list update; shown again, it lists.
+            game.Open<SceneHiddenStage>(SCENE.HiddenStage);
+            Global.sceneMgr.SwitchToPrevScene(true);
+            game.StepUntil(() => Game.Screen<SceneLobby>() != null);
+            SceneHiddenStage screen = game.Open<SceneHiddenStage>(SCENE.HiddenStage);
+            HiddenStageScrollItem Rift() => screen.scrollView.mList[0].GetContent<HiddenStageScrollItem>();
+            Assert.True(Rift().searchBtn.gameObject.activeSelf);
+            Rift().OnClickSearch();
+            game.StepUntil(() => Rift().openBtn.gameObject.activeSelf);
+            Assert.Equal((1, 1), (Rift().Data.groupID, Global.me.hiddenStage.searchCount));
+
+            Rift().OnClickOpen();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Rift().enterBtn.gameObject.activeSelf);
+            MyHiddenStageData rift = Rift().Data;
+            Assert.Equal((Global.me.userId, 1, MyHiddenStageData.State.Opened), (rift.uID, rift.groupID, rift.hiddenState));
+            Assert.Equal((0, 0), (Global.me.hiddenStage.remainOpenChanceCount, player.RiftChances));
+            Assert.True(rift.isEnable);
+        }
+    }
+
+    /// <summary>The events start while the program is in the background; back in front, it renews its data and hears of them.</summary>
+    static void StartEvents(Game game)
+    {
+        game.Server.EventsRunning = true;
+        UnityEngine.StandIn.Player.Pause(true);
+        UnityEngine.StandIn.Player.Pause(false);
+        game.StepUntil(() => Global.me.serverEventManager.IsActive(EVENT_TYPE.EVENT_QUEST));
+    }
+
+    /// <summary>The lobby's button of a running event (a part of the lobby scene), clicked.</summary>
+    static void ClickEventButton(EVENT_TYPE type)
+    {
+        EventButton button = Game.Part<EventButton>(SceneLobby.Instance);
+        button.eventType = type;
+        button.OnClickEventStage();
+    }
+
+    [Fact]
+    public void TheRunningEventListsItsStagesAndAStageLeadsToTheReadyScreen()
+    {
+        using (Game game = ToLobby())
+        {
+            StartEvents(game);
+            ClickEventButton(EVENT_TYPE.EVENT_STAGE);
+            SceneEventStageList screen = game.Shown<SceneEventStageList>();
+            EventStageListItem stage = screen.stageScrollView.mList.Single().GetContent<EventStageListItem>();
+            Assert.Equal((100101, "0"), (stage.Data.stageId, screen.ticketLabel.text));
+
+            stage.OnClickEnter();
+            game.StepUntil(() => Game.Screen<SceneStageReady>() != null);
+            Assert.Equal(100101, LevelPlayData.StageIndex);
+        }
+    }
+
+    [Fact]
+    public void TheRunningEventQuestListsItsMissions()
+    {
+        using (Game game = ToLobby())
+        {
+            StartEvents(game);
+            ClickEventButton(EVENT_TYPE.EVENT_QUEST);
+            EventMissionListPanel panel = game.Shown<SceneEventMissionList>().eventMissionListPanel;
+            game.Step(5);
+            Assert.Equal("Event quest", panel.title.text);
+            MissionScrollItem mission = panel.scrollView.mList.Single().GetContent<MissionScrollItem>();
+            Assert.Equal("0/5", mission.progressLabel.text);
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the game's HTTP server: the hero screens' requests that the general routes answer
-// in another form than the screens send them.
+// Stand-in for the game's HTTP server: the hero screens' requests — skills, and growth for items (evolution,
+// awakening, a new hero for its hero map) — where the general routes answer in another form than the screens read.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -10,6 +10,17 @@ namespace GameServer
     {
         // A skill level step costs the gold of its row in HERO_SKILL.csv (levelUpGold).
         const int SkillStepGold = 100;
+        // An awakening grade costs the gold of its row in HERO_AWAKENING.csv (cost).
+        const int AwakenGold = 1000;
+
+        /// <summary>The hero takes the id of another grade; the decks and the representative follow it.</summary>
+        static void Evolve(Player p, Hero hero, int id)
+        {
+            for (int i = 0; i < p.Decks.Length; i++)
+                if (p.Decks[i] == hero.Id) p.Decks[i] = id;
+            if (p.RepHero == hero.Id) p.RepHero = id;
+            hero.Id = id;
+        }
 
         void AddHeroesRoutes()
         {
@@ -30,6 +41,47 @@ namespace GameServer
                     hero.Skills[i] = ids[1];
                 }
                 return new JsonObject { ["skill"] = Array(hero.Skills.Select(s => (JsonNode)s)), ["ugi"] = p.Ugi() };
+            });
+            Route("Awaken", q =>
+            {
+                // One grade of awakening for the hero map and the awakening item of its HERO_AWAKENING.csv row, and its gold.
+                Player p = q.Player;
+                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
+                if (hero == null || p.Gold < AwakenGold) return Err(NotEnoughGold);
+                Item map = p.UseItem(q.Long("heroMapISN") ?? 0, 1), stone = p.UseItem(q.Long("awakeningItemISN") ?? 0, 1);
+                p.Gold -= AwakenGold;
+                hero.Awaken++;
+                return new JsonObject
+                {
+                    ["id"] = hero.Id, ["aLv"] = hero.Awaken, ["mISN"] = map?.Isn ?? 0, ["mQty"] = map?.Qty ?? 0,
+                    ["aISN"] = stone?.Isn ?? 0, ["aQty"] = stone?.Qty ?? 0, ["ugi"] = p.Ugi(),
+                };
+            });
+            Route("UseItemHeroMap", q =>
+            {
+                // The hero map of a group the player lacks brings that group's first grade (id 1000000 + group * 100 + 1),
+                // with the skills of its HERO_LIST.csv row.
+                Player p = q.Player;
+                int gid = q.Int("heroGroupID");
+                Hero hero = p.HeroByGroup(gid);
+                if (hero != null || gid <= 0) return Err(GoodsNotFound);
+                Item used = p.UseItem(q.Long("isn") ?? 0, 1);
+                p.Heroes.Add(hero = new Hero { Id = 1000000 + gid * 100 + 1, Gid = gid, Skills = { 10001101, 10001201 } });
+                return new JsonObject { ["newHero"] = hero.Json(), ["updateItemList"] = Player.ItemList(new[] { used }) };
+            });
+            Route("EvolveHero", q =>
+            {
+                // The next grade of the group for its hero map (HERO_LIST.csv heroMapId).
+                Player p = q.Player;
+                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
+                Item map = p.UseItem(q.Long("heroMapISN") ?? 0, 1);
+                if (hero == null) return new JsonObject();
+                Evolve(p, hero, hero.Id + 1);
+                hero.LvMax += 10;
+                return new JsonObject
+                {
+                    ["isn"] = map?.Isn ?? 0, ["qty"] = map?.Qty ?? 0, ["id"] = hero.Id, ["mLv"] = hero.LvMax, ["skill"] = string.Join(",", hero.Skills),
+                };
             });
         }
     }

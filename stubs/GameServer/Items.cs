@@ -1,5 +1,7 @@
-// Stand-in for the game's HTTP server: the item screens' requests — inventory size, the shop's goods
+// Stand-in for the game's HTTP server: the item screens' requests — inventory size and sales, the shop's goods
 // bought with gold or cash (real-money goods go to the store, which refuses them: nothing is granted here).
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -27,8 +29,27 @@ namespace GameServer
 
         const int InventoryAddPrice = 100, InventoryAdd = 10, NotEnoughGold = 40023, GoodsNotFound = 40001;
 
+        // The sell prices of the items a player starts with (sellPrice of their ITEM.csv rows).
+        static readonly Dictionary<int, int> SellPrice = new Dictionary<int, int> { [3010001] = 50, [3130001] = 100, [2000001] = 100, [2000002] = 100 };
+
         void AddItemsRoutes()
         {
+            // "items": Base64 "isn-count,...": each item sold for its price; the changed stacks go back.
+            Route("SellSeveralItems", q =>
+            {
+                Player p = q.Player;
+                var changed = new List<Item>();
+                foreach (string entry in q.Base64("items").Split(',', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    long[] n = entry.Split('-').Select(x => long.TryParse(x, out long v) ? v : 0).ToArray();
+                    Item item = n.Length == 2 ? p.ItemByIsn(n[0]) : null;
+                    if (item == null || item.Wear) continue;
+                    int count = (int)Math.Min(n[1], item.Qty);
+                    p.Gold += SellPrice.GetValueOrDefault(item.Id) * count;
+                    changed.Add(p.UseItem(item.Isn, count));
+                }
+                return new JsonObject { ["updateItemList"] = Player.ItemList(changed), ["ugi"] = p.Ugi() };
+            });
             Route("ExpandInventory", q =>
             {
                 Player p = q.Player;
@@ -36,6 +57,55 @@ namespace GameServer
                 p.Cash -= InventoryAddPrice;
                 p.MaxItems += InventoryAdd;
                 return new JsonObject { ["maxis"] = p.MaxItems, ["ugi"] = p.Ugi() };
+            });
+
+            // ---- ISO-8 on a hero's deck: a piece put into an occupied slot destroys the one it replaces ("del").
+            Route("UseItemISO8", q =>
+            {
+                Player p = q.Player;
+                Hero hero = p.HeroById(q.Int("heroID"));
+                Item piece = p.ItemByIsn(q.Long("isn") ?? 0);
+                int deck = q.Int("isoDeckNo", 1), slot = q.Int("slot");
+                if (hero == null || piece == null || deck < 1 || deck > 3 || slot < 0 || slot >= 8) return Err(GoodsNotFound);
+                long old = hero.Iso[deck - 1][slot];
+                if (old != 0) p.Items.RemoveAll(i => i.Isn == old);
+                hero.Iso[deck - 1][slot] = piece.Isn;
+                piece.Wear = true;
+                return new JsonObject { ["del"] = old != 0, ["isn"] = old, ["slot"] = slot, ["isoDeckNo"] = deck };
+            });
+            Route("ChangeISODeck", q =>
+            {
+                Hero hero = q.Player.HeroByGroup(q.Int("heroGroupID"));
+                if (hero != null) hero.IsoDeck = Math.Clamp(q.Int("curIsoDeckNo", 1), 1, 3);
+                return new JsonObject { ["heroGroupID"] = q.Int("heroGroupID"), ["curIsoDeckNo"] = hero?.IsoDeck ?? 1 };
+            });
+
+            // ---- attendance: the stand-in's one day is a new day until the player attends. Login says so ("attendanceNew")
+            // and carries the stages cleared; the lobby asks once the tutorial's story stage is among them.
+            Func<Request, JsonNode> login = routes["Login"];
+            Route("Login", q =>
+            {
+                JsonNode answer = login(q);
+                if (answer is JsonObject o && !o.ContainsKey("err") && q.Player is Player p)
+                {
+                    o["attendanceNew"] = p.AttendanceCount == 0;
+                    o["stagePlayInfo"] ??= new JsonObject
+                    {
+                        ["stageClearInfo"] = Array(p.ClearedStages.Select(id => (JsonNode)new JsonObject { ["id"] = id, ["cc"] = 1, ["br"] = 3 })),
+                    };
+                }
+                return answer;
+            });
+            // The month's book is group 3 of ATTEND_REWARD.csv; a day's attendance brings that day's row (day 1: 1000 gold).
+            Route("AttendanceInfo", q =>
+            {
+                Player p = q.Player;
+                if (p.AttendanceCount == 0) { p.AttendanceCount = 1; p.Gold += 1000; }
+                return new JsonObject
+                {
+                    ["attendanceCount"] = p.AttendanceCount, ["attendanceRewardGroupID"] = 3, ["unreadMailCount"] = p.Mails.Count,
+                    ["ugi"] = p.Ugi(),
+                };
             });
 
             Route("GetGoodsList", q => new JsonObject { ["goodsVersion"] = "1", ["goodsList"] = Array(Shop.Select(g => (JsonNode)GoodsJson(g))) });

@@ -69,7 +69,7 @@ namespace GameServer
                 ["desc"] = new JsonObject
                 {
                     ["dayOfWeek"] = q.Player.DayOfWeek, ["nextMidnight"] = NextMidnight, ["attendanceCount"] = q.Player.AttendanceCount,
-                    ["clearTicketsLeft"] = 0, ["deleteBuddyCount"] = 0, ["leftHiddenEncounters"] = 0,
+                    ["clearTicketsLeft"] = 0, ["deleteBuddyCount"] = 0, ["leftHiddenEncounters"] = q.Player.RiftChances,
                     ["arenaInfo"] = new JsonObject { ["arenaLife"] = q.Player.ArenaLife, ["arenaMaxLife"] = 5, ["arenaPoint"] = q.Player.ArenaPoint },
                 },
             });

@@ -12,11 +12,19 @@ namespace GameServer
     {
         public int Id, Gid, Lv = 1, Exp, Awaken, LvMax = 60;
         public List<int> Skills = new List<int>();
+        // ISO-8: the current deck, each deck's set and its eight slots (isn, 0 empty).
+        public int IsoDeck = 1;
+        public readonly int[] IsoSet = new int[3];
+        public readonly long[][] Iso = { new long[8], new long[8], new long[8] };
 
         public JsonObject Json() => new JsonObject
         {
             ["id"] = Id, ["gid"] = Gid, ["lv"] = Lv, ["exp"] = Exp, ["aLv"] = Awaken, ["mLv"] = LvMax,
-            ["skill"] = new JsonArray(Skills.Select(s => (JsonNode)s).ToArray()),
+            ["skill"] = new JsonArray(Skills.Select(s => (JsonNode)s).ToArray()), ["curIsoDeckNo"] = IsoDeck,
+            ["isoDeckList"] = new JsonArray(Enumerable.Range(0, 3).Select(d => (JsonNode)new JsonObject
+            {
+                ["no"] = d + 1, ["setID"] = IsoSet[d], ["slots"] = string.Join(",", Iso[d]),
+            }).ToArray()),
         };
     }
 
@@ -43,6 +51,10 @@ namespace GameServer
         // A hero id is 1000000 + group * 100 + grade, as the game computes it.
         static readonly (int id, int gid)[] StartHeroes = { (1000101, 1), (1000201, 2), (1000301, 3) };
 
+        // The items a new player owns: rows of Assets/Resources/text/data/ITEM.csv (id, count, ITEM_TYPE).
+        static readonly (int id, int qty, int type)[] StartItems = { (3010001, 5, 301), (3130001, 2, 313), (2000001, 1, 200), (2000002, 1, 200),
+            (3020001, 5, 302), (1060001, 2, 106), (1070001, 1, 107), (1060004, 1, 106) };
+
         public readonly long Uid;
         public readonly string Cid;
         public string Session, Nick, OptData = "";
@@ -62,7 +74,9 @@ namespace GameServer
         public readonly HashSet<long> Friends = new HashSet<long>(), FriendRequests = new HashSet<long>();
         public readonly Dictionary<int, int> Machines = new Dictionary<int, int>();   // shield lab machine -> level
         public int[] Decks = new int[3 * 5];
-        public int GameKey, StageId;
+        public int GameKey, StageId, RaidPlays;
+        public int RiftChances = 1, RiftGroup, RiftSearches;   // dimension rift: the day's chances, the group found
+        public long RiftEnd;
         long nextIsn = 1000;
 
         public Player(long uid, string cid)
@@ -75,6 +89,7 @@ namespace GameServer
             for (int i = 0; i < 3; i++) Decks[i] = Heroes[i].Id;
             RepHero = Heroes[0].Id;
             Mails.Add(new Mail { No = 1, RewardType = 1, RewardQty = 5000, Title = "Welcome" });
+            foreach (var (id, qty, type) in StartItems) AddItem(id, qty, type);
         }
 
         public Hero HeroById(int id) => Heroes.FirstOrDefault(h => h.Id == id);

@@ -422,16 +422,12 @@ namespace GameServer
             });
             Route("EnterSpecialMissionHotTime", q => new JsonObject { ["updateItemList"] = new JsonArray() });
             Route("GetFirstFailReward", q => new JsonObject { ["newHero"] = q.Player.HeroById(q.Int("heroID"))?.Json() });
-            // Dimension rifts: none is open.
-            Route("ListHiddenStage", q => new JsonObject { ["hiddenStages"] = new JsonArray(), ["cntDrAtt"] = 0 });
-            Route("SearchDimensionalRift", q => new JsonObject { ["leftHiddenEncounters"] = 0, ["openHiddenGroup"] = 0, ["crhsg"] = 0, ["ugi"] = q.Player.Ugi() });
-            Route("OpenDimensionRift", q => new JsonObject { ["desc"] = new JsonObject() });
             Route("GetAchievementReward", q => new JsonObject
             {
                 ["attachedItemList"] = new JsonArray(), ["updateItemList"] = new JsonArray(), ["unreadMailCount"] = q.Player.Mails.Count,
             });
 
-            // ---- villain siege alone, and the boss raid (none is scheduled)
+            // ---- villain siege alone, and the boss raid (its schedule and start in Modes.cs)
             Route("StartVillainSiege", q =>
             {
                 q.Player.GameKey++;
@@ -452,12 +448,6 @@ namespace GameServer
             {
                 ["villainSiegeUsedHeroList"] = new JsonArray(), ["updateItemList"] = Player.ItemList(new[] { q.Player.UseItem(q.Long("isn") ?? 0, 1) }),
             });
-            // Read as it comes, up to the first object's end: the object goes last.
-            Route("GetBossRaidInfo", q => new JsonObject
-            {
-                ["playRaidCnt"] = 0, ["maxPlayRaidCnt"] = 3, ["usedRaidHeroes"] = new JsonArray(),
-                ["raidInfo"] = new JsonObject { ["isEnableRaid"] = false, ["raidList"] = new JsonArray() },
-            });
             JsonObject Revive() => new JsonObject { ["enable"] = true, ["maxCnt"] = 3, ["cash"] = 10, ["useCnt"] = 0, ["vipDiscount"] = 0, ["raidCash"] = 10 };
             Route("StartGameRaid", q =>
             {
@@ -476,12 +466,7 @@ namespace GameServer
                 ["sLv"] = q.Player.ShieldLevel, ["sExp"] = q.Player.ShieldExp, ["unreadMailCount"] = q.Player.Mails.Count,
             });
 
-            // ---- co-op against a villain: the room stand-in plays it, this server keeps the score
-            Route("StartVillainSiegeMulti", q =>
-            {
-                q.Player.GameKey++;
-                return new JsonObject { ["stageID"] = q.Player.StageId, ["gameKey"] = q.Player.GameKey };
-            });
+            // ---- co-op against a villain: the room stand-in plays it, this server keeps the score (its start in Modes.cs)
             Route("FinishVillainSiegeMulti", q =>
             {
                 Player p = q.Player;

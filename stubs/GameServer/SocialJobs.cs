@@ -1,10 +1,108 @@
-// Stand-in for the game's HTTP server: the social jobs' requests the other route files leave out (the nick change).
+// Stand-in for the game's HTTP server: the social jobs beyond Social.cs — the nick change, an event arena and an
+// influence war a test reports as running, the price of an alliance, the alliance war's plays and rules, and a running
+// alliance tournament (schedule, round of 16, votes, teams, matches).
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
 {
     public sealed partial class WebServer
     {
+        /// <summary>The number of the event arena this server reports as running (0: none); a test sets it.</summary>
+        public int EventArenaNo;
+
+        /// <summary>The running event arena: realtime, open since an hour for a day more, 100 gold to enter, no ticket limit.</summary>
+        JsonArray EventArenas() => EventArenaNo == 0 ? new JsonArray() : new JsonArray(new JsonObject
+        {
+            ["eventNo"] = EventArenaNo, ["title"] = B64("Event arena"), ["msg"] = B64(""), ["sTime"] = Now - 3600, ["eTime"] = Now + 86400,
+            ["tType"] = 1, ["tValue"] = 0, ["tQTY"] = 100, ["rType"] = 1, ["rValue"] = 0, ["rQTY"] = 100, ["rgi"] = 1, ["isRealtime"] = 1,
+        });
+
+        /// <summary>
+        /// The period (the game's TOURNAMENT_PERIOD: 0 before, 1 vote, 2 round of 16, ...) the alliance tournament this server
+        /// runs is in; -1: none runs. Its round of 16 is the server's alliances; a test sets it.
+        /// </summary>
+        public int TournamentPeriod = -1;
+        readonly Dictionary<long, long> cheers = new Dictionary<long, long>();              // uID -> alliance cheered for
+        readonly Dictionary<long, List<int>> tournamentTeams = new Dictionary<long, List<int>>();   // uID -> hero groups
+
+        /// <summary>The number of the influence war this server reports as running (0: none; its rules are row 1 of FACTION_EVENT.csv).</summary>
+        public int InfluenceWarNo;
+        readonly Dictionary<long, int> factions = new Dictionary<long, int>();   // uID -> camp chosen (1 or 2)
+
+        /// <summary>"facAllInfo": the war (open since an hour for a day more), the player's camp and standing.</summary>
+        JsonObject InfluenceWar(Player p) => new JsonObject
+        {
+            ["facEventList"] = InfluenceWarNo == 0 ? new JsonArray() : new JsonArray(new JsonObject
+            {
+                ["eventNo"] = InfluenceWarNo, ["eventType"] = 13, ["eventValue"] = 1, ["sTime"] = Now - 3600, ["eTime"] = Now + 86400,
+                ["title"] = B64("Influence war"), ["msg"] = B64(""),
+            }),
+            ["facUserInfo"] = new JsonObject { ["faction"] = factions.GetValueOrDefault(p.Uid) },
+            ["facUserRankInfo"] = new JsonObject { ["rank"] = 0, ["point"] = 0, ["playCnt"] = 0 },
+        };
+
+        const int AllianceWarPlays = 3;
+        readonly Dictionary<long, int> allianceWarPlays = new Dictionary<long, int>();   // uID -> alliance war plays today
+
+        bool InTournament(Player p) => p.AllianceId != 0 && alliances.ContainsKey(p.AllianceId);
+
+        /// <summary>"atOperate": each period starts an hour after the one before, the current one half an hour ago.</summary>
+        JsonObject TournamentOperate(Player p)
+        {
+            if (TournamentPeriod < 0) return NoTournament();
+            List<Alliance> list = alliances.Values.Take(16).ToList();
+            JsonObject Guild(Alliance a, int seed) => new JsonObject
+            {
+                ["guildID"] = a.Id, ["guildName"] = B64(a.Name), ["country"] = a.Country, ["seedNo"] = seed, ["round"] = 16,
+                ["totalCheerCount"] = cheers.Values.Count(g => g == a.Id),
+            };
+            return new JsonObject
+            {
+                ["atOperate"] = new JsonObject
+                {
+                    ["isActive"] = true, ["seasonID"] = 1, ["weekOrder"] = 1, ["buffGroupID"] = 1, ["rewardGroupID"] = 1,
+                    ["gID"] = p.AllianceId, ["isTournamentMember"] = InTournament(p), ["cheerGID"] = cheers.GetValueOrDefault(p.Uid),
+                    ["periodTime"] = Array(Enumerable.Range(0, 13).Select(i => (JsonNode)(Now + (i - TournamentPeriod) * 3600L - 1800))),
+                    ["roundList"] = new JsonArray(new JsonObject
+                    {
+                        ["round"] = 16, ["guildList"] = Array(list.Select((a, i) => (JsonNode)Guild(a, i))),
+                    }),
+                },
+            };
+        }
+
+        /// <summary>An alliance's team: its members, none of whom has fought yet.</summary>
+        JsonObject TournamentDetail(Alliance a) => new JsonObject
+        {
+            ["guildID"] = a.Id, ["resultList"] = new JsonArray(),
+            ["memberList"] = Array(a.Members.Select(m => (JsonNode)new JsonObject
+            {
+                ["uID"] = m.Key, ["nick"] = PlayerOf(m.Key).NickBase64, ["mGrade"] = m.Value == 1 ? 0 : 20, ["accumPoint"] = 0,
+            })),
+        };
+
+        JsonObject TournamentInfo(Player p)
+        {
+            JsonObject answer = TournamentOperate(p);
+            if (TournamentPeriod < 0 || !InTournament(p)) return answer;
+            answer["atGuildDetail"] = TournamentDetail(alliances[p.AllianceId]);
+            answer["atSetHeroGroupIDList"] = Array(tournamentTeams.GetValueOrDefault(p.Uid, new List<int>()).Select(g => (JsonNode)g));
+            answer["isTournamentMeber"] = true;
+            return answer;
+        }
+
+        /// <summary>A player as a match shows it, with its nick.</summary>
+        JsonObject TournamentPlayer(long uid)
+        {
+            Player o = PlayerOf(uid);
+            JsonObject player = Opponent(o, uid);
+            player["nick"] = o.NickBase64;
+            return player;
+        }
+
         void AddSocialJobsRoutes()
         {
             Route("SetNick", q =>
@@ -13,6 +111,97 @@ namespace GameServer
                 q.Player.Nick = q.Base64("nick");
                 if (q.Long("isn") is long isn) q.Player.UseItem(isn, 1);
                 return new JsonObject();
+            });
+
+            // The daily renewal also brings the event arenas.
+            Func<Request, JsonNode> renew = routes["RenewData"];
+            Route("RenewData", q =>
+            {
+                JsonNode answer = renew(q);
+                answer["desc"]["eventArenaList"] = EventArenas();
+                answer["desc"]["facAllInfo"] = InfluenceWar(q.Player);
+                return answer;
+            });
+
+            // The influence war: a player picks its camp once.
+            Route("FactionChoice", q =>
+            {
+                int camp = q.Int("faction");
+                if (InfluenceWarNo != 0 && q.Int("eventID") == InfluenceWarNo && (camp == 1 || camp == 2))
+                    factions.TryAdd(q.Player.Uid, camp);
+                return new JsonObject { ["facAllInfo"] = InfluenceWar(q.Player) };
+            });
+            Route("GetFactionUserInfo", q => new JsonObject { ["facAllInfo"] = InfluenceWar(q.Player) });
+
+            // An alliance costs the gold the game asks (its AllianceCreationCost); the game checks the gold before it asks.
+            Func<Request, JsonNode> create = routes["CreateGuild"];
+            Route("CreateGuild", q =>
+            {
+                const int Cost = 500000;
+                JsonNode answer = create(q);
+                if (answer["err"] == null)
+                {
+                    q.Player.Gold -= Cost;
+                    answer["ugi"] = q.Player.Ugi();
+                }
+                return answer;
+            });
+
+            // The alliance war (the co-op mode): three plays a day, counted at each start.
+            Func<Request, JsonNode> lobby = routes["EnterGuildPveLobby"], start = routes["StartGuildPve"];
+            Route("EnterGuildPveLobby", q =>
+            {
+                JsonNode answer = lobby(q);
+                answer["cnfBatKey"] = AllianceWarPlays;
+                answer["pvePlayCnt"] = allianceWarPlays.GetValueOrDefault(q.Player.Uid);
+                answer["nextResetTime"] = NextMidnight;
+                // Today's rules: any hero (-1: no class asked; 0: no grade, character or gender asked).
+                answer["allianceBattle"] = new JsonObject
+                {
+                    ["CHAPTER"] = q.Player.DayOfWeek, ["STAGE_ID"] = q.Player.StageId, ["HERO_GRADE_MIN"] = 0, ["HERO_GRADE_MAX"] = 0,
+                    ["HERO_TYPE"] = -1, ["CHARACTER"] = 0, ["GENDER"] = 0,
+                };
+                return answer;
+            });
+            Route("StartGuildPve", q =>
+            {
+                allianceWarPlays[q.Player.Uid] = allianceWarPlays.GetValueOrDefault(q.Player.Uid) + 1;
+                return start(q);
+            });
+
+            // ---- the alliance tournament: players outside it cheer for one alliance, its members set their team of three
+            Route("GetGuildTournamentInfo", q => TournamentInfo(q.Player));
+            Route("CheerGuildTournament", q =>
+            {
+                if (TournamentPeriod == 1 && !InTournament(q.Player) && !cheers.ContainsKey(q.Player.Uid) && alliances.ContainsKey(q.Long("gID") ?? 0))
+                    cheers[q.Player.Uid] = q.Long("gID").Value;
+                return TournamentOperate(q.Player);
+            });
+            // A match of the round of 16 (seeds 2n and 2n+1): the two teams, a member of the other as opponent, the start.
+            Route("GetGuildTournamentMatchInfo", q =>
+            {
+                JsonObject answer = TournamentOperate(q.Player);
+                int seed = q.Int("seedNo");
+                answer["atGuildDetail"] = Array(alliances.Values.Take(16).Where((a, i) => i == seed || i == seed + 1).Select(a => (JsonNode)TournamentDetail(a)));
+                return answer;
+            });
+            Route("GetGuildTournamentOpponentInfo", q => new JsonObject
+            {
+                ["atOpponentInfo"] = TournamentPlayer(q.Long("opponentUID") ?? 0), ["atMyInfo"] = TournamentPlayer(q.Player.Uid),
+            });
+            Route("StartGuildTournament", q =>
+            {
+                JsonObject answer = TournamentOperate(q.Player);
+                answer["gameKey"] = ++q.Player.GameKey;
+                return answer;
+            });
+            Route("SetGuildTournamentTeam", q =>
+            {
+                if (TournamentPeriod >= 0 && TournamentPeriod < 2 && InTournament(q.Player))
+                    tournamentTeams[q.Player.Uid] = q.Longs("heroIDList").Select(id => q.Player.HeroById((int)id)?.Gid ?? 0).ToList();
+                JsonObject answer = TournamentInfo(q.Player);
+                answer.Remove("atGuildDetail");
+                return answer;
             });
         }
     }

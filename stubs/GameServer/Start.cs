@@ -13,6 +13,8 @@ namespace GameServer
     public sealed partial class WebServer
     {
         public const int RoomPort = 9010;
+        /// <summary>The room servers' port the server lists name (the room stand-in's default); a test sets its own.</summary>
+        public int RoomServerPort = RoomPort;
         /// <summary>The chat servers' port the server data file names (the chat stand-in's default); a test sets its own.</summary>
         public int ChatPort = 20100;
         const string Version = "1.0.0";
@@ -65,10 +67,10 @@ namespace GameServer
             return bundleZip = stream.ToArray();
         }
 
-        static JsonObject MultiServerList() => new JsonObject
+        JsonObject MultiServerList() => new JsonObject
         {
             ["update"] = 1, ["version"] = "1",
-            ["serverList"] = new JsonArray(new JsonObject { ["host"] = "127.0.0.1", ["port"] = RoomPort, ["x"] = 0, ["y"] = 0 }),
+            ["serverList"] = new JsonArray(new JsonObject { ["host"] = "127.0.0.1", ["port"] = RoomServerPort, ["x"] = 0, ["y"] = 0 }),
         };
 
         void AddStartRoutes()

@@ -37,6 +37,7 @@ namespace GameServer
             AddItemsRoutes();
             AddHeroesRoutes();
             AddSocialJobsRoutes();
+            AddModesRoutes();
         }
 
         public void Start()

@@ -32,6 +32,8 @@ namespace UnityEngine.StandIn {
                 case "getExternalFilesDir": return Application.persistentDataPath;
                 case "getCountryCode": return "US";
                 case "getUUID2": return PlayerId;
+                // The phone's location fix (a point in the country above), as its location service reports it.
+                case "TryGetLocation": Send("OnGetLocation", "{\"latitude\":37.77,\"longitude\":-122.42}"); break;
             }
             return null;
         }

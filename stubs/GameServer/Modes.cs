@@ -1,0 +1,122 @@
+// Stand-in for the game's HTTP server: the play modes beyond the stage — co-op villain siege, the boss raid,
+// dimension rifts, events and event missions.
+using System;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class WebServer
+    {
+        /// <summary>
+        /// The boss raid on now (a row of WORLD_BOSS_RAID_SET/_DIFFICULTY: raid id, boss mob, raid stage), open from an
+        /// hour ago for a day; raid id 0: none is scheduled. A test schedules one.
+        /// </summary>
+        public (int id, int mob, int stage) Raid;
+
+        /// <summary>
+        /// Whether the timed events run (from an hour ago for a day): an event stage (event type 10: stage 100101, no
+        /// ticket) and an event quest (type 11: the missions of group 1). None runs unless a test sets it.
+        /// </summary>
+        public bool EventsRunning;
+
+        JsonArray Events()
+        {
+            JsonObject Event(int no, int type, int value, string title, string stage) => new JsonObject
+            {
+                ["eventNo"] = no, ["eventType"] = type, ["eventValue"] = value, ["sTime"] = Now - 3600, ["eTime"] = Now + 86400,
+                ["title"] = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(title)), ["msg"] = "", ["extVal"] = "", ["stage"] = stage,
+            };
+            return EventsRunning ? new JsonArray(Event(1, 10, 0, "Event stages", "0:10:1:100101:100101"), Event(2, 11, 1, "Event quest", "")) : new JsonArray();
+        }
+
+        /// <summary>The player's own dimension rift, opened until the day's end, as the game reads it (state 1: opened).</summary>
+        static JsonObject Rift(Player p) => new JsonObject
+        {
+            ["uID"] = p.Uid, ["nick"] = p.NickBase64, ["hsg"] = p.RiftGroup, ["TTL"] = p.RiftEnd, ["cur"] = 0, ["max"] = 5,
+            ["joined"] = 0, ["st"] = 1, ["lv"] = p.Vip,
+        };
+
+        void AddModesRoutes()
+        {
+            // The running events come with the login and each renewal, the day's rift search chances with the login. A rift search finds group 1 of
+            // HIDDEN_STAGE_GROUP.csv; opening it uses a chance and keeps the rift open to the day's end.
+            Func<Request, JsonNode> login = routes["Login"];
+            Route("Login", q =>
+            {
+                JsonNode answer = login(q);
+                // Ahead of the stage records, whose reader goes on to the answer's end.
+                if (answer is JsonObject o && !o.ContainsKey("err") && q.Player != null)
+                {
+                    o.Insert(0, "leftHiddenEncounters", q.Player.RiftChances);
+                    o.Insert(0, "events", Events());
+                }
+                return answer;
+            });
+            Func<Request, JsonNode> renew = routes["RenewData"];
+            Route("RenewData", q =>
+            {
+                JsonNode answer = renew(q);
+                if (answer?["desc"] is JsonObject desc) desc.Insert(0, "events", Events());
+                return answer;
+            });
+            Route("ListHiddenStage", q => new JsonObject
+            {
+                ["hiddenStages"] = q.Player.RiftEnd > Now ? new JsonArray(Rift(q.Player)) : new JsonArray(), ["cntDrAtt"] = 0,
+            });
+            Route("SearchDimensionalRift", q =>
+            {
+                Player p = q.Player;
+                (p.RiftGroup, p.RiftSearches) = (1, p.RiftSearches + 1);
+                return new JsonObject
+                {
+                    ["leftHiddenEncounters"] = p.RiftChances, ["openHiddenGroup"] = p.RiftGroup, ["crhsg"] = p.RiftSearches, ["ugi"] = p.Ugi(),
+                };
+            });
+            Route("OpenDimensionRift", q =>
+            {
+                Player p = q.Player;
+                (p.RiftChances, p.RiftSearches, p.RiftEnd) = (p.RiftChances - 1, 0, NextMidnight);
+                JsonObject rift = Rift(p);
+                rift["leftHiddenEncounters"] = p.RiftChances;
+                return new JsonObject { ["desc"] = rift };
+            });
+
+            // Co-op villain siege: the chapter's stage (type 19, step 1) and a game key for the room.
+            Route("StartVillainSiegeMulti", q =>
+            {
+                Player p = q.Player;
+                p.StageId = 190001 + q.Int("chapter", 1) * 100;
+                p.GameKey++;
+                return new JsonObject { ["stageID"] = p.StageId, ["gameKey"] = p.GameKey };
+            });
+
+            // The raid boss: the scheduled raid and the player's daily count. Read as it comes, up to the first
+            // object's end: the raid object goes last.
+            Route("GetBossRaidInfo", q => new JsonObject
+            {
+                ["playRaidCnt"] = q.Player.RaidPlays, ["maxPlayRaidCnt"] = 3, ["usedRaidHeroes"] = new JsonArray(),
+                ["raidInfo"] = new JsonObject
+                {
+                    ["isEnableRaid"] = Raid.id > 0 ? 1 : 0,
+                    ["raidList"] = Raid.id > 0 ? new JsonArray(new JsonObject
+                    {
+                        ["id"] = Raid.id, ["mob"] = Raid.mob, ["stage"] = Raid.stage, ["start"] = Now - 3600, ["end"] = Now + 86400,
+                        ["clearCnt"] = 100, ["killCnt"] = 0, ["isOpen"] = 1,
+                    }) : new JsonArray(),
+                },
+            });
+            // The scheduled raid's start counts a play and names the raid's stage.
+            Func<Request, JsonNode> startRaid = routes["StartGameRaid"];
+            Route("StartGameRaid", q =>
+            {
+                JsonNode answer = startRaid(q);
+                if (Raid.id > 0 && q.Int("eventID") == 0 && answer is JsonObject o)
+                {
+                    q.Player.RaidPlays++;
+                    o["stageID"] = Raid.stage;
+                }
+                return answer;
+            });
+        }
+    }
+}

@@ -47,9 +47,11 @@ public sealed class Game : IDisposable
     }
 
     /// <summary>Starts the program from scene "logo" and runs it into the lobby.</summary>
-    public static Game ToLobby()
+    /// <param name="starting">sets up the player's state as the game server stand-in creates it, before the sign-in reads it</param>
+    public static Game ToLobby(Action<GameServer.Player> starting = null)
     {
         var game = new Game();
+        game.Server.Starting = starting;
         Player.Load("logo");
         game.StepUntil(() => Application.loadedLevelName == "lobby" && Global.me.userId != 0, 3000);
         return game;

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
@@ -156,6 +157,27 @@ public class ItemsTests
             Assert.Equal(coin + 1000, Global.me.Coin);
             Assert.True(Global.me.attendance.enableAttendMonth);
             Assert.False(Global.me.attendance.isNew);
+        }
+    }
+    [Fact]
+    public void AnAchievedMissionGivesItsRewardFromTheMissionList()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // A member of an alliance, past the stage that makes achieved missions a notice (the alliance opens later still).
+            game.Server.PlayerOf(Global.me.userId).AllianceId = 1;
+            Global.me.stagePlayInfo.ClearStage(Global.constant.PopupAchievementUnlock, 3);
+            SceneMissionList missions = game.Open<SceneMissionList>(SCENE.MissionList);
+            MissionScrollItem daily = missions.scrollView.mList.Single().GetContent<MissionScrollItem>();
+
+            // The day's login mission claimed: its gold, done; it counts for the alliance's mission of the day, now a notice.
+            int coin = Global.me.Coin;
+            daily.OnClickReward();
+            game.StepUntil(() => Global.me.Coin == coin + 500);
+            Assert.Equal(MISSION_STATUS.COMPLETE, Global.me.FindMission(100001).status);
+            Assert.True(missions.scrollView.mList.Single().GetContent<MissionScrollItem>().complete.activeSelf);
+            Assert.Equal(MISSION_STATUS.ACHIEVE, Global.me.FindMissionWithCategoryId(MISSION_CATEGORY.ALLIANCE_DAY).status);
+            Assert.True(Global.me.HasMissionNotice());
         }
     }
 }

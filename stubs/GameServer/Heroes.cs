@@ -12,6 +12,11 @@ namespace GameServer
         const int SkillStepGold = 100;
         // An awakening grade costs the gold of its row in HERO_AWAKENING.csv (cost).
         const int AwakenGold = 1000;
+        // A tier-up costs the gold and takes the material count of its row in HERO_TIER_UP.csv (enchantPrice, qty1).
+        const int TierGold = 5000, TierMaterialQty = 2;
+
+        /// <summary>Sets up the state of each player the server creates at its first sign-in (tests start from it).</summary>
+        public Action<Player> Starting;
 
         /// <summary>The hero takes the id of another grade; the decks and the representative follow it.</summary>
         static void Evolve(Player p, Hero hero, int id)
@@ -68,6 +73,20 @@ namespace GameServer
                 Item used = p.UseItem(q.Long("isn") ?? 0, 1);
                 p.Heroes.Add(hero = new Hero { Id = 1000000 + gid * 100 + 1, Gid = gid, Skills = { 10001101, 10001201 } });
                 return new JsonObject { ["newHero"] = hero.Json(), ["updateItemList"] = Player.ItemList(new[] { used }) };
+            });
+            Route("UpgradeHeroTier", q =>
+            {
+                // Grade 6 of tier one becomes grade 1 of tier two (id + 20 - 5, as HeroData.ReplaceTierAndGrade computes it),
+                // its level cap that of its HERO_LIST.csv row; the materials ("isn": the isn of each) and the gold go.
+                Player p = q.Player;
+                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
+                if (hero == null || hero.Id % 100 != 6) return Err(GoodsNotFound);
+                if (p.Gold < TierGold) return Err(NotEnoughGold);
+                Item[] used = q.Longs("isn").Select(isn => p.UseItem(isn, TierMaterialQty)).ToArray();
+                p.Gold -= TierGold;
+                Evolve(p, hero, hero.Id + 15);
+                hero.LvMax = 120;
+                return new JsonObject { ["item"] = Player.ItemList(used), ["hero"] = hero.Json(), ["repHeroId"] = p.RepHero, ["ugi"] = p.Ugi() };
             });
             Route("EvolveHero", q =>
             {

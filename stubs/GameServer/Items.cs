@@ -32,6 +32,11 @@ namespace GameServer
         // The sell prices of the items a player starts with (sellPrice of their ITEM.csv rows).
         static readonly Dictionary<int, int> SellPrice = new Dictionary<int, int> { [3010001] = 50, [3130001] = 100, [2000001] = 100, [2000002] = 100 };
 
+        const int CardUpgradeGold = 1000, CardUpgradeMaterials = 2;
+        const int AllianceDayMission = 1000001;
+        static readonly Dictionary<int, int> MissionGold = new Dictionary<int, int> { [100001] = 500, [AllianceDayMission] = 1000 };
+        static JsonObject MissionJson(int id, (int Acc, int State) m) => new JsonObject { ["achID"] = id, ["acc"] = m.Acc, ["state"] = m.State };
+
         void AddItemsRoutes()
         {
             // "items": Base64 "isn-count,...": each item sold for its price; the changed stacks go back.
@@ -93,6 +98,7 @@ namespace GameServer
                     {
                         ["stageClearInfo"] = Array(p.ClearedStages.Select(id => (JsonNode)new JsonObject { ["id"] = id, ["cc"] = 1, ["br"] = 3 })),
                     };
+                    o.Insert(0, "achievementList", new JsonObject { ["progressList"] = Array(p.Missions.Select(m => (JsonNode)MissionJson(m.Key, m.Value))) });   // ahead of the stage records
                 }
                 return answer;
             });
@@ -127,6 +133,44 @@ namespace GameServer
             });
             // The purchase payload the store gets; the store stand-in refuses every purchase.
             Route("StartBilling", q => new JsonObject { ["itemID"] = q.Text("itemID"), ["targetUID"] = q.Text("targetUID") });
+
+            // ---- cards: an upgrade turns the card into the one of the next grade (the next item id) for the materials of its grade and
+            // the gold of its CARD_PRICE.csv row; its quality stays.
+            Route("CardUpgrade", q =>
+            {
+                Player p = q.Player;
+                Item card = p.ItemByIsn(q.Long("isn") ?? 0);
+                List<long> materials = q.Longs("materialISN");
+                if (card == null || materials.Count != CardUpgradeMaterials || materials.Any(m => p.ItemByIsn(m)?.Id != card.Id)) return Err(GoodsNotFound);
+                if (p.Gold < CardUpgradeGold) return Err(NotEnoughGold);
+                p.Gold -= CardUpgradeGold;
+                foreach (long isn in materials) p.UseItem(isn, 1);
+                card.Id++;
+                return new JsonObject
+                {
+                    ["isn"] = card.Isn, ["id"] = card.Id, ["quality"] = card.EnLv, ["option"] = "",
+                    ["mISN"] = Array(materials.Select(m => (JsonNode)m)), ["ugi"] = p.Ugi(),
+                };
+            });
+
+            // ---- missions: an achieved one gives its reward (gold, REWARD_TYPE 1) once. A mission of the day completed by a member
+            // of an alliance counts for the alliance's mission of the day, which one such completion achieves.
+            Route("GetAchievementReward", q =>
+            {
+                Player p = q.Player;
+                int id = q.Int("missionID");
+                if (!p.Missions.TryGetValue(id, out var mission) || mission.State != 1) return Err(GoodsNotFound);
+                p.Missions[id] = (mission.Acc, 2);
+                int gold = MissionGold[id];
+                p.Gold += gold;
+                var answer = new JsonObject
+                {
+                    ["attachedItemList"] = new JsonArray(Reward(1, 0, gold)), ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
+                };
+                if (id < AllianceDayMission && p.AllianceId != 0 && p.Missions[AllianceDayMission].State == 0)
+                    answer["achievement"] = new JsonArray(MissionJson(AllianceDayMission, p.Missions[AllianceDayMission] = (1, 1)));
+                return answer;
+            });
         }
     }
 }

@@ -73,6 +73,9 @@ namespace GameServer
         public readonly HashSet<int> ClearedStages = new HashSet<int>();
         public readonly HashSet<long> Friends = new HashSet<long>(), FriendRequests = new HashSet<long>();
         public readonly Dictionary<int, int> Machines = new Dictionary<int, int>();   // shield lab machine -> level
+        // Missions (ACHIEVEMENTS.csv, ALLIANCE_ACHIEVEMENTS.csv) -> progress and MISSION_STATUS (0 progress, 1 achieved, 2 complete):
+        // the day's login mission is achieved, the alliance's mission of the day counts the day's missions its members complete.
+        public readonly Dictionary<int, (int Acc, int State)> Missions = new Dictionary<int, (int, int)> { [100001] = (1, 1), [1000001] = (0, 0) };
         public int[] Decks = new int[3 * 5];
         public int GameKey, StageId, RaidPlays;
         public int RiftChances = 1, RiftGroup, RiftSearches;   // dimension rift: the day's chances, the group found
@@ -90,6 +93,8 @@ namespace GameServer
             RepHero = Heroes[0].Id;
             Mails.Add(new Mail { No = 1, RewardType = 1, RewardQty = 5000, Title = "Welcome" });
             foreach (var (id, qty, type) in StartItems) AddItem(id, qty, type);
+            // Three cards of grade 1 (ITEM.csv 4000001, ITEM_TYPE 400), one item each: cards don't stack.
+            for (int i = 0; i < 3; i++) Items.Add(new Item { Isn = NewIsn(), Id = 4000001, Qty = 1, Type = 400 });
         }
 
         public Hero HeroById(int id) => Heroes.FirstOrDefault(h => h.Id == id);

@@ -94,6 +94,7 @@ namespace GameServer
                 {
                     long uid = players.Count == 0 ? 100001 : players.Keys.Max() + 1;
                     players[uid] = player = new Player(uid, cid);
+                    Starting?.Invoke(player);
                 }
                 player.Session = Guid.NewGuid().ToString("N").Substring(0, 20);
                 lastPlayer = player;

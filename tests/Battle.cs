@@ -1,0 +1,94 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+/// <summary>
+/// What the battle scenes and the character prefabs hold, laid through the engine's hooks for the battles the tests play:
+/// the battle scene of each mode, the map of the level scripts (stage_1_1), the heroes' and mobs' prefabs.
+/// </summary>
+public static class Battle
+{
+    /// <summary>Lays the battle scenes and the prefabs of the battles that load from now on.</summary>
+    public static void Lay()
+    {
+        Game.OnScene<SceneLevel>(level => LayLevelUI());
+        Game.OnScene<SceneLevel>(level => LayLevelUI(), "sceneLevel_alliance");
+        Game.OnScene<SceneLevel>(level => LayLevelUI(), "scenelevel_raid");
+        Game.OnScene<SceneLevel_pvp>(level => LayLevelUI(), "sceneLevel_pvp2");
+        Player.SceneLoading += (scene, root) =>
+        {
+            if (scene != "stage_1_1")
+                return;
+            new GameObject("Door1").transform.position = Vector3.zero;
+            new GameObject("RegenPoint1").transform.position = new Vector3(0f, 0f, 12f);
+            new GameObject("RegenPoint2").transform.position = new Vector3(3f, 0f, 14f);
+        };
+        Player.PlaceholderLoaded += LayPrefab;
+    }
+
+    /// <summary>
+    /// What a battle scene holds besides its root script: the game root the units hang under, the level UI with its two tag
+    /// buttons and the stage clear text whose tween hands on to the result panel, and the HUD (blank placeholders with their
+    /// scripts).
+    /// </summary>
+    static void LayLevelUI()
+    {
+        new GameObject("SYSTEM_GAME");
+        LevelUIManager levelUI = Game.Part<LevelUIManager>(null);
+        levelUI.tagButtonList.Add(Game.Part<ClickTag>(null, "TagButton1"));
+        levelUI.tagButtonList.Add(Game.Part<ClickTag>(null, "TagButton2"));
+        StageClearTextPanel clearText = levelUI.stageClearTextPanel;
+        clearText.gameObject.SetActive(false);
+        clearText.tweenPos = clearText.gameObject.AddComponent<TweenPosition>();
+        clearText.tweenPos.AddOnFinished(levelUI.OnStageClearFxEnded);
+        Game.Part<HUDManager>(null);
+    }
+
+    /// <summary>
+    /// What the prefabs hold: a hero's or mob's model with its clips' object and the controller of its side (the clips'
+    /// skill signals, the model's skills); its AI prefab with its state scripts; the battle camera.
+    /// </summary>
+    static void LayPrefab(string path, GameObject prefab)
+    {
+        string name = Path.GetFileName(path);
+        bool mob = name.StartsWith("mob_");
+        if (path.StartsWith("monster/ai/"))
+        {
+            AIData d = prefab.AddComponent<AI>().data;
+            (d.idleScript, d.targetedScript, d.strikerScript, d.partyScript) = mob ? ("Wait", "ChaseAttack", "", "") : ("FreeMove", "", "", "");
+            Player.Laid(prefab);
+        }
+        else if (path.StartsWith("monster/") && path.Split('/').Length == 2)
+        {
+            int id = int.Parse(name.Substring(name.IndexOf('_') + 1));
+            prefab.AddComponent<NavMeshAgent>();
+            Child(path, prefab, "model").AddComponent<Animation>();
+            GameObject controllers = Child(path, prefab, mob ? "Controllers_mob" : "Controllers_player");
+            controllers.AddComponent<AudioSource>();
+            controllers.AddComponent<EffectController>();
+            controllers.AddComponent<AnimationController>().signalDataList = mob
+                ? new[] { Signal("atk01", "12") }
+                : new[] { Signal("atk01", "9"), Signal("skill01", "6,15") };
+            controllers.AddComponent<SkillManager>().SkillList = mob
+                ? new[] { new SkillInfo { skillId = id * 100 + 1, aniName = "atk01", range = 2 } }
+                : new[] { new SkillInfo { skillId = id * 1000 + 101, aniName = "atk01", range = 2 }, new SkillInfo { skillId = id * 1000 + 201, aniName = "skill01", range = 3 } };
+            Player.Laid(prefab);
+        }
+        else if (path == "etc/CameraZoom")
+            prefab.GetComponent<PlayerTargetCamera>();
+    }
+
+    /// <summary>A part of a prefab: a blank placeholder under it.</summary>
+    static GameObject Child(string path, GameObject prefab, string name)
+    {
+        GameObject child = Resources.Load<GameObject>(path + "/" + name);
+        child.transform.parent = prefab.transform;
+        return child;
+    }
+
+    static AnimationSignalData Signal(string clip, string frames) =>
+        new AnimationSignalData { aniName = clip, signalType = SIGNAL_TYPE.Skill, signalFrames = frames };
+
+    /// <summary>The player holds the attack button of the battle's pad: the active hero fights the nearest foe.</summary>
+    public static void HoldAttack() => LevelUIManager.Instance.normalSkillButton.gameObject.SendMessage("OnPress", true);
+}

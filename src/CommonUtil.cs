@@ -602,9 +602,12 @@ public static class CommonUtil
 		return rest;
 	}
 
+	/// <summary>
+	/// The mob types (foe, ally and gimmick mobs). Enemy is the opponent's hero in PvP: a hero, like Player.
+	/// </summary>
 	public static bool IsMonsterType(CHARACTER_TYPE type)
 	{
-		return type == CHARACTER_TYPE.Monster || type == CHARACTER_TYPE.Enemy || type == CHARACTER_TYPE.Friend || type == CHARACTER_TYPE.Gimmick;
+		return type == CHARACTER_TYPE.Monster || type == CHARACTER_TYPE.Friend || type == CHARACTER_TYPE.Gimmick;
 	}
 
 	/// <summary>

@@ -271,8 +271,9 @@ public class LevelLoader : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One unit per deck slot of the side: the first numActiveSlot fight, the player's others wait
-	/// on the bench, inactive. Player heroes get their alternate form too.
+	/// One unit per deck slot of the side: the first numActiveSlot fight, the others wait on the
+	/// bench, inactive, until tagged in. Player heroes get their alternate form too; in PvP they take
+	/// the PvP party slots.
 	/// </summary>
 	void CreateHeroes(CHARACTER_TYPE side)
 	{
@@ -288,14 +289,15 @@ public class LevelLoader : MonoBehaviour
 			if (heroInfo == null || !LoadBundleWithCharacterId(heroInfo.Data.heroId))
 				continue;
 
-			PartyIndex.TYPE partyIndex = isEnemy ? PartyIndex.TYPE.Tag0Enemy + slot : (PartyIndex.TYPE)(slot - 1);
+			PartyIndex.TYPE partyIndex = isEnemy ? PartyIndex.TYPE.Tag0Enemy + slot
+				: LevelPlayData.IsPvP() ? PartyIndex.TYPE.Tag0PVP + slot : (PartyIndex.TYPE)(slot - 1);
 			GameObject obj = CreatePlayer(side, heroInfo.HeroId, heroInfo.Level, startPoint, partyIndex);
 			if (obj == null)
 				continue;
 			levelHeroes.Add(obj);
 			AI ai = obj.GetComponentInChildren<AI>();
 			levelMgr.SetSlot(slot, ai);
-			if (slot >= levelMgr.numActiveSlot && !isEnemy)
+			if (slot >= levelMgr.numActiveSlot)
 				obj.SetActive(false);
 
 			if (!isEnemy)

@@ -147,7 +147,15 @@ public class LevelManagerPvP2 : LevelManager
 			GameOver(heroHp > enemyHp, heroHp < enemyHp);
 		}
 		else
+		{
+			// The AI reports only the player's deaths in PvP: a fallen active enemy is replaced here.
+			for (int i = 0; i < numActiveSlot && i < enemySlotAIList.Count; i++)
+			{
+				if (enemySlotAIList[i] != null && enemySlotAIList[i].IsDead())
+					OnAIDead(enemySlotAIList[i]);
+			}
 			UpdateTeamBuffTime();
+		}
 	}
 
 	protected override void GameFail(LEVEL_FAIL_REASON reason)

@@ -283,7 +283,17 @@ public class LevelRoundData : MonoBehaviour
 		if (delay > 0f)
 			yield return new WaitForSeconds(delay);
 		pendingRegens--;
-		if (!data.done)
+		if (data.done)
+			yield break;
+		if (LevelPlayData.IsMulti() && summoner == null)
+		{
+			// In co-op the master makes the mob as a room object, which every client loads (NetworkController.AttachMob).
+			data.done = true;
+			if (Monster.MonsterNetwork.isMasterClient)
+				Monster.MonsterNetwork.netPeer.CreateViewObject(eObjectGroup.OG_SceneObject, "pve/NetworkController", Vector3.zero, Quaternion.identity,
+					data.isKeyMob, 0, new Monster.MobLoadData { lv = currentLevel, rd = currentRound, ix = currentRoundData.mobRegenList.IndexOf(data) });
+		}
+		else
 			Regen(data, summoner);
 	}
 

@@ -14,7 +14,7 @@ public static class Battle
         Game.OnScene<SceneLevel>(level => LayLevelUI());
         Game.OnScene<SceneLevel>(level => LayLevelUI(), "sceneLevel_alliance");
         Game.OnScene<SceneLevel>(level => LayLevelUI(), "scenelevel_raid");
-        Game.OnScene<SceneLevel_pvp>(level => LayLevelUI(), "sceneLevel_pvp2");
+        Game.OnScene<SceneLevel_pvp>(level => LayLevelUI(level), "sceneLevel_pvp2");
         Player.SceneLoading += (scene, root) =>
         {
             if (scene != "stage_1_1")
@@ -28,10 +28,11 @@ public static class Battle
 
     /// <summary>
     /// What a battle scene holds besides its root script: the game root the units hang under, the level UI with its two tag
-    /// buttons and the stage clear text whose tween hands on to the result panel, and the HUD (blank placeholders with their
-    /// scripts).
+    /// buttons and the stage clear text whose tween hands on to the result panel (in PvP to the finish request), and the HUD
+    /// (blank placeholders with their scripts). The PvP scene's root holds the level's audio listener, which follows the
+    /// active hero, and its result panels wait hidden.
     /// </summary>
-    static void LayLevelUI()
+    static void LayLevelUI(SceneLevel_pvp pvp = null)
     {
         new GameObject("SYSTEM_GAME");
         LevelUIManager levelUI = Game.Part<LevelUIManager>(null);
@@ -40,7 +41,13 @@ public static class Battle
         StageClearTextPanel clearText = levelUI.stageClearTextPanel;
         clearText.gameObject.SetActive(false);
         clearText.tweenPos = clearText.gameObject.AddComponent<TweenPosition>();
-        clearText.tweenPos.AddOnFinished(levelUI.OnStageClearFxEnded);
+        clearText.tweenPos.AddOnFinished(pvp != null ? levelUI.OnPVPWinFxEnded : (EventDelegate.Callback)levelUI.OnStageClearFxEnded);
+        if (pvp != null)
+        {
+            new GameObject("AudioListener").AddComponent<AudioListener>().transform.parent = pvp.transform;
+            levelUI.pvpResultPanel.gameObject.SetActive(false);
+            levelUI.tournamentResultPanel.gameObject.SetActive(false);
+        }
         Game.Part<HUDManager>(null);
     }
 

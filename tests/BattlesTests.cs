@@ -1,4 +1,8 @@
+extern alias room;
+
 using UnityEngine;
+using System.Linq;
+using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
@@ -25,6 +29,139 @@ public class BattlesTests
             PanelBossLevelResult result = LevelUIManager.Instance.BossResultPanel;
             game.StepUntil(() => result.gameObject.activeInHierarchy);
             Assert.Equal((true, "0%"), (result.sucDesc.gameObject.activeSelf, result.bossHPLabel.text));
+        }
+    }
+
+    [Fact]
+    public void TheBossRaidIsFoughtToItsResult()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            Battle.Lay();
+            // A raid on now, and three heroes of the top grade a raid takes; the ready screen's three view roots.
+            game.Server.Raid = (1, 2000101, 80201);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            for (int i = 0; i < 3; i++)
+                Global.me.myHeroes[i].SetData(player.Heroes[i].Id += 5, 1, 0);
+            Game.OnScene<SceneRaidReady>(r => Game.Fill(r, "viewRoot", 3));
+            Global.sceneMgr.SwitchSceneWithOption(SCENE.StageList, STAGE_TYPE.Raid);
+            game.StepUntil(() => Global.me.raidData.IsOpenCurrentStage());
+            game.Step(5);
+            Game.Screen<SceneStageList>().stageListNormalMission.raidScrollView.mList[0].GetContent<RaidBossCard>().OnClickSingle();
+            SceneRaidReady ready = game.Shown<SceneRaidReady>();
+            ready.OnClickGoTeamDeck();
+            foreach (UIListItem hero in ready.selectHeroDeck.heroScrollview.mList)
+                hero.GetContent<ReadyHeroCard>().OnClick();
+            ready.OnClickGoAssistDeck();
+            ready.OnClickStart();
+            Global.popup.OnClickOk();
+
+            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+                && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+            Assert.True(LevelPlayData.IsRaid());
+            Battle.HoldAttack();
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
+            Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
+            // FinishRaid counted the boss's kill: the raid's score is renewed; the raid result panel shows its success.
+            Assert.Equal((1, "1/100"), (game.Server.RaidKills, Global.me.raidData.GetRaidStage(1).GetStringScore()));
+            PanelRaidLevelResult result = LevelUIManager.Instance.RaidResultPanel;
+            game.StepUntil(() => result.gameObject.activeInHierarchy && result.successPanel.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheEventStageIsFoughtToItsResult()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            Battle.Lay();
+            // The events start while the program is in the background; back in front, the lobby's event stage button.
+            game.Server.EventsRunning = true;
+            Player.Pause(true);
+            Player.Pause(false);
+            game.StepUntil(() => Global.me.serverEventManager.IsActive(EVENT_TYPE.EVENT_STAGE));
+            EventButton button = Game.Part<EventButton>(SceneLobby.Instance);
+            button.eventType = EVENT_TYPE.EVENT_STAGE;
+            button.OnClickEventStage();
+            game.Shown<SceneEventStageList>().stageScrollView.mList[0].GetContent<EventStageListItem>().OnClickEnter();
+            game.Shown<SceneStageReady>().OnClickStart();
+
+            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+                && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+            Assert.Equal(STAGE_TYPE.EventStage, LevelPlayData.StageType);
+            Battle.HoldAttack();
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
+            Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
+            Assert.Contains(100101, game.Server.PlayerOf(Global.me.userId).ClearedStages);
+            game.StepUntil(() => LevelUIManager.Instance.ResultPanel.gameObject.activeInHierarchy);
+        }
+    }
+
+    [Fact]
+    public void TheCoopVillainSiegeIsFoughtToItsResult()
+    {
+        var rooms = new room::GameRoomService();
+        rooms.Start(0);
+        try
+        {
+            using (Game game = ModesTests.ToLobby())
+            {
+                Battle.Lay();
+                // The network prefab of a player's hero or a mob in the room.
+                Player.PlaceholderLoaded += (path, prefab) =>
+                {
+                    if (path != "pve/NetworkController") return;
+                    prefab.AddComponent<Monster.MonNetworkView>();
+                    prefab.AddComponent<Monster.MonNetworkTransformView>();
+                    prefab.AddComponent<NetworkController>();
+                    Player.Laid(prefab);
+                };
+                game.Server.RoomServerPort = rooms.Port;
+                ModesTests.GrowFirstHero(game);
+                Game.OnScene<SceneChaoticMultiReady>(r => Game.Fill(r.preview, "previewDatas", 3));
+                SceneChaoticMultiReady ready = game.Open<SceneChaoticMultiReady>(SCENE.ChaoticMultiReady);
+                ready.heroListScrollView.mList[0].GetContent<HeroManageHeroListItem>().OnClick();
+                ready.OnClickCreateSecretRoom();
+                game.StepUntil(() => Monster.MonsterNetwork.isInRoom && Monster.MonsterNetwork.player.isReady);
+                Monster.MonsterNetwork.roomIndex = Monster.MonsterNetwork.netPeer.currentRoom.roomNumber;
+                // Two friends join, show their decks (the player's own) and get ready: the master starts.
+                ModesTests.Friend[] friends = { new ModesTests.Friend("friend1", 900001), new ModesTests.Friend("friend2", 900002) };
+                foreach (ModesTests.Friend f in friends)
+                {
+                    Object.DontDestroyOnLoad(f.peer.gameObject);   // other clients: the game's scene changes don't end them
+                    f.Do(() => f.peer.TryConnectAndJoinRoom());
+                    ModesTests.Pump(game, () => f.peer.isInRoom, friends);
+                    f.Do(() =>
+                    {
+                        f.peer.localPlayer.properties_0.SetValueProtoBuf(Monster.CustomProperty.MY_PLAYER_SS, PvePlayer.CreateMy());
+                        f.peer.UpdatePlayerPropertiesImmediately();
+                        f.peer.SetReady(true);
+                    });
+                }
+                ModesTests.Pump(game, () => ready.readyButton.isEnabled, friends);
+                ready.OnClickReady();
+                ModesTests.Pump(game, () => LevelManager.Instance is LevelManagerChaoticMulti, friends);
+
+                // The friends' clients place their heroes and report them loaded (their own level runs elsewhere).
+                foreach (ModesTests.Friend f in friends)
+                    f.Do(() => { f.peer.isClientLoadLevelComplete = false; NetworkController.CreateMyPlayer(Vector3.zero, Quaternion.identity); });
+                ModesTests.Pump(game, () => friends.All(f => f.peer.currentRoom.HasSceneObjectWithCreatorAndGroup(f.peer.localPlayer.userId, eObjectGroup.OG_MyPlayer)), friends);
+                foreach (ModesTests.Friend f in friends)
+                    f.Do(() => f.peer.currentRoom.sceneObjects.Where(o => o.creater_uid == f.peer.localPlayer.userId).ToList()
+                        .ForEach(o => f.peer.SetLoadingState(o.view_id, eLoadingState.LS_Complete)));
+                // From here the friends' clients are left alone: their views of the battle would be this process's own objects.
+                game.StepUntil(() => LevelManager.Instance.isControlEnabled() && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+                int gold = game.Server.PlayerOf(Global.me.userId).Gold;
+                Battle.HoldAttack();
+                // The key mob's death ends the game on the room server; the clear is reported and the co-op result panel shows.
+                game.StepUntil(() => LevelPlayData.levelResult == LEVEL_RESULT.Clear, 3000);
+                game.StepUntil(() => LevelUIManager.Instance.MultiLevelResultPanel.gameObject.activeInHierarchy);
+                Assert.Equal(gold + 500, game.Server.PlayerOf(Global.me.userId).Gold);
+            }
+        }
+        finally
+        {
+            rooms.Stop();
         }
     }
 }

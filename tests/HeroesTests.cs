@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -38,14 +40,14 @@ public class HeroesTests
         Game.FillAll(s.awakenPanel.heroResultDefaultPanel, 1);
     });
 
-    /// <summary>Opens the hero info of the leader from its card on the hero list, as the player does.</summary>
-    static SceneHeroInfo_Intergration OpenLeaderInfo(Game game)
+    /// <summary>Opens the hero info of the leader (or the deck slot's hero) from its card on the hero list, as the player does.</summary>
+    static SceneHeroInfo_Intergration OpenLeaderInfo(Game game, int slot = 0)
     {
         HeroManage();
         HeroInfo();
         SceneLobby.Instance.OnClickMenuHeroList();
         game.StepUntil(() => !string.IsNullOrEmpty(Game.Screen<SceneHeroManage>()?.deckHeroes[0].name.text));
-        Game.Screen<SceneHeroManage>().deckHeroes[0].OnClick();
+        Game.Screen<SceneHeroManage>().deckHeroes[slot].OnClick();
         return game.Shown<SceneHeroInfo_Intergration>();
     }
 
@@ -261,6 +263,149 @@ public class HeroesTests
             find.heroListScrollView.mList.Select(i => i.GetContent<HeroManageHeroListItem>().heroCard).Single(c => c.HeroId == id).OnClick();
             game.Shown<SceneHeroInfo_Intergration>();
             Assert.Equal(id, Global.lobbyPreviewMgr.GetPreviewHeroInfo().HeroId);
+        }
+    }
+    [Fact]
+    public void TierEvolutionTurnsAHeroAtTheTopOfTierOneIntoTierTwo()
+    {
+        // The leader at tier one's top: grade 6, level cap reached, fully awakened.
+        using (Game game = Game.ToLobby(p =>
+        {
+            GameServer.Hero leader = p.Heroes[0];
+            p.Decks[0] = p.RepHero = leader.Id = 1000106;
+            (leader.Lv, leader.LvMax, leader.Awaken) = (110, 110, 6);
+        }))
+        {
+            SceneHeroInfo_Intergration screen = OpenLeaderInfo(game);
+            int gold = Global.me.Coin;
+            HeroResult();
+            Game.OnScene<SceneHeroTierEvolution>(s => { Game.Fill(s.preview, "previewDatas", 1); Game.Fill(s.evolutionPanel, "ability", 5); });
+            screen.statButtonPanel.OnClickEvolution();
+            game.Shown<SceneHeroTierEvolution>().evolutionPanel.OnClickEvolution();
+            Global.popup.OnClickOk();
+            SceneHeroResult result = game.Shown<SceneHeroResult>();
+            Assert.Equal(SceneHeroResult.RESULT.TierEvolution, result.resultType);
+            MyHeroInfo hero = Global.me.GetHeroByGroupId(1);
+            Assert.Equal((1000121, true, 120), (hero.HeroId, hero.IsNewTier, hero.LevelMax));
+            Assert.Equal(1000121, Global.me.GetCurrentDeckHeroId(0));
+            Assert.Equal((gold - 5000, 0), (Global.me.Coin, Global.me.inventory.GetItemCount(1060001)));
+            Assert.Equal(1000121, game.Server.PlayerOf(Global.me.userId).Decks[0]);
+        }
+    }
+    [Fact]
+    public void HeroMapsRaiseTheLevelOfATierTwoHero()
+    {
+        // The second deck hero one born at tier two (heroTierExp of its HERO_LIST.csv row), below its level cap.
+        using (Game game = Game.ToLobby(p => { GameServer.Hero hero = p.Heroes[1]; p.Decks[1] = hero.Id = 1000621; (hero.Gid, hero.LvMax) = (6, 120); }))
+        {
+            SceneHeroInfo_Intergration screen = OpenLeaderInfo(game, 1);
+            int maps = Global.me.inventory.GetItemCount(1060001);
+            screen.statButtonPanel.OnClickEvolution();
+            HeroExpPotionPopup popup = Global.GetPrefab<HeroExpPotionPopup>();
+            popup.scrollView.GetComponentInChildren<UIGrid>().GetChildList()[0].GetComponent<HeroExpPotionListItem>().OnClickPlus();
+            game.Step(30);
+            popup.OnClickUse();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.GetHero(1000621).Level == 2);
+            Assert.Equal(maps - 1, Global.me.inventory.GetItemCount(1060001));
+            Assert.Equal(2, game.Server.PlayerOf(Global.me.userId).HeroById(1000621).Lv);
+        }
+    }
+    [Fact]
+    public void TheIso8SetTabChangesTheHerosSetForGold()
+    {
+        // The leader's ISO-8 deck holds set 1 of ISO8_SET.csv; the set tab's two piece slots, as its scene holds them.
+        using (Game game = Game.ToLobby(p => p.Heroes[0].IsoSet[0] = 1))
+        {
+            Game.OnScene<SceneIso8>(s => { Game.Fill(s.panelEquipped, "slots", 8); Game.Part<ISOSetSlot>(s.panelSet); Game.Part<ISOSetSlot>(s.panelSet); });
+            LobbyPreviewManager.PreviewHeroId = Global.me.GetCurrentDeckHero().HeroId;
+            SceneIso8 iso = game.Open<SceneIso8>(SCENE.ISO8);
+            MyHeroInfo hero = Global.lobbyPreviewMgr.GetPreviewHeroInfo();
+            int gold = Global.me.Coin;
+            iso.OnClickTabButton3();
+            Assert.Equal(ISO8Set.GetName(1), iso.panelSet.lbSetName.text);
+
+            iso.panelSet.OnClickChange();
+            Global.GetPrefab<CashPopup>().OnClickUse();
+            game.StepUntil(() => hero.ISOSetId == 2);
+            Assert.Equal(ISO8Set.GetName(2), iso.panelSet.lbSetName.text);
+            Assert.Equal(gold - 500, Global.me.Coin);
+            Assert.Equal(2, game.Server.PlayerOf(Global.me.userId).HeroById(hero.HeroId).IsoSet[0]);
+        }
+    }
+    [Fact]
+    public void AnIso8PieceOfTheAwakeningGradeAwakensToTheNextGrade()
+    {
+        // Two unequipped ISO-8 pieces of the grade awakening starts at, enchanted to the top; the awakening panel's one
+        // material slot (ITEM_MIX.csv awakenqty), as its scene holds it.
+        using (Game game = Game.ToLobby(p => { for (int i = 0; i < 2; i++) p.Items.Add(new GameServer.Item { Isn = p.NewIsn(), Id = 2000006, Qty = 1, Type = 200, EnLv = 5 }); }))
+        {
+            Game.OnScene<SceneIso8>(s => Game.Fill(s.panelEquipped, "slots", 8));
+            Game.OnScene<SceneISO8Upgrade>(s => Game.Fill(s.awakenTarget.GetComponent<PanelISO8AwakenTarget>(), "listItemIcon", 1));
+            LobbyPreviewManager.PreviewHeroId = Global.me.GetCurrentDeckHero().HeroId;
+            SceneIso8 iso = game.Open<SceneIso8>(SCENE.ISO8);
+            int gold = Global.me.Coin;
+
+            // The top piece's awaken button, the other piece picked as the material, confirmed.
+            iso.panelItemList.scrollView.mList[0].GetContent<UIListItemISO8>().OnClickUpgradeOrMix();
+            long isn = Global.me.TargetItemISN;
+            PanelISO8AwakenTarget panel = game.Shown<SceneISO8Upgrade>().awakenTarget.GetComponent<PanelISO8AwakenTarget>();
+            panel.panelItemList.scrollView.mList[0].GetContent<UIListItemISO8Upgrade>().OnClickSelect();
+            panel.OnClickUpgrade();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.inventory.GetItem(isn)?.itemId == 2000007);
+            Assert.Equal(gold - 1000, Global.me.Coin);
+            Assert.Equal(0, Global.me.inventory.GetItemCount(2000006));
+            Assert.Equal(2000007, game.Server.PlayerOf(Global.me.userId).ItemByIsn(isn).Id);
+        }
+    }
+    [Fact]
+    public void TheShieldLabCollectsTheAntimatterItsGeneratorMade()
+    {
+        // The generator built (level 1 of MACHINE_ANTIMATTER.csv) and 30 antimatter made, 90 held of the 100 the
+        // shield level holds (SHIELD_LEVEL.csv): the collect takes what fits. The lab opens once its stage is cleared.
+        using (Game game = Game.ToLobby(p => { p.Machines[(int)SHIELD_LAB.ANTIMATTER_GENERATOR] = 1; (p.Antimatter, p.AntimatterMade) = (90, 30); p.ClearedStages.Add(10202); }))
+        {
+            // The lab's four machines on its turning model, as its scene holds them.
+            Game.OnScene<SceneShieldLab>(s => Game.Fill(s.rotateModel, "objMachines", 4));
+            SceneLobby.Instance.OnClickShieldLab();
+            SceneShieldLab lab = game.Shown<SceneShieldLab>();
+            Assert.Equal("90/100", lab.lbAntimatter.text);
+            lab.CollectAntimatter();
+            game.StepUntil(() => Global.me.shieldLabInfo.Antimatter == 100);
+            Assert.Equal(("10", 20), (lab.lbGetAntimatter.text, Global.me.shieldLabInfo.AntimatterProductAmount));
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((100, 20), (player.Antimatter, player.AntimatterMade));
+        }
+    }
+    [Fact]
+    public void TheCostumeRoomPutsAnOwnedCostumeOnItsHero()
+    {
+        // Costume 1001 of the leader's group owned (its HERO_LIST.csv rows 2000101, 2000106); the costume list's four
+        // category lists (a private serialized field) and the room's preview slot and stat rows, as their scenes hold them.
+        using (Game game = Game.ToLobby(p => p.Costumes[1001] = 1))
+        {
+            FieldInfo lists = typeof(SceneHeroCostume).GetField("listScrollView", BindingFlags.NonPublic | BindingFlags.Instance);
+            Game.OnScene<SceneHeroCostume>(s => lists.SetValue(s, Enumerable.Range(0, 4).Select(i => Game.Part<UIReuseScrollView>(s)).ToList()));
+            Game.OnScene<SceneHeroCostumeRoom>(r =>
+            {
+                Game.Fill(r.preview, "previewDatas", 1);
+                Game.Fill(r.heroStatPanel, "statLabelList", 6);
+                Game.Fill(r.heroStatPanel, "valueLabelList", 6);
+            });
+            SceneLobby.Instance.OnClickCostume();
+            SceneHeroCostume shop = game.Shown<SceneHeroCostume>();
+            shop.OnClickTab3();
+            UIReuseScrollView owned = ((List<UIReuseScrollView>)lists.GetValue(shop))[(int)COSTUME_SHOP_CATEGORY.HAS];
+            owned.mList[0].GetContent<HeroBookListItem>().SendMessage("OnClick");
+
+            // The room opens on the owned costume; equipped, the hero takes its row and the decks follow.
+            SceneHeroCostumeRoom room = game.Shown<SceneHeroCostumeRoom>();
+            room.OnClickEquipCostume();
+            game.StepUntil(() => Global.me.GetHeroByGroupId(1).HeroId == 2000101);
+            Assert.Equal(2000101, Global.me.GetCurrentDeckHeroId(0));
+            Assert.True(room.equipNotify.activeSelf);
+            Assert.Equal(2000101, game.Server.PlayerOf(Global.me.userId).Decks[0]);
         }
     }
 }

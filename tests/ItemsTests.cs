@@ -180,4 +180,127 @@ public class ItemsTests
             Assert.True(Global.me.HasMissionNotice());
         }
     }
+
+    [Fact]
+    public void TwoCardsOfItsGradeUpgradeACardToTheNextGrade()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The card prefab a slot shows its card with, and the upgrade screen's material slots: as many as a grade 1 upgrade takes (CARD_PRICE.csv).
+            Player.PlaceholderLoaded += (path, prefab) => { if (path == "ui/ComicsCard") prefab.GetComponent<ComicsCard>(); };
+            Game.OnScene<SceneComicsCardUpgrade>(s => { Game.Part<ComicsCardSlot>(s.panelUpgradeInfo.grid); Game.Part<ComicsCardSlot>(s.panelUpgradeInfo.grid); });
+            SceneComicsCard cards = game.Open<SceneComicsCard>(SCENE.ComicsCard);
+            cards.OnClickTab2();
+            ComicsCard first = cards.panelCardList.scrollView.mList[0].GetContent<ComicsCard>();
+            long isn = first.MyItem.isn;
+            int coin = Global.me.Coin;
+
+            // The card's detail, its upgrade, the other two picked by the auto select, confirmed.
+            first.OnClick();
+            game.Shown<SceneComicsCardDetail>().OnClickUpgrade();
+            SceneComicsCardUpgrade upgrade = game.Shown<SceneComicsCardUpgrade>();
+            upgrade.panelUpgradeInfo.OnClickAutoSelect();
+            upgrade.panelUpgradeInfo.OnClickUpgrade();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.inventory.GetItem(isn).itemId == 4000002);
+            Assert.Equal(coin - 1000, Global.me.Coin);
+            Assert.Single(Global.me.myComicsCard.GetUneqipCards());
+            Assert.Equal(isn, upgrade.panelUpgradeInfo.targetCard.MyItem.isn);
+        }
+    }
+
+    [Fact]
+    public void ACardGoesIntoAnEquipSlotComesOffForCashAndSellsForGold()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The card prefab a slot shows its card with, and the equip panel's six slots.
+            Player.PlaceholderLoaded += (path, prefab) => { if (path == "ui/ComicsCard") prefab.GetComponent<ComicsCard>(); };
+            Game.OnScene<SceneComicsCard>(s => { for (int i = 0; i < 6; i++) Game.Part<ComicsCardSlot>(s.panelManageEquipCard.grid); });
+            SceneComicsCard cards = game.Open<SceneComicsCard>(SCENE.ComicsCard);
+            ComicsCardSlot[] slots = cards.panelManageEquipCard.grid.GetComponentsInChildren<ComicsCardSlot>(true);
+            cards.OnClickTab2();
+            cards.panelCardList.scrollView.mList[0].GetContent<ComicsCard>().OnClick();
+            MyItem card = game.Shown<SceneComicsCardDetail>().comicsCard.MyItem;
+            int cash = Global.me.Cash, coin = Global.me.Coin;
+
+            // Equip from the detail: back on the equip panel, the first slot, confirmed.
+            Game.Screen<SceneComicsCardDetail>().OnClickEquip();
+            game.Shown<SceneComicsCard>();
+            slots[0].OnClick();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.myComicsCard.GetSlotIndex(card) == 0);
+            Assert.True(card.equipped && slots[0].IsCard);
+
+            // The slot's card opens its detail; taking it off costs its grade's cash.
+            slots[0].OnClick();
+            game.Shown<SceneComicsCardDetail>().OnClickUnequip();
+            Global.GetPrefab<CashPopup>().OnClickUse();
+            game.StepUntil(() => !card.equipped);
+            Assert.Equal(cash - 10, Global.me.Cash);
+            Assert.Equal(-1, Global.me.myComicsCard.GetSlotIndex(card));
+
+            // Sold from its detail for its price.
+            SceneComicsCardDetail.START_OPTION = new SceneComicsCardDetail.StartOption(card, false, false);
+            game.Open<SceneComicsCardDetail>(SCENE.ComicsCardDetail).OnClickSell();
+            Global.GetPrefab<CashPopup>().OnClickUse();
+            game.StepUntil(() => Global.me.Coin == coin + 100);
+            Assert.Null(Global.me.inventory.GetItem(card.isn));
+            Assert.Equal(2, Global.me.myComicsCard.GetUneqipCards().Count);
+        }
+    }
+
+    [Fact]
+    public void AClearTicketClearsAStageItsReadyScreenShows()
+    {
+        // Stage 10101 cleared before (Login carries it with three stars).
+        using (Game game = Game.ToLobby(p => p.ClearedStages.Add(10101)))
+        {
+            LevelPlayData.StageIndex = 10101;
+            SceneStageReady ready = game.Open<SceneStageReady>(SCENE.StageReady);
+            int coin = Global.me.Coin, energy = Global.me.Energy;
+
+            ready.OnClickUseClearTicket();
+            game.StepUntil(() => Global.me.inventory.GetItemCount(3010001) == 4);
+            Assert.Equal((coin + 200, energy - 6), (Global.me.Coin, Global.me.Energy));
+            Assert.True(ready.clearTicketSuccessPopup.gameObject.activeInHierarchy);
+        }
+    }
+
+    [Fact]
+    public void TheAllianceMissionOfTheDayGivesItsRewardOnTheAllianceScreen()
+    {
+        // Past the stage that opens the alliance (and so past the one that makes achieved missions a notice), with an alliance's gold.
+        using (Game game = Game.ToLobby(p => { p.Gold = 510000; p.ClearedStages.UnionWith(new[] { 10105, 10202 }); }))
+        {
+            // The alliance screen's tabs; an alliance founded on it.
+            Game.OnScene<SceneAlliance>(a =>
+            {
+                Game.Fill(a, "menu", 5);
+                foreach (SceneAlliance.Menu m in a.menu) (m.tab, m.alarm) = (Game.Part<UIToggle>(a), Game.Part<UISprite>(a));
+            });
+            SceneAlliance alliance = game.Open<SceneAlliance>(SCENE.Alliance);
+            alliance.OnClickTab2();
+            alliance.creationPanel.allianceName.value = "Wardens";
+            alliance.creationPanel.OnClickCreateAlliance();
+            game.Step();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.myAlliance.Has);
+
+            // The day's login mission claimed on the mission list achieves the alliance's mission of the day: a notice.
+            SceneMissionList missions = game.Open<SceneMissionList>(SCENE.MissionList);
+            missions.scrollView.mList.Single().GetContent<MissionScrollItem>().OnClickReward();
+            game.StepUntil(() => Global.me.FindMissionWithCategoryId(MISSION_CATEGORY.ALLIANCE_DAY)?.status == MISSION_STATUS.ACHIEVE);
+            Assert.True(Global.me.HasMissionNotice());
+
+            // The alliance screen's mission tab gives its reward.
+            int coin = Global.me.Coin;
+            Global.sceneMgr.SwitchSceneWithOption(SCENE.Alliance, SceneAlliance.Panel.Mission);
+            AllianceMissionPanel panel = game.Shown<SceneAlliance>().missionPanel;
+            panel.OnClickDailyReward();
+            game.StepUntil(() => Global.me.Coin == coin + 1000);
+            Assert.Equal(MISSION_STATUS.COMPLETE, Global.me.FindMissionWithCategoryId(MISSION_CATEGORY.ALLIANCE_DAY).status);
+            Assert.False(panel.dailyRewardButton.isEnabled);
+        }
+    }
 }

@@ -14,7 +14,7 @@ using Xunit;
 public class ModesTests
 {
     /// <summary>The player's first hero grown to what co-op asks (MULTI_LIMIT_LEVEL, MULTI_LIMIT_GRADE), here and on the server.</summary>
-    static void GrowFirstHero(Game game)
+    internal static void GrowFirstHero(Game game)
     {
         GameServer.Hero hero = game.Server.PlayerOf(Global.me.userId).Heroes[0];
         (hero.Id, hero.Lv) = (1000104, Global.constant.MultiLimitLevel);
@@ -22,7 +22,7 @@ public class ModesTests
     }
 
     /// <summary>The program in the lobby; the screens' scene assets hold the stage list's tabs, the mode tiles and slots.</summary>
-    static Game ToLobby()
+    internal static Game ToLobby()
     {
         Game game = Game.ToLobby();
         Game.OnScene<SceneStageList>(list => list.stageListNormalMission.stageTypes =
@@ -161,7 +161,7 @@ public class ModesTests
     }
 
     /// <summary>Another player's client in the room stand-in, run beside the game's own (as in MonsterTests).</summary>
-    sealed class Friend
+    internal sealed class Friend
     {
         public readonly Monster.NetworkingPeer peer;
         readonly Monster.MonsterNetwork network;
@@ -179,7 +179,7 @@ public class ModesTests
     }
 
     /// <summary>Runs the game's frames and the friends' network until done holds.</summary>
-    static void Pump(Game game, Func<bool> done, params Friend[] friends) => game.StepUntil(() =>
+    internal static void Pump(Game game, Func<bool> done, params Friend[] friends) => game.StepUntil(() =>
     {
         foreach (Friend f in friends) f.Do(() => f.peer.netClient.RunFrameMove());
         System.Threading.Thread.Sleep(2);
@@ -236,7 +236,7 @@ public class ModesTests
         using (Game game = ToLobby())
         {
             // A raid on now, and the three heroes of the top grade a raid takes.
-            game.Server.Raid = (1, 2000101, 80101);
+            game.Server.Raid = (1, 2000101, 80201);
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             for (int i = 0; i < 3; i++)
             {
@@ -264,7 +264,7 @@ public class ModesTests
             ready.OnClickStart();
             Global.popup.OnClickOk();
             game.StepUntil(() => SceneLoading.instance != null, 300);
-            Assert.Equal((STAGE_PROGRESS.StartOk, 80101, player.GameKey), (LevelPlayData.Progress, LevelPlayData.StageIndex, LevelPlayData.GameKey));
+            Assert.Equal((STAGE_PROGRESS.StartOk, 80201, player.GameKey), (LevelPlayData.Progress, LevelPlayData.StageIndex, LevelPlayData.GameKey));
             Assert.Equal(1, player.RaidPlays);
         }
     }

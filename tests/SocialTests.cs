@@ -94,6 +94,15 @@ public class SocialTests
             Do(() => peer.TryConnectAndQuickJoin());
         }
 
+        /// <summary>Its client then answers a match as the event arena's matching panel does: with its player data again.</summary>
+        public Peer AnswersMatch()
+        {
+            GameObject hears = new GameObject("peer matched");
+            hears.AddComponent<SendsPlayerData>();
+            listeners[0].Add(hears);   // among its client's listeners
+            return this;
+        }
+
         void Do(Action action)
         {
             Use.Swap(ref network, ref listeners);
@@ -101,6 +110,17 @@ public class SocialTests
         }
 
         public void Pump() => Do(() => peer.netClient.RunFrameMove());
+    }
+
+    /// <summary>Sends its player data again once matched (heard in Peer's client, whose MonsterNetwork is then the current one).</summary>
+    public class SendsPlayerData : MonoBehaviour
+    {
+        public void OnMonsterNet_SuccessMatching(eErrorCode errorCode)
+        {
+            Monster.MonsterNetwork.player.properties_0.SetValueProtoBuf(Monster.CustomProperty.MY_PLAYER_SS, PvePlayer.CreateMy());
+            Monster.MonsterNetwork.player.properties_1.SetValueForKey(Monster.CustomProperty.LEVEL_PLAYER_SS, new Monster.LevelPlayerSsData { numActiveSlot = 2 });
+            Monster.MonsterNetwork.netPeer.UpdatePlayerPropertiesImmediately();
+        }
     }
 
     /// <summary>Hears the room server's notices to the game's client, as the matching panel does.</summary>
@@ -449,6 +469,268 @@ public class SocialTests
             game.StepUntil(() => Global.me.nick == "Hawkeye");
             // Other players find the new nick.
             Assert.Contains("\"uID\":" + Global.me.userId, Other(game, 200002, "SearchUID?nick=" + B64("Hawkeye")));
+        }
+    }
+    /// <summary>Two more heroes (groups 4 and 5 of HERO_LIST.csv) make the team of five the event arena asks for.</summary>
+    static void FiveHeroes(GameServer.Player p)
+    {
+        foreach (int group in new[] { 4, 5 })
+            p.Heroes.Add(new GameServer.Hero { Id = 1000001 + group * 100, Gid = group, Skills = { 10001101, 10001201 } });
+    }
+
+    [Fact]
+    public void TheEventArenaMatchesATeamOfFiveWithAnOpponentAndStartsTheMatch()
+    {
+        using (Game game = Game.ToLobby(FiveHeroes))
+        {
+            // The stand-in reports a running event arena against computer opponents; the daily renewal brings it.
+            (game.Server.EventArenaNo, game.Server.EventArenaRealtime) = (7, false);
+            Global.me.UpdateRenewData(null, true);
+            game.StepUntil(() => Global.me.eventArena.IsOpenEvent(false));
+
+            // Its lobby button enters it; the enemy list scene between has no script of the game's.
+            Game.Part<EventArenaButton>(null).OnClickEventArena();
+            game.Step(5);
+            SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
+            foreach (MyHeroInfo hero in Global.me.myHeroes.ToList())
+                ready.OnClickHero(hero.HeroId);
+            ready.OnClickSingleSearch();
+            game.StepUntil(() => ready.matchRoot.gameObject.activeSelf);
+            Assert.Equal((900002, 5), (Global.userMgr.enemyData.userId, Global.me.GetCurrentDeckList().Count));
+
+            // The start pays the entrance fee and loads the event arena's battle.
+            int gold = Global.me.Coin;
+            ready.matchRoot.OnClickStart();
+            game.StepUntil(() => Application.loadedLevelName == "sceneLevel_event", 600);
+            Assert.Equal((1, gold - 100), (LevelPlayData.GameKey, Global.me.Coin));
+        }
+    }
+    /// <summary>
+    /// The player's alliance with a second member (200002, who joined it): the screen, shown again once its refresh is due,
+    /// lists both on its member tab; returns the other's row.
+    /// </summary>
+    static AllianceMemberListItem AllianceWithMember(Game game, out SceneAlliance scene)
+    {
+        scene = CreateAlliance(game, "Wardens");
+        Other(game, 200002, "JoinGuild?guID=5001");
+        SceneAlliance.ClearRefreshTime();
+        scene.ReShow();
+        game.StepUntil(() => Global.me.myAlliance.myInfo?.currentNum == 2);
+        scene.OnClickTab2();
+        UIReuseScrollView members = scene.memberPanel.scrollView;
+        game.StepUntil(() => members.ItemCount == 2);
+        return Enumerable.Range(0, 2).Select(i => members.mList[i].GetContent<AllianceMemberListItem>()).Single(row => row.nick.text.Contains("Player200002"));
+    }
+
+    [Fact]
+    public void TheMasterPromotesAMemberAndBanishesIt()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            AllianceMemberListItem row = AllianceWithMember(game, out SceneAlliance scene);
+            row.OnClickManage();
+            AllianceMenuPopup menu = scene.memberPanel.menuPopup;
+            menu.OnClickChangeGrade();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.myAlliance.GetMember(200002).allianceGrade == ALLIANCE_GRADE.FirstGrade);
+
+            row = Enumerable.Range(0, 2).Select(i => scene.memberPanel.scrollView.mList[i].GetContent<AllianceMemberListItem>()).Single(r => r.nick.text.Contains("Player200002"));
+            row.OnClickManage();
+            menu.OnClickBanish();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.myAlliance.myInfo.currentNum == 1);
+            Assert.Null(Global.me.myAlliance.GetMember(200002));
+            Assert.Equal(0, game.Server.PlayerOf(200002).AllianceId);
+        }
+    }
+
+    [Fact]
+    public void TheMasterHandsTheAllianceOverAndLeavesIt()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            AllianceMemberListItem row = AllianceWithMember(game, out SceneAlliance scene);
+            row.OnClickManage();
+            scene.memberPanel.menuPopup.OnClickDelegateMaster();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => !Global.me.myAlliance.IsMaster());
+
+            // No longer master, the manage popup's leave button withdraws from the alliance.
+            scene.OnClickTab1();
+            scene.managePanel.OnClickManage();
+            scene.managePanel.managePopup.OnClickLeave();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.myAlliance.myAllianceId == 0);
+            Global.popup.OnClickOk();
+            game.StepUntil(() => scene.menu[0].panel == SceneAlliance.Panel.Search);
+            // The alliance stays with its new master alone.
+            Assert.Contains("\"owner\":200002,\"ownNick\"", Other(game, 200002, "ViewGuildInfo?guID=5001"));
+            Assert.Equal(0, game.Server.PlayerOf(Global.me.userId).AllianceId);
+        }
+    }
+    [Fact]
+    public void TheMasterWritesTheAllianceNoticeAndTurnsAutoJoinOff()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            SceneAlliance scene = CreateAlliance(game, "Wardens");
+            game.StepUntil(() => scene.menu[0].panel == SceneAlliance.Panel.Manage);
+            scene.managePanel.OnClickManage();
+            AllianceManagePopup manage = scene.managePanel.managePopup;
+            // The notice popup's input and text, as the popup's prefab holds them.
+            (manage.noticePopup.input, manage.noticePopup.text) = (Game.Part<UIInput>(manage.noticePopup), Game.Part<UILabel>(manage.noticePopup));
+            manage.OnClickAutoJoin();
+            manage.OnClickNotice();
+            manage.noticePopup.input.value = "Raid at noon";
+            manage.noticePopup.OnClickOK();
+
+            // Closing the popup asks to keep the changes; they are sent and the alliance shows them.
+            manage.OnClickCancel();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.myAlliance.myInfo.notice == "Raid at noon");
+            Assert.False(Global.me.myAlliance.myInfo.autoJoin);
+            Assert.Contains("\"autoJoinYN\":false", Other(game, 200002, "ViewGuildInfo?guID=5001"));
+        }
+    }
+
+    [Fact]
+    public void TheMasterApprovesARequestToJoin()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            SceneAlliance scene = CreateAlliance(game, "Wardens");
+            // The alliance takes members only by approval; another player asks to join.
+            Global.packetTransfer.ChangeAllianceSetting(null, Global.me.myAlliance.myAllianceId, "", "en", false);
+            game.StepUntil(() => !Global.me.myAlliance.myInfo.autoJoin);
+            Other(game, 200002, "JoinGuild?guID=5001");
+
+            // The requests tab lists it; its row's approval, confirmed, makes it a member.
+            game.StepUntil(() => scene.menu[2].panel == SceneAlliance.Panel.Awaiter);
+            scene.OnClickTab3();
+            UIReuseScrollView requests = scene.awaiterPanel.scrollView;
+            game.StepUntil(() => requests.ItemCount == 1);
+            requests.mList[0].GetContent<AllianceMemberListItem>().OnClickApprovalJoin();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.myAlliance.myInfo.currentNum == 2);
+            Assert.Equal(ALLIANCE_GRADE.Member, Global.me.myAlliance.GetMember(200002).allianceGrade);
+            Assert.Equal(5001, game.Server.PlayerOf(200002).AllianceId);
+        }
+    }
+    /// <summary>The friend list's game friends tab, the player and 200002 being friends: the friend's row.</summary>
+    static GameFriendScrollItem FriendRow(Game game, out GameFriendPanel panel)
+    {
+        Other(game, 200002, "ReqBuddy?buddyUID=" + Global.me.userId);
+        Other(game, Global.me.userId, "AcceptBuddy?buddyUID=200002");
+        Game.OnScene<SceneFriendList>(f => { Game.Fill(f, "tabs", 4); f.gameFriends.GetComponent<GameFriendPanel>(); });
+        Global.sceneMgr.SwitchSceneWithOption(SCENE.FriendList, SceneFriendList.Tabs.GameFriends, false);
+        GameFriendPanel friends = panel = game.Shown<SceneFriendList>().gameFriends.GetComponent<GameFriendPanel>();
+        game.StepUntil(() => friends.scrollView.ItemCount == 1);
+        return friends.scrollView.mList[0].GetContent<GameFriendScrollItem>();
+    }
+
+    [Fact]
+    public void AFriendIsGivenFriendshipPointsAndThePlayerEarnsAsManyBack()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            GameFriendScrollItem row = FriendRow(game, out _);
+            // The notice of earned points, as its prefab holds it: one label and root per kind.
+            EarnBuddyPointtAlarmUI earned = EarnBuddyPointtAlarmUI.instance;
+            Game.Fill(earned, "labels", 2);
+            Game.Fill(earned, "typeRoots", 2);
+
+            row.OnClickGiveBuddyPoint();
+            game.StepUntil(() => earned.labels[1].text == "+10");
+            Assert.Equal((10, 10), (game.Server.PlayerOf(200002).FriendshipPoint, game.Server.PlayerOf(Global.me.userId).FriendshipPoint));
+        }
+    }
+
+    [Fact]
+    public void AFriendIsDeletedFromTheList()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            GameFriendScrollItem row = FriendRow(game, out GameFriendPanel panel);
+            row.OnClickDelete();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => panel.scrollView.ItemCount == 0);
+            Assert.Equal(1, Global.me.deleteBuddyCount);
+            Assert.Empty(game.Server.PlayerOf(200002).Friends);
+        }
+    }
+    [Fact]
+    public void TheMasterDisbandsTheAlliance()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            SceneAlliance scene = CreateAlliance(game, "Wardens");
+            game.StepUntil(() => scene.menu[0].panel == SceneAlliance.Panel.Manage);
+            // The master's leave button disbands the alliance, once confirmed.
+            scene.managePanel.OnClickManage();
+            scene.managePanel.managePopup.OnClickLeave();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => !Global.me.myAlliance.Has);
+            Global.popup.OnClickOk();
+            game.StepUntil(() => scene.menu[0].panel == SceneAlliance.Panel.Search);
+            Assert.DoesNotContain("\"guID\":5001", Other(game, 200002, "ViewGuildInfo?guID=5001"));
+            Assert.Equal(0, game.Server.PlayerOf(Global.me.userId).AllianceId);
+        }
+    }
+
+    [Fact]
+    public void APlayerAsksToJoinAnAllianceAndTakesTheRequestBack()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // Another player's alliance that takes members by approval.
+            LayAlliance();
+            Other(game, 200002, "CreateGuild?country=en&guildName=" + B64("Knights"));
+            Other(game, 200002, "ChangeGuildSetting?guID=5001&autoJoinYN=0&notice=&country=en");
+
+            SceneAlliance scene = game.Open<SceneAlliance>(SCENE.Alliance);
+            scene.searchPanel.searchName.value = "Knights";
+            scene.searchPanel.OnClickSearch();
+            game.StepUntil(() => scene.searchPanel.scrollView.ItemCount == 1);
+            AllianceListItem row = scene.searchPanel.scrollView.mList[0].GetContent<AllianceListItem>();
+            row.OnClickJoin();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.myAlliance.allianceIdToJoin == 5001);
+            Assert.False(Global.me.myAlliance.Has);
+
+            // The alliance's info offers to take the request back; confirmed, the request is gone.
+            row.OnClickShowAlliance();
+            game.StepUntil(() => AllianceInfoPopup.IsExist() && AllianceInfoPopup.instance.cancelToJoinButton.gameObject.activeSelf);
+            AllianceInfoPopup.instance.OnClickCancelToJoin();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.myAlliance.allianceIdToJoin == 0);
+            Assert.Equal(0, game.Server.PlayerOf(Global.me.userId).AllianceToJoin);
+        }
+    }
+    [Fact]
+    public void TheRealtimeEventArenaMatchesATeamOfFiveWithAnotherPlayerAndLoadsTheBattle()
+    {
+        using (Game game = Game.ToLobby(FiveHeroes))
+        {
+            room::GameRoomService rooms = RoomServer(game);
+            try
+            {
+                // The running realtime event arena, entered, its team of five searches through the room server.
+                game.Server.EventArenaNo = 7;
+                Global.me.UpdateRenewData(null, true);
+                game.StepUntil(() => Global.me.eventArena.IsOpenEvent(true));
+                Assert.True(Global.me.eventArena.Enter());
+                SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
+                foreach (MyHeroInfo hero in Global.me.myHeroes.ToList())
+                    ready.OnClickHero(hero.HeroId);
+                ready.OnClickRealtimeSearch();
+                Waiting(game);
+
+                // Matched with another player's client, the game (master of the room) has the start answered for both.
+                var other = new Peer("Rival").AnswersMatch();
+                game.StepUntil(() => { other.Pump(); System.Threading.Thread.Sleep(1); return Application.loadedLevelName == "sceneLevel_event"; }, 1200);
+                Assert.Equal((1, "Rival", true), (LevelPlayData.GameKey, Global.userMgr.enemyData.nick, LevelPlayData.MultiPlay));
+            }
+            finally { rooms.Stop(); }
         }
     }
 }

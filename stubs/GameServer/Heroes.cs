@@ -1,6 +1,8 @@
-// Stand-in for the game's HTTP server: the hero screens' requests — skills, and growth for items (evolution,
-// awakening, a new hero for its hero map) — where the general routes answer in another form than the screens read.
+// Stand-in for the game's HTTP server: the hero screens' requests — skills, growth for items (evolution, awakening,
+// tier-up, a new hero for its hero map), ISO-8 set change and awakening, the shield lab's antimatter — where the
+// general routes answer in another form than the screens read or do none of the work.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -14,6 +16,15 @@ namespace GameServer
         const int AwakenGold = 1000;
         // A tier-up costs the gold and takes the material count of its row in HERO_TIER_UP.csv (enchantPrice, qty1).
         const int TierGold = 5000, TierMaterialQty = 2;
+        // An ISO-8 set change costs the changePrice of its row in ISO8_SET.csv, which holds sets 1 and 2.
+        const int IsoSetGold = 500, IsoSets = 2;
+        // An ISO-8 awakening costs the price of its row in ITEM_MIX.csv.
+        const int IsoAwakenGold = 1000;
+        // The antimatter a player holds at most: antimatterMax of SHIELD_LEVEL.csv.
+        const int AntimatterMax = 100;
+        // A costume's hero rows in HERO_LIST.csv take the ids of the group's own rows plus this for each costume number
+        // (costume 1001 of hero 1000101 is hero 2000101).
+        const int CostumeIdStep = 1000000, CostumeBase = 1000;
 
         /// <summary>Sets up the state of each player the server creates at its first sign-in (tests start from it).</summary>
         public Action<Player> Starting;
@@ -100,6 +111,80 @@ namespace GameServer
                 return new JsonObject
                 {
                     ["isn"] = map?.Isn ?? 0, ["qty"] = map?.Qty ?? 0, ["id"] = hero.Id, ["mLv"] = hero.LvMax, ["skill"] = string.Join(",", hero.Skills),
+                };
+            });
+            Route("ChangeISOSet", q =>
+            {
+                // The hero's current ISO-8 deck draws the next set of ISO8_SET.csv for its gold.
+                Player p = q.Player;
+                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
+                if (hero == null) return Err(GoodsNotFound);
+                if (p.Gold < IsoSetGold) return Err(NotEnoughGold);
+                p.Gold -= IsoSetGold;
+                int deck = Math.Clamp(q.Int("isoDeckNo", 1), 1, hero.IsoSet.Length) - 1;
+                hero.IsoSet[deck] = hero.IsoSet[deck] % IsoSets + 1;
+                return new JsonObject { ["isoSetID"] = hero.IsoSet[deck], ["changeResult"] = "1", ["ugi"] = p.Ugi() };
+            });
+            Route("AwakenISO8", q =>
+            {
+                // The piece becomes the ISO-8 of the next grade (the grade is the last digit of its ITEM.csv id) for the
+                // materials ("materialISN") and the gold of its ITEM_MIX.csv row; it keeps its isn and enchant level.
+                Player p = q.Player;
+                Item piece = p.ItemByIsn(q.Long("isn") ?? 0);
+                if (piece == null) return Err(GoodsNotFound);
+                if (p.Gold < IsoAwakenGold) return Err(NotEnoughGold);
+                List<long> materials = q.Longs("materialISN");
+                foreach (long isn in materials) p.UseItem(isn, 1);
+                p.Gold -= IsoAwakenGold;
+                piece.Id++;
+                return new JsonObject
+                {
+                    ["id"] = piece.Id, ["type"] = piece.Type, ["isn"] = piece.Isn, ["opt"] = "", ["enLv"] = piece.EnLv,
+                    ["mISN"] = Array(materials.Select(m => (JsonNode)m)), ["ugi"] = p.Ugi(),
+                };
+            });
+            Route("EnterShieldLab", q =>
+            {
+                // The lab as the lobby's routes give it, with the antimatter the generator made ("pa").
+                JsonObject lab = ShieldLab(q.Player);
+                lab["shieldLab"]["pa"] = q.Player.AntimatterMade;
+                return lab;
+            });
+            Route("CollectAntimatter", q =>
+            {
+                // What the generator made goes into the store, as much as fits; the rest waits.
+                Player p = q.Player;
+                int taken = Math.Min(p.AntimatterMade, Math.Max(0, AntimatterMax - p.Antimatter));
+                p.Antimatter += taken;
+                p.AntimatterMade -= taken;
+                return new JsonObject { ["antimatter"] = p.Antimatter, ["pa"] = p.AntimatterMade, ["napt"] = Now + 3600 };
+            });
+            Func<Request, JsonNode> login = routes["Login"];
+            Route("Login", q =>
+            {
+                // The sign-in as the start's routes give it, with the costumes the player owns (put first: at the end of the
+                // answer the game's reading of the sign-in did not take them in).
+                JsonNode answer = login(q);
+                if (answer is JsonObject o && lastPlayer != null)
+                    o.Insert(0, "costumeInfo", Array(lastPlayer.Costumes.Select(c => (JsonNode)new JsonObject { ["cosID"] = c.Key, ["gid"] = c.Value })));
+                return answer;
+            });
+            Route("CostumeEquip", q =>
+            {
+                // An owned costume (0: none) gives the hero its costume's row; the decks follow.
+                Player p = q.Player;
+                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
+                int costume = q.Int("costumeID");
+                if (hero == null || costume != 0 && p.Costumes.GetValueOrDefault(costume) != hero.Gid) return Err(GoodsNotFound);
+                Evolve(p, hero, CostumeIdStep + hero.Id % CostumeIdStep + (costume == 0 ? 0 : (costume - CostumeBase) * CostumeIdStep));
+                return new JsonObject
+                {
+                    ["desc"] = new JsonObject
+                    {
+                        ["gid"] = hero.Gid, ["cosID"] = costume, ["id"] = hero.Id,
+                        ["deck"] = Array(p.Decks.Skip((p.CurDeck - 1) * 3).Take(3).Select(d => (JsonNode)d)),
+                        ["skill"] = Array(hero.Skills.Select(s => (JsonNode)s)),
+                    },
                 };
             });
         }

@@ -1,4 +1,4 @@
-// Stand-in for the game's HTTP server: the item screens' requests — inventory size and sales, the shop's goods
+// Stand-in for the game's HTTP server: the item screens' requests — inventory size and sales, cards, clear tickets, missions, the shop's goods
 // bought with gold or cash (real-money goods go to the store, which refuses them: nothing is granted here).
 using System;
 using System.Collections.Generic;
@@ -30,9 +30,12 @@ namespace GameServer
         const int InventoryAddPrice = 100, InventoryAdd = 10, NotEnoughGold = 40023, GoodsNotFound = 40001;
 
         // The sell prices of the items a player starts with (sellPrice of their ITEM.csv rows).
-        static readonly Dictionary<int, int> SellPrice = new Dictionary<int, int> { [3010001] = 50, [3130001] = 100, [2000001] = 100, [2000002] = 100 };
+        static readonly Dictionary<int, int> SellPrice = new Dictionary<int, int>
+        {
+            [3010001] = 50, [3130001] = 100, [2000001] = 100, [2000002] = 100, [4000001] = 100, [4000002] = 200,
+        };
 
-        const int CardUpgradeGold = 1000, CardUpgradeMaterials = 2;
+        const int CardUpgradeGold = 1000, CardUpgradeMaterials = 2, CardUnequipCash = 10;
         const int AllianceDayMission = 1000001;
         static readonly Dictionary<int, int> MissionGold = new Dictionary<int, int> { [100001] = 500, [AllianceDayMission] = 1000 };
         static JsonObject MissionJson(int id, (int Acc, int State) m) => new JsonObject { ["achID"] = id, ["acc"] = m.Acc, ["state"] = m.State };
@@ -98,6 +101,7 @@ namespace GameServer
                     {
                         ["stageClearInfo"] = Array(p.ClearedStages.Select(id => (JsonNode)new JsonObject { ["id"] = id, ["cc"] = 1, ["br"] = 3 })),
                     };
+                    o.Insert(o.IndexOf("inventory") + 1, "comicsCardList", Array(p.CardSlots.Select(isn => (JsonNode)isn)));   // after the inventory it refers to
                     o.Insert(0, "achievementList", new JsonObject { ["progressList"] = Array(p.Missions.Select(m => (JsonNode)MissionJson(m.Key, m.Value))) });   // ahead of the stage records
                 }
                 return answer;
@@ -151,6 +155,47 @@ namespace GameServer
                     ["isn"] = card.Isn, ["id"] = card.Id, ["quality"] = card.EnLv, ["option"] = "",
                     ["mISN"] = Array(materials.Select(m => (JsonNode)m)), ["ugi"] = p.Ugi(),
                 };
+            });
+
+            // A card put into a slot replaces (and uses up) the one there; taking one off costs cash (unequipCashPrice of grade 1 in CARD_PRICE.csv).
+            Route("EquipCard", q =>
+            {
+                Player p = q.Player;
+                Item card = p.ItemByIsn(q.Long("isn") ?? 0);
+                int slot = q.Int("slotNo", -1);
+                if (card == null || card.Type != 400 || slot < 0 || slot >= p.CardSlots.Length) return Err(GoodsNotFound);
+                p.Items.RemoveAll(i => i.Isn == p.CardSlots[slot]);
+                p.CardSlots[slot] = card.Isn;
+                card.Wear = true;
+                return new JsonObject { ["isn"] = card.Isn, ["slotNo"] = slot };
+            });
+            Route("UnequipCard", q =>
+            {
+                Player p = q.Player;
+                int slot = q.Int("slotNo", -1);
+                Item card = p.ItemByIsn(q.Long("isn") ?? 0);
+                if (card == null || slot < 0 || slot >= p.CardSlots.Length || p.CardSlots[slot] != card.Isn) return Err(GoodsNotFound);
+                if (p.Cash < CardUnequipCash) return Err(NotEnoughCash);
+                p.Cash -= CardUnequipCash;
+                p.CardSlots[slot] = 0;
+                card.Wear = false;
+                return new JsonObject { ["isn"] = card.Isn, ["slotNo"] = slot, ["ugi"] = p.Ugi() };
+            });
+
+            // ---- a clear ticket clears a stage cleared before at once, for the stage's energy (as StartStages takes it); the
+            // tickets left go back as "cTicket", the currencies in "ugi".
+            Route("UseItemClearTicket", q =>
+            {
+                Player p = q.Player;
+                Item ticket = p.ItemByIsn(q.Long("isn") ?? 0);
+                if (ticket == null || ticket.Type != 301 || !p.ClearedStages.Contains(q.Int("stageID"))) return Err(GoodsNotFound);
+                if (p.Energy < 6) return Err(NotEnoughEnergy);
+                p.Energy -= 6;
+                p.UseItem(ticket.Isn, 1);
+                JsonObject answer = FinishStage(q, true);
+                answer["cTicket"] = ticket.Qty;
+                answer["ugi"] = p.Ugi();
+                return answer;
             });
 
             // ---- missions: an achieved one gives its reward (gold, REWARD_TYPE 1) once. A mission of the day completed by a member

@@ -36,6 +36,17 @@ namespace GameServer
             ["joined"] = 0, ["st"] = 1, ["lv"] = p.Vip,
         };
 
+        /// <summary>The raid on now as the game reads it: its goal of 100 kills and the kills so far (RaidKills).</summary>
+        JsonObject RaidInfo() => new JsonObject
+        {
+            ["isEnableRaid"] = Raid.id > 0 ? 1 : 0,
+            ["raidList"] = Raid.id > 0 ? new JsonArray(new JsonObject
+            {
+                ["id"] = Raid.id, ["mob"] = Raid.mob, ["stage"] = Raid.stage, ["start"] = Now - 3600, ["end"] = Now + 86400,
+                ["clearCnt"] = 100, ["killCnt"] = RaidKills, ["isOpen"] = 1,
+            }) : new JsonArray(),
+        };
+
         void AddModesRoutes()
         {
             // The running events come with the login and each renewal, the day's rift search chances with the login. A rift search finds group 1 of
@@ -95,15 +106,7 @@ namespace GameServer
             Route("GetBossRaidInfo", q => new JsonObject
             {
                 ["playRaidCnt"] = q.Player.RaidPlays, ["maxPlayRaidCnt"] = 3, ["usedRaidHeroes"] = new JsonArray(),
-                ["raidInfo"] = new JsonObject
-                {
-                    ["isEnableRaid"] = Raid.id > 0 ? 1 : 0,
-                    ["raidList"] = Raid.id > 0 ? new JsonArray(new JsonObject
-                    {
-                        ["id"] = Raid.id, ["mob"] = Raid.mob, ["stage"] = Raid.stage, ["start"] = Now - 3600, ["end"] = Now + 86400,
-                        ["clearCnt"] = 100, ["killCnt"] = 0, ["isOpen"] = 1,
-                    }) : new JsonArray(),
-                },
+                ["raidInfo"] = RaidInfo(),
             });
             // The scheduled raid's start counts a play and names the raid's stage.
             Func<Request, JsonNode> startRaid = routes["StartGameRaid"];

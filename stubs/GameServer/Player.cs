@@ -62,6 +62,8 @@ namespace GameServer
         public int FriendshipPoint, ChaoticStone, Trophy, ArenaPoint, ArenaLife = 5, RepHero, CurDeck = 1;
         public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;
         public int Antimatter, MaxItems = 300, DecksPurchased, ArenaWinStreak, AttendanceCount;
+        public int AntimatterMade;   // shield lab: made by the generator, not collected yet
+        public readonly Dictionary<int, int> Costumes = new Dictionary<int, int>();   // costume id owned -> hero group
         // Every tutorial step is done: the start goes straight into the lobby.
         public long Tutorial = long.MaxValue;
         public long AllianceId, AllianceToJoin;
@@ -76,6 +78,7 @@ namespace GameServer
         // Missions (ACHIEVEMENTS.csv, ALLIANCE_ACHIEVEMENTS.csv) -> progress and MISSION_STATUS (0 progress, 1 achieved, 2 complete):
         // the day's login mission is achieved, the alliance's mission of the day counts the day's missions its members complete.
         public readonly Dictionary<int, (int Acc, int State)> Missions = new Dictionary<int, (int, int)> { [100001] = (1, 1), [1000001] = (0, 0) };
+        public readonly long[] CardSlots = new long[6];   // the cards equipped (isn, 0 empty), in slot order
         public int[] Decks = new int[3 * 5];
         public int GameKey, StageId, RaidPlays;
         public int RiftChances = 1, RiftGroup, RiftSearches;   // dimension rift: the day's chances, the group found

@@ -14,14 +14,17 @@ namespace GameServer
         public string Name, Country = "en", Notice = "";
         public bool AutoJoin = true;
         public int Level = 1, Exp;
-        public readonly Dictionary<long, int> Members = new Dictionary<long, int>();   // uID -> grade (1 master ... 6 member)
+        public readonly Dictionary<long, int> Members = new Dictionary<long, int>();   // uID -> grade as the game codes it (0 master, 10 first grade, 20 member)
         public readonly List<long> Requests = new List<long>();
     }
 
     public sealed partial class WebServer
     {
         readonly Dictionary<long, Alliance> alliances = new Dictionary<long, Alliance>();
-        const int AllianceNotFound = 190001, AllianceAlready = 190028, FriendNotExist = 50004;
+        readonly Dictionary<(long, long), long> nextGive = new Dictionary<(long, long), long>();   // (giver, friend) -> when points can be given again
+        readonly Dictionary<long, int> deletes = new Dictionary<long, int>();   // uID -> friends deleted (this server runs for a day at most)
+        const int FriendPointSend = 10;
+        const int Master = 0, FirstGrade = 10, Ordinary = 20, AllianceNotFound = 190001, AllianceAlready = 190028, FriendNotExist = 50004;
 
         static string B64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text ?? ""));
 
@@ -73,7 +76,7 @@ namespace GameServer
                 if (p.AllianceId != 0) return Err(AllianceAlready);
                 var a = new Alliance { Id = 5001 + alliances.Count, Owner = p.Uid, Name = q.Base64("guildName"), Country = q.Text("country") };
                 alliances[a.Id] = a;
-                Join(a, p, 1);
+                Join(a, p, Master);
                 return MyAlliance(p);
             });
             Route("ViewGuildInfo", q => new JsonObject { ["pgld"] = AllianceJson(AllianceOf(q)) });
@@ -94,7 +97,7 @@ namespace GameServer
                 Alliance a = AllianceOf(q);
                 if (a == null) return Err(AllianceNotFound);
                 if (p.AllianceId != 0) return Err(AllianceAlready);
-                if (a.AutoJoin) Join(a, p, 6);
+                if (a.AutoJoin) Join(a, p, Ordinary);
                 else { a.Requests.Add(p.Uid); p.AllianceToJoin = a.Id; }
                 var answer = MyAlliance(p);
                 answer["pgld"] = AllianceJson(a);
@@ -116,7 +119,7 @@ namespace GameServer
             });
             Route("GetGuildJoinReqList", q => new JsonObject
             {
-                ["reqUserList"] = Array((AllianceOf(q)?.Requests ?? new List<long>()).Select(uid => (JsonNode)Member(uid, 6))),
+                ["reqUserList"] = Array((AllianceOf(q)?.Requests ?? new List<long>()).Select(uid => (JsonNode)Member(uid, Ordinary))),
             });
             Route("DecideGuildJoinReq", q =>
             {
@@ -127,7 +130,7 @@ namespace GameServer
                 if (q.Flag("decide"))
                 {
                     if (t.AllianceId != 0 && t.AllianceId != a.Id) return Err(AllianceAlready);
-                    Join(a, t, 6);
+                    Join(a, t, Ordinary);
                 }
                 else { a.Requests.Remove(target); t.AllianceToJoin = 0; }
                 return new JsonObject { ["pgld"] = AllianceJson(a) };
@@ -141,8 +144,8 @@ namespace GameServer
                 if (grade == -10) { a.Members.Remove(target); PlayerOf(target).AllianceId = 0; }
                 else if (a.Members.ContainsKey(target))
                 {
-                    if (grade == 1) { a.Members[a.Owner] = 6; a.Owner = target; }
-                    a.Members[target] = grade == -20 ? 3 : grade;
+                    if (grade == Master) { a.Members[a.Owner] = Ordinary; a.Owner = target; }
+                    a.Members[target] = grade == -20 ? FirstGrade : grade;   // -20: first grade without a term
                 }
                 return new JsonObject { ["pgld"] = AllianceJson(a) };
             });
@@ -173,7 +176,15 @@ namespace GameServer
             });
 
             // ---- friends: players of this process
-            Route("ListBuddy", q => new JsonObject { ["buddies"] = Array(q.Player.Friends.Select(uid => (JsonNode)User(uid))) });
+            Route("ListBuddy", q => new JsonObject
+            {
+                ["buddies"] = Array(q.Player.Friends.Select(uid =>
+                {
+                    JsonObject friend = User(uid);
+                    friend["ngTime"] = nextGive.GetValueOrDefault((q.Player.Uid, uid));
+                    return (JsonNode)friend;
+                })),
+            });
             Route("ListSNSBuddy", q => new JsonObject { ["buddies"] = new JsonArray() });
             Route("ListReqBuddy", q => new JsonObject
             {
@@ -215,9 +226,25 @@ namespace GameServer
                 long uid = q.Long("buddyUID") ?? 0;
                 q.Player.Friends.Remove(uid);
                 PlayerOf(uid).Friends.Remove(q.Player.Uid);
-                return new JsonObject { ["buddy"] = uid, ["deleteBuddyCount"] = 1 };
+                deletes[q.Player.Uid] = deletes.GetValueOrDefault(q.Player.Uid) + 1;
+                return new JsonObject { ["buddy"] = uid, ["deleteBuddyCount"] = deletes[q.Player.Uid] };
             });
-            Route("GiveBuddyPoint", q => new JsonObject { ["ePt"] = 0 });
+            // A friend given points (buddyUID -1: every friend due) gets them and can be given again a day later;
+            // the giver earns as many back ("ePt").
+            Route("GiveBuddyPoint", q =>
+            {
+                Player p = q.Player;
+                long uid = q.Long("buddyUID") ?? 0;
+                int earned = 0;
+                foreach (long friend in p.Friends.Where(f => (uid == -1 || f == uid) && nextGive.GetValueOrDefault((p.Uid, f)) <= Now).ToList())
+                {
+                    PlayerOf(friend).FriendshipPoint += FriendPointSend;
+                    nextGive[(p.Uid, friend)] = Now + 86400;
+                    earned += FriendPointSend;
+                }
+                p.FriendshipPoint += earned;
+                return new JsonObject { ["ePt"] = earned };
+            });
             Route("GiveSNSBuddyPoint", q => new JsonObject { ["ePt"] = 0 });
 
             // ---- the alliance co-op mode
@@ -255,10 +282,20 @@ namespace GameServer
             Route("GetFactionUserInfo", q => new JsonObject());
             Route("GetEventArenaInfo", q => new JsonObject());
             Route("MatchingEventArena", q => new JsonObject { ["oppositeData"] = Opponent(q.Player, 900002), ["rematchCnt"] = 0, ["rematchMaxCnt"] = 3 });
-            Route("RenewalStartEventArena", q => { q.Player.GameKey++; return new JsonObject { ["gameKey"] = q.Player.GameKey }; });
-            Route("RealtimeEventArenaStart", q => new JsonObject
+            // The start takes the entrance fee the event lists (100 gold, see EventArenas).
+            Route("RenewalStartEventArena", q =>
             {
-                ["myGameInfo"] = new JsonObject { ["uID"] = q.Player.Uid }, ["opponentGameInfo"] = new JsonObject { ["uID"] = q.Long("opponentUID") ?? 0 },
+                q.Player.Gold -= 100;
+                return new JsonObject { ["gameKey"] = ++q.Player.GameKey, ["ugi"] = q.Player.Ugi() };
+            });
+            // The match's master client asks for both players: each gets a game key of its own and the points at stake.
+            Route("RealtimeEventArenaStart", q =>
+            {
+                JsonObject Info(Player p) => new JsonObject
+                {
+                    ["uID"] = p.Uid, ["gameKey"] = ++p.GameKey, ["eventID"] = q.Int("eventID"), ["winPoint"] = 20, ["losePoint"] = 10,
+                };
+                return new JsonObject { ["myGameInfo"] = Info(q.Player), ["opponentGameInfo"] = Info(PlayerOf(q.Long("opponentUID") ?? 0)) };
             });
             Route("RealtimeEventArenaAbnormalStart", q =>
             {

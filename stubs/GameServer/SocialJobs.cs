@@ -13,11 +13,14 @@ namespace GameServer
         /// <summary>The number of the event arena this server reports as running (0: none); a test sets it.</summary>
         public int EventArenaNo;
 
-        /// <summary>The running event arena: realtime, open since an hour for a day more, 100 gold to enter, no ticket limit.</summary>
+        /// <summary>Whether the event arena this server reports is realtime (through the room server) or against a computer opponent.</summary>
+        public bool EventArenaRealtime = true;
+
+        /// <summary>The running event arena: realtime or not, open since an hour for a day more, 100 gold to enter, no ticket limit.</summary>
         JsonArray EventArenas() => EventArenaNo == 0 ? new JsonArray() : new JsonArray(new JsonObject
         {
             ["eventNo"] = EventArenaNo, ["title"] = B64("Event arena"), ["msg"] = B64(""), ["sTime"] = Now - 3600, ["eTime"] = Now + 86400,
-            ["tType"] = 1, ["tValue"] = 0, ["tQTY"] = 100, ["rType"] = 1, ["rValue"] = 0, ["rQTY"] = 100, ["rgi"] = 1, ["isRealtime"] = 1,
+            ["tType"] = 1, ["tValue"] = 0, ["tQTY"] = 100, ["rType"] = 1, ["rValue"] = 0, ["rQTY"] = 100, ["rgi"] = 1, ["isRealtime"] = EventArenaRealtime ? 1 : 0,
         });
 
         /// <summary>
@@ -80,7 +83,7 @@ namespace GameServer
             ["guildID"] = a.Id, ["resultList"] = new JsonArray(),
             ["memberList"] = Array(a.Members.Select(m => (JsonNode)new JsonObject
             {
-                ["uID"] = m.Key, ["nick"] = PlayerOf(m.Key).NickBase64, ["mGrade"] = m.Value == 1 ? 0 : 20, ["accumPoint"] = 0,
+                ["uID"] = m.Key, ["nick"] = PlayerOf(m.Key).NickBase64, ["mGrade"] = m.Value, ["accumPoint"] = 0,
             })),
         };
 

@@ -38,6 +38,8 @@ namespace GameServer
             AddHeroesRoutes();
             AddSocialJobsRoutes();
             AddModesRoutes();
+            AddBattlesRoutes();
+            AddPvpBattlesRoutes();
         }
 
         public void Start()

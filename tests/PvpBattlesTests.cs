@@ -1,0 +1,119 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The PvP battles, from the lobby to their finish request and result screen: the player's heroes against the opponent's,
+/// which fight on computer play; the player holds the attack button (again after each tag-in) until one side is down.
+/// </summary>
+public class PvpBattlesTests
+{
+    /// <summary>Runs the battle until its result: the player's active hero attacks, pressed anew after each tag-in.</summary>
+    static void Fight(Game game)
+    {
+        game.StepUntil(() => LevelManager.Instance is LevelManagerPvP2 && LevelManager.Instance.isControlEnabled()
+            && LevelManager.Instance.GetActiveEnemyAI() != null, 1500);
+        game.StepUntil(() =>
+        {
+            if (!ClickSkill.isNormalPressing && LevelManager.Instance.isControlEnabled())
+                Battle.HoldAttack();
+            return LevelPlayData.levelResult != LEVEL_RESULT.None;
+        }, 12000);
+    }
+
+    [Fact]
+    public void TheArenaBattleIsFoughtToItsResult()
+    {
+        // The player's lead hero has grown a level; the matched opponent fields the same heroes at level 1.
+        using (Game game = Game.ToLobby(p => p.HeroById(1000101).Lv = 2))
+        {
+            Battle.Lay();
+            Game.OnScene<ScenePvpReady>(ready =>
+            {
+                Game.Fill(ready, "deckHeroes", 3);
+                Game.Fill(ready.lobbyCharacterView, "previewDatas", 6);
+                Game.Fill(ready.heroBonusGroup, "synastryItems", 4);
+            });
+            Game.OnScene<ScenePvpMatch>(match => Game.Fill(match.panelStart.characterView, "previewDatas", 6));
+            Global.me.UpdateRenewData(null, true);
+            game.StepUntil(() => Global.me.myPVP.life == 5);
+            game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).OnClickReady();
+            game.Shown<ScenePvpReady>().OnClickStart();
+            ScenePvpMatch match = game.Shown<ScenePvpMatch>();
+            game.StepUntil(() => Global.userMgr.enemyData != null);
+            match.OnClickStart();
+
+            Fight(game);
+            Assert.Equal(LEVEL_RESULT.Win, LevelPlayData.levelResult);
+            // The victory text hands on to the finish request; its answer shows the arena result with the points won.
+            PanelPVPLevelResult result = LevelUIManager.Instance.pvpResultPanel;
+            game.StepUntil(() => result.gameObject.activeInHierarchy);
+            Assert.Equal((20, 20), (Global.me.myPVP.thisWeekPoint, game.Server.PlayerOf(Global.me.userId).ArenaPoint));
+            Assert.Contains("(+20)", result.labelArenaPoint.text);
+        }
+    }
+
+    [Fact]
+    public void TheAllianceWarBattleIsFoughtToItsResult()
+    {
+        using (Game game = Game.ToLobby(p => p.Gold = 500000))
+        {
+            Battle.Lay();
+            // The player has founded an alliance (through the game server, as the alliance screen's request does).
+            using (var http = new System.Net.Http.HttpClient())
+                http.GetStringAsync(game.Server.Url + "CreateGuild?country=en&guildName=V2FyZGVucw==&uID=" + Global.me.userId).Wait();
+            SceneAllianceWarList list = game.Open<SceneAllianceWarList>(SCENE.AllianceWarList);
+            list.OnClickReady();
+            SceneAllianceWarReady ready = game.Shown<SceneAllianceWarReady>();
+            foreach (int hero in new[] { 1000101, 1000201, 1000301 })
+                ready.OnClickHero(hero);
+            ready.OnClickStart();
+            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+                && LevelRoundData.Instance.GetMobAIList().Count == 1, 1500);
+            Battle.HoldAttack();
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 6000);
+            // The finish request was answered with the alliance; its result panel shows.
+            Assert.Equal((LEVEL_RESULT.Clear, "Wardens"), (LevelPlayData.levelResult, Global.me.myAlliance.myInfo.name));
+            game.StepUntil(() => LevelUIManager.Instance.AllianceLevelResultPanel.gameObject.activeInHierarchy);
+        }
+    }
+
+    [Fact]
+    public void TheTournamentMatchIsFoughtToItsResult()
+    {
+        using (Game game = Game.ToLobby(p => p.HeroById(1000101).Lv = 2))
+        {
+            Battle.Lay();
+            Game.OnScene<SceneTournament>(t =>
+            {
+                Game.Fill(t, "buttons", 4);
+                Game.Fill(t.tableListPanel, "matchTableList", 4);
+                TOURNAMENT_ROUND[] rounds = { TOURNAMENT_ROUND.ROUND_16, TOURNAMENT_ROUND.ROUND_8, TOURNAMENT_ROUND.ROUND_4, TOURNAMENT_ROUND.ROUND_FINAL };
+                for (int i = 0; i < 4; i++) t.tableListPanel.matchTableList[i].round = rounds[i];
+            });
+            Game.OnScene<SceneTournamentReady>(r => Game.Fill(r.panelStart.characterView, "previewDatas", 6));
+            // Two alliances in the round of 16, founded by other players; the player is a member of the first.
+            foreach ((long uid, string request) in new[] { (200002L, "CreateGuild?country=en&guildName=S25pZ2h0cw=="),
+                (200003L, "CreateGuild?country=en&guildName=UmFuZ2Vycw=="), (Global.me.userId, "JoinGuild?guID=5001") })
+                using (var http = new System.Net.Http.HttpClient())
+                    http.GetStringAsync(game.Server.Url + request + "&uID=" + uid).Wait();
+            game.Server.TournamentPeriod = (int)TOURNAMENT_PERIOD.ROUND_16;
+            Game.Part<TournamentButton>(null).OnClickTournament();
+            SceneTournament scene = game.Shown<SceneTournament>();
+            Assert.True(scene.matchButton.SetMyMatch());
+            scene.matchButton.OnClickMatchResult();
+            UIReuseScrollView opponents = game.Shown<SceneTournamentMatch>().opponentChoicePanel.scrollview;
+            game.StepUntil(() => opponents.ItemCount == 1);
+            opponents.mList[0].GetContent<TournamentUserItem>().OnClickMatch();
+            SceneTournamentReady ready = game.Shown<SceneTournamentReady>();
+            game.StepUntil(() => Global.tournament.enemyUserId == 200003);
+            ready.OnClickMatch();
+
+            Fight(game);
+            Assert.Equal(LEVEL_RESULT.Win, LevelPlayData.levelResult);
+            // The victory text hands on to the tournament's finish request; its answer shows the match won and its point.
+            PanelTournamentLevelResult result = LevelUIManager.Instance.tournamentResultPanel;
+            game.StepUntil(() => result.pont.text != "", 600);
+            Assert.Equal((true, "1", "1"), (result.victory.gameObject.activeSelf, result.pont.text, result.accumPoint.text));
+        }
+    }
+}

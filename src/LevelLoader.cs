@@ -273,7 +273,8 @@ public class LevelLoader : MonoBehaviour
 	/// <summary>
 	/// One unit per deck slot of the side: the first numActiveSlot fight, the others wait on the
 	/// bench, inactive, until tagged in. Player heroes get their alternate form too; in PvP they take
-	/// the PvP party slots.
+	/// the PvP party slots. The event arena fields each side's whole team: the first ones in its slots,
+	/// the others waiting on its bench.
 	/// </summary>
 	void CreateHeroes(CHARACTER_TYPE side)
 	{
@@ -283,7 +284,9 @@ public class LevelLoader : MonoBehaviour
 			? LevelRoundData.Instance.GetRegenPoint(LevelPlayData.pvpMode.GetRegenPoint(isEnemy))
 			: levelMgr.StartPoint;
 
-		for (int slot = 0; slot < levelMgr.numHeroSlot; slot++)
+		LevelManagerEvent eventMgr = levelMgr as LevelManagerEvent;
+		int count = eventMgr != null ? Global.userMgr.NumHero() : levelMgr.numHeroSlot;
+		for (int slot = 0; slot < count; slot++)
 		{
 			MyHeroInfo heroInfo = levelMgr.GetHeroInfo(side, slot);
 			if (heroInfo == null || !LoadBundleWithCharacterId(heroInfo.Data.heroId))
@@ -296,7 +299,16 @@ public class LevelLoader : MonoBehaviour
 				continue;
 			levelHeroes.Add(obj);
 			AI ai = obj.GetComponentInChildren<AI>();
-			levelMgr.SetSlot(slot, ai);
+			if (eventMgr == null)
+				levelMgr.SetSlot(slot, ai);
+			else if (slot < levelMgr.numActiveSlot)
+			{
+				if (isEnemy) eventMgr.AddEnemySlotAI(ai); else eventMgr.AddHeroSlotAI(ai);
+			}
+			else if (isEnemy)
+				eventMgr.AddAwaiterEnemy(ai);
+			else
+				eventMgr.AddAwaiterPlayer(ai);
 			if (slot >= levelMgr.numActiveSlot)
 				obj.SetActive(false);
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Monster;
 using UnityEngine;
 
 /// <summary>
@@ -6,6 +7,9 @@ using UnityEngine;
 /// its active slots and tagging in its next living hero when one falls. A side loses when all its
 /// heroes are down; when the round time runs out the side with more HP left wins, equal HP is a
 /// draw.
+/// In a realtime match each client creates its own heroes as room objects and the opponent's come
+/// from the room server; play starts at the room's start time and the room server decides the
+/// result. When the opponent is lost the match goes on here with its heroes on computer play.
 /// </summary>
 public class LevelManagerPvP2 : LevelManager
 {
@@ -15,6 +19,8 @@ public class LevelManagerPvP2 : LevelManager
 		numActiveSlot = LevelPlayData.IsPvp3vs3() ? 3 : 1;
 		for (int i = 0; i < numHeroSlot; i++)
 			enemySlotAIList.Add(null);
+		if (LevelPlayData.MultiPlay)
+			gameObject.AddComponent<LevelEventListener>();
 		base.Awake();
 		RemainTime = LevelPlayData.IsTournamentPvp() ? Global.constant.TournamentPvpRoundTime : Global.constant.MultiPVPPlayTime / 1000f;
 	}
@@ -26,9 +32,106 @@ public class LevelManagerPvP2 : LevelManager
 		SetControlEnabled(true);
 	}
 
+	static bool IsMultiplay()
+	{
+		return LevelPlayData.pvpMode != null && LevelPlayData.pvpMode.IsMultiplay();
+	}
+
+	/// <summary>
+	/// In a realtime match the player's heroes are made as room objects at the team's regen point;
+	/// both sides' units then arrive through NetworkController, and the start waits for the room.
+	/// </summary>
+	protected override void OnLoadLevelComplete()
+	{
+		base.OnLoadLevelComplete();
+		if (!IsMultiplay())
+			return;
+		mNetAiList.Clear();
+		if (!MonsterNetwork.room.HasSceneObjectWithCreatorAndGroup(MonsterNetwork.player.userId, eObjectGroup.OG_MyPlayer))
+		{
+			GameObject spawnPoint = LevelRoundData.Instance.GetRegenPoint(LevelPlayData.pvpMode.GetRegenPoint(false));
+			NetworkController.CreateMyPlayer(spawnPoint.transform.position, spawnPoint.transform.rotation);
+		}
+		MonsterNetwork.netPeer.isClientLoadLevelComplete = true;
+		MonsterNetwork.netPeer.RestoreViewObjects();
+	}
+
+	/// <summary>
+	/// Every member's heroes are loaded: play starts at the room's start time.
+	/// </summary>
+	public override void OnMultiLoadLevelComplete()
+	{
+		MonsterNetwork.netPeer.CleanupUnreadyNetPlayers();
+		NetworkTimer startTimer = new NetworkTimer();
+		float delay = startTimer.Setup(MonsterNetwork.room.startMs) && startTimer.isRemain ? startTimer.remainSecond : 0f;
+		Invoke("StartMulti", delay);
+	}
+
+	void StartMulti()
+	{
+		SetCameraTargetActiveHero();
+		FadeIn();
+		if (MonsterNetwork.netPeer != null)
+			MonsterNetwork.netPeer.isGameStart = true;
+	}
+
+	public override void OnMultiGameOver(bool isSuccess, bool isTimeOut)
+	{
+		if (isTimeOut)
+		{
+			int heroHp = GetTotalHp(heroSlotAIList);
+			int enemyHp = GetTotalHp(enemySlotAIList);
+			GameOver(heroHp > enemyHp, heroHp < enemyHp);
+		}
+		else
+			GameOver(isSuccess, !isSuccess);
+	}
+
+	public override void OnMultiLeaveUser(Monster.NetworkPlayer otherPlayer)
+	{
+		base.OnMultiLeaveUser(otherPlayer);
+		SetAIPlay();
+	}
+
+	public override void OnMultiDisconnected(bool disconnectByUser)
+	{
+		SetAIPlay();
+	}
+
+	/// <summary>
+	/// The opponent is gone: this client takes its heroes over, leaves the room and plays on alone,
+	/// the opponent's heroes on computer play.
+	/// </summary>
+	void SetAIPlay()
+	{
+		if (!IsMultiplay())
+			return;
+		MonsterNetwork.netPeer.SetRoomOwnerMine();
+		MonsterNetwork.netPeer.LeaveRoom();
+		LevelPlayData.pvpMode.SetState(PVP_PLAYSTATE.MultiAIPlay);
+		LevelPlayData.MultiPlay = false;
+		foreach (AI ai in enemySlotAIList)
+		{
+			if (ai == null)
+				continue;
+			ai.SetAutoPlayStateUsed(true);
+			ai.SetWarpOnNavMesh(true);
+		}
+	}
+
+	public override void ExitGame(SCENE nextLobbyScene = SCENE.Lobby, float duration = 0.5f)
+	{
+		if (MonsterNetwork.isConnected)
+		{
+			MonsterNetwork.Disconnect();
+			MonsterNetwork.ResetNetwork();
+		}
+		base.ExitGame(nextLobbyScene, duration);
+	}
+
 	/// <summary>
 	/// Enemies take the enemy slots; the enemy side and the player's other active slots fight on
-	/// auto play.
+	/// auto play (a realtime opponent's heroes are played by its own client).
 	/// </summary>
 	public override void SetSlot(int slot, AI ai)
 	{
@@ -43,7 +146,7 @@ public class LevelManagerPvP2 : LevelManager
 		if (!enemySlotAIList.Valid(slot))
 			return;
 		enemySlotAIList[slot] = ai;
-		ai.SetAutoPlayStateUsed(true);
+		ai.SetAutoPlayStateUsed(!IsMultiplay());
 	}
 
 	public override AI GetActiveEnemyAI()
@@ -134,7 +237,8 @@ public class LevelManagerPvP2 : LevelManager
 			LevelUIManager.Instance.SetTimer(RemainTime);
 		}
 
-		if (isHeroSwitching)
+		// In a realtime match the room server decides the result.
+		if (isHeroSwitching || IsMultiplay())
 			return;
 		bool heroAlive = IsAnyAlive(heroSlotAIList);
 		bool enemyAlive = IsAnyAlive(enemySlotAIList);

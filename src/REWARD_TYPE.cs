@@ -1,9 +1,9 @@
 public enum REWARD_TYPE
 {
 	NONE = 0,
-	GOLD = 1,
+	GOLD = 3,
 	CASH = 2,
-	ENERGY = 3,
+	ENERGY = 1,
 	FRIENDSHIPPOINT = 4,
 	TROPHY = 5,
 	CHAOTIC = 6,

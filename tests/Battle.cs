@@ -15,6 +15,7 @@ public static class Battle
         Game.OnScene<SceneLevel>(level => LayLevelUI(), "sceneLevel_alliance");
         Game.OnScene<SceneLevel>(level => LayLevelUI(), "scenelevel_raid");
         Game.OnScene<SceneLevel_pvp>(level => LayLevelUI(level), "sceneLevel_pvp2");
+        Game.OnScene<SceneLevel_event>(level => LayLevelUI(eventArena: true));
         Player.SceneLoading += (scene, root) =>
         {
             if (scene != "stage_1_1")
@@ -30,9 +31,11 @@ public static class Battle
     /// What a battle scene holds besides its root script: the game root the units hang under, the level UI with its two tag
     /// buttons and the stage clear text whose tween hands on to the result panel (in PvP to the finish request), and the HUD
     /// (blank placeholders with their scripts). The PvP scene's root holds the level's audio listener, which follows the
-    /// active hero, and its result panels wait hidden.
+    /// active hero, and its result panels wait hidden. The event arena's victory text hands on to its finish request, its
+    /// result panel waits hidden, its intro shows both teams, and its HUD holds the two fighting slots of each side and
+    /// the awaiters of both teams of five.
     /// </summary>
-    static void LayLevelUI(SceneLevel_pvp pvp = null)
+    static void LayLevelUI(SceneLevel_pvp pvp = null, bool eventArena = false)
     {
         new GameObject("SYSTEM_GAME");
         LevelUIManager levelUI = Game.Part<LevelUIManager>(null);
@@ -48,12 +51,28 @@ public static class Battle
             levelUI.pvpResultPanel.gameObject.SetActive(false);
             levelUI.tournamentResultPanel.gameObject.SetActive(false);
         }
-        Game.Part<HUDManager>(null);
+        if (!eventArena)
+        {
+            Game.Part<HUDManager>(null);
+            return;
+        }
+        clearText.tweenPos.SetOnFinished(levelUI.OnEventArenaFxEnded);
+        levelUI.eventArenaResultPanel.gameObject.SetActive(false);
+        // The intro of both teams, under a root of its own that its end hides; the camera setting the level's camera takes.
+        EventArenaStartPanel intro = Game.Part<EventArenaStartPanel>(Game.Part(null, "IntroRoot").transform, "startPanel");
+        levelUI.startPanel = intro.GetComponent<TweenScreenPosition>();
+        intro.GetComponent<Animation>();
+        Player.Laid(intro.gameObject);
+        Game.Part<PlayerTargetCameraSetting>(null);
+        HUDManagerEvent hud = Game.Part<HUDManagerEvent>(null);
+        Game.FillAll(hud, 2);
+        Game.Fill(hud, "playerAwaiter", 5);
+        Game.Fill(hud, "enemyAwaiter", 5);
     }
 
     /// <summary>
     /// What the prefabs hold: a hero's or mob's model with its clips' object and the controller of its side (the clips'
-    /// skill signals, the model's skills); its AI prefab with its state scripts; the battle camera.
+    /// skill signals, the model's skills); its AI prefab with its state scripts; the common AI pattern; the battle camera.
     /// </summary>
     static void LayPrefab(string path, GameObject prefab)
     {
@@ -79,6 +98,15 @@ public static class Battle
             controllers.AddComponent<SkillManager>().SkillList = mob
                 ? new[] { new SkillInfo { skillId = id * 100 + 1, aniName = "atk01", range = 2 } }
                 : new[] { new SkillInfo { skillId = id * 1000 + 101, aniName = "atk01", range = 2 }, new SkillInfo { skillId = id * 1000 + 201, aniName = "skill01", range = 3 } };
+            Player.Laid(prefab);
+        }
+        else if (path == "monster/aipattern/common_AI")
+        {
+            // The common AI the battle world's heroes fight on: one phase, at any HP, of one pattern: chase the target, attack.
+            var phase = new AIPhase { condition = AI_PHASECONDITION.HP, compareFunc = AI_COMPARE_FUNC.GreaterOrEqual };
+            phase.patterns.Add(new AIPattern { percent = 100 });
+            phase.patterns[0].AddInstruction(AI_INSTRUCTION.ChaseAttack, 0f);
+            prefab.AddComponent<AIComponent>().phaseList.Add(phase);
             Player.Laid(prefab);
         }
         else if (path == "etc/CameraZoom")

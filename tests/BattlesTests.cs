@@ -164,4 +164,118 @@ public class BattlesTests
             rooms.Stop();
         }
     }
+
+    [Fact]
+    public void TheEventArenaBattleIsFoughtToItsResult()
+    {
+        // Two more heroes (groups 4 and 5 of HERO_LIST.csv) make the team of five the event arena asks for.
+        using (Game game = Game.ToLobby(p =>
+        {
+            foreach (int group in new[] { 4, 5 })
+                p.Heroes.Add(new GameServer.Hero { Id = 1000001 + group * 100, Gid = group, Skills = { 10001101, 10001201 } });
+        }))
+        {
+            Battle.Lay();
+            // A running event arena against computer opponents: a team of five matched with an opponent, started.
+            (game.Server.EventArenaNo, game.Server.EventArenaRealtime) = (7, false);
+            Global.me.UpdateRenewData(null, true);
+            game.StepUntil(() => Global.me.eventArena.IsOpenEvent(false));
+            Game.Part<EventArenaButton>(null).OnClickEventArena();
+            game.Step(5);
+            SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
+            foreach (MyHeroInfo hero in Global.me.myHeroes.ToList())
+                ready.OnClickHero(hero.HeroId);
+            ready.OnClickSingleSearch();
+            game.StepUntil(() => ready.matchRoot.gameObject.activeSelf);
+            ready.matchRoot.OnClickStart();
+
+            // The battle world's stage: two heroes of each side fight on the common AI, the others wait to tag in; the
+            // player holds the attack button (again after each tag-in) until one side is down.
+            game.StepUntil(() => LevelManager.Instance is LevelManagerEvent && LevelManager.Instance.isControlEnabled()
+                && LevelManager.Instance.GetActiveEnemyAI() != null, 1500);
+            Assert.Equal((201, STAGE_TYPE.BattleWorld), (LevelPlayData.StageIndex, LevelPlayData.StageType));
+            game.StepUntil(() =>
+            {
+                if (!ClickSkill.isNormalPressing && LevelManager.Instance.isControlEnabled())
+                    Battle.HoldAttack();
+                return LevelPlayData.levelResult != LEVEL_RESULT.None;
+            }, 20000);
+            Assert.Equal(LEVEL_RESULT.Win, LevelPlayData.levelResult);
+            // The victory text hands on to the finish request; its answer shows the event arena result with the points won.
+            PanelEventArenaLevelResult result = LevelUIManager.Instance.eventArenaResultPanel;
+            game.StepUntil(() => result.gameObject.activeInHierarchy);
+            Assert.Equal((20, 20), (Global.me.eventArena.myRank_.eventArenaPoint, game.Server.PlayerOf(Global.me.userId).EventArenaPoint));
+            Assert.Equal((true, "+20"), (result.victory.gameObject.activeSelf, result.labelWinPoint.text));
+        }
+    }
+
+    [Fact]
+    public void TheDimensionRiftIsFoughtToItsResult()
+    {
+        using (Game game = ModesTests.ToLobby())
+        {
+            Battle.Lay();
+            // The rift opens once its unlock stage is cleared: searched and opened on its screen (shown twice, as ModesTests does).
+            game.Server.PlayerOf(Global.me.userId).ClearedStages.Add(Global.constant.DimensionRiftUnlock);
+            Global.me.stagePlayInfo.ClearStage(Global.constant.DimensionRiftUnlock, 3);
+            game.Open<SceneHiddenStage>(SCENE.HiddenStage);
+            Global.sceneMgr.SwitchToPrevScene(true);
+            game.StepUntil(() => Game.Screen<SceneLobby>() != null);
+            SceneHiddenStage screen = game.Open<SceneHiddenStage>(SCENE.HiddenStage);
+            HiddenStageScrollItem Rift() => screen.scrollView.mList[0].GetContent<HiddenStageScrollItem>();
+            Rift().OnClickSearch();
+            game.StepUntil(() => Rift().openBtn.gameObject.activeSelf);
+            Rift().OnClickOpen();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Rift().enterBtn.gameObject.activeSelf);
+
+            // Its entrance lists the rift's stage; its battle button leads to the ready screen, whose start loads the battle.
+            HiddenStageSelectPopup select = HiddenStageSelectPopup.instance;
+            Game.Lists(select);
+            Rift().OnClickEnter();
+            game.StepUntil(() => select.scrollView.ItemCount == 1);
+            select.scrollView.mList[0].GetContent<HiddenStageSelectScrollItem>().OnClickBattle();
+            game.Shown<SceneStageReady>().OnClickStart();
+
+            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+                && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+            Assert.Equal((70101, STAGE_TYPE.DimensionRift, 1), (LevelPlayData.StageIndex, LevelPlayData.StageType, Global.me.hiddenStage.ActiveGroupId));
+            Battle.HoldAttack();
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
+            Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
+            Assert.Contains(70101, game.Server.PlayerOf(Global.me.userId).ClearedStages);
+            game.StepUntil(() => LevelUIManager.Instance.ResultPanel.gameObject.activeInHierarchy);
+        }
+    }
+
+    [Fact]
+    public void TheDailyMissionIsFoughtToItsResult()
+    {
+        using (Game game = ModesTests.ToLobby())
+        {
+            Battle.Lay();
+            // Today is the first day of the week (the daily missions' chapter 1); the weekly stages open once their unlock stage is cleared.
+            (game.Server.PlayerOf(Global.me.userId).DayOfWeek, Global.me.dayOfWeek) = (1, 1);
+            Global.me.stagePlayInfo.ClearStage(Global.constant.UnlockWeeklyStageId, 3);
+            SceneLobby.Instance.OnClickStageList();
+            StageListNormalMission list = game.Shown<SceneStageList>().stageListNormalMission;
+            list.OnClickDaily();
+            game.Step(5);
+            UIListItemButtonStage stage = list.scrollView.mList[0].GetContent<UIListItemButtonStage>();
+            Assert.Equal(30101, stage.Data.stageId);
+            stage.OnClick();
+            game.Shown<SceneStageReady>().OnClickStart();
+
+            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+                && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+            Assert.Equal(STAGE_TYPE.DailyMission, LevelPlayData.StageType);
+            Battle.HoldAttack();
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
+            Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
+            // The clear used one of the week's two entries.
+            Assert.Contains(30101, game.Server.PlayerOf(Global.me.userId).ClearedStages);
+            Assert.Equal((1, 1), (Global.me.stagePlayInfo.WeeklyDungeonTicketCount, game.Server.PlayerOf(Global.me.userId).WeeklyTickets));
+            game.StepUntil(() => LevelUIManager.Instance.ResultPanel.gameObject.activeInHierarchy);
+        }
+    }
 }

@@ -408,4 +408,75 @@ public class HeroesTests
             Assert.Equal(2000101, game.Server.PlayerOf(Global.me.userId).Decks[0]);
         }
     }
+    /// <summary>Opens the shield lab from the lobby, with its four machines on its turning model and what lay adds, as its scene holds them.</summary>
+    static SceneShieldLab OpenShieldLab(Game game, System.Action<SceneShieldLab> lay = null)
+    {
+        Game.OnScene<SceneShieldLab>(s => { Game.Fill(s.rotateModel, "objMachines", 4); lay?.Invoke(s); });
+        SceneLobby.Instance.OnClickShieldLab();
+        return game.Shown<SceneShieldLab>();
+    }
+    [Fact]
+    public void TheShieldLabUpgradesItsGeneratorForGold()
+    {
+        // The generator built; its level 2 of MACHINE_ANTIMATTER.csv, the table's top, costs 1000 gold.
+        using (Game game = Game.ToLobby(p => { p.Machines[(int)SHIELD_LAB.ANTIMATTER_GENERATOR] = 1; p.ClearedStages.Add(10202); }))
+        {
+            SceneShieldLab lab = OpenShieldLab(game);
+            int gold = Global.me.Coin;
+            lab.OnClickUpgrade();
+            Global.GetPrefab<ShieldLabUpgradePopup>().OnClickUpgrade();
+            game.StepUntil(() => Global.me.shieldLabInfo.GetMachineLevel(SHIELD_LAB.ANTIMATTER_GENERATOR) == 2);
+            Assert.Equal(gold - 1000, Global.me.Coin);
+            Assert.False(lab.btnUpgradeAntimatter.gameObject.activeSelf);
+            Assert.Equal(2, game.Server.PlayerOf(Global.me.userId).Machines[(int)SHIELD_LAB.ANTIMATTER_GENERATOR]);
+        }
+    }
+    [Fact]
+    public void TheShieldLabDispatchesAHeroAndCollectsTheMissionsReward()
+    {
+        // The dimension shifting machine built: its mission of MACHINE_WARP_LIST.csv takes one hero and 10 antimatter,
+        // brings each hero 100 exp and the gold of its reward pick; the panel's three hero slots, as its scene holds them.
+        using (Game game = Game.ToLobby(p => { p.Machines[(int)SHIELD_LAB.DIMENSION_SHIFTING] = 1; p.Antimatter = 50; p.ClearedStages.Add(10202); }))
+        {
+            SceneShieldLab lab = OpenShieldLab(game, s => Game.Fill(s.panelDimensionShifting, "listRegistedHero", 3));
+            lab.ActiveDimensionShifting();
+            lab.OnShowPanelDimensionShifting();
+            ShieldDimensionShiftingPanel panel = lab.panelDimensionShifting;
+            DimensionShiftingHeroListItem hero = panel.scrollViewHero.mList[0].GetContent<DimensionShiftingHeroListItem>();
+            int group = hero.HeroGroupId, gold = Global.me.Coin;
+            hero.OnClick();
+            panel.OnClickDispatch();
+            game.StepUntil(() => panel.btnReward.gameObject.activeSelf);
+            Assert.Equal(40, Global.me.shieldLabInfo.Antimatter);
+
+            panel.OnClickGetReward();
+            game.StepUntil(() => Global.me.shieldLabInfo.GetMyMissionState(1) == DIMENSION_SHIFTING_STATE.COMPLETE);
+            Assert.Equal((gold + 500, 100), (Global.me.Coin, Global.me.GetHeroByGroupId(group).Exp));
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((40, 1, 100), (player.Antimatter, player.Dispatches[1].State, player.HeroByGroup(group).Exp));
+        }
+    }
+    [Fact]
+    public void TheSpecialSlotOfTheHeroInfoOpensTheSpecialEquipmentThatPutsOneOn()
+    {
+        // The leader at the level the special slot opens (SPECIAL_ITEM_EQUIP_LEVEL), a special equipment of ITEM.csv held;
+        // the stat panel's five equipment slots, the special one's target scene set as the scene sets it.
+        using (Game game = Game.ToLobby(p => { p.Heroes[0].Lv = 30; p.AddItem(7000001, 1, 7); }))
+        {
+            Game.OnScene<SceneHeroInfo_Intergration>(s =>
+            {
+                s.statPanel.equipSlotList = Enumerable.Range(0, 5).Select(i => (EquipSlot)Game.Part<HeroInfoEquipSlot>(s.statPanel)).ToList();
+                (((HeroInfoEquipSlot)s.statPanel.equipSlotList[4]).switchScene, ((HeroInfoEquipSlot)s.statPanel.equipSlotList[4]).equipIndex) = (SCENE.EquipSpecial, 4);
+            });
+            SceneHeroInfo_Intergration info = OpenLeaderInfo(game);
+            ((HeroInfoEquipSlot)info.statPanel.equipSlotList[4]).OnRelease();
+            SceneEquipSpecial screen = game.Shown<SceneEquipSpecial>();
+            screen.OnClickChangeEquip();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.GetHeroByGroupId(1).GetEquipmentWithItemType(ITEM_TYPE.EquipSpecial)?.ItemId == 7000001);
+            Assert.Equal(Global.db.GetItemData(7000001).Name, screen.curEquipName.text);
+            Assert.Equal(0, Global.me.inventory.GetItemCount(7000001));
+            Assert.Equal(7000001, game.Server.PlayerOf(Global.me.userId).HeroByGroup(1).Special.Id);
+        }
+    }
 }

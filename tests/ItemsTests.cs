@@ -303,4 +303,35 @@ public class ItemsTests
             Assert.False(panel.dailyRewardButton.isEnabled);
         }
     }
+
+    [Fact]
+    public void ACardOfTheTopGradeConvertsItsQualityWithAnotherOfItsGrade()
+    {
+        // Two cards of grade 2, which has no upgrade (CARD_PRICE.csv): their detail offers the conversion.
+        using (Game game = Game.ToLobby(p => { for (int i = 0; i < 2; i++) p.Items.Add(new GameServer.Item { Isn = p.NewIsn(), Id = 4000002, Qty = 1, Type = 400 }); }))
+        {
+            Player.PlaceholderLoaded += (path, prefab) => { if (path == "ui/ComicsCard") prefab.GetComponent<ComicsCard>(); };
+            SceneComicsCard cards = game.Open<SceneComicsCard>(SCENE.ComicsCard);
+            cards.OnClickTab2();
+            cards.panelCardList.OnComboChanged(3);   // the grade filter's "grade 2"
+            cards.panelCardList.scrollView.mList[0].GetContent<ComicsCard>().OnClick();
+            SceneComicsCardDetail detail = game.Shown<SceneComicsCardDetail>();
+            MyItem card = detail.comicsCard.MyItem;
+            Assert.True(detail.buttonConvert.gameObject.activeSelf);
+            int coin = Global.me.Coin;
+
+            // The convert screen: the other grade-2 card picked by the auto select, converted for its gold, confirmed.
+            detail.OnClickConvert();
+            SceneComicsCardConvert convert = game.Shown<SceneComicsCardConvert>();
+            convert.panelConvertInfo.OnClickAutoSelect();
+            convert.panelConvertInfo.OnClickConvert();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => card.Quality == 1);
+            Assert.Equal(coin - 500, Global.me.Coin);
+            Assert.Equal(4000002, card.itemId);
+            Assert.Equal(new[] { card }, Global.me.myComicsCard.GetUneqipCards(2));
+            Assert.Same(card, convert.panelConvertInfo.targetCard.MyItem);
+            Assert.True(convert.panelConvertInfo.materialCardSlot.IsEmpty);
+        }
+    }
 }

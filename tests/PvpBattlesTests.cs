@@ -1,4 +1,8 @@
+extern alias room;
+
+using System.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
@@ -114,6 +118,86 @@ public class PvpBattlesTests
             PanelTournamentLevelResult result = LevelUIManager.Instance.tournamentResultPanel;
             game.StepUntil(() => result.pont.text != "", 600);
             Assert.Equal((true, "1", "1"), (result.victory.gameObject.activeSelf, result.pont.text, result.accumPoint.text));
+        }
+    }
+
+    [Fact]
+    public void TheRealtimeArenaMatchIsFoughtToItsResult()
+    {
+        var rooms = new room::GameRoomService();
+        rooms.Start(0);
+        try
+        {
+            using (Game game = Game.ToLobby())
+            {
+                Battle.Lay();
+                // The network prefab of a player's hero in the room.
+                Player.PlaceholderLoaded += (path, prefab) =>
+                {
+                    if (path != "pve/NetworkController") return;
+                    prefab.AddComponent<Monster.MonNetworkView>();
+                    prefab.AddComponent<Monster.MonNetworkTransformView>();
+                    prefab.AddComponent<NetworkController>();
+                    Player.Laid(prefab);
+                };
+                game.Server.RoomServerPort = rooms.Port;
+                var rival = new ModesTests.Friend("Rival", 200002);
+                Object.DontDestroyOnLoad(rival.peer.gameObject);
+                PvePlayer deck = PvePlayer.CreateMy();
+                deck.userId = 200002;
+                rival.peer.localPlayer.properties_0.SetValueProtoBuf(Monster.CustomProperty.MY_PLAYER_SS, deck);
+                // The player's lead hero has grown a level since.
+                game.Server.PlayerOf(Global.me.userId).HeroById(1000101).Lv = 2;
+                Global.me.myHeroes.First(h => h.HeroId == 1000101).SetData(1000101, 2, 0);
+                Game.OnScene<ScenePvpReady>(ready =>
+                {
+                    Game.Fill(ready, "deckHeroes", 3);
+                    Game.Fill(ready.lobbyCharacterView, "previewDatas", 6);
+                    Game.Fill(ready.heroBonusGroup, "synastryItems", 4);
+                });
+                Global.me.UpdateRenewData(null, true);
+                game.StepUntil(() => Global.me.myPVP.life == 5);
+                ServerInfo.content.REALTIME_1VS1_PVP = true;
+                game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).OnClickReady();
+                game.Shown<ScenePvpReady>().OnClickStart();
+                game.StepUntil(() => Monster.MonsterNetwork.isConnected, 900);
+                SocialTests.WaitHeard waiting = new GameObject("waiting").AddComponent<SocialTests.WaitHeard>();
+                Monster.MonsterNetwork.instance.AddEventListener(waiting.gameObject);
+                game.StepUntil(() => { System.Threading.Thread.Sleep(1); return waiting.seconds > 0; });
+
+                // Another player's client quick-joins with its deck (the player's own heroes as they start, for want of another)
+                // and, matched, sends its level data; the game, first in the room, starts the match and loads the battle.
+                rival.Do(() => rival.peer.TryConnectAndQuickJoin());
+                ModesTests.Pump(game, () => rival.peer.isInRoom, rival);
+                rival.Do(() =>
+                {
+                    rival.peer.localPlayer.properties_1.SetValueForKey(Monster.CustomProperty.LEVEL_PLAYER_SS, new Monster.LevelPlayerSsData { numActiveSlot = 1 });
+                    rival.peer.UpdatePlayerPropertiesImmediately();
+                });
+                ModesTests.Pump(game, () => LevelManager.Instance is LevelManagerPvP2, rival);
+
+                // The rival's client places its heroes and reports them loaded (its own level runs elsewhere); both sides are
+                // loaded, so the room starts the match.
+                rival.Do(() => { rival.peer.isClientLoadLevelComplete = false; NetworkController.CreateMyPlayer(Vector3.zero, Quaternion.identity); });
+                ModesTests.Pump(game, () => rival.peer.currentRoom.sceneObjects.Count(o => o.creater_uid == 200002) == 3, rival);
+                rival.Do(() => rival.peer.currentRoom.sceneObjects.Where(o => o.creater_uid == 200002).ToList()
+                    .ForEach(o => rival.peer.SetLoadingState(o.view_id, eLoadingState.LS_Complete)));
+                ModesTests.Pump(game, () => LevelManager.Instance.isControlEnabled(), rival);
+                Assert.Equal((3, 3), (LevelManager.Instance.GetHeroSlotAIList().Count(a => a != null), LevelManager.Instance.GetEnemySlotAIList().Count(a => a != null)));
+
+                // The rival's client is lost mid-match: the game plays its heroes on and the match is fought to its result.
+                rival.Do(() => rival.peer.Disconnect());
+                Fight(game);
+                Assert.Equal(LEVEL_RESULT.Win, LevelPlayData.levelResult);
+                PanelPVPLevelResult result = LevelUIManager.Instance.pvpResultPanel;
+                game.StepUntil(() => result.gameObject.activeInHierarchy);
+                Assert.Equal(20, game.Server.PlayerOf(Global.me.userId).ArenaPoint);
+                Assert.Contains("(+20)", result.labelArenaPoint.text);
+            }
+        }
+        finally
+        {
+            rooms.Stop();
         }
     }
 }

@@ -293,7 +293,7 @@ public class SocialTests
     static SceneAlliance CreateAlliance(Game game, string name)
     {
         LayAlliance();
-        game.Server.PlayerOf(Global.me.userId).Mails.Add(new GameServer.Mail { No = 2, RewardType = 1, RewardQty = 500000, Title = "Funds" });
+        game.Server.PlayerOf(Global.me.userId).Mails.Add(new GameServer.Mail { No = 2, RewardType = 3, RewardQty = 500000, Title = "Funds" });
         Global.packetTransfer.MailReceiveItem(null, 2);
         game.StepUntil(() => Global.me.Coin >= 500000);
 

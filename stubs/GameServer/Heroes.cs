@@ -1,5 +1,6 @@
 // Stand-in for the game's HTTP server: the hero screens' requests — skills, growth for items (evolution, awakening,
-// tier-up, a new hero for its hero map), ISO-8 set change and awakening, the shield lab's antimatter — where the
+// tier-up, a new hero for its hero map), ISO-8 set change and awakening, the shield lab's antimatter, machine
+// upgrade and hero dispatch, special equipment — where the
 // general routes answer in another form than the screens read or do none of the work.
 using System;
 using System.Collections.Generic;
@@ -25,6 +26,17 @@ namespace GameServer
         // A costume's hero rows in HERO_LIST.csv take the ids of the group's own rows plus this for each costume number
         // (costume 1001 of hero 1000101 is hero 2000101).
         const int CostumeIdStep = 1000000, CostumeBase = 1000;
+
+        // A dispatch lasts the time of its MACHINE_WARP_LIST.csv row (seconds; 0: done at once), takes its reqAntimatter,
+        // and brings each hero its rewardExp and the reward of its rewardPickID (RANDOM_PICK.csv 2001: gold).
+        const int DispatchSeconds = 0, DispatchAntimatter = 10, DispatchExp = 100, DispatchGold = 500;
+        // A machine's next level costs the reqGold of its row (MACHINE_ANTIMATTER.csv): (SHIELD_LAB, level) -> gold.
+        static readonly Dictionary<(int, int), int> MachineGold = new Dictionary<(int, int), int> { [(1, 2)] = 1000 };
+
+        static JsonObject DispatchJson(int mission, (string Heroes, long Start, long End, int State) d) => new JsonObject
+        {
+            ["mID"] = mission, ["heroList"] = d.Heroes, ["st"] = d.Start, ["et"] = d.End, ["state"] = d.State,
+        };
 
         /// <summary>Sets up the state of each player the server creates at its first sign-in (tests start from it).</summary>
         public Action<Player> Starting;
@@ -148,7 +160,69 @@ namespace GameServer
                 // The lab as the lobby's routes give it, with the antimatter the generator made ("pa").
                 JsonObject lab = ShieldLab(q.Player);
                 lab["shieldLab"]["pa"] = q.Player.AntimatterMade;
+                lab["shieldLab"]["dispatch"] = Array(q.Player.Dispatches.Select(d => (JsonNode)DispatchJson(d.Key, d.Value)));
                 return lab;
+            });
+            Route("ChangeSpecialEquipment", q =>
+            {
+                // The special equipment leaves the inventory (qty 0) onto the hero; the one worn before comes back.
+                Player p = q.Player;
+                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
+                Item item = p.ItemByIsn(q.Long("isn") ?? 0), before = hero?.Special;
+                if (hero == null || item == null) return Err(GoodsNotFound);
+                p.Items.Remove(item);
+                if (before != null) p.Items.Add(before);
+                hero.Special = item;
+                var changed = new JsonArray(new JsonObject { ["isn"] = item.Isn, ["id"] = item.Id, ["qty"] = 0, ["type"] = item.Type });
+                if (before != null) changed.Add(before.Json());
+                return new JsonObject { ["Hero"] = new JsonArray(hero.Json()), ["updateItemList"] = changed };
+            });
+            Route("UpgradeShieldMachine", q =>
+            {
+                // The machine's next level for its materials (one stack each, "isn") and its gold.
+                Player p = q.Player;
+                int type = q.Int("type"), level = p.Machines.GetValueOrDefault(type) + 1, gold = MachineGold.GetValueOrDefault((type, level));
+                if (p.Gold < gold) return Err(NotEnoughGold);
+                p.Gold -= gold;
+                List<Item> used = q.Longs("isn").Select(isn => p.UseItem(isn, 1)).ToList();
+                p.Machines[type] = level;
+                return new JsonObject { ["machineLv"] = level, ["updateItemList"] = Player.ItemList(used), ["ugi"] = p.Ugi() };
+            });
+            Route("DispatchHero", q =>
+            {
+                // The heroes ("heroGroupIDList") go on the mission for its time and antimatter.
+                Player p = q.Player;
+                int mission = q.Int("missionID");
+                if (p.Dispatches.ContainsKey(mission) || p.Antimatter < DispatchAntimatter) return Err(GoodsNotFound);
+                p.Antimatter -= DispatchAntimatter;
+                var d = p.Dispatches[mission] = (q.Base64("heroGroupIDList").Replace(',', '.'), Now, Now + DispatchSeconds, 0);
+                return new JsonObject { ["dispatchInfo"] = DispatchJson(mission, d), ["antimatter"] = p.Antimatter };
+            });
+            Route("GetDispatchReward", q =>
+            {
+                // The mission (-1: every one) whose time is up succeeds: its heroes take the exp, the player the gold.
+                Player p = q.Player;
+                int mission = q.Int("missionID");
+                var done = p.Dispatches.Where(d => (mission == -1 || d.Key == mission) && d.Value.State == 0 && d.Value.End <= Now).ToList();
+                var results = new JsonArray();
+                var rewards = new JsonArray();
+                foreach (var (id, d) in done)
+                {
+                    List<Hero> heroes = d.Heroes.Split('.').Select(g => p.HeroByGroup(int.TryParse(g, out int v) ? v : 0)).Where(h => h != null).ToList();
+                    heroes.ForEach(h => h.Exp += DispatchExp);
+                    p.Gold += DispatchGold;
+                    p.Dispatches[id] = (d.Heroes, d.Start, d.End, 1);
+                    results.Add(new JsonObject
+                    {
+                        ["missionID"] = id, ["clearResult"] = 1, ["im"] = false, ["Hero"] = Array(heroes.Select(h => (JsonNode)h.Json())),
+                    });
+                    rewards.Add(new JsonObject { ["id"] = id, ["type"] = 3, ["value"] = 0, ["qty"] = DispatchGold });
+                }
+                return new JsonObject
+                {
+                    ["dispatchRstList"] = results, ["attachedItemList"] = rewards, ["updateItemList"] = new JsonArray(),
+                    ["sLv"] = p.ShieldLevel, ["sExp"] = p.ShieldExp, ["ugi"] = p.Ugi(),
+                };
             });
             Route("CollectAntimatter", q =>
             {

@@ -16,8 +16,8 @@ namespace GameServer
         static readonly Goods[] Shop =
         {
             new Goods(501, 5, 3, 0, 2, 0, 100, "cash_100"),
-            new Goods(601, 6, 2, 10, 1, 0, 1000),
-            new Goods(701, 7, 1, 500, 3, 0, 10),
+            new Goods(601, 6, 2, 10, 3, 0, 1000),
+            new Goods(701, 7, 1, 500, 1, 0, 10),
         };
 
         static JsonObject GoodsJson(Goods g) => new JsonObject
@@ -35,7 +35,7 @@ namespace GameServer
             [3010001] = 50, [3130001] = 100, [2000001] = 100, [2000002] = 100, [4000001] = 100, [4000002] = 200,
         };
 
-        const int CardUpgradeGold = 1000, CardUpgradeMaterials = 2, CardUnequipCash = 10;
+        const int CardUpgradeGold = 1000, CardUpgradeMaterials = 2, CardUnequipCash = 10, CardConvertGold = 500;
         const int AllianceDayMission = 1000001;
         static readonly Dictionary<int, int> MissionGold = new Dictionary<int, int> { [100001] = 500, [AllianceDayMission] = 1000 };
         static JsonObject MissionJson(int id, (int Acc, int State) m) => new JsonObject { ["achID"] = id, ["acc"] = m.Acc, ["state"] = m.State };
@@ -157,6 +157,21 @@ namespace GameServer
                 };
             });
 
+            // A conversion gives the card its next quality for one other card of its grade and the convert gold of its
+            // CARD_PRICE.csv row (500 for grades 1 and 2); its id stays.
+            Route("ConvertQuality", q =>
+            {
+                Player p = q.Player;
+                Item card = p.ItemByIsn(q.Long("isn") ?? 0);
+                List<long> materials = q.Longs("materialISN");
+                if (card == null || materials.Count != 1 || materials[0] == card.Isn || p.ItemByIsn(materials[0])?.Id != card.Id) return Err(GoodsNotFound);
+                if (p.Gold < CardConvertGold) return Err(NotEnoughGold);
+                p.Gold -= CardConvertGold;
+                p.UseItem(materials[0], 1);
+                card.EnLv++;
+                return new JsonObject { ["isn"] = card.Isn, ["quality"] = card.EnLv, ["option"] = "", ["mISN"] = new JsonArray(materials[0]), ["ugi"] = p.Ugi() };
+            });
+
             // A card put into a slot replaces (and uses up) the one there; taking one off costs cash (unequipCashPrice of grade 1 in CARD_PRICE.csv).
             Route("EquipCard", q =>
             {
@@ -198,7 +213,7 @@ namespace GameServer
                 return answer;
             });
 
-            // ---- missions: an achieved one gives its reward (gold, REWARD_TYPE 1) once. A mission of the day completed by a member
+            // ---- missions: an achieved one gives its reward (gold, REWARD_TYPE 3) once. A mission of the day completed by a member
             // of an alliance counts for the alliance's mission of the day, which one such completion achieves.
             Route("GetAchievementReward", q =>
             {
@@ -210,7 +225,7 @@ namespace GameServer
                 p.Gold += gold;
                 var answer = new JsonObject
                 {
-                    ["attachedItemList"] = new JsonArray(Reward(1, 0, gold)), ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
+                    ["attachedItemList"] = new JsonArray(Reward(3, 0, gold)), ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
                 };
                 if (id < AllianceDayMission && p.AllianceId != 0 && p.Missions[AllianceDayMission].State == 0)
                     answer["achievement"] = new JsonArray(MissionJson(AllianceDayMission, p.Missions[AllianceDayMission] = (1, 1)));

@@ -10,14 +10,14 @@ namespace GameServer
 {
     public sealed partial class WebServer
     {
-        /// <summary>Gives a reward (REWARD_TYPE: 1 gold, 2 cash, 3 energy, 4 friendship, 5 trophy, 6 chaotic stone, 8 antimatter, 100 item); returns the item stack it changed.</summary>
+        /// <summary>Gives a reward (REWARD_TYPE: 1 energy, 2 cash, 3 gold, 4 friendship, 5 trophy, 6 chaotic stone, 8 antimatter, 100 item); returns the item stack it changed.</summary>
         static Item Grant(Player p, int type, int value, int qty)
         {
             switch (type)
             {
-                case 1: p.Gold += qty; break;
+                case 1: p.Energy += qty; break;
                 case 2: p.Cash += qty; break;
-                case 3: p.Energy += qty; break;
+                case 3: p.Gold += qty; break;
                 case 4: p.FriendshipPoint += qty; break;
                 case 5: p.Trophy += qty; break;
                 case 6: p.ChaoticStone += qty; break;

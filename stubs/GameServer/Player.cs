@@ -12,12 +12,21 @@ namespace GameServer
     {
         public int Id, Gid, Lv = 1, Exp, Awaken, LvMax = 60;
         public List<int> Skills = new List<int>();
+        public Item Special;   // the special equipment worn (out of the inventory while worn)
         // ISO-8: the current deck, each deck's set and its eight slots (isn, 0 empty).
         public int IsoDeck = 1;
         public readonly int[] IsoSet = new int[3];
         public readonly long[][] Iso = { new long[8], new long[8], new long[8] };
 
-        public JsonObject Json() => new JsonObject
+        public JsonObject Json()
+        {
+            JsonObject o = Fields();
+            if (Special != null)
+                o["equipments"] = new JsonArray(new JsonObject { ["gid"] = Gid, ["type"] = Special.Type, ["id"] = Special.Id, ["opt"] = "", ["ep"] = 0 });
+            return o;
+        }
+
+        JsonObject Fields() => new JsonObject
         {
             ["id"] = Id, ["gid"] = Gid, ["lv"] = Lv, ["exp"] = Exp, ["aLv"] = Awaken, ["mLv"] = LvMax,
             ["skill"] = new JsonArray(Skills.Select(s => (JsonNode)s).ToArray()), ["curIsoDeckNo"] = IsoDeck,
@@ -62,6 +71,7 @@ namespace GameServer
         public int FriendshipPoint, ChaoticStone, Trophy, ArenaPoint, ArenaLife = 5, RepHero, CurDeck = 1;
         public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;
         public int Antimatter, MaxItems = 300, DecksPurchased, ArenaWinStreak, AttendanceCount;
+        public int EventArenaPoint, WeeklyTickets = 2;   // the running event arena's points; the week's daily mission entries
         public int AntimatterMade;   // shield lab: made by the generator, not collected yet
         public readonly Dictionary<int, int> Costumes = new Dictionary<int, int>();   // costume id owned -> hero group
         // Every tutorial step is done: the start goes straight into the lobby.
@@ -75,6 +85,8 @@ namespace GameServer
         public readonly HashSet<int> ClearedStages = new HashSet<int>();
         public readonly HashSet<long> Friends = new HashSet<long>(), FriendRequests = new HashSet<long>();
         public readonly Dictionary<int, int> Machines = new Dictionary<int, int>();   // shield lab machine -> level
+        // shield lab dispatches: mission -> hero groups ("1.2"), start, end, state (0 running, 1 rewarded)
+        public readonly Dictionary<int, (string Heroes, long Start, long End, int State)> Dispatches = new Dictionary<int, (string, long, long, int)>();
         // Missions (ACHIEVEMENTS.csv, ALLIANCE_ACHIEVEMENTS.csv) -> progress and MISSION_STATUS (0 progress, 1 achieved, 2 complete):
         // the day's login mission is achieved, the alliance's mission of the day counts the day's missions its members complete.
         public readonly Dictionary<int, (int Acc, int State)> Missions = new Dictionary<int, (int, int)> { [100001] = (1, 1), [1000001] = (0, 0) };
@@ -94,7 +106,7 @@ namespace GameServer
                 Heroes.Add(new Hero { Id = id, Gid = gid, Skills = { (10000 + gid) * 1000 + 101, (10000 + gid) * 1000 + 201 } });
             for (int i = 0; i < 3; i++) Decks[i] = Heroes[i].Id;
             RepHero = Heroes[0].Id;
-            Mails.Add(new Mail { No = 1, RewardType = 1, RewardQty = 5000, Title = "Welcome" });
+            Mails.Add(new Mail { No = 1, RewardType = 3, RewardQty = 5000, Title = "Welcome" });
             foreach (var (id, qty, type) in StartItems) AddItem(id, qty, type);
             // Three cards of grade 1 (ITEM.csv 4000001, ITEM_TYPE 400), one item each: cards don't stack.
             for (int i = 0; i < 3; i++) Items.Add(new Item { Isn = NewIsn(), Id = 4000001, Qty = 1, Type = 400 });

@@ -271,7 +271,7 @@ namespace GameServer
                 q.Player.Gold += 1000;
                 return new JsonObject
                 {
-                    ["attachedItemList"] = new JsonArray(Reward(1, 0, 1000)), ["unreadMailCount"] = q.Player.Mails.Count,
+                    ["attachedItemList"] = new JsonArray(Reward(3, 0, 1000)), ["unreadMailCount"] = q.Player.Mails.Count,
                     ["friendshipPoint"] = q.Player.FriendshipPoint,
                 };
             });
@@ -441,7 +441,7 @@ namespace GameServer
                 {
                     ["dayOfWeek"] = p.DayOfWeek, ["unreadMailCount"] = p.Mails.Count, ["shieldExp"] = p.ShieldExp, ["shieldLevel"] = p.ShieldLevel,
                     ["chaoticStone"] = p.ChaoticStone, ["updateItemList"] = new JsonArray(), ["villainSiegeUsedHeroList"] = new JsonArray(),
-                    ["attachedItemList"] = q.Int("finishType") == 1 ? new JsonArray(Reward(1, 0, 500)) : new JsonArray(),
+                    ["attachedItemList"] = q.Int("finishType") == 1 ? new JsonArray(Reward(3, 0, 500)) : new JsonArray(),
                 };
             });
             Route("UseVillainSiegeHeroReset", q => new JsonObject

@@ -20,7 +20,7 @@ namespace GameServer
         JsonArray EventArenas() => EventArenaNo == 0 ? new JsonArray() : new JsonArray(new JsonObject
         {
             ["eventNo"] = EventArenaNo, ["title"] = B64("Event arena"), ["msg"] = B64(""), ["sTime"] = Now - 3600, ["eTime"] = Now + 86400,
-            ["tType"] = 1, ["tValue"] = 0, ["tQTY"] = 100, ["rType"] = 1, ["rValue"] = 0, ["rQTY"] = 100, ["rgi"] = 1, ["isRealtime"] = EventArenaRealtime ? 1 : 0,
+            ["tType"] = 3, ["tValue"] = 0, ["tQTY"] = 100, ["rType"] = 3, ["rValue"] = 0, ["rQTY"] = 100, ["rgi"] = 1, ["isRealtime"] = EventArenaRealtime ? 1 : 0,
         });
 
         /// <summary>

@@ -278,4 +278,48 @@ public class BattlesTests
             game.StepUntil(() => LevelUIManager.Instance.ResultPanel.gameObject.activeInHierarchy);
         }
     }
+
+    [Fact]
+    public void TheSpecialMissionIsFoughtToItsResult()
+    {
+        using (Game game = ModesTests.ToLobby())
+        {
+            Battle.Lay();
+            // The special mission tab: a sub tab for each of its two acts; act 2's tab lists its chapter, whose popup lists its stage.
+            SceneLobby.Instance.OnClickStageList();
+            StageListNormalMission list = game.Shown<SceneStageList>().stageListNormalMission;
+            list.OnClickSpecial();
+            game.Step(5);
+            SpecialMissionSubTab[] acts = list.specialSubTabGrid.GetComponentsInChildren<SpecialMissionSubTab>();
+            Assert.Equal(new[] { 1, 2 }, acts.Select(t => t.StageAct));
+            Assert.Equal("2/2", list.labelCount.text);
+            acts[1].OnClick();
+            game.Step(5);
+            SpecialMissionSelectPopup popup = Global.GetPrefab<SpecialMissionSelectPopup>();
+            Game.Lists(popup);
+            list.specialScrollViewDefault.mList.Single().GetContent<SpecialMissionScrollItem>().OnClick();
+            game.Step(5);
+            SpecialMissionSelectScrollItem stage = popup.scrollView.mList.Single().GetContent<SpecialMissionSelectScrollItem>();
+            Assert.Equal(130201, stage.stageData.stageId);
+            stage.OnClickBattle();
+            game.Shown<SceneStageReady>().OnClickStart();
+
+            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+                && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+            Assert.Equal(STAGE_TYPE.SpecialMission, LevelPlayData.StageType);
+            // The result panel's buttons, grade stars and heroes, as the battle scene holds them.
+            LevelResultPanel result = LevelUIManager.Instance.ResultPanel;
+            Game.FillAll(result, 3);
+            Game.Fill(result, "grades", 3);
+            Game.Fill(result, "heroInfoes", 3);
+            Battle.HoldAttack();
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
+            Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
+            // The clear used one of the day's two plays and raised act 2's attainment; the result panel shows the gain.
+            Assert.Equal((1, 100), (Global.me.specialMission.TicketCount, Global.me.specialMission.GetAttainment(2).attainment));
+            SpecialMissionAttainment gauge = result.specialMissionAttainment;
+            game.StepUntil(() => result.gameObject.activeInHierarchy && gauge.percent.text == "10%", 1200);
+            Assert.Equal("+100", gauge.increasePoint.text);
+        }
+    }
 }

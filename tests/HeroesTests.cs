@@ -479,4 +479,87 @@ public class HeroesTests
             Assert.Equal(7000001, game.Server.PlayerOf(Global.me.userId).HeroByGroup(1).Special.Id);
         }
     }
+    [Fact]
+    public void TheShopButtonOfANativeTierTwoHeroMixesAHigherHeroMap()
+    {
+        // The second deck hero one born at tier two; RANKUP_COMPOSE.csv makes map 1060002 of two 1060001 and 1000 gold.
+        using (Game game = Game.ToLobby(p => { GameServer.Hero hero = p.Heroes[1]; p.Decks[1] = hero.Id = 1000621; (hero.Gid, hero.LvMax) = (6, 120); }))
+        {
+            SceneHeroInfo_Intergration screen = OpenLeaderInfo(game, 1);
+            int gold = Global.me.Coin;
+            screen.statButtonPanel.OnClickShop();
+            game.Step();
+            NewTierMaterialMixPopup popup = NewTierMaterialMixPopup.instance;
+            Assert.Equal("2/2", popup.sourCount.text);
+            popup.OnClickMix();
+            game.StepUntil(() => Global.me.inventory.GetItemCount(1060002) == 1);
+            Assert.Equal((gold - 1000, 0, "0/2"), (Global.me.Coin, Global.me.inventory.GetItemCount(1060001), popup.sourCount.text));
+            Assert.Equal(1, game.Server.PlayerOf(Global.me.userId).Items.Single(i => i.Id == 1060002).Qty);
+        }
+    }
+    /// <summary>Opens the growth panel's item picker (its list laid as the prefab holds it), picks the first ticket and confirms its use.</summary>
+    static void UseFirstTicket(Game game, System.Action openPicker)
+    {
+        SelectHeroMapPopup picker = Global.GetPrefab<SelectHeroMapPopup>();
+        Game.Lists(picker);
+        openPicker();
+        game.Step();
+        picker.scrollView.mList[0].GetContent<SelectHeroListItem>().SendMessage("OnClick");
+        picker.OnClickSelect();
+        Global.GetPrefab<HeroRankupConfirmPopup>().OnClickRankup();
+    }
+    [Fact]
+    public void AnEvolutionTicketRaisesTheHeroToItsGradeAndAnAwakeningTicketAwakensIt()
+    {
+        // An evolution ticket to grade 2 and an awakening ticket to grade 1 (ITEM.csv useValue).
+        using (Game game = Game.ToLobby(p => { p.AddItem(3040002, 1, 304); p.AddItem(3050001, 1, 305); }))
+        {
+            SceneHeroInfo_Intergration screen = OpenLeaderInfo(game);
+            int id = Global.me.GetCurrentDeckHeroId(0);
+            HeroResult();
+            Game.Fill(Global.GetPrefab<HeroInfoEvolutionPanel>(), "ability", 5);
+            screen.statButtonPanel.OnClickEvolution();
+            UseFirstTicket(game, Global.GetPrefab<HeroInfoEvolutionPanel>().OnClickUseEvolutionItem);
+            SceneHeroResult result = game.Shown<SceneHeroResult>();
+            Assert.Equal(SceneHeroResult.RESULT.Evolution, result.resultType);
+            Assert.Equal((id + 1, 2, 70), (Global.me.GetCurrentDeckHeroId(0), Global.me.GetHero(id + 1).Grade, Global.me.GetHero(id + 1).LevelMax));
+            Assert.Equal(0, Global.me.inventory.GetItemCount(3040002));
+
+            // Back on the hero's info, the awakening panel's ticket.
+            Global.sceneMgr.SwitchToPrevScene();
+            screen = game.Shown<SceneHeroInfo_Intergration>();
+            Game.Fill(Global.GetPrefab<HeroInfoAwakeningPanel>(), "ability", 5);
+            screen.statButtonPanel.OnClickAwakening();
+            UseFirstTicket(game, Global.GetPrefab<HeroInfoAwakeningPanel>().OnClickUseAwakeningItem);
+            game.StepUntil(() => Global.me.GetHero(id + 1).AwakenGrade == 1);
+            Assert.Equal(SceneHeroResult.RESULT.Awaken, game.Shown<SceneHeroResult>().resultType);
+            Assert.Equal(0, Global.me.inventory.GetItemCount(3050001));
+            GameServer.Hero hero = game.Server.PlayerOf(Global.me.userId).HeroByGroup(1);
+            Assert.Equal((id + 1, 1, 70), (hero.Id, hero.Awaken, hero.LvMax));
+        }
+    }
+    [Fact]
+    public void ATierEvolutionTicketMakesTheHeroTierTwosTopGrade()
+    {
+        // The leader at tier one's top, as the tier evolution needs it, and a tier evolution ticket (ITEM.csv 3080001).
+        using (Game game = Game.ToLobby(p =>
+        {
+            GameServer.Hero leader = p.Heroes[0];
+            p.Decks[0] = p.RepHero = leader.Id = 1000106;
+            (leader.Lv, leader.LvMax, leader.Awaken) = (110, 110, 6);
+            p.AddItem(3080001, 1, 308);
+        }))
+        {
+            SceneHeroInfo_Intergration screen = OpenLeaderInfo(game);
+            HeroResult();
+            Game.OnScene<SceneHeroTierEvolution>(s => { Game.Fill(s.preview, "previewDatas", 1); Game.Fill(s.evolutionPanel, "ability", 5); });
+            screen.statButtonPanel.OnClickEvolution();
+            UseFirstTicket(game, game.Shown<SceneHeroTierEvolution>().evolutionPanel.OnClickUseTierEvolutionItem);
+            Assert.Equal(SceneHeroResult.RESULT.TierEvolution, game.Shown<SceneHeroResult>().resultType);
+            MyHeroInfo hero = Global.me.GetHeroByGroupId(1);
+            Assert.Equal((1000126, true, 110, 170, 6), (hero.HeroId, hero.IsNewTier, hero.Level, hero.LevelMax, hero.AwakenGrade));
+            Assert.Equal((1000126, 1000126, 0), (Global.me.GetCurrentDeckHeroId(0), Global.me.mainHeroId, Global.me.inventory.GetItemCount(3080001)));
+            Assert.Equal(1000126, game.Server.PlayerOf(Global.me.userId).Decks[0]);
+        }
+    }
 }

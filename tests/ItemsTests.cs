@@ -334,4 +334,92 @@ public class ItemsTests
             Assert.True(convert.panelConvertInfo.materialCardSlot.IsEmpty);
         }
     }
+
+    [Fact]
+    public void TheMailBoxHandsOverAllItsMailAtOnce()
+    {
+        using (Game game = Game.ToLobby(p => p.Mails.Add(new GameServer.Mail { No = 2, RewardType = 2, RewardQty = 50, Title = "Gift" })))
+        {
+            SceneMailBox mailBox = game.Open<SceneMailBox>(SCENE.Mail);
+            game.StepUntil(() => mailBox.scrollView.mList.Count == 2);
+            int coin = Global.me.Coin, cash = Global.me.Cash;
+
+            // "Receive all", confirmed: both mails' gold and cash, shown in the reward list popup (its list's cells as the prefab sets them).
+            Game.Lists(AbstractSigletonUI<ItemRewardListPopup>.instance);
+            mailBox.OnClickReceiveAll();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.Coin == coin + 5000);
+            Assert.Equal(cash + 50, Global.me.Cash);
+            Assert.Equal(0, Global.me.myMail.UnreadMailCount);
+            Assert.Equal(0, mailBox.scrollView.ItemCount);
+        }
+    }
+
+    [Fact]
+    public void AnAchievedGuideQuestGivesItsRewardFromTheGuideQuestList()
+    {
+        using (Game game = Game.ToLobby(p => p.Missions[300001] = (1, 1)))
+        {
+            // The guide quest list, as the guide quest popup opens it.
+            Global.sceneMgr.SwitchSceneWithOption(SCENE.EventMissionList, MISSION_CATEGORY.GUIDE_GROW_QUEST);
+            GuideQuestListPanel panel = game.Shown<SceneEventMissionList>().guideQuestListPanel;
+            game.Step(5);
+            int coin = Global.me.Coin;
+
+            panel.scrollView.mList.Single().GetContent<MissionScrollItem>().OnClickReward();
+            game.StepUntil(() => Global.me.Coin == coin + 1000);
+            Assert.Equal(MISSION_STATUS.COMPLETE, Global.me.FindMission(300001).status);
+            Assert.True(panel.scrollView.mList.Single().GetContent<MissionScrollItem>().complete.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheBundleScreenSellsItsGoodsForGoldButNotForMoney()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The bundle screen's two goods rows, as its scene holds them.
+            Game.OnScene<SceneShopBundleItem>(s => Game.Fill(s, "items", 2));
+            Global.sceneMgr.MoveShop(SHOP_CATEGORY.PACKAGE, REWARD_TYPE.NONE);
+            game.StepUntil(() => Global.db.GetShopItemData(211) != null);
+
+            // A shop popup's bundle goods of bundle type 1 open the bundle's screen.
+            AbstractSigletonUI<ShopPopup>.instance.Buy(Global.db.GetShopItemData(211));
+            SceneShopBundleItem bundle = game.Shown<SceneShopBundleItem>();
+            int coin = Global.me.Coin, energy = Global.me.Energy, cash = Global.me.Cash;
+
+            // Its gold goods bought after the confirm popup: 10 energy for 300 gold.
+            bundle.items[0].OnClickBuy();
+            Global.GetPrefab<BuyConfirmPopup>().OnClickOk();
+            game.StepUntil(() => Global.me.Coin == coin - 300);
+            Assert.Equal(energy + 10, Global.me.Energy);
+
+            // Its real-money goods go to the store, which refuses: nothing is granted.
+            bundle.items[1].OnClickBuy();
+            game.Step(100);
+            Assert.Equal((coin - 300, cash), (Global.me.Coin, Global.me.Cash));
+        }
+    }
+
+    [Fact]
+    public void AChatLineIsReportedFromItsSendersMenu()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The menu prefab's camera; another player's line in a row of the lobby's chat list (a part of the lobby scene).
+            Player.PlaceholderLoaded += (path, prefab) => { if (System.IO.Path.GetFileNameWithoutExtension(path) == "UserMenu") Game.Part<UICamera>(prefab.transform); };
+            GameServer.Player other = game.Server.PlayerOf(Global.me.userId + 1);
+            ChatItemDefault row = Game.Part<ChatItemDefault>(SceneLobby.Instance);
+            row.SetData(new ChatData("cheap gold here", other.Uid, CHAT_TYPE.COMMON) { nick = other.Nick }, CHAT_SERVER_TYPE.LOBBY, Color.white);
+
+            // The sender's nick opens the menu once the server has found the sender; its report sends the line.
+            row.OnClickNick();
+            UserMenu menu = AbstractSigletonUI<UserMenu>.instance;
+            game.StepUntil(() => menu.GetComponentsInChildren<UICamera>(true)[0].gameObject.activeSelf);
+            Assert.True(menu.btnReport.gameObject.activeSelf);
+            menu.OnClickReport();
+            game.StepUntil(() => game.Server.ChatReports.Count == 1);
+            Assert.Equal((Global.me.userId, other.Uid, other.Nick, "cheap gold here"), game.Server.ChatReports[0]);
+        }
+    }
 }

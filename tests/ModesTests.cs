@@ -349,4 +349,48 @@ public class ModesTests
             Assert.Equal("0/5", mission.progressLabel.text);
         }
     }
+
+    [Fact]
+    public void AVipBuysTheStagesHeroMapChargeOnTheReadyScreen()
+    {
+        // A VIP of level 1, whose benefits (VIP.csv) include the hero map charge.
+        using (Game game = Game.ToLobby(p => p.Vip = 1))
+        {
+            LevelPlayData.StageIndex = 10101;
+            SceneStageReady ready = game.Open<SceneStageReady>(SCENE.StageReady);
+            int cash = Global.me.Cash;
+            Assert.Equal(0, Global.me.stagePlayInfo.GetTodayStageRemainHeroMapCount(10101));
+
+            // The server tells the charges left; the cash popup's use pays for one.
+            ready.OnClickHeroMapChargeCount();
+            game.StepUntil(() => Global.IsPrefabShow<CashPopup>());
+            Global.GetPrefab<CashPopup>().OnClickUse();
+            game.StepUntil(() => Global.me.stagePlayInfo.GetTodayStageRemainHeroMapCount(10101) == 1);
+            Assert.Equal(cash - Global.constant.VIP_MISSION_PRICE, Global.me.Cash);
+        }
+    }
+
+    [Fact]
+    public void AResetTicketFreesAHeroTheVillainSiegeUsed()
+    {
+        using (Game game = ToLobby())
+        {
+            LevelPlayData.StageIndex = 90101;
+            SceneChaoticReady ready = game.Open<SceneChaoticReady>(SCENE.ChaoticReady);
+            // The first hero fought a siege today (as the siege's result leaves it); the popup's list grid, as its prefab holds it.
+            Global.me.stagePlayInfo.VillainSiegeModeUsedHeroList.Add(Global.me.myHeroes[0].HeroGroupId);
+            int tickets = Global.me.inventory.GetItemCount(3130001);
+            VillainSiegeHeroResetPopup popup = Global.GetPrefab<VillainSiegeHeroResetPopup>();
+            UIGrid grid = Game.Part<UIGrid>(popup.scrollView);
+
+            // The hero picked in the reset popup, reset for one ticket after the confirm popup.
+            ready.OnClickResetHeroTicket();
+            grid.GetChild(0).GetComponent<VillainSiegeHeroResetListItem>().OnClickSelect();
+            popup.OnClickUse();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.stagePlayInfo.VillainSiegeModeUsedHeroList.Count == 0);
+            Assert.Equal(tickets - 1, Global.me.inventory.GetItemCount(3130001));
+            Assert.False(popup.gameObject.activeSelf);
+        }
+    }
 }

@@ -211,7 +211,11 @@ public class SocialTests
             Game.Fill(t, "buttons", 4);
             Game.Fill(t.tableListPanel, "matchTableList", 4);
             TOURNAMENT_ROUND[] rounds = { TOURNAMENT_ROUND.ROUND_16, TOURNAMENT_ROUND.ROUND_8, TOURNAMENT_ROUND.ROUND_4, TOURNAMENT_ROUND.ROUND_FINAL };
-            for (int i = 0; i < 4; i++) t.tableListPanel.matchTableList[i].round = rounds[i];
+            for (int i = 0; i < 4; i++)
+            {
+                t.tableListPanel.matchTableList[i].round = rounds[i];
+                Game.Fill(t.tableListPanel.matchTableList[i], "resultButtons", 4);
+            }
         });
     }
 
@@ -731,6 +735,128 @@ public class SocialTests
                 Assert.Equal((1, "Rival", true), (LevelPlayData.GameKey, Global.userMgr.enemyData.nick, LevelPlayData.MultiPlay));
             }
             finally { rooms.Stop(); }
+        }
+    }
+    /// <summary>
+    /// The tournament of Knights (5001, founded by 200002) and Rangers (5002, by 200003): Knights' master beat a Rangers
+    /// member, who then lost attacking back.
+    /// </summary>
+    static void MatchesPlayed(Game game)
+    {
+        Other(game, 200002, "CreateGuild?country=en&guildName=" + B64("Knights"));
+        Other(game, 200003, "CreateGuild?country=en&guildName=" + B64("Rangers"));
+        game.Server.TournamentPeriod = (int)TOURNAMENT_PERIOD.ROUND_16;
+        foreach ((long uid, long opponent, long alliance, int finish) in new[] { (200002L, 200003L, 5002L, 1), (200003L, 200002L, 5001L, 2) })
+        {
+            Other(game, uid, $"StartGuildTournament?gID={alliance}&opponentUID={opponent}&opponentGID={alliance}");
+            Other(game, uid, "FinishGuildTournament?finishType=" + finish);
+        }
+    }
+
+    [Fact]
+    public void TheTournamentResultScreenShowsTheMatchesOfAPairing()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // A result row's two sides, as its prefab holds them.
+            Game.OnScene<SceneTournamentResult>(r =>
+            {
+                UIReuseScrollView list = r.resultPanel.scrollview;
+                list.TemplatePrefab ??= Game.Part(list, "row");
+                TournamentResultItem row = list.TemplatePrefab.GetComponent<TournamentResultItem>();
+                foreach (TournamentResultUserItem side in new[] { row.item, row.opponentItem })
+                    (side.nick, side.attack, side.attackSuccess, side.attackFail) = (Game.Part<UILabel>(row), Game.Part(row, "attack"), Game.Part(row, "success"), Game.Part(row, "fail"));
+            });
+            MatchesPlayed(game);
+            SceneTournament scene = OpenTournament(game, TOURNAMENT_PERIOD.ROUND_16_DELAY, false);
+
+            // The round of 16's first result button: the pairing of seeds 0 and 1.
+            scene.tableListPanel.matchTableList[0].resultButtons[0].OnClickMatchResult();
+            SceneTournamentResult result = game.Shown<SceneTournamentResult>();
+            Assert.Equal(("Knights", "Rangers"), (result.allianceItemLeft.name_.text, result.allianceItemRight.name_.text));
+            UIReuseScrollView rows = result.resultPanel.scrollview;
+            Assert.Equal(2, rows.ItemCount);
+            // Each row marks its attacker's side: Knights' attack succeeded, Rangers' failed.
+            var marks = Enumerable.Range(0, 2).Select(i => rows.mList[i].GetContent<TournamentResultItem>())
+                .Select(r => (r.item.nick.text, r.item.attack.activeSelf, r.item.attackSuccess.activeSelf, r.opponentItem.attackFail.activeSelf)).ToList();
+            Assert.Contains(("Player200002", true, true, false), marks);
+            Assert.Contains(("Player200002", false, false, true), marks);
+            Assert.Equal(1, Global.tournament.GetAllianceData(5001).point);
+        }
+    }
+
+    [Fact]
+    public void TheHallOfFameShowsTheTournamentThatEnded()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            MatchesPlayed(game);
+            // The tournament ends; none runs when the player opens the screen.
+            game.Server.TournamentPeriod = (int)TOURNAMENT_PERIOD.END;
+            game.Server.TournamentPeriod = -1;
+            LayTournament();
+            Game.Part<TournamentButton>(null).OnClickTournament();
+            SceneTournament scene = game.Shown<SceneTournament>();
+
+            // The popup's lists, as its prefab sets them.
+            UnityEngine.StandIn.Player.PlaceholderLoaded += (path, prefab) => { if (path.EndsWith("TournamentHonorPopup")) Game.Lists(prefab.GetComponent<TournamentHonorPopup>()); };
+            scene.OnClickHonor();
+            game.StepUntil(() => TournamentHonorPopup.IsExist() && TournamentHonorPopup.instance.rankScrollview_.ItemCount == 2);
+            TournamentHonorPopup honor = TournamentHonorPopup.instance;
+            // Knights first with the match its master won, who is the best player.
+            TournamentHonorRankItem first = Enumerable.Range(0, 2).Select(i => honor.rankScrollview_.mList[i].GetContent<TournamentHonorRankItem>())
+                .Single(r => r.allianceName_.text == "Knights");
+            Assert.Equal("ranking_1", first.rankSprite_.spriteName);
+            Assert.True(first.winRoot_.activeSelf);
+            Assert.Equal(("Player200002", "Knights"), (honor.selectMvpMemberName_.text, honor.selectMvpAllianceName_.text));
+            Assert.Equal(1, honor.scrollview_.ItemCount);
+        }
+    }
+    [Fact]
+    public void TheAllianceWarWeeklyRankingLoadsItsNextPageAtTheEndOfTheList()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The player's alliance and 24 founded by others: two pages of 20, in a list scrolled up and down.
+            Game.OnScene<SceneAllianceWarList>(l => l.allianceWarWeeklyRank.scrollview.movement = UIScrollView.Movement.Vertical);
+            CreateAlliance(game, "Wardens");
+            for (int i = 0; i < 24; i++)
+                Other(game, 200002 + i, "CreateGuild?country=en&guildName=" + B64("Alliance" + i));
+            SceneAllianceWarList scene = game.Open<SceneAllianceWarList>(SCENE.AllianceWarList);
+            UIReuseScrollView ranks = scene.allianceWarWeeklyRank.scrollview;
+            Assert.Equal((20, 2), (ranks.ItemCount, Global.me.myAlliance.WarTotalPageCount));
+
+            // Scrolled to its end, the list asks for the second page and adds it.
+            ranks.MoveRelative(new Vector3(0, 20 * 100, 0));
+            game.StepUntil(() => ranks.ItemCount == 25);
+            // The rows in view, at its end, run on into the second page (the 22nd alliance founded ranks 22nd).
+            Assert.Equal(25, Global.me.myAlliance.warJoinGuildCount);
+            Assert.Contains(ranks.mList, row => row.Index == 21 && row.GetContent<AllianceWarRankSlot>().allianceName.text == "Alliance20");
+        }
+    }
+    [Fact]
+    public void TheArenaReadyScreensOpponentListIsRefreshed()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The opponent list panel the ready screen's asset holds (no script of the game's names it).
+            PvpReadyEnemyListPanel panel = null;
+            Game.OnScene<ScenePvpReady>(ready =>
+            {
+                Game.Fill(ready, "deckHeroes", 3);
+                Game.Fill(ready.lobbyCharacterView, "previewDatas", 6);
+                panel = Game.Part<PvpReadyEnemyListPanel>(ready);
+            });
+            game.Server.PlayerOf(Global.me.userId).ArenaPoint = 120;
+            game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).OnClickReady();
+            game.Shown<ScenePvpReady>();
+            Func<string> shown = () => string.Join(",", panel.dragPanel.mList.Select(row => row.Target.GetComponent<UIListItemPvpSelectEnemyListItem>().pointLabel.text));
+            game.StepUntil(() => shown() == "120");
+
+            // The player's rank rose since; the refresh asks for the list again: an opponent of the new rank.
+            game.Server.PlayerOf(Global.me.userId).ArenaPoint = 140;
+            panel.OnClickRefresh();
+            game.StepUntil(() => shown() == "140");
         }
     }
 }

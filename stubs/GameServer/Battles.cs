@@ -1,5 +1,7 @@
-// Stand-in for the game's HTTP server: the finish of the play modes' battles beyond what their start routes answer.
+// Stand-in for the game's HTTP server: the finish of the play modes' battles beyond what their start routes answer, and the special missions' state.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -8,6 +10,18 @@ namespace GameServer
     {
         /// <summary>The kills of the raid on now: each cleared raid battle is one.</summary>
         public int RaidKills;
+
+        /// <summary>The special missions' stages (STAGE.csv, stage type 13) and their acts.</summary>
+        static readonly Dictionary<int, int> SpecialMissionActs = new Dictionary<int, int> { [130101] = 1, [130201] = 2 };
+
+        static JsonObject SpecialMissions(Player p) => new JsonObject
+        {
+            ["acts"] = Array(SpecialMissionActs.Values.Distinct().Select(act => (JsonNode)new JsonObject
+            {
+                ["act"] = act, ["ap"] = p.SpecialMissionAp.GetValueOrDefault(act), ["lastHotTime"] = 0,
+            })),
+            ["hotTimeLength"] = 3600, ["dailyPlayCount"] = p.SpecialMissionPlays,
+        };
 
         void AddBattlesRoutes()
         {
@@ -40,6 +54,31 @@ namespace GameServer
                 {
                     if (q.Int("finished") == 1) q.Player.WeeklyTickets--;
                     o["weeklyDungeonTicketCount"] = q.Player.WeeklyTickets;
+                }
+                return answer;
+            });
+            // The special missions' state, at the sign-in (ahead of the stage records, whose reader goes on to the answer's end)
+            // and with each finish: a cleared one is one of the day's plays and adds 100 points to its act's attainment.
+            Func<Request, JsonNode> signIn = routes["Login"];
+            Route("Login", q =>
+            {
+                JsonNode answer = signIn(q);
+                if (answer is JsonObject o && !o.ContainsKey("err") && q.Player != null)
+                    o.Insert(0, "specialMissionsInfo", SpecialMissions(q.Player));
+                return answer;
+            });
+            Func<Request, JsonNode> finishSpecial = routes["FinishStages"];
+            Route("FinishStages", q =>
+            {
+                JsonNode answer = finishSpecial(q);
+                if (SpecialMissionActs.TryGetValue(q.Int("stageID"), out int act) && answer is JsonObject o)
+                {
+                    if (q.Int("finished") == 1)
+                    {
+                        q.Player.SpecialMissionPlays++;
+                        q.Player.SpecialMissionAp[act] = q.Player.SpecialMissionAp.GetValueOrDefault(act) + 100;
+                    }
+                    o["specialMissionsInfo"] = SpecialMissions(q.Player);
                 }
                 return answer;
             });

@@ -1,6 +1,6 @@
 // Stand-in for the game's HTTP server: the hero screens' requests — skills, growth for items (evolution, awakening,
-// tier-up, a new hero for its hero map), ISO-8 set change and awakening, the shield lab's antimatter, machine
-// upgrade and hero dispatch, special equipment — where the
+// tier-up, a new hero for its hero map, tier-two hero maps made, evolution/awakening/tier tickets), ISO-8 set change
+// and awakening, the shield lab's antimatter, machine upgrade and hero dispatch, special equipment — where the
 // general routes answer in another form than the screens read or do none of the work.
 using System;
 using System.Collections.Generic;
@@ -37,6 +37,13 @@ namespace GameServer
         {
             ["mID"] = mission, ["heroList"] = d.Heroes, ["st"] = d.Start, ["et"] = d.End, ["state"] = d.State,
         };
+
+        // A tier-two hero map of a grade (RANKUP_COMPOSE.csv): the map made, the material and count it takes, its gold.
+        static readonly Dictionary<int, (int Item, int Qty, int Gold)> MapRecipes = new Dictionary<int, (int, int, int)> { [2] = (1060002, 2, 1000) };
+        // The grade an evolution ticket raises a hero to, the awakening grade an awakening ticket gives (ITEM.csv useValue).
+        static readonly Dictionary<int, int> TicketGrade = new Dictionary<int, int> { [3040002] = 2, [3050001] = 1 };
+        // A tier evolution ticket makes the hero the top grade of tier two (HERO_LIST.csv 1000126: id + 20, level cap 170).
+        const int TierTopGrade = 6, TierTopLvMax = 170;
 
         /// <summary>Sets up the state of each player the server creates at its first sign-in (tests start from it).</summary>
         public Action<Player> Starting;
@@ -124,6 +131,56 @@ namespace GameServer
                 {
                     ["isn"] = map?.Isn ?? 0, ["qty"] = map?.Qty ?? 0, ["id"] = hero.Id, ["mLv"] = hero.LvMax, ["skill"] = string.Join(",", hero.Skills),
                 };
+            });
+            Route("T2UpgradeHeroMap", q =>
+            {
+                // The recipe of the grade: its material and gold go, the map made comes.
+                Player p = q.Player;
+                if (!MapRecipes.TryGetValue(q.Int("grade"), out var recipe)) return Err(GoodsNotFound);
+                Item material = p.ItemByIsn(q.Long("isn") ?? 0);
+                if (material == null || material.Qty < recipe.Qty) return Err(GoodsNotFound);
+                if (p.Gold < recipe.Gold) return Err(NotEnoughGold);
+                p.Gold -= recipe.Gold;
+                Item[] changed = { p.UseItem(material.Isn, recipe.Qty), p.AddItem(recipe.Item, 1, material.Type) };
+                return new JsonObject { ["updateItemList"] = Player.ItemList(changed), ["ugi"] = p.Ugi() };
+            });
+            Route("UseItemEvoluteAwakeHero", q =>
+            {
+                // An evolution ticket takes the hero to the grade it names, an awakening ticket to its awakening grade.
+                Player p = q.Player;
+                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
+                Item ticket = p.ItemByIsn(q.Long("isn") ?? 0);
+                if (hero == null || ticket == null || !TicketGrade.TryGetValue(ticket.Id, out int grade)) return Err(GoodsNotFound);
+                p.UseItem(ticket.Isn, 1);
+                bool awake = q.Int("itemType") is 305 or 307;
+                if (awake)
+                    hero.Awaken = grade;
+                else
+                {
+                    hero.LvMax += (grade - hero.Id % 10) * 10;
+                    Evolve(p, hero, hero.Id - hero.Id % 10 + grade);
+                }
+                return new JsonObject
+                {
+                    ["id"] = hero.Id, ["aLv"] = hero.Awaken, ["mLv"] = hero.LvMax, ["isn"] = ticket.Isn, ["qty"] = ticket.Qty,
+                    ["skill"] = string.Join(",", hero.Skills),
+                };
+            });
+            Route("UseItemTierEvoluteHero", q =>
+            {
+                // The hero, flat in the answer beside the ticket's count: tier two's top grade, fully awakened, at the level cap it had.
+                Player p = q.Player;
+                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
+                Item ticket = p.ItemByIsn(q.Long("isn") ?? 0);
+                if (hero == null || ticket == null || hero.Id % 100 > 10) return Err(GoodsNotFound);
+                p.UseItem(ticket.Isn, 1);
+                Evolve(p, hero, hero.Id - hero.Id % 100 + 20 + TierTopGrade);
+                (hero.Lv, hero.Awaken, hero.LvMax) = (hero.LvMax, TierTopGrade, TierTopLvMax);
+                JsonObject answer = hero.Json();
+                answer["isn"] = ticket.Isn;
+                answer["itemQty"] = ticket.Qty;
+                answer["repHeroId"] = p.RepHero;
+                return answer;
             });
             Route("ChangeISOSet", q =>
             {

@@ -10,7 +10,7 @@ namespace GameServer
     public sealed partial class WebServer
     {
         /// <summary>A goods row of the shop: what it costs (PRICE_TYPE 1 gold, 2 cash, 3 real money) and what it gives (REWARD_TYPE).</summary>
-        sealed record Goods(int Id, int Category, int PriceType, int Price, int Type, int Value, int Qty, string ItemCode = "");
+        sealed record Goods(int Id, int Category, int PriceType, int Price, int Type, int Value, int Qty, string ItemCode = "", int Bundle = 0);
 
         // SHOP_CATEGORY 5 cash, 6 gold, 7 energy.
         static readonly Goods[] Shop =
@@ -18,6 +18,9 @@ namespace GameServer
             new Goods(501, 5, 3, 0, 2, 0, 100, "cash_100"),
             new Goods(601, 6, 2, 10, 3, 0, 1000),
             new Goods(701, 7, 1, 500, 1, 0, 10),
+            // SHOP_CATEGORY 2 package: bundle 1, one goods for gold and one for real money.
+            new Goods(211, 2, 1, 300, 1, 0, 10, "", 1),
+            new Goods(212, 2, 3, 0, 2, 0, 500, "package_1", 1),
         };
 
         static JsonObject GoodsJson(Goods g) => new JsonObject
@@ -25,6 +28,7 @@ namespace GameServer
             ["goodsID"] = g.Id, ["category"] = g.Category, ["showCategory"] = g.Category, ["priceType"] = g.PriceType,
             ["price"] = g.Price, ["goodsType"] = g.Type, ["goodsValue"] = g.Value, ["goodsQty"] = g.Qty, ["itemCode"] = g.ItemCode,
             ["iapPrice"] = g.PriceType == 3 ? "$0.99" : "", ["startTime"] = 0, ["endTime"] = 4100000000L,   // always on sale
+            ["bundleID"] = g.Bundle,
         };
 
         const int InventoryAddPrice = 100, InventoryAdd = 10, NotEnoughGold = 40023, GoodsNotFound = 40001;
@@ -118,7 +122,12 @@ namespace GameServer
                 };
             });
 
-            Route("GetGoodsList", q => new JsonObject { ["goodsVersion"] = "1", ["goodsList"] = Array(Shop.Select(g => (JsonNode)GoodsJson(g))) });
+            Route("GetGoodsList", q => new JsonObject
+            {
+                ["goodsVersion"] = "1", ["goodsList"] = Array(Shop.Select(g => (JsonNode)GoodsJson(g))),
+                // The bundles (bundle type 1: a screen of their own).
+                ["bundle"] = new JsonArray(new JsonObject { ["bID"] = 1, ["bi"] = "bundle_1", ["bt"] = 1, ["gID1"] = 211, ["gID2"] = 212 }),
+            });
             Route("BuyGoods", q =>
             {
                 Player p = q.Player;

@@ -15,6 +15,7 @@ namespace GameServer
         public Item Special;   // the special equipment worn (out of the inventory while worn)
         // ISO-8: the current deck, each deck's set and its eight slots (isn, 0 empty).
         public int IsoDeck = 1;
+        public int IsoDeckAdded;   // the decks bought beyond the first (the game shows that many more open)
         public readonly int[] IsoSet = new int[3];
         public readonly long[][] Iso = { new long[8], new long[8], new long[8] };
 
@@ -22,7 +23,7 @@ namespace GameServer
         {
             JsonObject o = Fields();
             if (Special != null)
-                o["equipments"] = new JsonArray(new JsonObject { ["gid"] = Gid, ["type"] = Special.Type, ["id"] = Special.Id, ["opt"] = "", ["ep"] = 0 });
+                o["equipments"] = new JsonArray(new JsonObject { ["gid"] = Gid, ["type"] = Special.Type, ["id"] = Special.Id, ["opt"] = Special.Opt, ["ep"] = Special.EnPt });
             return o;
         }
 
@@ -30,6 +31,7 @@ namespace GameServer
         {
             ["id"] = Id, ["gid"] = Gid, ["lv"] = Lv, ["exp"] = Exp, ["aLv"] = Awaken, ["mLv"] = LvMax,
             ["skill"] = new JsonArray(Skills.Select(s => (JsonNode)s).ToArray()), ["curIsoDeckNo"] = IsoDeck,
+            ["addIsoDeckCount"] = IsoDeckAdded,
             ["isoDeckList"] = new JsonArray(Enumerable.Range(0, 3).Select(d => (JsonNode)new JsonObject
             {
                 ["no"] = d + 1, ["setID"] = IsoSet[d], ["slots"] = string.Join(",", Iso[d]),
@@ -41,10 +43,12 @@ namespace GameServer
     {
         public long Isn;
         public int Id, Qty, Type, EnLv;
+        public int EnPt;   // special equipment: its enhance points
+        public string Opt = "";   // its random option ("group-ability-value,...")
         public bool Wear;
 
         /// <summary>qty 0 tells the game the item is gone.</summary>
-        public JsonObject Json() => new JsonObject { ["isn"] = Isn, ["id"] = Id, ["qty"] = Qty, ["type"] = Type, ["enLv"] = EnLv, ["wear"] = Wear };
+        public JsonObject Json() => new JsonObject { ["isn"] = Isn, ["id"] = Id, ["qty"] = Qty, ["type"] = Type, ["enLv"] = EnLv, ["enPt"] = EnPt, ["opt"] = Opt, ["wear"] = Wear };
     }
 
     public sealed class Mail
@@ -72,7 +76,11 @@ namespace GameServer
         public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;
         public int Antimatter, MaxItems = 300, DecksPurchased, ArenaWinStreak, AttendanceCount;
         public int EventArenaPoint, WeeklyTickets = 2;   // the running event arena's points; the week's daily mission entries
+        public int SpecialMissionPlays;   // the special missions played today
+        public readonly Dictionary<int, int> SpecialMissionAp = new Dictionary<int, int>();   // special mission act -> attainment points
         public int AntimatterMade;   // shield lab: made by the generator, not collected yet
+        public int Converts;   // shield lab: the converter's converts today
+        public readonly List<int> ShopGoods = new List<int> { 1 }, ShopBought = new List<int>();   // shield lab: the dimension shop's goods, those bought
         public readonly Dictionary<int, int> Costumes = new Dictionary<int, int>();   // costume id owned -> hero group
         // Every tutorial step is done: the start goes straight into the lobby.
         public long Tutorial = long.MaxValue;

@@ -35,6 +35,7 @@ namespace GameServer
             Route("FinishGuildTournament", q =>
             {
                 int finish = q.Int("finishType"), point = finish == 1 ? 1 : 0;
+                TournamentFinished(q.Player, finish);   // the match's result (SocialJobs.cs)
                 tournamentPoints[q.Player.AllianceId] = tournamentPoints.GetValueOrDefault(q.Player.AllianceId) + point;
                 JsonObject answer = TournamentOperate(q.Player);
                 answer["finishType"] = finish;

@@ -1,6 +1,6 @@
-// Stand-in for the game's HTTP server: the social jobs beyond Social.cs — the nick change, an event arena and an
-// influence war a test reports as running, the price of an alliance, the alliance war's plays and rules, and a running
-// alliance tournament (schedule, round of 16, votes, teams, matches).
+// Stand-in for the game's HTTP server: the social jobs beyond Social.cs — the nick change, the arena's opponent list, an event arena and an
+// influence war a test reports as running, the price of an alliance, the alliance war's plays, rules and weekly ranking, and a running
+// alliance tournament (schedule, round of 16, votes, teams, matches and their results, the hall of fame).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,9 +25,19 @@ namespace GameServer
 
         /// <summary>
         /// The period (the game's TOURNAMENT_PERIOD: 0 before, 1 vote, 2 round of 16, ...) the alliance tournament this server
-        /// runs is in; -1: none runs. Its round of 16 is the server's alliances; a test sets it.
+        /// runs is in; -1: none runs. Its round of 16 is the server's alliances; a test sets it. Set to END, the tournament
+        /// enters the hall of fame.
         /// </summary>
-        public int TournamentPeriod = -1;
+        public int TournamentPeriod
+        {
+            get => tournamentPeriod;
+            set { if (value == End && tournamentPeriod != End) hallOfFame.Add(Standings()); tournamentPeriod = value; }
+        }
+        int tournamentPeriod = -1;
+        const int End = 12;
+        readonly JsonArray hallOfFame = new JsonArray();   // the tournaments that ended, the first first
+        readonly List<(long Attacker, long Defender, long Time, int State)> tournamentResults = new List<(long, long, long, int)>();   // State: 1 won, 2 lost
+        readonly Dictionary<long, long> tournamentOpponents = new Dictionary<long, long>();   // uID -> opponent of the match it started
         readonly Dictionary<long, long> cheers = new Dictionary<long, long>();              // uID -> alliance cheered for
         readonly Dictionary<long, List<int>> tournamentTeams = new Dictionary<long, List<int>>();   // uID -> hero groups
 
@@ -49,6 +59,19 @@ namespace GameServer
 
         const int AllianceWarPlays = 3;
         readonly Dictionary<long, int> allianceWarPlays = new Dictionary<long, int>();   // uID -> alliance war plays today
+
+        const int WarRankPage = 20;   // the game's AllianceWarRankNumberPerPage
+
+        /// <summary>
+        /// A page (from 1) of the alliance war's weekly ranking: every alliance, by its war score (this server keeps none, so
+        /// all have 0 and rank in founding order).
+        /// </summary>
+        JsonArray WarRanking(int page) => Array(alliances.Values.Select((a, i) => (a, i)).Skip((page - 1) * WarRankPage).Take(WarRankPage).Select(r =>
+        {
+            JsonObject alliance = AllianceJson(r.a);
+            (alliance["gwRank"], alliance["gwPt"]) = (r.i + 1, 0);
+            return (JsonNode)alliance;
+        }));
 
         bool InTournament(Player p) => p.AllianceId != 0 && alliances.ContainsKey(p.AllianceId);
 
@@ -77,15 +100,47 @@ namespace GameServer
             };
         }
 
-        /// <summary>An alliance's team: its members, none of whom has fought yet.</summary>
+        /// <summary>Called as a match finishes (finish type 1: won): its result, against the opponent it started with.</summary>
+        void TournamentFinished(Player p, int finish)
+        {
+            if (tournamentOpponents.Remove(p.Uid, out long opponent))
+                tournamentResults.Add((p.Uid, opponent, Now, finish == 1 ? 1 : 2));
+        }
+
+        /// <summary>A player's points: one for each match it won.</summary>
+        int TournamentPoints(long uid) => tournamentResults.Count(r => r.Attacker == uid && r.State == 1);
+
+        /// <summary>An alliance's team: its members with their points, and the matches they played.</summary>
         JsonObject TournamentDetail(Alliance a) => new JsonObject
         {
-            ["guildID"] = a.Id, ["resultList"] = new JsonArray(),
+            ["guildID"] = a.Id,
+            ["resultList"] = Array(tournamentResults.Where(r => a.Members.ContainsKey(r.Attacker)).Select(r => (JsonNode)new JsonObject
+            {
+                ["attackUID"] = r.Attacker, ["defenseUID"] = r.Defender, ["time"] = r.Time, ["battleResult"] = r.State,
+            })),
             ["memberList"] = Array(a.Members.Select(m => (JsonNode)new JsonObject
             {
-                ["uID"] = m.Key, ["nick"] = PlayerOf(m.Key).NickBase64, ["mGrade"] = m.Value, ["accumPoint"] = 0,
+                ["uID"] = m.Key, ["nick"] = PlayerOf(m.Key).NickBase64, ["mGrade"] = m.Value, ["accumPoint"] = TournamentPoints(m.Key),
             })),
         };
+
+        /// <summary>The hall of fame's entry of the tournament ending: its alliances ranked by their points, its best player.</summary>
+        JsonObject Standings()
+        {
+            List<Alliance> ranked = alliances.Values.Take(16).OrderByDescending(a => a.Members.Keys.Sum(TournamentPoints)).ToList();
+            long mvp = ranked.SelectMany(a => a.Members.Keys).Where(u => TournamentPoints(u) > 0).OrderByDescending(TournamentPoints).FirstOrDefault();
+            Alliance mvpAlliance = ranked.FirstOrDefault(a => a.Members.ContainsKey(mvp));
+            return new JsonObject
+            {
+                ["orderNo"] = hallOfFame.Count + 1, ["mvpUID"] = mvp, ["mvpPoint"] = TournamentPoints(mvp),
+                ["mvpUser"] = mvp == 0 ? "" : PlayerOf(mvp).NickBase64, ["mvpGuildName"] = B64(mvpAlliance?.Name), ["mvpGuildCountry"] = mvpAlliance?.Country ?? "",
+                ["rankList"] = Array(ranked.Select((a, i) => (JsonNode)new JsonObject
+                {
+                    ["guildName"] = B64(a.Name), ["country"] = a.Country, ["guildID"] = a.Id, ["tournamentRank"] = i + 1,
+                    ["totalUserPoint"] = a.Members.Keys.Sum(TournamentPoints),
+                })),
+            };
+        }
 
         JsonObject TournamentInfo(Player p)
         {
@@ -114,6 +169,12 @@ namespace GameServer
                 q.Player.Nick = q.Base64("nick");
                 if (q.Long("isn") is long isn) q.Player.UseItem(isn, 1);
                 return new JsonObject();
+            });
+
+            // The arena ready screen's opponents, each a plain entry with its arena point (one, of the player's rank).
+            Route("ArenaOpponentList", q => new JsonObject
+            {
+                ["opponentList"] = new JsonArray(new JsonObject { ["uID"] = 900001, ["nick"] = B64("Rival1"), ["point"] = q.Player.ArenaPoint }),
             });
 
             // The daily renewal also brings the event arenas.
@@ -158,6 +219,11 @@ namespace GameServer
                 answer["cnfBatKey"] = AllianceWarPlays;
                 answer["pvePlayCnt"] = allianceWarPlays.GetValueOrDefault(q.Player.Uid);
                 answer["nextResetTime"] = NextMidnight;
+                // The weekly ranking: its first page, how many alliances it ranks, the player's alliance's rank.
+                answer["gwRank"] = WarRanking(1);
+                answer["gwJoinCnt"] = alliances.Count;
+                if (answer["pgld"] is JsonObject mine && mine.Count > 0)
+                    mine["gwRank"] = alliances.Keys.ToList().IndexOf(q.Player.AllianceId) + 1;
                 // Today's rules: any hero (-1: no class asked; 0: no grade, character or gender asked).
                 answer["allianceBattle"] = new JsonObject
                 {
@@ -166,6 +232,7 @@ namespace GameServer
                 };
                 return answer;
             });
+            Route("GetGuildPveRankByPage", q => new JsonObject { ["gwRank"] = WarRanking(Math.Max(1, q.Int("page"))) });
             Route("StartGuildPve", q =>
             {
                 allianceWarPlays[q.Player.Uid] = allianceWarPlays.GetValueOrDefault(q.Player.Uid) + 1;
@@ -192,8 +259,10 @@ namespace GameServer
             {
                 ["atOpponentInfo"] = TournamentPlayer(q.Long("opponentUID") ?? 0), ["atMyInfo"] = TournamentPlayer(q.Player.Uid),
             });
+            Route("GetGuildTournamentHallOfFame", q => new JsonObject { ["hallOfFameList"] = hallOfFame.DeepClone() });
             Route("StartGuildTournament", q =>
             {
+                tournamentOpponents[q.Player.Uid] = q.Long("opponentUID") ?? 0;
                 JsonObject answer = TournamentOperate(q.Player);
                 answer["gameKey"] = ++q.Player.GameKey;
                 return answer;

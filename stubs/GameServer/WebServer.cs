@@ -40,6 +40,8 @@ namespace GameServer
             AddModesRoutes();
             AddBattlesRoutes();
             AddPvpBattlesRoutes();
+            AddMiscRoutes();
+            AddEquipmentRoutes();
         }
 
         public void Start()

@@ -1,0 +1,244 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The lobby's equipment screens against the game server stand-in: special equipment, ISO-8 decks and mix,
+/// the shield lab's dimension shop; each opened as the program does, its action run, its answer checked.
+/// </summary>
+public class EquipmentTests
+{
+    /// <summary>Opens the leader's hero info from the hero list, with what its scenes hold (slots, tabs, stat rows) and lay.</summary>
+    static SceneHeroInfo_Intergration OpenLeaderInfo(Game game, System.Action<SceneHeroInfo_Intergration> lay = null)
+    {
+        Game.OnScene<SceneHeroManage>(s =>
+        {
+            Game.Fill(s, "deckHeroes", 3);
+            Game.Fill(s.preview, "previewDatas", 3);
+            Game.Fill(s.teamButtonGroup, "lockSprite", 5);
+            Game.Part<UILabel>(s.changeTeamAlarm.transform);
+        });
+        Game.OnScene<SceneHeroInfo_Intergration>(s =>
+        {
+            Game.Fill(s.preview, "previewDatas", 1);
+            Game.Fill(s, "pannelRoot", 4);
+            Game.Fill(s, "btnTabs", 4);
+            Game.Fill(s.statPanel, "statLabelList", 6);
+            Game.Fill(s.statPanel, "valueLabelList", 6);
+            Game.Part<UILabel>(s.changeTeamAlarm.transform);
+            HeroMapForEvolution map = s.statButtonPanel.heroMapForEvolution;
+            map.heroMapSlot = Game.Part<EquipSlot>(map, "heroMapSlot");
+            lay?.Invoke(s);
+        });
+        SceneLobby.Instance.OnClickMenuHeroList();
+        game.StepUntil(() => !string.IsNullOrEmpty(Game.Screen<SceneHeroManage>()?.deckHeroes[0].name.text));
+        Game.Screen<SceneHeroManage>().deckHeroes[0].OnClick();
+        return game.Shown<SceneHeroInfo_Intergration>();
+    }
+
+    /// <summary>The leader at the special slot's level wearing special equipment of ITEM.csv (grade 1), and what starting adds.</summary>
+    static Game WearingSpecial(System.Action<GameServer.Player> starting = null) => Game.ToLobby(p =>
+    {
+        p.Heroes[0].Lv = 30;
+        p.Heroes[0].Special = new GameServer.Item { Isn = p.NewIsn(), Id = 7000001, Qty = 1, Type = 7 };
+        starting?.Invoke(p);
+    });
+
+    /// <summary>Opens the special equipment screen from the hero info's special slot (its target scene set as the scene sets it).</summary>
+    static SceneEquipSpecial OpenSpecial(Game game)
+    {
+        SceneHeroInfo_Intergration info = OpenLeaderInfo(game, s =>
+        {
+            s.statPanel.equipSlotList = Enumerable.Range(0, 5).Select(i => (EquipSlot)Game.Part<HeroInfoEquipSlot>(s.statPanel)).ToList();
+            (((HeroInfoEquipSlot)s.statPanel.equipSlotList[4]).switchScene, ((HeroInfoEquipSlot)s.statPanel.equipSlotList[4]).equipIndex) = (SCENE.EquipSpecial, 4);
+        });
+        ((HeroInfoEquipSlot)info.statPanel.equipSlotList[4]).OnRelease();
+        return game.Shown<SceneEquipSpecial>();
+    }
+
+    [Fact]
+    public void TheWornSpecialEquipmentIsEnhancedWithAHeldOneForGold()
+    {
+        // A second one held as the material: it brings the points and costs the gold of its ITEM_MIX_SPECIAL.csv row.
+        using (Game game = WearingSpecial(p => p.AddItem(7000001, 1, 7)))
+        {
+            // The enhance panel's five material slots and their locks, as the scene holds them.
+            Game.OnScene<SceneEquipSpecial>(s => { Game.Fill(s.equipEnhace, "listItemIcon", 5); Game.Fill(s.equipEnhace, "lockImageList", 5); });
+            SceneEquipSpecial screen = OpenSpecial(game);
+            int gold = Global.me.Coin;
+            screen.OnClickEnhanceTargetItem();
+            screen.OnClickAutoSelect();
+            Assert.Equal(1, screen.equipEnhace.GetRegistedItemCount());
+            screen.equipEnhace.OnClickEnhance();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.inventory.GetItemCount(7000001) == 0);
+            Assert.Equal(gold - 200, Global.me.Coin);
+
+            // The result closed, the hero wears the equipment with its new points.
+            screen.equipEnhace.enhanceResult.OnClickOK();
+            Assert.Equal(30, Global.me.GetHeroByGroupId(1).GetEquipmentWithItemType(ITEM_TYPE.EquipSpecial).UpgradePoint);
+            Assert.Equal(30, game.Server.PlayerOf(Global.me.userId).HeroByGroup(1).Special.EnPt);
+        }
+    }
+
+    [Fact]
+    public void TheWornSpecialEquipmentOfTheTopGradeDrawsANewOptionForItsMaterial()
+    {
+        // Worn at the top grade (7000006), its option change row of ITEM_MIX_SPECIAL.csv takes one 7000001 and 300 gold.
+        using (Game game = WearingSpecial(p => { p.Heroes[0].Special.Id = 7000006; p.AddItem(7000001, 1, 7); }))
+        {
+            Game.OnScene<SceneEquipSpecial>(s => { Game.Fill(s.equipEnhace, "listItemIcon", 5); Game.Fill(s.equipEnhace, "lockImageList", 5); });
+            SceneEquipSpecial screen = OpenSpecial(game);
+            int gold = Global.me.Coin;
+            screen.OnClickEnhanceTargetItem();
+            screen.OnClickAutoSelect();
+            screen.equipEnhace.OnClickEnhance();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.inventory.GetItemCount(7000001) == 0);
+            Ability option = Global.me.GetHeroByGroupId(1).GetEquipmentWithItemType(ITEM_TYPE.EquipSpecial).randomOption.abilities.Single();
+            Assert.Equal((ABILITY)183, option.Id);
+            Assert.Equal(gold - 300, Global.me.Coin);
+            Assert.StartsWith("1-183-", game.Server.PlayerOf(Global.me.userId).HeroByGroup(1).Special.Opt);
+        }
+    }
+
+    [Fact]
+    public void TheSpecialEquipmentScreenTakesTheWornOneOffForCash()
+    {
+        // Taking off grade 1 costs the cash of SPECIAL_ITEM_REMOVE_1.
+        using (Game game = WearingSpecial())
+        {
+            SceneEquipSpecial screen = OpenSpecial(game);
+            Assert.Equal(Global.db.GetItemData(7000001).Name, screen.curEquipName.text);
+            int cash = Global.me.Cash;
+
+            screen.OnClickEquipClear();
+            Global.GetPrefab<CashPopup>().OnClickUse();
+            game.StepUntil(() => Global.me.inventory.GetItemCount(7000001) == 1);
+            Assert.Null(Global.me.GetHeroByGroupId(1).GetEquipmentWithItemType(ITEM_TYPE.EquipSpecial));
+            Assert.Equal((cash - 100, string.Empty), (Global.me.Cash, screen.curEquipName.text));
+            Assert.Null(game.Server.PlayerOf(Global.me.userId).HeroByGroup(1).Special);
+        }
+    }
+
+    [Fact]
+    public void TheHeroInfoBuysTheSecondIso8DeckAndTheServerKeepsItAsTheCurrentOne()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The ISO-8 tab's three deck buttons, as the scene holds them.
+            SceneHeroInfo_Intergration info = OpenLeaderInfo(game, s => Game.Fill(s.iso8DeckPanel, "buttons", 3));
+            info.OnClickTab_ISO8();
+            game.Step();
+            ISO8DeckPanel decks = info.iso8DeckPanel;
+            MyHeroInfo hero = Global.me.GetHeroByGroupId(1);
+            Assert.Equal(ISO8DeckState.LOCK, decks.buttons[1].State);
+            int cash = Global.me.Cash;
+
+            // The locked second deck, bought for UNLOCK_ISO8_GROUP_2 cash, opens and becomes the current deck.
+            decks.OnClick2();
+            Global.GetPrefab<CashPopup>().OnClickUse();
+            game.StepUntil(() => hero.iso8DeckOpenCount == 2);
+            Assert.Equal((2, ISO8DeckState.SELECTED, cash - 100), (hero.iso8DeckCurrentNo, decks.buttons[1].State, Global.me.Cash));
+
+            // Leaving the screen tells the server the deck now in use.
+            Global.sceneMgr.SwitchToPrevScene();
+            GameServer.Hero kept = game.Server.PlayerOf(Global.me.userId).HeroByGroup(1);
+            game.StepUntil(() => kept.IsoDeck == 2);
+            Assert.Equal(1, kept.IsoDeckAdded);
+        }
+    }
+
+    [Fact]
+    public void TheIso8MixScreenTakesAFullyUpgradedPieceOfTheSameGradeAsTheMaterial()
+    {
+        // The two ISO-8 pieces of grade 1 held, enchanted to the top (ISO8_MAX_ENCHANT): each can be mixed.
+        using (Game game = Game.ToLobby(p => p.Items.Where(i => i.Type == 200).ToList().ForEach(i => i.EnLv = 5)))
+        {
+            // The mix tab's target panel and the tabs, as the mix scene holds them.
+            Game.OnScene<SceneIso8>(s => Game.Fill(s.panelEquipped, "slots", 8));
+            Game.OnScene<SceneISO8Mix>(s => Game.Part<PanelISO8MixTarget>(s.mixISO8.transform));
+            LobbyPreviewManager.PreviewHeroId = Global.me.GetCurrentDeckHero().HeroId;
+            SceneIso8 iso = game.Open<SceneIso8>(SCENE.ISO8);
+            iso.panelItemList.scrollView.mList[0].GetContent<UIListItemISO8>().OnClickUpgradeOrMix();
+            long target = Global.me.TargetItemISN;
+
+            PanelISO8MixTarget panel = game.Shown<SceneISO8Mix>().mixISO8.GetComponentInChildren<PanelISO8MixTarget>();
+            Assert.Equal(1, panel.scrollView.ItemCount);
+            UIListItemISO8Mix material = panel.scrollView.mList[0].GetContent<UIListItemISO8Mix>();
+            material.OnClickSelect();
+            long other = Global.me.inventory.myItems.Single(i => i.itemType == ITEM_TYPE.ISO8_WEAPON && i.isn != target).isn;
+            Assert.Equal(other, panel.materialISN);
+            Assert.True(material.spriteSelected.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheDimensionShopSellsItsGoodsOnceForGoldAndRenewsItsListForCash()
+    {
+        // The dimension shop built; its list holds goods 1 of MACHINE_ITEMSTORE_LIST.csv: a clear ticket for 100 gold.
+        using (Game game = Game.ToLobby(p => { p.Machines[(int)SHIELD_LAB.DIMENSION_SHOP] = 1; p.ClearedStages.Add(10202); }))
+        {
+            Game.OnScene<SceneShieldLab>(s => Game.Fill(s.rotateModel, "objMachines", 4));
+            SceneLobby.Instance.OnClickShieldLab();
+            SceneShieldLab lab = game.Shown<SceneShieldLab>();
+            lab.OnShowPanelDimensionShop();
+            ShieldDimensionShopPanel shop = lab.panelDimensionShop;
+            game.StepUntil(() => shop.scrollView.ItemCount == 1);
+            int gold = Global.me.Coin, tickets = Global.me.inventory.GetItemCount(3010001);
+
+            shop.OnClickShopItem(1);
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.shieldLabInfo.IsPurchaseItem(1));
+            Assert.Equal((gold - 100, tickets + 1), (Global.me.Coin, Global.me.inventory.GetItemCount(3010001)));
+            shop.OnClickShopItem(1);
+            Assert.False(shop.IsEnableBuy());
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((gold - 100, 1), (player.Gold, player.ShopBought.Single()));
+
+            // A new list before its time, for the cash of MACHINE_ITEMSTORE.csv: its goods can be bought again.
+            int cash = Global.me.Cash;
+            Global.popup.OnClickCancel();
+            shop.OnClickRefresh();
+            Global.GetPrefab<CashPopup>().OnClickUse();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => !Global.me.shieldLabInfo.IsPurchaseItem(1));
+            Assert.Equal((cash - 50, 0), (Global.me.Cash, player.ShopBought.Count));
+        }
+    }
+    [Fact]
+    public void TheConverterTurnsTwoHeroMapsIntoTheDaysPickForAntimatter()
+    {
+        // The converter built (MACHINE_BIOMETRICS.csv: 10 antimatter a convert, the day's pick 2002 of RANDOM_PICK.csv);
+        // the two hero maps of group 1 held are its materials.
+        using (Game game = Game.ToLobby(p => { p.Machines[(int)SHIELD_LAB.CONVERTER] = 1; p.Antimatter = 50; p.ClearedStages.Add(10202); }))
+        {
+            // The panel's two material slots and its one-convert button, as the scene holds them.
+            Game.OnScene<SceneShieldLab>(s =>
+            {
+                Game.Fill(s.rotateModel, "objMachines", 4);
+                ShieldLabConverterPanel c = s.panelConverter;
+                Game.Fill(c, "listMaterialSlot", 2);
+                c.convertButtons = new[] { new ShieldLabConverterPanel.ConvertButton
+                {
+                    btnConvert = Game.Part<UIButton>(c), lbConvert = Game.Part<UILabel>(c), lbPrice = Game.Part<UILabel>(c), alarm = Game.Part(c, "alarm"), convertCount = 1,
+                } };
+            });
+            SceneLobby.Instance.OnClickShieldLab();
+            SceneShieldLab lab = game.Shown<SceneShieldLab>();
+            lab.OnShowPanelConverter();
+            ShieldLabConverterPanel panel = lab.panelConverter;
+            ConverterBiometricsSlot maps = panel.scrollViewMyBiometrics.mList.Select(i => i.GetContent<ConverterBiometricsSlot>()).Single(c => c.ItemId == 1060001);
+            maps.OnClick();
+            maps.OnClick();
+            Assert.True(panel.convertButtons[0].btnConvert.isEnabled);
+
+            panel.OnClickConvert1();
+            game.StepUntil(() => Global.me.shieldLabInfo.convertCount == 1);
+            Assert.Equal((0, 2, 40), (Global.me.inventory.GetItemCount(1060001), Global.me.inventory.GetItemCount(1060004), Global.me.shieldLabInfo.Antimatter));
+            Assert.Equal("4 / 5", panel.lbDayLimit.text);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((1, 40), (player.Converts, player.Antimatter));
+        }
+    }
+}

@@ -138,7 +138,7 @@ public class LevelManagerTutorial : LevelManager
 	}
 
 	/// <summary>
-	/// Ends the running step, records the tutorial stage as cleared and goes to the lobby.
+	/// Ends the running step, records the tutorial stage as cleared and goes to the lobby, back on deck 1.
 	/// </summary>
 	public void SkipTutorial()
 	{
@@ -147,6 +147,6 @@ public class LevelManagerTutorial : LevelManager
 		current = steps.Count;
 		SetUpdateEnabled(false);
 		SetControlEnabled(false);
-		Global.Tutorial.End(TUTORIAL_MAINSTEP.CLEAR_STAGE_1, () => ExitGame(SCENE.Lobby));
+		Global.Tutorial.End(TUTORIAL_MAINSTEP.CLEAR_STAGE_1, () => { Global.Tutorial.ClearDeck(); ExitGame(SCENE.Lobby); });
 	}
 }

@@ -11,11 +11,15 @@ public static class Battle
     /// <summary>Lays the battle scenes and the prefabs of the battles that load from now on.</summary>
     public static void Lay()
     {
-        Game.OnScene<SceneLevel>(level => LayLevelUI());
-        Game.OnScene<SceneLevel>(level => LayLevelUI(), "sceneLevel_alliance");
-        Game.OnScene<SceneLevel>(level => LayLevelUI(), "scenelevel_raid");
+        Game.OnScene<SceneLevel>(level => LayLevelUI(level: level));
+        Game.OnScene<SceneLevel>(level => LayLevelUI(level: level), "sceneLevel_alliance");
+        Game.OnScene<SceneLevel>(level => LayLevelUI(level: level), "scenelevel_raid");
         Game.OnScene<SceneLevel_pvp>(level => LayLevelUI(level), "sceneLevel_pvp2");
-        Game.OnScene<SceneLevel_event>(level => LayLevelUI(eventArena: true));
+        Game.OnScene<SceneLevel_event>(level =>
+        {
+            LayLevelUI(eventArena: true);
+            new GameObject("AudioListener").AddComponent<AudioListener>().transform.parent = level.transform;
+        });
         Player.SceneLoading += (scene, root) =>
         {
             if (scene != "stage_1_1")
@@ -30,14 +34,16 @@ public static class Battle
     /// <summary>
     /// What a battle scene holds besides its root script: the game root the units hang under, the level UI with its two tag
     /// buttons and the stage clear text whose tween hands on to the result panel (in PvP to the finish request), and the HUD
-    /// (blank placeholders with their scripts). The PvP scene's root holds the level's audio listener, which follows the
-    /// active hero, and its result panels wait hidden. The event arena's victory text hands on to its finish request, its
-    /// result panel waits hidden, its intro shows both teams, and its HUD holds the two fighting slots of each side and
-    /// the awaiters of both teams of five.
+    /// (blank placeholders with their scripts). The PvP and event arena scenes' roots hold the level's audio listener, which
+    /// follows the active hero; the PvP result panels wait hidden. The event arena's victory text hands on to its finish
+    /// request, its result panel waits hidden, its intro shows both teams, and its HUD holds the two fighting slots of each
+    /// side and the awaiters of both teams of five.
     /// </summary>
-    static void LayLevelUI(SceneLevel_pvp pvp = null, bool eventArena = false)
+    static void LayLevelUI(SceneLevel_pvp pvp = null, bool eventArena = false, SceneLevel level = null)
     {
         new GameObject("SYSTEM_GAME");
+        if (level != null)   // the stage scenes' root holds the level's audio listener too
+            new GameObject("AudioListener").AddComponent<AudioListener>().transform.parent = level.transform;
         LevelUIManager levelUI = Game.Part<LevelUIManager>(null);
         levelUI.tagButtonList.Add(Game.Part<ClickTag>(null, "TagButton1"));
         levelUI.tagButtonList.Add(Game.Part<ClickTag>(null, "TagButton2"));
@@ -81,7 +87,7 @@ public static class Battle
         if (path.StartsWith("monster/ai/"))
         {
             AIData d = prefab.AddComponent<AI>().data;
-            (d.idleScript, d.targetedScript, d.strikerScript, d.partyScript) = mob ? ("Wait", "ChaseAttack", "", "") : ("FreeMove", "", "", "");
+            (d.idleScript, d.targetedScript, d.strikerScript, d.partyScript) = mob ? ("Wait", "ChaseAttack", "", "") : ("FreeMove", "", "Striker", "PartyMove");
             Player.Laid(prefab);
         }
         else if (path.StartsWith("monster/") && path.Split('/').Length == 2)
@@ -124,6 +130,21 @@ public static class Battle
     static AnimationSignalData Signal(string clip, string frames) =>
         new AnimationSignalData { aniName = clip, signalType = SIGNAL_TYPE.Skill, signalFrames = frames };
 
-    /// <summary>The player holds the attack button of the battle's pad: the active hero fights the nearest foe.</summary>
-    public static void HoldAttack() => LevelUIManager.Instance.normalSkillButton.gameObject.SendMessage("OnPress", true);
+    /// <summary>
+    /// What the tutorial battle's scene holds besides the other battles': the level UI's skill row (a skill button and the
+    /// union skill's), and the tutorial UI's skip button, whose click ends the tutorial.
+    /// </summary>
+    public static void LayTutorial() => Game.OnScene<SceneLevel>(level =>
+    {
+        if (!LevelPlayData.IsTutorial())
+            return;
+        LevelUIManager levelUI = LevelUIManager.Instance;
+        levelUI.skillButtonList.Add(Game.Part<ClickSkill>(null, "SkillButton1"));
+        levelUI.skillButtonList.Add(Game.Part<ClickSkill>(null, "UnionSkillButton"));
+        levelUI.skillButtonList[1].unionSkill = true;
+        EventDelegate.Add(levelUI.tutorialUI.skipButton.onClick, levelUI.tutorialUI.OnClickSkipTutorial);
+    });
+
+    /// <summary>The player holds (or lets go of) the attack button of the battle's pad: the active hero fights the nearest foe.</summary>
+    public static void HoldAttack(bool hold = true) => LevelUIManager.Instance.normalSkillButton.gameObject.SendMessage("OnPress", hold);
 }

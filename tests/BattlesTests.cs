@@ -37,28 +37,7 @@ public class BattlesTests
     {
         using (Game game = Game.ToLobby())
         {
-            Battle.Lay();
-            // A raid on now, and three heroes of the top grade a raid takes; the ready screen's three view roots.
-            game.Server.Raid = (1, 2000101, 80201);
-            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
-            for (int i = 0; i < 3; i++)
-                Global.me.myHeroes[i].SetData(player.Heroes[i].Id += 5, 1, 0);
-            Game.OnScene<SceneRaidReady>(r => Game.Fill(r, "viewRoot", 3));
-            Global.sceneMgr.SwitchSceneWithOption(SCENE.StageList, STAGE_TYPE.Raid);
-            game.StepUntil(() => Global.me.raidData.IsOpenCurrentStage());
-            game.Step(5);
-            Game.Screen<SceneStageList>().stageListNormalMission.raidScrollView.mList[0].GetContent<RaidBossCard>().OnClickSingle();
-            SceneRaidReady ready = game.Shown<SceneRaidReady>();
-            ready.OnClickGoTeamDeck();
-            foreach (UIListItem hero in ready.selectHeroDeck.heroScrollview.mList)
-                hero.GetContent<ReadyHeroCard>().OnClick();
-            ready.OnClickGoAssistDeck();
-            ready.OnClickStart();
-            Global.popup.OnClickOk();
-
-            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
-                && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
-            Assert.True(LevelPlayData.IsRaid());
+            ToRaid(game, 3);
             Battle.HoldAttack();
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
             Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
@@ -66,6 +45,59 @@ public class BattlesTests
             Assert.Equal((1, "1/100"), (game.Server.RaidKills, Global.me.raidData.GetRaidStage(1).GetStringScore()));
             PanelRaidLevelResult result = LevelUIManager.Instance.RaidResultPanel;
             game.StepUntil(() => result.gameObject.activeInHierarchy && result.successPanel.activeSelf);
+        }
+    }
+
+    /// <summary>
+    /// Into the boss raid's battle from the stage list's raid tab: a raid on now, and the first heroes (of the top grade a
+    /// raid takes) in its team; the ready screen's three view roots.
+    /// </summary>
+    static void ToRaid(Game game, int heroes)
+    {
+        Battle.Lay();
+        game.Server.Raid = (1, 2000101, 80201);
+        GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+        for (int i = 0; i < 3; i++)
+            Global.me.myHeroes[i].SetData(player.Heroes[i].Id += 5, 1, 0);
+        Game.OnScene<SceneRaidReady>(r => Game.Fill(r, "viewRoot", 3));
+        Global.sceneMgr.SwitchSceneWithOption(SCENE.StageList, STAGE_TYPE.Raid);
+        game.StepUntil(() => Global.me.raidData.IsOpenCurrentStage());
+        game.Step(5);
+        Game.Screen<SceneStageList>().stageListNormalMission.raidScrollView.mList[0].GetContent<RaidBossCard>().OnClickSingle();
+        SceneRaidReady ready = game.Shown<SceneRaidReady>();
+        ready.OnClickGoTeamDeck();
+        foreach (UIListItem hero in ready.selectHeroDeck.heroScrollview.mList.Take(heroes))
+            hero.GetContent<ReadyHeroCard>().OnClick();
+        ready.OnClickGoAssistDeck();
+        ready.OnClickStart();
+        Global.popup.OnClickOk();
+        game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+            && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+        Assert.True(LevelPlayData.IsRaid());
+    }
+
+    [Fact]
+    public void TheBossRaidLostIsContinuedAndWon()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The first hero goes up to the boss, and the player lets go of the pad; the boss beats the team of three, one
+            // after another as they tag in. The raid's result panel offers to continue for cash.
+            ToRaid(game, 3);
+            AI hero = LevelManager.Instance.GetActiveHeroAI();
+            Battle.HoldAttack();
+            game.StepUntil(() => Vector3.Distance(LevelRoundData.Instance.GetMobAIList()[0].GetPosition(), hero.GetPosition()) < 4f);
+            Battle.HoldAttack(false);
+            game.StepUntil(() => LevelPlayData.levelResult == LEVEL_RESULT.Fail, 15000);
+            PanelRaidLevelResult result = LevelUIManager.Instance.RaidResultPanel;
+            game.StepUntil(() => result.gameObject.activeInHierarchy);
+            int cash = game.Server.PlayerOf(Global.me.userId).Cash;
+            result.OnClickRevive();
+            game.StepUntil(() => LevelManager.Instance.isControlEnabled() && !result.gameObject.activeInHierarchy);
+            Assert.Equal((cash - 10, cash - 10, 1000), (game.Server.PlayerOf(Global.me.userId).Cash, Global.me.Cash, hero.GetHP()));
+            Battle.HoldAttack();
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
+            Assert.Equal((LEVEL_RESULT.Clear, 1), (LevelPlayData.levelResult, game.Server.RaidKills));
         }
     }
 
@@ -320,6 +352,61 @@ public class BattlesTests
             SpecialMissionAttainment gauge = result.specialMissionAttainment;
             game.StepUntil(() => result.gameObject.activeInHierarchy && gauge.percent.text == "10%", 1200);
             Assert.Equal("+100", gauge.increasePoint.text);
+        }
+    }
+    [Fact]
+    public void AStageLostIsRevivedFromItsResultAndWon()
+    {
+        // Past the shield level that revives for free, a revive costs the stage's cash.
+        using (Game game = Game.ToLobby(p => (p.ShieldLevel, p.Decks[1], p.Decks[2]) = (16, 0, 0)))
+        {
+            Battle.Lay();
+            LevelPlayData.StageIndex = 10101;
+            game.Open<SceneStageReady>(SCENE.StageReady).OnClickStart();
+            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+                && LevelRoundData.Instance.GetMobAIList().Count == 2);
+            // A team of one: its hero goes up to the mobs, and the player lets go of the pad; the mobs beat it. The loss is
+            // reported (StatStageClear, without a friend's hero); the result panel offers the paid revive.
+            AI hero = LevelManager.Instance.GetActiveHeroAI();
+            Battle.HoldAttack();
+            game.StepUntil(() => LevelRoundData.Instance.GetMobAIList().Any(m => Vector3.Distance(m.GetPosition(), hero.GetPosition()) < 4f));
+            Battle.HoldAttack(false);
+            game.StepUntil(() => LevelPlayData.levelResult == LEVEL_RESULT.Fail, 3000);
+            LevelResultPanel result = LevelUIManager.Instance.ResultPanel;
+            game.StepUntil(() => result.gameObject.activeInHierarchy);
+            Assert.True(result.btnRevive.activeSelf && !result.btnFreeRevive.activeSelf);
+            game.StepUntil(() => game.Server.StageStats.Count == 1);
+            Assert.Equal((10101, 0, 0, 0L), game.Server.StageStats[0]);
+            int cash = game.Server.PlayerOf(Global.me.userId).Cash;
+            result.OnClickRevival();
+            game.StepUntil(() => LevelManager.Instance.isControlEnabled() && !result.gameObject.activeInHierarchy);
+            Assert.Equal((cash - 10, cash - 10, 1000), (game.Server.PlayerOf(Global.me.userId).Cash, Global.me.Cash, hero.GetHP()));
+            Battle.HoldAttack();
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
+            Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
+            Assert.Contains(10101, game.Server.PlayerOf(Global.me.userId).ClearedStages);
+        }
+    }
+    [Fact]
+    public void TheSpecialMissionHotTimeIsEntered()
+    {
+        // Act 2's attainment is full: the special mission tab offers its hot time.
+        using (Game game = Game.ToLobby(p => p.SpecialMissionAp[2] = 1000))
+        {
+            Game.OnScene<SceneStageList>(list => list.stageListNormalMission.stageTypes = new[] { STAGE_TYPE.Normal, STAGE_TYPE.SpecialMission });
+            SceneLobby.Instance.OnClickStageList();
+            StageListNormalMission list = game.Shown<SceneStageList>().stageListNormalMission;
+            list.OnClickSpecial();
+            game.Step(5);
+            list.specialSubTabGrid.GetComponentsInChildren<SpecialMissionSubTab>()[1].OnClick();
+            game.StepUntil(() => list.specialHotTime_Btn.activeSelf);
+            list.OnClickSpecialMissionHotTime();
+            Global.popup.OnClickOk();
+            // The hot time runs for its hour: the act's attainment is spent, the tab shows the hot time on.
+            AttainmentPoint act = Global.me.specialMission.GetAttainment(2);
+            game.StepUntil(() => act.IsHotTime && list.specialHotTime_Ing.activeSelf && !list.specialHotTime_Btn.activeSelf);
+            Assert.Equal((0, 0), (act.attainment, game.Server.PlayerOf(Global.me.userId).SpecialMissionAp[2]));
+            Assert.InRange(act.hotTimer.remainSecondInt, 3500, 3600);
         }
     }
 }

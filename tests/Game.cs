@@ -48,10 +48,12 @@ public sealed class Game : IDisposable
 
     /// <summary>Starts the program from scene "logo" and runs it into the lobby.</summary>
     /// <param name="starting">sets up the player's state as the game server stand-in creates it, before the sign-in reads it</param>
-    public static Game ToLobby(Action<GameServer.Player> starting = null)
+    /// <param name="laying">lays what the scenes on the way hold (OnScene's hooks), before the program starts</param>
+    public static Game ToLobby(Action<GameServer.Player> starting = null, Action laying = null)
     {
         var game = new Game();
         game.Server.Starting = starting;
+        laying?.Invoke();
         Player.Load("logo");
         game.StepUntil(() => Application.loadedLevelName == "lobby" && Global.me.userId != 0, 3000);
         return game;

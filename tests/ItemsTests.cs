@@ -422,4 +422,138 @@ public class ItemsTests
             Assert.Equal((Global.me.userId, other.Uid, other.Nick, "cheap gold here"), game.Server.ChatReports[0]);
         }
     }
+
+    // --- What the lobby and the config ask by themselves, under a condition the server's state at the start sets.
+
+    /// <summary>The tutorial's story stage cleared and the day attended: the lobby's entry popups that need them come on.</summary>
+    static void PastTheStory(GameServer.Player p)
+    {
+        p.ClearedStages.Add(Global.constant.TutorialStoryStage);
+        p.AttendanceCount = 1;
+    }
+
+    /// <summary>Runs the lobby's entry popups until done, closing the news and the guide quest offer as they come.</summary>
+    static void ThroughEntryPopups(Game game, System.Func<bool> done) => game.StepUntil(() =>
+    {
+        foreach (PopupBase popup in Object.FindObjectsOfType<PopupBase>())
+            if ((popup is NewsPopup || popup is GuideQuestPopup) && popup.gameObject.activeInHierarchy) popup.Close();
+        return done();
+    });
+
+    /// <summary>The hero result screen, with its preview slot.</summary>
+    static void LayHeroResult() => Game.OnScene<SceneHeroResult>(s =>
+    {
+        Game.Fill(s.preview, "previewDatas", 1);
+        Game.FillAll(s.gotHeroPanel.heroResultDefaultPanel, 1);
+    });
+
+    [Fact]
+    public void TheLobbyGivesTheWeeklyRewardOfTheDailyMissionsOnceTheyAreAttained()
+    {
+        using (Game game = Game.ToLobby(p => p.DailyAttainment = 6))
+        {
+            game.StepUntil(() => Global.me.DailyStageAttainment == 0);
+            Assert.Equal(10000 + 3000, Global.me.Coin);
+            Assert.Equal(0, game.Server.PlayerOf(Global.me.userId).DailyAttainment);
+        }
+    }
+
+    [Fact]
+    public void TheTermServiceGivesTheDaysHeroMapsPickedInTheLobby()
+    {
+        using (Game game = Game.ToLobby(p => { PastTheStory(p); p.TermServices.Add(((int)ABILITY.TermHeroMap, 3001, 0)); }))
+        {
+            // The picker's hero cells, as its prefab holds them.
+            SelectHeroGradePopup picker = Global.GetPrefab<SelectHeroGradePopup>();
+            picker.prefabRanker1.GetComponent<SelectHeroListItem>();
+            Game.Fill(picker.preview, "previewDatas", 1);
+            ThroughEntryPopups(game, () => picker.grid.GetComponentsInChildren<SelectHeroListItem>().Length == 1);
+            picker.grid.GetComponentsInChildren<SelectHeroListItem>()[0].SendMessage("OnClick");
+            picker.OnClickSelect();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.inventory.GetItemCount(1060004) == 1 + 5);
+            Assert.Equal(GameServer.WebServer.NextMidnight, game.Server.PlayerOf(Global.me.userId).TermServices[0].RewardTime);
+        }
+    }
+
+    [Fact]
+    public void AFirstStageFailOffersAHeroTheLobbyGives()
+    {
+        using (Game game = Game.ToLobby(p => p.FirstFailRewarded = false))
+        {
+            LayHeroResult();
+            // The hero list of the fail care popup (prefab ui/SelectHeroPopup3), as the prefab holds it.
+            Player.PlaceholderLoaded += (path, prefab) => { if (path == "ui/SelectHeroPopup3") Game.Lists(prefab.GetComponent<FailCareSelectHeroPopup>()); };
+            // A stage failed for the first time (as its finish answer records it), and back to the lobby.
+            (LevelPlayData.levelResult, Global.me.FirstFail, Global.me.FirstFailRewardPickID) = (LEVEL_RESULT.Fail, true, Global.constant.FailCarePickId);
+            SceneLoading.LoadLevel("lobby");
+            game.StepUntil(() => Global.GetPrefab<FailCareSelectHeroPopup>().scrollView.mList.Count == 1, 1000);
+
+            FailCareSelectHeroPopup popup = Global.GetPrefab<FailCareSelectHeroPopup>();
+            popup.scrollView.mList[0].GetContent<FailCareSelectHeroListItem>().OnClick();
+            popup.OnClickOk();
+            Global.popup.OnClickOk();
+            SceneHeroResult result = game.Shown<SceneHeroResult>();
+            Assert.True(result.failCare);
+            Assert.NotNull(Global.me.GetHeroByGroupId(4));
+            Assert.True(game.Server.PlayerOf(Global.me.userId).FirstFailRewarded);
+        }
+    }
+
+    [Fact]
+    public void AHeroDrawEventNoticeGivesItsHeroFromTheHeroResult()
+    {
+        using (Game game = Game.ToLobby(PastTheStory))
+        {
+            LayHeroResult();
+            ThroughEntryPopups(game, () => !Global.executor.IsPlaying);
+            // A hero draw event announced; the lobby fetches the notices again when its list is five minutes old, and shows the
+            // event's notice as it is entered next, whose claim shows the hero on the hero result screen, which claims it.
+            game.Server.DrawHeroNotices.Add((7, 1000401));
+            game.Step(5 * 60 * 30);
+            game.Open<SceneLibrary>(SCENE.Library);
+            Global.sceneMgr.SwitchScene(SCENE.Lobby);
+            NoticeMailPopup notice = Global.GetPrefab<NoticeMailPopup>();
+            game.StepUntil(() => notice.gameObject.activeInHierarchy && notice.claimButton.activeSelf);
+            notice.OnClickClaim();
+            game.Shown<SceneHeroResult>().OnClickClaim();
+            game.StepUntil(() => Global.me.claimedNoticeList.Contains(7));
+            Assert.NotNull(game.Server.PlayerOf(Global.me.userId).HeroByGroup(4));
+            game.StepUntil(() => Game.Screen<SceneLobby>() != null);
+        }
+    }
+
+    [Fact]
+    public void TheMainHeroIsChangedFromTheConfigsAccountPanelWhileChangesAreLeft()
+    {
+        using (Game game = Game.ToLobby(p => p.RepHeroChanges = 1))
+        {
+            ConfigUI config = Global.GetPrefab<ConfigUI>();
+            config.Show();
+            SelectMainCharPopup popup = Global.GetPrefab<SelectMainCharPopup>();
+            Game.Lists(popup);
+            config.accountOptionPanel.OnClickRepresentativeHero();
+            game.StepUntil(() => popup.scrollView.mList.Count == 3);
+
+            popup.scrollView.mList[1].GetContent<SelectMainCharList>().OnClick();
+            popup.OnClickSelect();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.mainHeroId == 1000201);
+            Assert.Equal((0, 1000201), (Global.me.mainHeroChangeRemainCount, game.Server.PlayerOf(Global.me.userId).RepHero));
+        }
+    }
+
+    [Fact]
+    public void AGuideQuestToReachAScreenIsAchievedWhenTheScreenOpens()
+    {
+        // The guide quest of GUIDE_QUEST.csv 310001: open the inventory.
+        using (Game game = Game.ToLobby(p => p.GuideQuest = (310001, false)))
+        {
+            Assert.True(Global.me.guideQuest.IsProgressQuest());
+            Assert.False(Global.me.guideQuest.IsComplete());
+            game.Open<SceneInventory>(SCENE.Inventory);
+            game.StepUntil(() => Global.me.guideQuest.IsComplete());
+            Assert.True(game.Server.PlayerOf(Global.me.userId).GuideQuest.Complete);
+        }
+    }
 }

@@ -187,6 +187,9 @@ public class PvpBattlesTests
 
                 // The rival's client is lost mid-match: the game plays its heroes on and the match is fought to its result.
                 rival.Do(() => rival.peer.Disconnect());
+                // Played on here, the rival's lead hero comes at the player's (which stands) and strikes it.
+                AI lead = LevelManager.Instance.GetActiveHeroAI();
+                game.StepUntil(() => lead.GetHP() < lead.GetMaxHP(), 600);
                 Fight(game);
                 Assert.Equal(LEVEL_RESULT.Win, LevelPlayData.levelResult);
                 PanelPVPLevelResult result = LevelUIManager.Instance.pvpResultPanel;

@@ -11,6 +11,9 @@ namespace GameServer
         /// <summary>The kills of the raid on now: each cleared raid battle is one.</summary>
         public int RaidKills;
 
+        /// <summary>The stage plays reported lost (StatStageClear): the stage, and the hero a friend lent, its level and owner (0s without).</summary>
+        public readonly List<(int stage, int hero, int heroLv, long buddy)> StageStats = new List<(int, int, int, long)>();
+
         /// <summary>The special missions' stages (STAGE.csv, stage type 13) and their acts.</summary>
         static readonly Dictionary<int, int> SpecialMissionActs = new Dictionary<int, int> { [130101] = 1, [130201] = 2 };
 
@@ -18,13 +21,18 @@ namespace GameServer
         {
             ["acts"] = Array(SpecialMissionActs.Values.Distinct().Select(act => (JsonNode)new JsonObject
             {
-                ["act"] = act, ["ap"] = p.SpecialMissionAp.GetValueOrDefault(act), ["lastHotTime"] = 0,
+                ["act"] = act, ["ap"] = p.SpecialMissionAp.GetValueOrDefault(act), ["lastHotTime"] = p.SpecialMissionHotTime.GetValueOrDefault(act),
             })),
             ["hotTimeLength"] = 3600, ["dailyPlayCount"] = p.SpecialMissionPlays,
         };
 
         void AddBattlesRoutes()
         {
+            Route("StatStageClear", q =>
+            {
+                StageStats.Add((q.Int("stageID"), q.Int("heroID"), q.Int("heroLv"), q.Long("buddyUID") ?? 0));
+                return new JsonObject();
+            });
             // A cleared battle of the raid on now counts a kill; the answer brings the raid's renewed score.
             Func<Request, JsonNode> finishRaid = routes["FinishRaid"];
             Route("FinishRaid", q =>
@@ -81,6 +89,14 @@ namespace GameServer
                     o["specialMissionsInfo"] = SpecialMissions(q.Player);
                 }
                 return answer;
+            });
+            // An act whose attainment is full (its button shows then) starts its hot time (its missions play without the day's count) and spends it.
+            Route("EnterSpecialMissionHotTime", q =>
+            {
+                Player p = q.Player;
+                int act = q.Int("act");
+                (p.SpecialMissionAp[act], p.SpecialMissionHotTime[act]) = (0, Now);
+                return new JsonObject { ["specialMissionsInfo"] = SpecialMissions(p), ["updateItemList"] = new JsonArray() };
             });
             // A won event arena match adds 20 points to the player's; the answer brings the points before, won and now.
             Func<Request, JsonNode> finishEventArena = routes["FinishEventArena"];

@@ -1,6 +1,11 @@
 // Stand-in for the game's HTTP server: odd jobs of the lobby's screens — the stage ready screen's hero map charge,
-// the guide quests' rewards, the chat's reports of a line.
+// the guide quests' rewards, the chat's reports of a line; what the lobby and the config ask by themselves: the weekly
+// reward of the daily missions, the term service's daily hero maps, the fail care hero, the hero draw event notices, the
+// main hero, the guide quest's arrival at its scene.
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -11,12 +16,110 @@ namespace GameServer
         const int HeroMapChargeCash = 100;
         // The guide quests (ACHIEVEMENTS.csv, categories 300/301) and the gold (REWARD_TYPE 3) each gives.
         static readonly Dictionary<int, int> GuideQuestGold = new Dictionary<int, int> { [300001] = 1000 };
+        // The weekly reward: the daily mission attainments it takes (STAGE_WEEKLY_REQUIRE_REWARD_COUNT) and the gold it gives.
+        const int WeeklyAttainments = 6, WeeklyStageGold = 3000;
+        // A term service's daily reward: this many of the hero map picked (ITEM_TYPE 106), once a day.
+        const int TermHeroMaps = 5;
+        const int MainHeroChangesUsed = 40023;
 
         /// <summary>The chat lines reported: who reported whom (uID and nick) for what line.</summary>
         public readonly List<(long From, long Target, string Nick, string Msg)> ChatReports = new List<(long, long, string, string)>();
+        /// <summary>The hero draw event notices every player is shown: no, the hero each gives once to a player.</summary>
+        public readonly List<(long No, int HeroId)> DrawHeroNotices = new List<(long, int)>();
 
         void AddMiscRoutes()
         {
+            // Login also carries the weekly attainments, the main hero changes left, whether the fail care hero was taken,
+            // the term services and the guide quest under way.
+            Func<Request, JsonNode> login = routes["Login"];
+            Route("Login", q =>
+            {
+                JsonNode answer = login(q);
+                if (answer is JsonObject o && !o.ContainsKey("err") && lastPlayer is Player p)
+                {
+                    // ahead of the stage records, whose reader goes on to the answer's end
+                    o.Remove("rhdcc");
+                    o.Insert(0, "wdag", p.DailyAttainment);
+                    o.Insert(0, "rhdcc", p.RepHeroChanges);
+                    o.Insert(0, "firstFailRewardYN", p.FirstFailRewarded);
+                    o.Insert(0, "termServiceList", Array(p.TermServices.Select(t => (JsonNode)new JsonObject
+                    {
+                        ["abilityID"] = t.Ability, ["param"] = t.Param, ["expireTime"] = Now + 30 * 86400, ["rewardTime"] = t.RewardTime,
+                    })));
+                    if (p.GuideQuest.Id != 0) o["gq"] = GuideQuestJson(p);
+                }
+                return answer;
+            });
+            Route("GetWeeklyStageReward", q =>
+            {
+                Player p = q.Player;
+                if (p.DailyAttainment < WeeklyAttainments) return Err(GoodsNotFound);
+                p.DailyAttainment -= WeeklyAttainments;
+                p.Gold += WeeklyStageGold;
+                return new JsonObject
+                {
+                    ["attachedItemList"] = new JsonArray(Reward(3, 0, WeeklyStageGold)), ["wdag"] = p.DailyAttainment,
+                    ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
+                };
+            });
+            // "heroID": the hero map item picked from the term service's pick.
+            Route("GetTermServiceReward", q =>
+            {
+                Player p = q.Player;
+                int due = p.TermServices.FindIndex(t => t.RewardTime <= Now);
+                if (due < 0) return Err(GoodsNotFound);
+                p.TermServices[due] = (p.TermServices[due].Ability, p.TermServices[due].Param, NextMidnight);
+                Item maps = p.AddItem(q.Int("heroID"), TermHeroMaps, 106);
+                return new JsonObject
+                {
+                    ["attachedItemList"] = new JsonArray(Reward(100, maps.Id, TermHeroMaps)), ["updateItemList"] = Player.ItemList(new[] { maps }),
+                };
+            });
+            Route("GetFirstFailReward", q =>
+            {
+                Player p = q.Player;
+                Hero hero = NewHero(q.Int("heroID"));
+                if (p.FirstFailRewarded || p.HeroByGroup(hero.Gid) != null) return Err(GoodsNotFound);
+                p.FirstFailRewarded = true;
+                p.Heroes.Add(hero);
+                return new JsonObject { ["newHero"] = hero.Json() };
+            });
+            Route("GetNotice", q => new JsonObject
+            {
+                ["desc"] = new JsonObject { ["notice"] = Array(DrawHeroNotices.Select(n => (JsonNode)new JsonObject
+                {
+                    ["no"] = n.No, ["notiType"] = 3, ["platform"] = 1, ["st"] = 0, ["et"] = Now + 86400,
+                    ["title"] = Convert.ToBase64String(Encoding.UTF8.GetBytes("Hero event")), ["msg"] = "",
+                    ["type"] = "101", ["id"] = n.HeroId.ToString(), ["qty"] = "1",
+                })) },
+            });
+            // A hero draw event notice's hero, once (the claimed notices are the ones GetReadNotice lists).
+            Route("ClaimNoticeReward", q =>
+            {
+                Player p = q.Player;
+                long no = q.Long("no") ?? 0;
+                var (_, heroId) = DrawHeroNotices.FirstOrDefault(n => n.No == no);
+                if (heroId == 0 || p.ReadNotices.Contains(no)) return Err(GoodsNotFound);
+                p.ReadNotices.Add(no);
+                Hero hero = NewHero(heroId);
+                if (p.HeroByGroup(hero.Gid) == null) p.Heroes.Add(hero);
+                return new JsonObject { ["rewards"] = new JsonArray(Reward(101, heroId, 1)) };
+            });
+            Route("SetRepHero", q =>
+            {
+                Player p = q.Player;
+                if (p.RepHeroChanges <= 0) return Err(MainHeroChangesUsed);
+                if (p.HeroById(q.Int("hi")) != null) (p.RepHero, p.RepHeroChanges) = (q.Int("hi"), p.RepHeroChanges - 1);
+                return new JsonObject { ["repHeroId"] = p.RepHero, ["rhdcc"] = p.RepHeroChanges };
+            });
+            // "gqri": the guide quest whose scene the player reached (its achieve type MOVE_SCENE).
+            Route("ConfirmMovingScene", q =>
+            {
+                Player p = q.Player;
+                if (p.GuideQuest.Id != q.Int("gqri")) return Err(GoodsNotFound);
+                p.GuideQuest.Complete = true;
+                return new JsonObject { ["gq"] = GuideQuestJson(p) };
+            });
             Route("ReportChat", q =>
             {
                 lock (ChatReports) ChatReports.Add((q.Player.Uid, q.Long("targetUID") ?? 0, q.Base64("nick"), q.Base64("msg")));
@@ -42,6 +145,18 @@ namespace GameServer
                     ["unreadMailCount"] = p.Mails.Count, ["friendshipPoint"] = p.FriendshipPoint, ["ugi"] = p.Ugi(),
                 };
             });
+        }
+
+        static JsonObject GuideQuestJson(Player p) => new JsonObject
+        {
+            ["gqsi"] = p.GuideQuest.Id, ["gqdata"] = p.GuideQuest.Complete ? 1 : 0, ["cngq"] = p.GuideQuest.Complete, ["gqri"] = false,
+        };
+
+        /// <summary>A new hero of level 1 and its two skills (hero id 1000000 + group * 100 + grade, as the game computes it).</summary>
+        static Hero NewHero(int id)
+        {
+            int gid = id / 100 % 10000;
+            return new Hero { Id = id, Gid = gid, Skills = { (10000 + gid) * 1000 + 101, (10000 + gid) * 1000 + 201 } };
         }
     }
 }

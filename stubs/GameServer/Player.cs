@@ -78,6 +78,7 @@ namespace GameServer
         public int EventArenaPoint, WeeklyTickets = 2;   // the running event arena's points; the week's daily mission entries
         public int SpecialMissionPlays;   // the special missions played today
         public readonly Dictionary<int, int> SpecialMissionAp = new Dictionary<int, int>();   // special mission act -> attainment points
+        public readonly Dictionary<int, long> SpecialMissionHotTime = new Dictionary<int, long>();   // special mission act -> its hot time's start
         public int AntimatterMade;   // shield lab: made by the generator, not collected yet
         public int Converts;   // shield lab: the converter's converts today
         public readonly List<int> ShopGoods = new List<int> { 1 }, ShopBought = new List<int>();   // shield lab: the dimension shop's goods, those bought
@@ -103,6 +104,10 @@ namespace GameServer
         public int GameKey, StageId, RaidPlays;
         public int RiftChances = 1, RiftGroup, RiftSearches;   // dimension rift: the day's chances, the group found
         public long RiftEnd;
+        public int DailyAttainment, RepHeroChanges = 3;   // the week's daily mission attainments ("wdag"); the main hero changes left today
+        public bool FirstFailRewarded = true;   // the fail care hero taken, or never offered
+        public readonly List<(int Ability, int Param, long RewardTime)> TermServices = new List<(int, int, long)>();   // term services: ABILITY, its pick, next daily reward
+        public (int Id, bool Complete) GuideQuest;   // the guide quest under way (GUIDE_QUEST.csv; 0: none) and whether it is achieved
         long nextIsn = 1000;
 
         public Player(long uid, string cid)

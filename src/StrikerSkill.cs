@@ -9,6 +9,7 @@ using UnityEngine;
 public static class StrikerSkill
 {
 	static readonly Dictionary<int, StrikerSkillInfo> infos = new Dictionary<int, StrikerSkillInfo>();
+	static LevelManager infosLevel;   // the battle the infos were built for
 
 	public static bool CheckCondition(SkillManager skillManager, AUTOABILITY_CONDITION condition)
 	{
@@ -54,11 +55,16 @@ public static class StrikerSkill
 	}
 
 	/// <summary>
-	/// The striker rows of the hero against the raid's assist heroes, built once per hero.
+	/// The striker rows of the hero against the raid's assist heroes, built once per hero and battle.
 	/// </summary>
 	static StrikerSkillInfo GetInfo(AI owner)
 	{
 		StrikerSkillInfo info;
+		if (infosLevel != LevelManager.Instance)
+		{
+			infos.Clear();
+			infosLevel = LevelManager.Instance;
+		}
 		if (infos.TryGetValue(owner.characterId, out info))
 			return info;
 		info = new StrikerSkillInfo();

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -86,11 +87,19 @@ public class Summoners : MonoBehaviour
 		Summoner summoner = summoners.Find(s => s.ai == striker);
 		if (summoner == null || summoner.summoned)
 			return false;
-		Appear(summoner, summoners.IndexOf(summoner) % 2);
 		striker.IsStriker = true;
+		Appear(summoner, summoners.IndexOf(summoner) % 2);
+		StartCoroutine(Strike(striker, skillIndex, afterDelay));
+		return true;
+	}
+
+	// A striker summoned for the first time starts (and enters its striker state) on the next frame.
+	IEnumerator Strike(AI striker, int skillIndex, float afterDelay)
+	{
+		if (striker.CurState == null)
+			yield return null;
 		striker.SetTargetObject(LevelManager.Instance.GetActiveHeroAI().targetObject);
 		striker.UseStrikerSkill(skillIndex, afterDelay);
-		return true;
 	}
 
 	/// <summary>
@@ -198,7 +207,10 @@ public class Summoners : MonoBehaviour
 				LevelUIManager.Instance.ShowDustEffect(pos);
 		}
 		summoner.summoned = true;
-		summoner.ai.GotoIdleState(true);
+		if (summoner.ai.IsStriker)
+			summoner.ai.GotoStrikerState();
+		else
+			summoner.ai.GotoIdleState(true);
 	}
 
 	void Leave(Summoner summoner, bool showEffect)

@@ -84,7 +84,7 @@ public static class Battle
     {
         string name = Path.GetFileName(path);
         bool mob = name.StartsWith("mob_");
-        if (path.StartsWith("monster/ai/"))
+        if (path.StartsWith("monster/ai/") && (name.EndsWith("_AI") || name.EndsWith("_MobAI")))
         {
             AIData d = prefab.AddComponent<AI>().data;
             (d.idleScript, d.targetedScript, d.strikerScript, d.partyScript) = mob ? ("Wait", "ChaseAttack", "", "") : ("FreeMove", "", "Striker", "PartyMove");

@@ -50,14 +50,14 @@ public class BattlesTests
 
     /// <summary>
     /// Into the boss raid's battle from the stage list's raid tab: a raid on now, and the first heroes (of the top grade a
-    /// raid takes) in its team; the ready screen's three view roots.
+    /// raid takes) in its team, the next ones on its assist deck; the ready screen's three view roots.
     /// </summary>
-    static void ToRaid(Game game, int heroes)
+    static void ToRaid(Game game, int heroes, int assists = 0)
     {
         Battle.Lay();
         game.Server.Raid = (1, 2000101, 80201);
         GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 3 + assists; i++)
             Global.me.myHeroes[i].SetData(player.Heroes[i].Id += 5, 1, 0);
         Game.OnScene<SceneRaidReady>(r => Game.Fill(r, "viewRoot", 3));
         Global.sceneMgr.SwitchSceneWithOption(SCENE.StageList, STAGE_TYPE.Raid);
@@ -69,6 +69,8 @@ public class BattlesTests
         foreach (UIListItem hero in ready.selectHeroDeck.heroScrollview.mList.Take(heroes))
             hero.GetContent<ReadyHeroCard>().OnClick();
         ready.OnClickGoAssistDeck();
+        foreach (UIListItem hero in ready.selectHeroDeckAssist.heroScrollview.mList.Take(assists))
+            hero.GetContent<ReadyHeroCard>().OnClick();
         ready.OnClickStart();
         Global.popup.OnClickOk();
         game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
@@ -407,6 +409,29 @@ public class BattlesTests
             game.StepUntil(() => act.IsHotTime && list.specialHotTime_Ing.activeSelf && !list.specialHotTime_Btn.activeSelf);
             Assert.Equal((0, 0), (act.attainment, game.Server.PlayerOf(Global.me.userId).SpecialMissionAp[2]));
             Assert.InRange(act.hotTimer.remainSecondInt, 3500, 3600);
+        }
+    }
+
+    [Fact]
+    public void TheRaidAssistStrikesTheBossAndLeaves()
+    {
+        using (Game game = Game.ToLobby(p => p.Heroes.Add(new GameServer.Hero { Id = 1000401, Gid = 4, Skills = { 10001101, 10001201 } })))
+        {
+            // A fourth hero of the raid's grade: the team takes three, the assist deck the one left, whom STRIKER.csv ties
+            // to each of the team on a strike. The active hero's first strike on the boss summons it beside the hero; it
+            // strikes the boss with its skill, and leaves once the skill is over.
+            ToRaid(game, 3, 1);
+            AI boss = LevelRoundData.Instance.GetMobAIList()[0];
+            AI striker = LevelManager.Instance.summoners.GetSummoner(false, PartyIndex.TYPE.Summoner1);
+            Assert.Equal(1000206, striker.characterId);
+            Battle.HoldAttack();
+            game.StepUntil(() => striker.GetRootGameObject().activeSelf, 3000);
+            Battle.HoldAttack(false);
+            int hp = boss.GetHP();
+            game.StepUntil(() => boss.myHitterObject.ai == striker, 60);
+            Assert.True(boss.GetHP() < hp);
+            game.StepUntil(() => !striker.GetRootGameObject().activeSelf, 120);
+            Assert.False(striker.IsStriker);
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the game's HTTP server: the hero screens' requests — skills, growth for items (evolution, awakening,
 // tier-up, a new hero for its hero map, tier-two hero maps made, evolution/awakening/tier tickets), ISO-8 set change
-// and awakening, the shield lab's antimatter, machine upgrade and hero dispatch, special equipment — where the
-// general routes answer in another form than the screens read or do none of the work.
+// and awakening, the shield lab's antimatter, machine upgrade and hero dispatch, special equipment, costumes —
+// answered from and applied to the player's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,6 +36,18 @@ namespace GameServer
         static JsonObject DispatchJson(int mission, (string Heroes, long Start, long End, int State) d) => new JsonObject
         {
             ["mID"] = mission, ["heroList"] = d.Heroes, ["st"] = d.Start, ["et"] = d.End, ["state"] = d.State,
+        };
+
+        /// <summary>The shield lab: the antimatter the generator made ("pa"), the machines' levels, the dispatches (Equipment.cs adds the dimension shop).</summary>
+        static JsonObject ShieldLab(Player p) => new JsonObject
+        {
+            ["shieldLab"] = new JsonObject
+            {
+                ["pa"] = p.AntimatterMade, ["napt"] = Now + 3600, ["cc"] = 0,
+                ["mi"] = Array(p.Machines.Select(m => (JsonNode)new JsonObject { ["id"] = m.Key, ["lv"] = m.Value })),
+                ["dispatch"] = Array(p.Dispatches.Select(d => (JsonNode)DispatchJson(d.Key, d.Value))),
+            },
+            ["antimatter"] = p.Antimatter,
         };
 
         // A tier-two hero map of a grade (RANKUP_COMPOSE.csv): the map made, the material and count it takes, its gold.
@@ -212,14 +224,7 @@ namespace GameServer
                     ["mISN"] = Array(materials.Select(m => (JsonNode)m)), ["ugi"] = p.Ugi(),
                 };
             });
-            Route("EnterShieldLab", q =>
-            {
-                // The lab as the lobby's routes give it, with the antimatter the generator made ("pa").
-                JsonObject lab = ShieldLab(q.Player);
-                lab["shieldLab"]["pa"] = q.Player.AntimatterMade;
-                lab["shieldLab"]["dispatch"] = Array(q.Player.Dispatches.Select(d => (JsonNode)DispatchJson(d.Key, d.Value)));
-                return lab;
-            });
+            Route("EnterShieldLab", q => ShieldLab(q.Player));
             Route("ChangeSpecialEquipment", q =>
             {
                 // The special equipment leaves the inventory (qty 0) onto the hero; the one worn before comes back.

@@ -1,9 +1,7 @@
-// Stand-in for the game's HTTP server: what the lobby asks for — the daily renewal, attendance,
-// mail, options and tutorial steps, the shop lists (empty: nothing is for sale), the shield lab.
-using System;
+// Stand-in for the game's HTTP server: what the lobby asks for — the daily renewal, mail, options and
+// tutorial steps, the shop's rotation list (empty) — and the rewards (REWARD_TYPE) given to a player.
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -50,17 +48,6 @@ namespace GameServer
             };
         }
 
-        static JsonObject ShieldLab(Player p) => new JsonObject
-        {
-            ["shieldLab"] = new JsonObject
-            {
-                ["pa"] = 0, ["napt"] = Now + 3600, ["cc"] = 0,
-                ["mi"] = Array(p.Machines.Select(m => (JsonNode)new JsonObject { ["id"] = m.Key, ["lv"] = m.Value })),
-                ["dispatch"] = new JsonArray(), ["storeVersion"] = 1, ["storeItemList"] = new JsonArray(), ["purchaseList"] = new JsonArray(),
-            },
-            ["antimatter"] = p.Antimatter,
-        };
-
         void AddLobbyRoutes()
         {
             Route("IamAlive", q => new JsonObject());
@@ -79,25 +66,12 @@ namespace GameServer
                 if (q.Long("tutorialInfo") is long step && step != 0) q.Player.Tutorial = step;
                 return new JsonObject { ["tutorialInfo"] = q.Player.Tutorial };
             });
-            Route("AttendanceInfo", q =>
-            {
-                // One attendance a day: the first visit of the day counts and brings gold.
-                Player p = q.Player;
-                var items = new List<Item>();
-                if (p.AttendanceCount == 0) { p.AttendanceCount = 1; p.Gold += 1000; }
-                return new JsonObject
-                {
-                    ["attendanceCount"] = p.AttendanceCount, ["attendanceRewardGroupID"] = 1, ["unreadMailCount"] = p.Mails.Count,
-                    ["updateItemList"] = Player.ItemList(items),
-                };
-            });
-            Route("GetTermServiceReward", q => new JsonObject { ["attachedItemList"] = new JsonArray(), ["updateItemList"] = new JsonArray() });
             Route("GetAccountInfo", q =>
             {
                 Player other = players.Values.FirstOrDefault(x => x.Cid == q.Text("cID")) ?? q.Player;
                 return new JsonObject { ["sLv"] = other.ShieldLevel, ["nick"] = other.NickBase64 };
             });
-            foreach (string name in new[] { "ChangeAccount", "CompleteQuest", "UpdateMPayInfoCN", "AbusingReport", "ReportChat", "StatStageClear" })
+            foreach (string name in new[] { "ChangeAccount", "CompleteQuest", "UpdateMPayInfoCN", "AbusingReport" })
                 Route(name, q => new JsonObject());
 
             // ---- mail
@@ -108,32 +82,8 @@ namespace GameServer
             Route("MailReceiveItem", q => Receive(q.Player, q.Player.Mails.Where(m => m.No == q.Long("no")).ToList()));
             Route("MailReceiveItemAll", q => Receive(q.Player, q.Player.Mails.Where(m => (m.RewardType == 4) == (q.Int("category") == 3)).ToList()));
 
-            // ---- the shop: its lists are empty
-            Route("GetGoodsList", q => new JsonObject { ["goodsVersion"] = "1", ["goodsList"] = new JsonArray() });
+            // ---- the shop's rotation list: empty
             Route("GetRotationGoodsList", q => new JsonObject { ["rotationGoodsList"] = new JsonArray() });
-
-            // ---- the shield lab
-            Route("EnterShieldLab", q => ShieldLab(q.Player));
-            Route("ChangeShieldGoodsList", q => { var a = ShieldLab(q.Player); a["ugi"] = q.Player.Ugi(); return a; });
-            Route("UpgradeShieldMachine", q =>
-            {
-                Player p = q.Player;
-                int type = q.Int("type");
-                List<Item> used = q.Longs("isn").Select(isn => p.UseItem(isn, 1)).ToList();
-                p.Machines[type] = p.Machines.GetValueOrDefault(type, 1) + 1;
-                return new JsonObject { ["machineLv"] = p.Machines[type], ["updateItemList"] = Player.ItemList(used), ["ugi"] = p.Ugi() };
-            });
-            Route("CollectAntimatter", q => new JsonObject { ["antimatter"] = q.Player.Antimatter, ["pa"] = 0, ["napt"] = Now + 3600 });
-            Route("ConvertMachine", q => new JsonObject { ["updateItemList"] = new JsonArray(), ["cc"] = 0, ["antimatter"] = q.Player.Antimatter });
-            Route("DispatchHero", q => new JsonObject
-            {
-                ["dispatchInfo"] = new JsonObject { ["missionId"] = q.Int("missionID") }, ["antimatter"] = q.Player.Antimatter,
-            });
-            Route("GetDispatchReward", q => new JsonObject
-            {
-                ["dispatchRstList"] = new JsonArray(), ["attachedItemList"] = new JsonArray(), ["updateItemList"] = new JsonArray(),
-                ["sLv"] = q.Player.ShieldLevel, ["sExp"] = q.Player.ShieldExp,
-            });
         }
     }
 }

@@ -74,7 +74,7 @@ namespace GameServer
         public int Gold = 10000, Cash = 300, Energy = 60, EnergyMax = 60, ShieldLevel = 1, ShieldExp;
         public int FriendshipPoint, ChaoticStone, Trophy, ArenaPoint, ArenaLife = 5, RepHero, CurDeck = 1;
         public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;
-        public int Antimatter, MaxItems = 300, DecksPurchased, ArenaWinStreak, AttendanceCount;
+        public int Antimatter, MaxItems = 300, DecksPurchased, AttendanceCount;
         public int EventArenaPoint, WeeklyTickets = 2;   // the running event arena's points; the week's daily mission entries
         public int SpecialMissionPlays;   // the special missions played today
         public readonly Dictionary<int, int> SpecialMissionAp = new Dictionary<int, int>();   // special mission act -> attainment points
@@ -161,13 +161,6 @@ namespace GameServer
         public JsonObject Ugi() => new JsonObject
         {
             ["gcoin"] = Gold, ["gcash"] = Cash, ["ge"] = Energy, ["gmaxE"] = EnergyMax, ["geCTime"] = 0,
-        };
-
-        /// <summary>The summary other players see of this one (friend lists, rankings, alliance members).</summary>
-        public JsonObject Summary() => new JsonObject
-        {
-            ["uID"] = Uid, ["nick"] = NickBase64, ["sLv"] = ShieldLevel, ["repHeroId"] = RepHero,
-            ["heroList"] = new JsonArray(Heroes.Take(3).Select(h => (JsonNode)h.Json()).ToArray()),
         };
     }
 }

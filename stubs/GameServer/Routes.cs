@@ -1,5 +1,5 @@
-// Stand-in for the game's HTTP server: the player's own requests — heroes and equipment, stages,
-// arena, guide quests, cards — answered from and applied to the player's state.
+// Stand-in for the game's HTTP server: the player's own requests — heroes, equipment and decks, stages,
+// arena, villain siege and the boss raid, a guide quest's start — answered from and applied to the player's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,63 +50,15 @@ namespace GameServer
         void AddPlayerRoutes()
         {
             // ---- heroes and equipment
-            Route("SetRepHero", q =>
-            {
-                Player p = q.Player;
-                if (p.HeroById(q.Int("hi")) != null) p.RepHero = q.Int("hi");
-                return new JsonObject { ["repHeroId"] = p.RepHero, ["rhdcc"] = 3 };
-            });
-            Route("UpgradeHeroTier", q =>
-            {
-                Player p = q.Player;
-                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
-                List<Item> used = q.Longs("isn").Select(isn => p.UseItem(isn, 1)).ToList();
-                return new JsonObject
-                {
-                    ["item"] = Player.ItemList(used), ["hero"] = hero?.Json(), ["repHeroId"] = p.RepHero,
-                };
-            });
-            Route("EvolveHero", q =>
-            {
-                Player p = q.Player;
-                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
-                Item map = p.UseItem(q.Long("heroMapISN") ?? 0, 1);
-                if (hero == null) return new JsonObject();
-                hero.Id++;   // the next grade of the group
-                hero.LvMax += 10;
-                return new JsonObject
-                {
-                    ["isn"] = map?.Isn ?? 0, ["qty"] = map?.Qty ?? 0, ["id"] = hero.Id, ["mLv"] = hero.LvMax,
-                    ["skill"] = string.Join(",", hero.Skills),
-                };
-            });
             Route("EnchantEquipment", q => Equipment(q, q.Flag("useCash")));
             Route("AutoEnchantEquipment", q => Equipment(q, false));
             Route("ChangeEquipmentOption", q => new JsonObject { ["opt"] = "", ["tryCnt"] = 1, ["col"] = "" });
-            Route("ChangeSpecialEquipmentOption", q =>
-            {
-                foreach (long isn in q.Longs("materialISN")) q.Player.UseItem(isn, 1);
-                return new JsonObject { ["isn"] = q.Long("sourceISN") ?? 0, ["opt"] = "" };
-            });
             Route("StatisticsHeroUsage", q =>
             {
                 // The usage ranking: the player's own deck stands for everyone's.
                 string groups = string.Join(":", q.Player.Decks.Take(3).Select(id => q.Player.HeroById(id)?.Gid ?? 0));
                 JsonObject Board() => new JsonObject { ["tsco"] = 1, ["tbl"] = new JsonArray(new JsonObject { ["rank"] = 0, ["hgi"] = groups, ["sco"] = 1 }) };
                 return new JsonObject { ["desc"] = new JsonObject { ["stg"] = Board(), ["pvp"] = Board() } };
-            });
-
-            Route("Awaken", q =>
-            {
-                Player p = q.Player;
-                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
-                Item map = p.UseItem(q.Long("heroMapISN") ?? 0, 1), stone = p.UseItem(q.Long("awakeningItemISN") ?? 0, 1);
-                if (hero != null) hero.Awaken++;
-                return new JsonObject
-                {
-                    ["id"] = hero?.Id ?? 0, ["aLv"] = hero?.Awaken ?? 0, ["mISN"] = map?.Isn ?? 0, ["mQty"] = map?.Qty ?? 0,
-                    ["aISN"] = stone?.Isn ?? 0, ["aQty"] = stone?.Qty ?? 0,
-                };
             });
             Route("Beyond", q =>
             {
@@ -116,59 +68,8 @@ namespace GameServer
                 if (hero != null) hero.LvMax += 5;
                 return new JsonObject { ["Hero"] = Heroes(hero), ["updateItemList"] = Player.ItemList(used) };
             });
-            Route("EnhanceSkill", q =>
-            {
-                // Each skill id carries its level in its last digits: one level up for each one the screen asks for.
-                Hero hero = q.Player.HeroById(q.Int("heroID"));
-                if (hero == null) return new JsonObject { ["skill"] = new JsonArray() };
-                foreach (long id in q.Longs("skill"))
-                {
-                    int i = hero.Skills.FindIndex(s => s / 100 == id / 100);
-                    if (i >= 0) hero.Skills[i]++;
-                }
-                return new JsonObject { ["skill"] = Array(hero.Skills.Select(s => (JsonNode)s)) };
-            });
             Route("UseItemExpPotion", q => ExpItems(q, true));
             Route("T2UseHeroMap", q => ExpItems(q, false));
-            Route("T2UpgradeHeroMap", q =>
-            {
-                Item used = q.Player.UseItem(q.Long("isn") ?? 0, 1);
-                return new JsonObject { ["updateItemList"] = Player.ItemList(new[] { used }) };
-            });
-            Route("UseItemHeroMap", q =>
-            {
-                // A hero map item of a group the player lacks brings that group's hero.
-                Player p = q.Player;
-                Item used = p.UseItem(q.Long("isn") ?? 0, 1);
-                int gid = q.Int("heroGroupID");
-                Hero hero = p.HeroByGroup(gid);
-                if (hero == null && gid > 0) p.Heroes.Add(hero = new Hero { Id = gid * 100 + 1, Gid = gid });
-                return new JsonObject { ["newHero"] = hero?.Json(), ["updateItemList"] = Player.ItemList(new[] { used }) };
-            });
-            Route("UseItemEvoluteAwakeHero", q =>
-            {
-                Player p = q.Player;
-                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
-                Item ticket = p.UseItem(q.Long("isn") ?? 0, 1);
-                if (hero != null) { hero.Id++; hero.Awaken++; }
-                return new JsonObject
-                {
-                    ["id"] = hero?.Id ?? 0, ["aLv"] = hero?.Awaken ?? 0, ["mLv"] = hero?.LvMax ?? 0, ["isn"] = ticket?.Isn ?? 0,
-                    ["qty"] = ticket?.Qty ?? 0, ["skill"] = string.Join(",", hero?.Skills ?? new List<int>()),
-                };
-            });
-            Route("UseItemTierEvoluteHero", q =>
-            {
-                Player p = q.Player;
-                Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
-                Item ticket = p.UseItem(q.Long("isn") ?? 0, 1);
-                JsonObject answer = hero?.Json() ?? new JsonObject();
-                answer["isn"] = ticket?.Isn ?? 0;
-                answer["itemQty"] = ticket?.Qty ?? 0;
-                answer["repHeroId"] = p.RepHero;
-                return answer;
-            });
-            Route("CostumeEquip", q => new JsonObject { ["heroID"] = q.Int("heroID"), ["cosID"] = q.Int("costumeID") });
             Route("ChangeDeck", q =>
             {
                 Player p = q.Player;
@@ -187,76 +88,6 @@ namespace GameServer
                 return new JsonObject { ["numDecksPurchased"] = p.DecksPurchased, ["ugi"] = p.Ugi() };
             });
 
-            // ---- items
-            Route("SellSeveralItems", q =>
-            {
-                Player p = q.Player;
-                var changed = new List<Item>();
-                foreach (string entry in q.Base64("items").Split(',', StringSplitOptions.RemoveEmptyEntries))
-                {
-                    string[] part = entry.Split('-');
-                    if (part.Length == 2 && long.TryParse(part[0], out long isn) && int.TryParse(part[1], out int count))
-                    {
-                        changed.Add(p.UseItem(isn, count));
-                        p.Gold += 10 * count;
-                    }
-                }
-                return new JsonObject { ["updateItemList"] = Player.ItemList(changed), ["ugi"] = p.Ugi() };
-            });
-            Route("ExpandInventory", q =>
-            {
-                Player p = q.Player;
-                if (p.Cash < 50) return Err(NotEnoughCash);
-                p.Cash -= 50;
-                p.MaxItems += 10;
-                return new JsonObject { ["maxis"] = p.MaxItems, ["ugi"] = p.Ugi() };
-            });
-            Route("EquipSpecialEnhance", q =>
-            {
-                Player p = q.Player;
-                List<long> materials = q.Longs("materialISN");
-                foreach (long isn in materials) p.UseItem(isn, 1);
-                Item item = p.ItemByIsn(q.Long("sourceISN") ?? 0);
-                if (item != null) item.EnLv++;
-                return new JsonObject { ["mISN"] = Array(materials.Select(m => (JsonNode)m)), ["rt"] = 1, ["item"] = item?.Json() };
-            });
-            Route("ChangeSpecialEquipment", q =>
-            {
-                Player p = q.Player;
-                Item item = p.ItemByIsn(q.Long("isn") ?? 0);
-                if (item != null) item.Wear = true;
-                return new JsonObject { ["Hero"] = Heroes(p.HeroByGroup(q.Int("heroGroupID"))), ["updateItemList"] = Player.ItemList(new[] { item }) };
-            });
-            Route("ClearSpecialEquipment", q => new JsonObject { ["updateItemList"] = new JsonArray(), ["ugi"] = q.Player.Ugi() });
-            Route("UseItemISO8", q => new JsonObject
-            {
-                ["del"] = false, ["isn"] = 0, ["slot"] = q.Int("slot"), ["isoDeckNo"] = q.Int("isoDeckNo"),
-            });
-            Route("AwakenISO8", q =>
-            {
-                Player p = q.Player;
-                List<long> materials = q.Longs("materialISN");
-                foreach (long isn in materials) p.UseItem(isn, 1);
-                Item piece = p.ItemByIsn(q.Long("isn") ?? 0);
-                if (piece != null) piece.EnLv++;
-                return new JsonObject
-                {
-                    ["id"] = piece?.Id ?? 0, ["type"] = piece?.Type ?? 0, ["isn"] = piece?.Isn ?? 0, ["opt"] = "", ["enLv"] = piece?.EnLv ?? 0,
-                    ["mISN"] = Array(materials.Select(m => (JsonNode)m)),
-                };
-            });
-            Route("ChangeISODeck", q => new JsonObject { ["heroGroupID"] = q.Int("heroGroupID"), ["curIsoDeckNo"] = q.Int("curIsoDeckNo") });
-            Route("ChangeISOSet", q => new JsonObject { ["isoSetID"] = 1, ["changeResult"] = "1", ["ugi"] = q.Player.Ugi() });
-            Route("UnlockIsoDeck", q => new JsonObject
-            {
-                ["heroID"] = q.Int("heroID"), ["heroGroupID"] = q.Int("heroGroupID"), ["addIsoDeckCount"] = 1, ["newDeck"] = new JsonObject(),
-            });
-
-            // ---- cards (items of the card type; the client keeps their slots)
-            Route("EquipCard", q => new JsonObject { ["isn"] = q.Long("isn") ?? 0, ["slotNo"] = q.Int("slotNo") });
-            Route("UnequipCard", q => new JsonObject { ["isn"] = q.Long("isn") ?? 0, ["slotNo"] = q.Int("slotNo") });
-            Route("CardUpgrade", q => Card(q, true));
-            Route("ConvertQuality", q => Card(q, false));
 
             // ---- guide quests
             Route("StartGuideQuest", q =>
@@ -264,16 +95,6 @@ namespace GameServer
                 // A real-battle quest lends the chosen hero; the grow quest lends none.
                 Hero hero = q.Player.HeroById(q.Int("hi"));
                 return hero != null ? hero.Json() : new JsonObject();
-            });
-            Route("ConfirmMovingScene", q => new JsonObject());
-            Route("ClaimGuideQuestRewards", q =>
-            {
-                q.Player.Gold += 1000;
-                return new JsonObject
-                {
-                    ["attachedItemList"] = new JsonArray(Reward(3, 0, 1000)), ["unreadMailCount"] = q.Player.Mails.Count,
-                    ["friendshipPoint"] = q.Player.FriendshipPoint,
-                };
             });
         }
 
@@ -318,22 +139,6 @@ namespace GameServer
             };
         }
 
-        JsonObject Card(Request q, bool upgrade)
-        {
-            Player p = q.Player;
-            List<long> materials = q.Longs("materialISN");
-            foreach (long isn in materials) p.UseItem(isn, 1);
-            Item card = p.ItemByIsn(q.Long("isn") ?? 0);
-            if (card != null) card.EnLv++;
-            var answer = new JsonObject
-            {
-                ["isn"] = card?.Isn ?? 0, ["quality"] = card?.EnLv ?? 0, ["option"] = "",
-                ["mISN"] = Array(materials.Select(m => (JsonNode)m)),
-            };
-            if (upgrade) answer["id"] = card?.Id ?? 0;
-            return answer;
-        }
-
         void AddStageRoutes()
         {
             Route("StartStages", q =>
@@ -352,14 +157,8 @@ namespace GameServer
                 };
             });
             Route("FinishStages", q => FinishStage(q, q.Int("finished") == 1));
-            Route("GetWeeklyStageReward", q => new JsonObject
-            {
-                ["attachedItemList"] = new JsonArray(), ["wdag"] = 0, ["unreadMailCount"] = q.Player.Mails.Count,
-            });
 
             // ---- arena against a computer opponent
-            Route("RenewalMatchingArena", q => Arena(q.Player, false));
-            Route("RenewalStartArena", q => Arena(q.Player, true));
             Route("RealtimeArenaAbnormalStart", q => Arena(q.Player, true));
             Route("RealtimeArenaStart", q =>
             {
@@ -380,7 +179,6 @@ namespace GameServer
                 ["rank"] = 1, ["arenaPoint"] = q.Player.ArenaPoint, ["arenaLife"] = q.Player.ArenaLife, ["arenaMaxLife"] = 5,
                 ["arenaChargeTime"] = 0, ["topPoint"] = q.Player.ArenaPoint, ["weeklyPlayCount"] = 0,
             });
-            Route("ArenaOpponentList", q => new JsonObject { ["opponentList"] = new JsonArray(Opponent(q.Player, 900001)) });
             Route("ArenaOpponentInfo", q => Opponent(q.Player, q.Long("opponentUID") ?? 900001));
             Route("GetArenaReward", q => new JsonObject { ["recvRewardID"] = 0, ["unreadMailCount"] = q.Player.Mails.Count });
             Route("RenewalFinishArena", q =>
@@ -389,7 +187,6 @@ namespace GameServer
                 int ret = q.Int("gameRet");
                 int add = ret == 1 ? 20 : ret == 2 ? -Math.Min(10, p.ArenaPoint) : 0;
                 p.ArenaPoint += add;
-                p.ArenaWinStreak = ret == 1 ? p.ArenaWinStreak + 1 : 0;
                 return new JsonObject
                 {
                     ["addArenaPoint"] = add, ["winStreakBonusPoint"] = 0, ["allKillBonus"] = 0, ["vipBonusTrophy"] = 0,
@@ -399,32 +196,12 @@ namespace GameServer
             });
 
             // ---- stage extras
-            Route("UseItemClearTicket", q =>
-            {
-                // A clear ticket finishes the stage at once, as a won battle without drops.
-                Item ticket = q.Player.UseItem(q.Long("isn") ?? 0, 1);
-                JsonObject answer = FinishStage(q, true);
-                answer["updateItemList"] = Player.ItemList(new[] { ticket });
-                return answer;
-            });
             Route("HeroMapChargeCountLeft", q => new JsonObject { ["leftResetForStage"] = 3 });
-            Route("HeroMapChargeCount", q =>
-            {
-                if (q.Player.Cash < 10) return Err(NotEnoughCash);
-                q.Player.Cash -= 10;
-                return new JsonObject { ["ugi"] = q.Player.Ugi() };
-            });
             Route("Revival", q =>
             {
                 if (q.Player.Cash < 10) return Err(NotEnoughCash);
                 q.Player.Cash -= 10;
                 return new JsonObject { ["ugi"] = q.Player.Ugi() };
-            });
-            Route("EnterSpecialMissionHotTime", q => new JsonObject { ["updateItemList"] = new JsonArray() });
-            Route("GetFirstFailReward", q => new JsonObject { ["newHero"] = q.Player.HeroById(q.Int("heroID"))?.Json() });
-            Route("GetAchievementReward", q => new JsonObject
-            {
-                ["attachedItemList"] = new JsonArray(), ["updateItemList"] = new JsonArray(), ["unreadMailCount"] = q.Player.Mails.Count,
             });
 
             // ---- villain siege alone, and the boss raid (its schedule and start in Modes.cs)

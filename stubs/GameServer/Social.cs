@@ -1,5 +1,5 @@
 // Stand-in for the game's HTTP server: requests between players — alliances and their co-op mode,
-// notices, friends — and the timed events, which this server never schedules (none is running).
+// friends, the event arena's matches.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -249,10 +249,6 @@ namespace GameServer
 
             // ---- the alliance co-op mode
             Route("EnterGuildPveLobby", q => new JsonObject { ["pgld"] = AllianceJson(alliances.GetValueOrDefault(q.Player.AllianceId)) });
-            Route("GetGuildPveRankByPage", q => new JsonObject
-            {
-                ["gwRank"] = Array(alliances.Values.Select(a => (JsonNode)AllianceJson(a))),
-            });
             Route("StartGuildPve", q =>
             {
                 q.Player.GameKey++;
@@ -268,18 +264,7 @@ namespace GameServer
                 ["sExp"] = q.Player.ShieldExp, ["pgld"] = AllianceJson(alliances.GetValueOrDefault(q.Player.AllianceId)),
             });
 
-            // ---- timed events: none is running
-            foreach (string name in new[]
-            {
-                "GetGuildTournamentInfo", "CheerGuildTournament", "SetGuildTournamentTeam",
-                "GetGuildTournamentMatchInfo", "GetGuildTournamentOpponentInfo",
-            })
-                Route(name, q => NoTournament());
-            Route("GetGuildTournamentHallOfFame", q => new JsonObject { ["hallOfFameList"] = new JsonArray() });
-            Route("StartGuildTournament", q => { q.Player.GameKey++; var a = NoTournament(); a["gameKey"] = q.Player.GameKey; return a; });
-            Route("FinishGuildTournament", q => { var a = NoTournament(); a["finishType"] = q.Int("finishType"); return a; });
-            Route("FactionChoice", q => new JsonObject());
-            Route("GetFactionUserInfo", q => new JsonObject());
+            // ---- the event arena (SocialJobs.cs reports one as running)
             Route("GetEventArenaInfo", q => new JsonObject());
             Route("MatchingEventArena", q => new JsonObject { ["oppositeData"] = Opponent(q.Player, 900002), ["rematchCnt"] = 0, ["rematchMaxCnt"] = 3 });
             // The start takes the entrance fee the event lists (100 gold, see EventArenas).
@@ -305,13 +290,8 @@ namespace GameServer
             Route("FinishEventArena", q => new JsonObject { ["gameRet"] = q.Int("gameRet"), ["dayOfWeek"] = q.Player.DayOfWeek });
             Route("RealtimeEventArenaAbusingReport", q => new JsonObject());
 
-            // ---- notices (none is sent), friends (none) and the rest
+            // ---- the rest
             Route("ViewCandidate", q => new JsonObject());
-            Route("ClaimNoticeReward", q =>
-            {
-                q.Player.ReadNotices.Add(q.Long("no") ?? 0);
-                return new JsonObject();
-            });
             Route("friendlist", q => new JsonObject { ["friendList"] = new JsonArray() });
             Route("XiaomiUpdateRID", q => new JsonObject());
             Route("survivallevelend", q => new JsonObject());

@@ -1,5 +1,5 @@
 // Stand-in for the game's HTTP server: the start — the server data file, the patch list and its one
-// bundle, PreLogin, Login, the notices — and the other servers' addresses (chat, rooms, push).
+// bundle, PreLogin, Login, the notices read — and the other servers' addresses (chat, rooms, push).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -126,7 +126,6 @@ namespace GameServer
                 return answer;
             });
 
-            Route("GetNotice", q => new JsonObject { ["desc"] = new JsonObject { ["notice"] = new JsonArray() } });
             Route("GetReadNotice", q => new JsonObject
             {
                 ["desc"] = new JsonObject { ["readNotice"] = new JsonArray(q.Player.ReadNotices.Select(n => (JsonNode)n).ToArray()) },

@@ -60,9 +60,6 @@ namespace GameServer
 
         public void Stop() => listener.Close();
 
-        /// <summary>The request names this server answers.</summary>
-        public IEnumerable<string> Names => routes.Keys;
-
         void Route(string name, Func<Request, JsonNode> answer) => routes[name] = answer;
 
         void Serve(HttpListenerContext context)
@@ -96,7 +93,7 @@ namespace GameServer
                     JsonNode answer = null;
                     if (routes.TryGetValue(name, out Func<Request, JsonNode> route))
                     {
-                        Request request = Read(http, name);
+                        Request request = Read(http);
                         lock (gate)
                         {
                             // Requests sent without the session (Login, friendlist) belong to the last player in.
@@ -144,9 +141,9 @@ namespace GameServer
             return long.TryParse(from, out long n) ? n : 0;
         }
 
-        static Request Read(HttpListenerRequest http, string name)
+        static Request Read(HttpListenerRequest http)
         {
-            var request = new Request { Name = name };
+            var request = new Request();
             // The game puts Base64 values into the query as they are: '+' is not a space there.
             string query = http.Url.Query.TrimStart('?');
             foreach (string pair in query.Split('&', StringSplitOptions.RemoveEmptyEntries))
@@ -183,10 +180,9 @@ namespace GameServer
         public static long NextMidnight => new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeSeconds();
     }
 
-    /// <summary>One request: its name and parameters (query and form), the JSON it posted, and the asking player.</summary>
+    /// <summary>One request: its parameters (query and form), the JSON it posted, and the asking player.</summary>
     public sealed class Request
     {
-        public string Name;
         public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
         public JsonObject Json;
         public Player Player;

@@ -603,11 +603,11 @@ public static class CommonUtil
 	}
 
 	/// <summary>
-	/// The mob types (foe, ally and gimmick mobs). Enemy is the opponent's hero in PvP: a hero, like Player.
+	/// The mob types (foe and gimmick mobs). Enemy is the opponent's hero in PvP and Friend the taken friend's hero: heroes, like Player.
 	/// </summary>
 	public static bool IsMonsterType(CHARACTER_TYPE type)
 	{
-		return type == CHARACTER_TYPE.Monster || type == CHARACTER_TYPE.Friend || type == CHARACTER_TYPE.Gimmick;
+		return type == CHARACTER_TYPE.Monster || type == CHARACTER_TYPE.Gimmick;
 	}
 
 	/// <summary>

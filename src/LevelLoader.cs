@@ -249,6 +249,10 @@ public class LevelLoader : MonoBehaviour
 			if (LevelPlayData.IsPvP())
 				CreateHeroes(CHARACTER_TYPE.Enemy);
 		}
+		// The event arena's network units take its slots by number: the enemy side's are laid empty for them.
+		else if (LevelManager.Instance is LevelManagerEvent eventMgr)
+			while (eventMgr.enemySlotAIList.Count < eventMgr.numHeroSlot)
+				eventMgr.enemySlotAIList.Add(null);
 		receiver.SendMessage("OnLoadLevelComplete", SendMessageOptions.DontRequireReceiver);
 	}
 

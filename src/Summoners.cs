@@ -209,8 +209,11 @@ public class Summoners : MonoBehaviour
 		summoner.summoned = true;
 		if (summoner.ai.IsStriker)
 			summoner.ai.GotoStrikerState();
-		else
-			summoner.ai.GotoIdleState(true);
+		else   // the friend fights beside the active hero as its companion (its Start goes by IsParty too)
+		{
+			summoner.ai.IsParty = true;
+			summoner.ai.GotoPartyState();
+		}
 	}
 
 	void Leave(Summoner summoner, bool showEffect)

@@ -434,4 +434,53 @@ public class BattlesTests
             Assert.False(striker.IsStriker);
         }
     }
+
+    [Fact]
+    public void TheUnionSkillHitsTheFoes()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // UNION.csv joins the first two heroes of the team: the level UI's union button fires the active hero's union
+            // skill (its second skill) on the stage's mobs, and the union cooldown starts.
+            Battle.Lay();
+            Game.OnScene<SceneLevel>(level => Game.Fill(LevelUIManager.Instance, "skillButtonList", 2));
+            LevelPlayData.StageIndex = 10101;
+            game.Open<SceneStageReady>(SCENE.StageReady).OnClickStart();
+            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+                && LevelRoundData.Instance.GetMobAIList().Count == 2);
+            ClickSkill union = LevelUIManager.Instance.skillButtonList.Find(b => b.unionSkill);
+            AI mob = LevelRoundData.Instance.GetMobAIList()[0];
+            int hp = mob.GetHP();
+            union.gameObject.SendMessage("OnPress", true);
+            game.StepUntil(() => mob.GetHP() < hp, 300);
+            Assert.True(LevelManager.Instance.Cooltime.IsUnionSkillCooltimeRunning() && !LevelManager.Instance.isUnionEnabled());
+        }
+    }
+
+    [Fact]
+    public void TheFriendTakenOnTheReadyScreenIsSummonedFightsAndLeaves()
+    {
+        using (Game game = Game.ToLobby(p => p.Friends.Add(200002)))
+        {
+            // The ready screen's friend list takes friend 200002 (StartStages with isBuddy/buddyUID). In battle the summon
+            // button brings the friend's hero beside the active hero; it fights the mobs and leaves when its time is up.
+            Battle.Lay();
+            Game.OnScene<SceneLevel>(level => LevelUIManager.Instance.summonButton.disabledObject.SetActive(false));
+            LevelPlayData.StageIndex = 10101;
+            SceneStageReady ready = game.Open<SceneStageReady>(SCENE.StageReady);
+            game.StepUntil(() => ready.takenFriendPanel.scrollview.ItemCount == 1);
+            Assert.Equal(200002, ready.takenFriendPanel.TakenUserId);   // the first friend free to take is taken
+            ready.OnClickStart();
+            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+                && LevelRoundData.Instance.GetMobAIList().Count == 2);
+            Assert.Equal(200002, LevelPlayData.TakenUserId);
+            LevelUIManager.Instance.summonButton.SendMessage("OnClick");
+            AI friend = LevelManager.Instance.summoners.GetSummoner(false, PartyIndex.TYPE.Friend);
+            Assert.True(friend.GetRootGameObject().activeSelf);
+            Battle.HoldAttack();   // the friend takes the hero's target
+            game.StepUntil(() => LevelRoundData.Instance.GetMobAIList().Any(m => m.myHitterObject.ai == friend), 300);
+            game.StepUntil(() => !friend.GetRootGameObject().activeSelf, 600);
+            Assert.False(LevelManager.Instance.summoners.isFriendSummonPlaying);
+        }
+    }
 }

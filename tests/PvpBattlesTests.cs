@@ -24,6 +24,58 @@ public class PvpBattlesTests
         }, 12000);
     }
 
+    /// <summary>The battle laid for a room match: the network prefab of a player's hero; the game server's lists name the room server.</summary>
+    static void LayRoom(Game game, room::GameRoomService rooms)
+    {
+        Battle.Lay();
+        Player.PlaceholderLoaded += (path, prefab) =>
+        {
+            if (path != "pve/NetworkController") return;
+            prefab.AddComponent<Monster.MonNetworkView>();
+            prefab.AddComponent<Monster.MonNetworkTransformView>();
+            prefab.AddComponent<NetworkController>();
+            Player.Laid(prefab);
+        };
+        game.Server.RoomServerPort = rooms.Port;
+    }
+
+    /// <summary>Another player's client with its deck: the player's own heroes as they are now, for want of another.</summary>
+    static ModesTests.Friend Rival()
+    {
+        var rival = new ModesTests.Friend("Rival", 200002);
+        Object.DontDestroyOnLoad(rival.peer.gameObject);
+        PvePlayer deck = PvePlayer.CreateMy();
+        deck.userId = 200002;
+        rival.peer.localPlayer.properties_0.SetValueProtoBuf(Monster.CustomProperty.MY_PLAYER_SS, deck);
+        return rival;
+    }
+
+    /// <summary>
+    /// The game's client, searching, is told to wait; the rival quick-joins and, matched, sends its level data (its active
+    /// slots); the game, first in the room, starts the match and loads battle T. The rival's client places its heroes and
+    /// reports them loaded (its own level runs elsewhere); both sides are loaded, so the room starts the match.
+    /// </summary>
+    static void Matched<T>(Game game, ModesTests.Friend rival, int activeSlots, int heroes) where T : LevelManager
+    {
+        game.StepUntil(() => Monster.MonsterNetwork.isConnected, 900);
+        SocialTests.WaitHeard waiting = new GameObject("waiting").AddComponent<SocialTests.WaitHeard>();
+        Monster.MonsterNetwork.instance.AddEventListener(waiting.gameObject);
+        game.StepUntil(() => { System.Threading.Thread.Sleep(1); return waiting.seconds > 0; });
+        rival.Do(() => rival.peer.TryConnectAndQuickJoin());
+        ModesTests.Pump(game, () => rival.peer.isInRoom, rival);
+        rival.Do(() =>
+        {
+            rival.peer.localPlayer.properties_1.SetValueForKey(Monster.CustomProperty.LEVEL_PLAYER_SS, new Monster.LevelPlayerSsData { numActiveSlot = activeSlots });
+            rival.peer.UpdatePlayerPropertiesImmediately();
+        });
+        ModesTests.Pump(game, () => LevelManager.Instance is T, rival);
+        rival.Do(() => { rival.peer.isClientLoadLevelComplete = false; NetworkController.CreateMyPlayer(Vector3.zero, Quaternion.identity); });
+        ModesTests.Pump(game, () => rival.peer.currentRoom.sceneObjects.Count(o => o.creater_uid == 200002) == heroes, rival);
+        rival.Do(() => rival.peer.currentRoom.sceneObjects.Where(o => o.creater_uid == 200002).ToList()
+            .ForEach(o => rival.peer.SetLoadingState(o.view_id, eLoadingState.LS_Complete)));
+        ModesTests.Pump(game, () => LevelManager.Instance.isControlEnabled(), rival);
+    }
+
     [Fact]
     public void TheArenaBattleIsFoughtToItsResult()
     {
@@ -130,22 +182,8 @@ public class PvpBattlesTests
         {
             using (Game game = Game.ToLobby())
             {
-                Battle.Lay();
-                // The network prefab of a player's hero in the room.
-                Player.PlaceholderLoaded += (path, prefab) =>
-                {
-                    if (path != "pve/NetworkController") return;
-                    prefab.AddComponent<Monster.MonNetworkView>();
-                    prefab.AddComponent<Monster.MonNetworkTransformView>();
-                    prefab.AddComponent<NetworkController>();
-                    Player.Laid(prefab);
-                };
-                game.Server.RoomServerPort = rooms.Port;
-                var rival = new ModesTests.Friend("Rival", 200002);
-                Object.DontDestroyOnLoad(rival.peer.gameObject);
-                PvePlayer deck = PvePlayer.CreateMy();
-                deck.userId = 200002;
-                rival.peer.localPlayer.properties_0.SetValueProtoBuf(Monster.CustomProperty.MY_PLAYER_SS, deck);
+                LayRoom(game, rooms);
+                ModesTests.Friend rival = Rival();
                 // The player's lead hero has grown a level since.
                 game.Server.PlayerOf(Global.me.userId).HeroById(1000101).Lv = 2;
                 Global.me.myHeroes.First(h => h.HeroId == 1000101).SetData(1000101, 2, 0);
@@ -160,29 +198,7 @@ public class PvpBattlesTests
                 ServerInfo.content.REALTIME_1VS1_PVP = true;
                 game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).OnClickReady();
                 game.Shown<ScenePvpReady>().OnClickStart();
-                game.StepUntil(() => Monster.MonsterNetwork.isConnected, 900);
-                SocialTests.WaitHeard waiting = new GameObject("waiting").AddComponent<SocialTests.WaitHeard>();
-                Monster.MonsterNetwork.instance.AddEventListener(waiting.gameObject);
-                game.StepUntil(() => { System.Threading.Thread.Sleep(1); return waiting.seconds > 0; });
-
-                // Another player's client quick-joins with its deck (the player's own heroes as they start, for want of another)
-                // and, matched, sends its level data; the game, first in the room, starts the match and loads the battle.
-                rival.Do(() => rival.peer.TryConnectAndQuickJoin());
-                ModesTests.Pump(game, () => rival.peer.isInRoom, rival);
-                rival.Do(() =>
-                {
-                    rival.peer.localPlayer.properties_1.SetValueForKey(Monster.CustomProperty.LEVEL_PLAYER_SS, new Monster.LevelPlayerSsData { numActiveSlot = 1 });
-                    rival.peer.UpdatePlayerPropertiesImmediately();
-                });
-                ModesTests.Pump(game, () => LevelManager.Instance is LevelManagerPvP2, rival);
-
-                // The rival's client places its heroes and reports them loaded (its own level runs elsewhere); both sides are
-                // loaded, so the room starts the match.
-                rival.Do(() => { rival.peer.isClientLoadLevelComplete = false; NetworkController.CreateMyPlayer(Vector3.zero, Quaternion.identity); });
-                ModesTests.Pump(game, () => rival.peer.currentRoom.sceneObjects.Count(o => o.creater_uid == 200002) == 3, rival);
-                rival.Do(() => rival.peer.currentRoom.sceneObjects.Where(o => o.creater_uid == 200002).ToList()
-                    .ForEach(o => rival.peer.SetLoadingState(o.view_id, eLoadingState.LS_Complete)));
-                ModesTests.Pump(game, () => LevelManager.Instance.isControlEnabled(), rival);
+                Matched<LevelManagerPvP2>(game, rival, 1, 3);
                 Assert.Equal((3, 3), (LevelManager.Instance.GetHeroSlotAIList().Count(a => a != null), LevelManager.Instance.GetEnemySlotAIList().Count(a => a != null)));
 
                 // The rival's client is lost mid-match: the game plays its heroes on and the match is fought to its result.
@@ -196,6 +212,57 @@ public class PvpBattlesTests
                 game.StepUntil(() => result.gameObject.activeInHierarchy);
                 Assert.Equal(20, game.Server.PlayerOf(Global.me.userId).ArenaPoint);
                 Assert.Contains("(+20)", result.labelArenaPoint.text);
+            }
+        }
+        finally
+        {
+            rooms.Stop();
+        }
+    }
+
+    [Fact]
+    public void TheRealtimeEventArenaMatchIsFoughtToItsResult()
+    {
+        var rooms = new room::GameRoomService();
+        rooms.Start(0);
+        try
+        {
+            // Two more heroes (groups 4 and 5 of HERO_LIST.csv) make the team of five the event arena asks for.
+            using (Game game = Game.ToLobby(p =>
+            {
+                foreach (int group in new[] { 4, 5 })
+                    p.Heroes.Add(new GameServer.Hero { Id = 1000001 + group * 100, Gid = group, Skills = { 10001101, 10001201 } });
+            }))
+            {
+                LayRoom(game, rooms);
+                // The running realtime event arena, entered; its team of five searches through the room server.
+                game.Server.EventArenaNo = 7;
+                Global.me.UpdateRenewData(null, true);
+                game.StepUntil(() => Global.me.eventArena.IsOpenEvent(true));
+                Assert.True(Global.me.eventArena.Enter());
+                SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
+                foreach (MyHeroInfo hero in Global.me.myHeroes.ToList())
+                    ready.OnClickHero(hero.HeroId);
+                ModesTests.Friend rival = Rival();
+                ready.OnClickRealtimeSearch();
+                Matched<LevelManagerEvent>(game, rival, 2, 5);
+                Assert.Equal((2, 2), (LevelManager.Instance.GetHeroSlotAIList().Count(a => a != null), LevelManager.Instance.GetEnemySlotAIList().Count(a => a != null)));
+
+                // The rival's client is lost mid-match: the game plays its heroes on; the player holds the attack button
+                // (again after each tag-in) until one side is down.
+                rival.Do(() => rival.peer.Disconnect());
+                game.StepUntil(() =>
+                {
+                    if (!ClickSkill.isNormalPressing && LevelManager.Instance.isControlEnabled())
+                        Battle.HoldAttack();
+                    return LevelPlayData.levelResult != LEVEL_RESULT.None;
+                }, 20000);
+                Assert.Equal(LEVEL_RESULT.Win, LevelPlayData.levelResult);
+                // The victory text hands on to the finish request; its answer shows the event arena result with the points won.
+                PanelEventArenaLevelResult result = LevelUIManager.Instance.eventArenaResultPanel;
+                game.StepUntil(() => result.gameObject.activeInHierarchy);
+                Assert.Equal((20, 20), (Global.me.eventArena.myRank_.eventArenaPoint, game.Server.PlayerOf(Global.me.userId).EventArenaPoint));
+                Assert.Equal((true, "+20"), (result.victory.gameObject.activeSelf, result.labelWinPoint.text));
             }
         }
         finally

@@ -140,17 +140,7 @@ public class BattlesTests
         {
             using (Game game = ModesTests.ToLobby())
             {
-                Battle.Lay();
-                // The network prefab of a player's hero or a mob in the room.
-                Player.PlaceholderLoaded += (path, prefab) =>
-                {
-                    if (path != "pve/NetworkController") return;
-                    prefab.AddComponent<Monster.MonNetworkView>();
-                    prefab.AddComponent<Monster.MonNetworkTransformView>();
-                    prefab.AddComponent<NetworkController>();
-                    Player.Laid(prefab);
-                };
-                game.Server.RoomServerPort = rooms.Port;
+                PvpBattlesTests.LayRoom(game, rooms);
                 ModesTests.GrowFirstHero(game);
                 Game.OnScene<SceneChaoticMultiReady>(r => Game.Fill(r.preview, "previewDatas", 3));
                 SceneChaoticMultiReady ready = game.Open<SceneChaoticMultiReady>(SCENE.ChaoticMultiReady);
@@ -228,19 +218,27 @@ public class BattlesTests
             game.StepUntil(() => LevelManager.Instance is LevelManagerEvent && LevelManager.Instance.isControlEnabled()
                 && LevelManager.Instance.GetActiveEnemyAI() != null, 1500);
             Assert.Equal((201, STAGE_TYPE.BattleWorld), (LevelPlayData.StageIndex, LevelPlayData.StageType));
-            game.StepUntil(() =>
-            {
-                if (!ClickSkill.isNormalPressing && LevelManager.Instance.isControlEnabled())
-                    Battle.HoldAttack();
-                return LevelPlayData.levelResult != LEVEL_RESULT.None;
-            }, 20000);
-            Assert.Equal(LEVEL_RESULT.Win, LevelPlayData.levelResult);
-            // The victory text hands on to the finish request; its answer shows the event arena result with the points won.
-            PanelEventArenaLevelResult result = LevelUIManager.Instance.eventArenaResultPanel;
-            game.StepUntil(() => result.gameObject.activeInHierarchy);
-            Assert.Equal((20, 20), (Global.me.eventArena.myRank_.eventArenaPoint, game.Server.PlayerOf(Global.me.userId).EventArenaPoint));
-            Assert.Equal((true, "+20"), (result.victory.gameObject.activeSelf, result.labelWinPoint.text));
+            WonToTheEventArenaResult(game);
         }
+    }
+
+    /// <summary>
+    /// The player holds the attack button (again after each tag-in) until one side is down and wins; the victory text hands
+    /// on to the finish request, whose answer shows the event arena result with the points won.
+    /// </summary>
+    internal static void WonToTheEventArenaResult(Game game)
+    {
+        game.StepUntil(() =>
+        {
+            if (!ClickSkill.isNormalPressing && LevelManager.Instance.isControlEnabled())
+                Battle.HoldAttack();
+            return LevelPlayData.levelResult != LEVEL_RESULT.None;
+        }, 20000);
+        Assert.Equal(LEVEL_RESULT.Win, LevelPlayData.levelResult);
+        PanelEventArenaLevelResult result = LevelUIManager.Instance.eventArenaResultPanel;
+        game.StepUntil(() => result.gameObject.activeInHierarchy);
+        Assert.Equal((20, 20), (Global.me.eventArena.myRank_.eventArenaPoint, game.Server.PlayerOf(Global.me.userId).EventArenaPoint));
+        Assert.Equal((true, "+20"), (result.victory.gameObject.activeSelf, result.labelWinPoint.text));
     }
 
     [Fact]

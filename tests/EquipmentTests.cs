@@ -8,34 +8,6 @@ using Xunit;
 /// </summary>
 public class EquipmentTests
 {
-    /// <summary>Opens the leader's hero info from the hero list, with what its scenes hold (slots, tabs, stat rows) and lay.</summary>
-    static SceneHeroInfo_Intergration OpenLeaderInfo(Game game, System.Action<SceneHeroInfo_Intergration> lay = null)
-    {
-        Game.OnScene<SceneHeroManage>(s =>
-        {
-            Game.Fill(s, "deckHeroes", 3);
-            Game.Fill(s.preview, "previewDatas", 3);
-            Game.Fill(s.teamButtonGroup, "lockSprite", 5);
-            Game.Part<UILabel>(s.changeTeamAlarm.transform);
-        });
-        Game.OnScene<SceneHeroInfo_Intergration>(s =>
-        {
-            Game.Fill(s.preview, "previewDatas", 1);
-            Game.Fill(s, "pannelRoot", 4);
-            Game.Fill(s, "btnTabs", 4);
-            Game.Fill(s.statPanel, "statLabelList", 6);
-            Game.Fill(s.statPanel, "valueLabelList", 6);
-            Game.Part<UILabel>(s.changeTeamAlarm.transform);
-            HeroMapForEvolution map = s.statButtonPanel.heroMapForEvolution;
-            map.heroMapSlot = Game.Part<EquipSlot>(map, "heroMapSlot");
-            lay?.Invoke(s);
-        });
-        SceneLobby.Instance.OnClickMenuHeroList();
-        game.StepUntil(() => !string.IsNullOrEmpty(Game.Screen<SceneHeroManage>()?.deckHeroes[0].name.text));
-        Game.Screen<SceneHeroManage>().deckHeroes[0].OnClick();
-        return game.Shown<SceneHeroInfo_Intergration>();
-    }
-
     /// <summary>The leader at the special slot's level wearing special equipment of ITEM.csv (grade 1), and what starting adds.</summary>
     static Game WearingSpecial(System.Action<GameServer.Player> starting = null) => Game.ToLobby(p =>
     {
@@ -47,7 +19,7 @@ public class EquipmentTests
     /// <summary>Opens the special equipment screen from the hero info's special slot (its target scene set as the scene sets it).</summary>
     static SceneEquipSpecial OpenSpecial(Game game)
     {
-        SceneHeroInfo_Intergration info = OpenLeaderInfo(game, s =>
+        SceneHeroInfo_Intergration info = HeroesTests.OpenLeaderInfo(game, 0, s =>
         {
             s.statPanel.equipSlotList = Enumerable.Range(0, 5).Select(i => (EquipSlot)Game.Part<HeroInfoEquipSlot>(s.statPanel)).ToList();
             (((HeroInfoEquipSlot)s.statPanel.equipSlotList[4]).switchScene, ((HeroInfoEquipSlot)s.statPanel.equipSlotList[4]).equipIndex) = (SCENE.EquipSpecial, 4);
@@ -127,7 +99,7 @@ public class EquipmentTests
         using (Game game = Game.ToLobby())
         {
             // The ISO-8 tab's three deck buttons, as the scene holds them.
-            SceneHeroInfo_Intergration info = OpenLeaderInfo(game, s => Game.Fill(s.iso8DeckPanel, "buttons", 3));
+            SceneHeroInfo_Intergration info = HeroesTests.OpenLeaderInfo(game, 0, s => Game.Fill(s.iso8DeckPanel, "buttons", 3));
             info.OnClickTab_ISO8();
             game.Step();
             ISO8DeckPanel decks = info.iso8DeckPanel;

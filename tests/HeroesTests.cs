@@ -19,8 +19,8 @@ public class HeroesTests
         Game.Part<UILabel>(s.changeTeamAlarm.transform);
     });
 
-    /// <summary>The hero info screen's tab panels, stat rows and preview slot.</summary>
-    static void HeroInfo() => Game.OnScene<SceneHeroInfo_Intergration>(s =>
+    /// <summary>The hero info screen's tab panels, stat rows and preview slot, and what lay adds.</summary>
+    static void HeroInfo(System.Action<SceneHeroInfo_Intergration> lay = null) => Game.OnScene<SceneHeroInfo_Intergration>(s =>
     {
         Game.Fill(s.preview, "previewDatas", 1);
         Game.Fill(s, "pannelRoot", 4);
@@ -31,6 +31,7 @@ public class HeroesTests
         // The evolution map's slot sits deeper in the scene than the stand-in lays parts.
         HeroMapForEvolution map = s.statButtonPanel.heroMapForEvolution;
         map.heroMapSlot = Game.Part<EquipSlot>(map, "heroMapSlot");
+        lay?.Invoke(s);
     });
 
     /// <summary>The result screen of a hero's growth, with its preview slot.</summary>
@@ -40,11 +41,14 @@ public class HeroesTests
         Game.FillAll(s.awakenPanel.heroResultDefaultPanel, 1);
     });
 
-    /// <summary>Opens the hero info of the leader (or the deck slot's hero) from its card on the hero list, as the player does.</summary>
-    static SceneHeroInfo_Intergration OpenLeaderInfo(Game game, int slot = 0)
+    /// <summary>
+    /// Opens the hero info of the leader (or the deck slot's hero) from its card on the hero list, as the player does; lay
+    /// adds to what its scene holds.
+    /// </summary>
+    internal static SceneHeroInfo_Intergration OpenLeaderInfo(Game game, int slot = 0, System.Action<SceneHeroInfo_Intergration> lay = null)
     {
         HeroManage();
-        HeroInfo();
+        HeroInfo(lay);
         SceneLobby.Instance.OnClickMenuHeroList();
         game.StepUntil(() => !string.IsNullOrEmpty(Game.Screen<SceneHeroManage>()?.deckHeroes[0].name.text));
         Game.Screen<SceneHeroManage>().deckHeroes[slot].OnClick();

@@ -24,8 +24,8 @@ public class PvpBattlesTests
         }, 12000);
     }
 
-    /// <summary>The battle laid for a room match: the network prefab of a player's hero; the game server's lists name the room server.</summary>
-    static void LayRoom(Game game, room::GameRoomService rooms)
+    /// <summary>The battle laid for a room match: the network prefab of a player's hero or a mob; the game server's lists name the room server.</summary>
+    internal static void LayRoom(Game game, room::GameRoomService rooms)
     {
         Battle.Lay();
         Player.PlaceholderLoaded += (path, prefab) =>
@@ -248,21 +248,9 @@ public class PvpBattlesTests
                 Matched<LevelManagerEvent>(game, rival, 2, 5);
                 Assert.Equal((2, 2), (LevelManager.Instance.GetHeroSlotAIList().Count(a => a != null), LevelManager.Instance.GetEnemySlotAIList().Count(a => a != null)));
 
-                // The rival's client is lost mid-match: the game plays its heroes on; the player holds the attack button
-                // (again after each tag-in) until one side is down.
+                // The rival's client is lost mid-match: the game plays its heroes on, and the player fights to the result.
                 rival.Do(() => rival.peer.Disconnect());
-                game.StepUntil(() =>
-                {
-                    if (!ClickSkill.isNormalPressing && LevelManager.Instance.isControlEnabled())
-                        Battle.HoldAttack();
-                    return LevelPlayData.levelResult != LEVEL_RESULT.None;
-                }, 20000);
-                Assert.Equal(LEVEL_RESULT.Win, LevelPlayData.levelResult);
-                // The victory text hands on to the finish request; its answer shows the event arena result with the points won.
-                PanelEventArenaLevelResult result = LevelUIManager.Instance.eventArenaResultPanel;
-                game.StepUntil(() => result.gameObject.activeInHierarchy);
-                Assert.Equal((20, 20), (Global.me.eventArena.myRank_.eventArenaPoint, game.Server.PlayerOf(Global.me.userId).EventArenaPoint));
-                Assert.Equal((true, "+20"), (result.victory.gameObject.activeSelf, result.labelWinPoint.text));
+                BattlesTests.WonToTheEventArenaResult(game);
             }
         }
         finally

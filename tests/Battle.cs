@@ -132,9 +132,24 @@ public static class Battle
 
     /// <summary>
     /// What the tutorial battle's scene holds besides the other battles': the level UI's skill row (a skill button and the
-    /// union skill's), and the tutorial UI's skip button, whose click ends the tutorial.
+    /// union skill's), the tutorial UI's skip button, whose click ends the tutorial, the tag buttons' parents, and the
+    /// tutorial's tooltip prefab.
     /// </summary>
-    public static void LayTutorial() => Game.OnScene<SceneLevel>(level =>
+    public static void LayTutorial()
+    {
+        // The tutorial's tooltip prefab: its script under its own UI root (no popup: it takes no camera focus).
+        Player.PlaceholderLoaded += (path, prefab) =>
+        {
+            if (Path.GetFileNameWithoutExtension(path) != "TutorialTooltipUI")
+                return;
+            prefab.GetComponent<TutorialTooltipUI>();
+            prefab.GetComponent<UIRoot>();
+            Player.Laid(prefab);
+        };
+        Game.OnScene<SceneLevel>(LayTutorialLevel);
+    }
+
+    static void LayTutorialLevel(SceneLevel level)
     {
         if (!LevelPlayData.IsTutorial())
             return;
@@ -143,7 +158,10 @@ public static class Battle
         levelUI.skillButtonList.Add(Game.Part<ClickSkill>(null, "UnionSkillButton"));
         levelUI.skillButtonList[1].unionSkill = true;
         EventDelegate.Add(levelUI.tutorialUI.skipButton.onClick, levelUI.tutorialUI.OnClickSkipTutorial);
-    });
+        // The tag buttons sit under a parent (the tutorial looks there for their animation).
+        foreach (ClickTag tag in levelUI.tagButtonList)
+            tag.transform.parent = new GameObject(tag.name + "Root").transform;
+    }
 
     /// <summary>The player holds (or lets go of) the attack button of the battle's pad: the active hero fights the nearest foe.</summary>
     public static void HoldAttack(bool hold = true) => LevelUIManager.Instance.normalSkillButton.gameObject.SendMessage("OnPress", hold);

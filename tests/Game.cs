@@ -23,11 +23,13 @@ public sealed class Game : IDisposable
     /// Statics the game forgets only on a new start of the program, with the values a start finds (plain values and those
     /// null at the start): the options it reads once from PlayerPrefs (which the engine's reset empties), the server data and
     /// patch URL of the last server, the platform plug-ins, the server time's base, the battle's mode, result and pressed
-    /// attack button, the mission alarm's lock, the loading screen's next scene, the last tabs and preview of screens.
+    /// attack button, the mission alarm's lock, the loading screen's next scene, the last tabs and preview of screens, and
+    /// NGUI's touch state (its touch lock runs to a time of the engine's clock, which the engine's reset sets back to 0).
     /// </summary>
     static readonly (FieldInfo, object)[] Kept = new[] { typeof(ConfigUI), typeof(PatchSystem), typeof(ServerInfo), typeof(Plugins),
             typeof(WWWUtil), typeof(LevelPlayData), typeof(ClickSkill), typeof(MissionAlarmUI), typeof(SceneLoading),
-            typeof(StageListNormalMission), typeof(SceneHeroInfo_Intergration), typeof(SceneComicsCard), typeof(LobbyPreviewManager) }
+            typeof(StageListNormalMission), typeof(SceneHeroInfo_Intergration), typeof(SceneComicsCard), typeof(LobbyPreviewManager),
+            typeof(UICamera) }
         .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
         .Where(f => !f.IsLiteral && !f.IsInitOnly && (f.FieldType.IsValueType || f.FieldType == typeof(string) || f.GetValue(null) == null))
         .Select(f => (f, f.GetValue(null))).ToArray();

@@ -193,25 +193,11 @@ public class BattlesTests
     public void TheEventArenaBattleIsFoughtToItsResult()
     {
         // Two more heroes (groups 4 and 5 of HERO_LIST.csv) make the team of five the event arena asks for.
-        using (Game game = Game.ToLobby(p =>
-        {
-            foreach (int group in new[] { 4, 5 })
-                p.Heroes.Add(new GameServer.Hero { Id = 1000001 + group * 100, Gid = group, Skills = { 10001101, 10001201 } });
-        }))
+        using (Game game = Game.ToLobby(SocialTests.FiveHeroes))
         {
             Battle.Lay();
             // A running event arena against computer opponents: a team of five matched with an opponent, started.
-            (game.Server.EventArenaNo, game.Server.EventArenaRealtime) = (7, false);
-            Global.me.UpdateRenewData(null, true);
-            game.StepUntil(() => Global.me.eventArena.IsOpenEvent(false));
-            Game.Part<EventArenaButton>(null).OnClickEventArena();
-            game.Step(5);
-            SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
-            foreach (MyHeroInfo hero in Global.me.myHeroes.ToList())
-                ready.OnClickHero(hero.HeroId);
-            ready.OnClickSingleSearch();
-            game.StepUntil(() => ready.matchRoot.gameObject.activeSelf);
-            ready.matchRoot.OnClickStart();
+            SocialTests.EventArenaMatched(game).matchRoot.OnClickStart();
 
             // The battle world's stage: two heroes of each side fight on the common AI, the others wait to tag in; the
             // player holds the attack button (again after each tag-in) until one side is down.

@@ -83,17 +83,8 @@ public class PvpBattlesTests
         using (Game game = Game.ToLobby(p => p.HeroById(1000101).Lv = 2))
         {
             Battle.Lay();
-            Game.OnScene<ScenePvpReady>(ready =>
-            {
-                Game.Fill(ready, "deckHeroes", 3);
-                Game.Fill(ready.lobbyCharacterView, "previewDatas", 6);
-                Game.Fill(ready.heroBonusGroup, "synastryItems", 4);
-            });
             Game.OnScene<ScenePvpMatch>(match => Game.Fill(match.panelStart.characterView, "previewDatas", 6));
-            Global.me.UpdateRenewData(null, true);
-            game.StepUntil(() => Global.me.myPVP.life == 5);
-            game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).OnClickReady();
-            game.Shown<ScenePvpReady>().OnClickStart();
+            SocialTests.ArenaReady(game).OnClickStart();
             ScenePvpMatch match = game.Shown<ScenePvpMatch>();
             game.StepUntil(() => Global.userMgr.enemyData != null);
             match.OnClickStart();
@@ -187,17 +178,7 @@ public class PvpBattlesTests
                 // The player's lead hero has grown a level since.
                 game.Server.PlayerOf(Global.me.userId).HeroById(1000101).Lv = 2;
                 Global.me.myHeroes.First(h => h.HeroId == 1000101).SetData(1000101, 2, 0);
-                Game.OnScene<ScenePvpReady>(ready =>
-                {
-                    Game.Fill(ready, "deckHeroes", 3);
-                    Game.Fill(ready.lobbyCharacterView, "previewDatas", 6);
-                    Game.Fill(ready.heroBonusGroup, "synastryItems", 4);
-                });
-                Global.me.UpdateRenewData(null, true);
-                game.StepUntil(() => Global.me.myPVP.life == 5);
-                ServerInfo.content.REALTIME_1VS1_PVP = true;
-                game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).OnClickReady();
-                game.Shown<ScenePvpReady>().OnClickStart();
+                SocialTests.ArenaReady(game, realtime: true).OnClickStart();
                 Matched<LevelManagerPvP2>(game, rival, 1, 3);
                 Assert.Equal((3, 3), (LevelManager.Instance.GetHeroSlotAIList().Count(a => a != null), LevelManager.Instance.GetEnemySlotAIList().Count(a => a != null)));
 
@@ -228,11 +209,7 @@ public class PvpBattlesTests
         try
         {
             // Two more heroes (groups 4 and 5 of HERO_LIST.csv) make the team of five the event arena asks for.
-            using (Game game = Game.ToLobby(p =>
-            {
-                foreach (int group in new[] { 4, 5 })
-                    p.Heroes.Add(new GameServer.Hero { Id = 1000001 + group * 100, Gid = group, Skills = { 10001101, 10001201 } });
-            }))
+            using (Game game = Game.ToLobby(SocialTests.FiveHeroes))
             {
                 LayRoom(game, rooms);
                 // The running realtime event arena, entered; its team of five searches through the room server.

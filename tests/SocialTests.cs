@@ -13,19 +13,33 @@ using Xunit;
 /// </summary>
 public class SocialTests
 {
+    /// <summary>
+    /// The arena's ready screen with what its scene holds, opened from the enemy list once the daily renewal brought the
+    /// arena entries; realtime: the server data turns realtime matching on.
+    /// </summary>
+    internal static ScenePvpReady ArenaReady(Game game, bool realtime = false)
+    {
+        Game.OnScene<ScenePvpReady>(ready =>
+        {
+            Game.Fill(ready, "deckHeroes", 3);
+            Game.Fill(ready.lobbyCharacterView, "previewDatas", 6);
+            Game.Fill(ready.heroBonusGroup, "synastryItems", 4);
+        });
+        Global.me.UpdateRenewData(null, true);
+        game.StepUntil(() => Global.me.myPVP.life == 5);
+        if (realtime)
+            ServerInfo.content.REALTIME_1VS1_PVP = true;
+        game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).OnClickReady();
+        return game.Shown<ScenePvpReady>();
+    }
+
     [Fact]
     public void TheArenaMatchesAnOpponentAndStartsTheBattle()
     {
         using (Game game = Game.ToLobby())
         {
-            Game.OnScene<ScenePvpReady>(ready => { Game.Fill(ready, "deckHeroes", 3); Game.Fill(ready.lobbyCharacterView, "previewDatas", 6); });
             Game.OnScene<ScenePvpMatch>(match => Game.Fill(match.panelStart.characterView, "previewDatas", 6));
-            // The daily renewal brings the arena entries.
-            Global.me.UpdateRenewData(null, true);
-            game.StepUntil(() => Global.me.myPVP.life == 5);
-
-            game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).OnClickReady();
-            game.Shown<ScenePvpReady>().OnClickStart();
+            ArenaReady(game).OnClickStart();
             ScenePvpMatch match = game.Shown<ScenePvpMatch>();
             game.StepUntil(() => Global.userMgr.enemyData != null);
             Assert.Equal(900001, Global.userMgr.enemyData.userId);
@@ -156,19 +170,7 @@ public class SocialTests
             room::GameRoomService rooms = RoomServer(game);
             try
             {
-                Game.OnScene<ScenePvpReady>(ready =>
-                {
-                    Game.Fill(ready, "deckHeroes", 3);
-                    Game.Fill(ready.lobbyCharacterView, "previewDatas", 6);
-                    Game.Fill(ready.heroBonusGroup, "synastryItems", 4);
-                });
-                Global.me.UpdateRenewData(null, true);
-                game.StepUntil(() => Global.me.myPVP.life == 5);
-                // The server data turns realtime matching on.
-                ServerInfo.content.REALTIME_1VS1_PVP = true;
-
-                game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).OnClickReady();
-                ScenePvpReady ready = game.Shown<ScenePvpReady>();
+                ScenePvpReady ready = ArenaReady(game, realtime: true);
                 ready.OnClickStart();
                 Waiting(game);
                 Assert.True(ready.realtimePVPMatchingPanel.matchingRoot.activeSelf);
@@ -475,11 +477,31 @@ public class SocialTests
             Assert.Contains("\"uID\":" + Global.me.userId, Other(game, 200002, "SearchUID?nick=" + B64("Hawkeye")));
         }
     }
+
     /// <summary>Two more heroes (groups 4 and 5 of HERO_LIST.csv) make the team of five the event arena asks for.</summary>
-    static void FiveHeroes(GameServer.Player p)
+    internal static void FiveHeroes(GameServer.Player p)
     {
         foreach (int group in new[] { 4, 5 })
             p.Heroes.Add(new GameServer.Hero { Id = 1000001 + group * 100, Gid = group, Skills = { 10001101, 10001201 } });
+    }
+
+    /// <summary>
+    /// A running event arena against computer opponents, which the daily renewal brings: its lobby button enters it (the
+    /// enemy list scene between has no script of the game's), the team of five is picked and the single search matches it.
+    /// </summary>
+    internal static SceneEventArenaReady EventArenaMatched(Game game)
+    {
+        (game.Server.EventArenaNo, game.Server.EventArenaRealtime) = (7, false);
+        Global.me.UpdateRenewData(null, true);
+        game.StepUntil(() => Global.me.eventArena.IsOpenEvent(false));
+        Game.Part<EventArenaButton>(null).OnClickEventArena();
+        game.Step(5);
+        SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
+        foreach (MyHeroInfo hero in Global.me.myHeroes.ToList())
+            ready.OnClickHero(hero.HeroId);
+        ready.OnClickSingleSearch();
+        game.StepUntil(() => ready.matchRoot.gameObject.activeSelf);
+        return ready;
     }
 
     [Fact]
@@ -487,19 +509,7 @@ public class SocialTests
     {
         using (Game game = Game.ToLobby(FiveHeroes))
         {
-            // The stand-in reports a running event arena against computer opponents; the daily renewal brings it.
-            (game.Server.EventArenaNo, game.Server.EventArenaRealtime) = (7, false);
-            Global.me.UpdateRenewData(null, true);
-            game.StepUntil(() => Global.me.eventArena.IsOpenEvent(false));
-
-            // Its lobby button enters it; the enemy list scene between has no script of the game's.
-            Game.Part<EventArenaButton>(null).OnClickEventArena();
-            game.Step(5);
-            SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
-            foreach (MyHeroInfo hero in Global.me.myHeroes.ToList())
-                ready.OnClickHero(hero.HeroId);
-            ready.OnClickSingleSearch();
-            game.StepUntil(() => ready.matchRoot.gameObject.activeSelf);
+            SceneEventArenaReady ready = EventArenaMatched(game);
             Assert.Equal((900002, 5), (Global.userMgr.enemyData.userId, Global.me.GetCurrentDeckList().Count));
 
             // The start pays the entrance fee and loads the event arena's battle.

@@ -34,6 +34,14 @@ public class HeroesTests
         lay?.Invoke(s);
     });
 
+    /// <summary>The leader at tier one's top: grade 6, level cap reached, fully awakened.</summary>
+    static void AtTierOnesTop(GameServer.Player p)
+    {
+        GameServer.Hero leader = p.Heroes[0];
+        p.Decks[0] = p.RepHero = leader.Id = 1000106;
+        (leader.Lv, leader.LvMax, leader.Awaken) = (110, 110, 6);
+    }
+
     /// <summary>The result screen of a hero's growth, with its preview slot.</summary>
     static void HeroResult() => Game.OnScene<SceneHeroResult>(s =>
     {
@@ -272,13 +280,7 @@ public class HeroesTests
     [Fact]
     public void TierEvolutionTurnsAHeroAtTheTopOfTierOneIntoTierTwo()
     {
-        // The leader at tier one's top: grade 6, level cap reached, fully awakened.
-        using (Game game = Game.ToLobby(p =>
-        {
-            GameServer.Hero leader = p.Heroes[0];
-            p.Decks[0] = p.RepHero = leader.Id = 1000106;
-            (leader.Lv, leader.LvMax, leader.Awaken) = (110, 110, 6);
-        }))
+        using (Game game = Game.ToLobby(AtTierOnesTop))
         {
             SceneHeroInfo_Intergration screen = OpenLeaderInfo(game);
             int gold = Global.me.Coin;
@@ -548,9 +550,7 @@ public class HeroesTests
         // The leader at tier one's top, as the tier evolution needs it, and a tier evolution ticket (ITEM.csv 3080001).
         using (Game game = Game.ToLobby(p =>
         {
-            GameServer.Hero leader = p.Heroes[0];
-            p.Decks[0] = p.RepHero = leader.Id = 1000106;
-            (leader.Lv, leader.LvMax, leader.Awaken) = (110, 110, 6);
+            AtTierOnesTop(p);
             p.AddItem(3080001, 1, 308);
         }))
         {

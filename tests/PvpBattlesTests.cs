@@ -213,13 +213,7 @@ public class PvpBattlesTests
             {
                 LayRoom(game, rooms);
                 // The running realtime event arena, entered; its team of five searches through the room server.
-                game.Server.EventArenaNo = 7;
-                Global.me.UpdateRenewData(null, true);
-                game.StepUntil(() => Global.me.eventArena.IsOpenEvent(true));
-                Assert.True(Global.me.eventArena.Enter());
-                SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
-                foreach (MyHeroInfo hero in Global.me.myHeroes.ToList())
-                    ready.OnClickHero(hero.HeroId);
+                SceneEventArenaReady ready = SocialTests.RealtimeEventArenaEntered(game);
                 ModesTests.Friend rival = Rival();
                 ready.OnClickRealtimeSearch();
                 Matched<LevelManagerEvent>(game, rival, 2, 5);

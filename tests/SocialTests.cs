@@ -485,6 +485,19 @@ public class SocialTests
             p.Heroes.Add(new GameServer.Hero { Id = 1000001 + group * 100, Gid = group, Skills = { 10001101, 10001201 } });
     }
 
+    /// <summary>The running realtime event arena, which the daily renewal brings, entered; its team of five picked.</summary>
+    internal static SceneEventArenaReady RealtimeEventArenaEntered(Game game)
+    {
+        game.Server.EventArenaNo = 7;
+        Global.me.UpdateRenewData(null, true);
+        game.StepUntil(() => Global.me.eventArena.IsOpenEvent(true));
+        Assert.True(Global.me.eventArena.Enter());
+        SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
+        foreach (MyHeroInfo hero in Global.me.myHeroes.ToList())
+            ready.OnClickHero(hero.HeroId);
+        return ready;
+    }
+
     /// <summary>
     /// A running event arena against computer opponents, which the daily renewal brings: its lobby button enters it (the
     /// enemy list scene between has no script of the game's), the team of five is picked and the single search matches it.
@@ -729,14 +742,7 @@ public class SocialTests
             try
             {
                 // The running realtime event arena, entered, its team of five searches through the room server.
-                game.Server.EventArenaNo = 7;
-                Global.me.UpdateRenewData(null, true);
-                game.StepUntil(() => Global.me.eventArena.IsOpenEvent(true));
-                Assert.True(Global.me.eventArena.Enter());
-                SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
-                foreach (MyHeroInfo hero in Global.me.myHeroes.ToList())
-                    ready.OnClickHero(hero.HeroId);
-                ready.OnClickRealtimeSearch();
+                RealtimeEventArenaEntered(game).OnClickRealtimeSearch();
                 Waiting(game);
 
                 // Matched with another player's client, the game (master of the room) has the start answered for both.

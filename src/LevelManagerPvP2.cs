@@ -78,13 +78,19 @@ public class LevelManagerPvP2 : LevelManager
 	public override void OnMultiGameOver(bool isSuccess, bool isTimeOut)
 	{
 		if (isTimeOut)
-		{
-			int heroHp = GetTotalHp(heroSlotAIList);
-			int enemyHp = GetTotalHp(enemySlotAIList);
-			GameOver(heroHp > enemyHp, heroHp < enemyHp);
-		}
+			GameOverOnTime();
 		else
 			GameOver(isSuccess, !isSuccess);
+	}
+
+	/// <summary>
+	/// The round time ran out: the side with more HP left wins, equal HP is a draw.
+	/// </summary>
+	void GameOverOnTime()
+	{
+		int heroHp = GetTotalHp(heroSlotAIList);
+		int enemyHp = GetTotalHp(enemySlotAIList);
+		GameOver(heroHp > enemyHp, heroHp < enemyHp);
 	}
 
 	public override void OnMultiLeaveUser(Monster.NetworkPlayer otherPlayer)
@@ -245,11 +251,7 @@ public class LevelManagerPvP2 : LevelManager
 		if (!heroAlive || !enemyAlive)
 			GameOver(!enemyAlive, !heroAlive);
 		else if (RemainTime <= 0f)
-		{
-			int heroHp = GetTotalHp(heroSlotAIList);
-			int enemyHp = GetTotalHp(enemySlotAIList);
-			GameOver(heroHp > enemyHp, heroHp < enemyHp);
-		}
+			GameOverOnTime();
 		else
 		{
 			// The AI reports only the player's deaths in PvP: a fallen active enemy is replaced here.

@@ -105,40 +105,6 @@ public class PartyMove : PartyMoveBase
 		}
 	}
 
-	/// <summary>
-	/// On arrival or once a second: beyond the hero's radius + 1 it heads behind the hero, within
-	/// one more unit to its side slot, and nearer it stops.
-	/// </summary>
-	void Regroup()
-	{
-		if( IsReachedToDestination() == false && IsRePathAtDestination() == false )
-		{
-			navAgentUpdate = true;
-			return;
-		}
-
-		float radius = GetRadiusByActiveHero();
-		float playerDistance = GetPlayerDistance();
-		bool isMoving = false;
-
-		if( playerDistance > radius + 1.0f )
-		{
-			isMoving = DoSetDestination( GetPlayerPositionBackward(), true );
-		}
-		else if( playerDistance > radius )
-		{
-			isMoving = DoSetDestination( GetPlayerRelativePosition(), false );
-		}
-
-		if( isMoving == false )
-		{
-			ai.MoveStop( allowSmallStop : true );
-			SetIdleAnimation();
-		}
-
-		navAgentUpdate = isMoving;
-	}
-
 	// A skill that was out of range (auto play) is carried out when the target is reached.
 	void OnUseSkill( int skillIndex )
 	{

@@ -157,6 +157,45 @@ public class PartyMoveBase : State
 		return 2.0f;
 	}
 
+	/// <summary>
+	/// With no target, the hero's position is checked again only on arrival or once the one-second
+	/// timer fires. Beyond radius + 1 it heads to behind the hero; between radius and radius + 1 it
+	/// moves to its side slot; within radius it stops.
+	/// </summary>
+	protected void Regroup()
+	{
+		if( IsReachedToDestination() == false && IsRePathAtDestination() == false )
+		{
+			navAgentUpdate = true;
+			return;
+		}
+
+		bool isSuccess = false;
+		float nav_radius = GetRadiusByActiveHero();
+		float playerDistance = GetPlayerDistance();
+
+		if( playerDistance > nav_radius + 1.0f )
+		{
+			// player를 향해서 곡선 형태로 다가간다
+			isSuccess = DoSetDestination( GetPlayerPositionBackward(), true );
+		}
+		else if( playerDistance > nav_radius )
+		{
+			isSuccess = DoSetDestination( GetPlayerRelativePosition(), false );
+		}
+
+		if( isSuccess == false )
+		{
+			ai.MoveStop( allowSmallStop : true );
+			navAgentUpdate = false;
+			SetIdleAnimation();
+		}
+		else 
+		{
+			navAgentUpdate = true;
+		}
+	}
+
 	protected bool IsReachedToDestination()
 	{
 		if( navAgent == null )

@@ -66,50 +66,9 @@ public class SummonMove : PartyMoveBase
 			}
 		}
 
-		bool bSearchPlayer = false;
-
-		// With no target, the hero's position is checked again only on arrival or once the
-		// one-second timer fires.
 		if( ai.targetObject.IsNull() == true )
 		{
-			if (IsReachedToDestination() || IsRePathAtDestination())
-			{
-				bSearchPlayer = true;
-			}
-			else
-			{
-				navAgentUpdate = true;
-			}
-		}
-
-		if( bSearchPlayer == true )
-		{
-			bool isSuccess = false;
-			float nav_radius = GetRadiusByActiveHero();
-			float playerDistance = GetPlayerDistance();
-
-			// Beyond radius + 1 it heads to behind the hero; between radius and radius + 1 it
-			// moves to its side slot; within radius it stops.
-			if( playerDistance > nav_radius + 1.0f )
-			{
-				// player를 향해서 곡선 형태로 다가간다
-				isSuccess = DoSetDestination( GetPlayerPositionBackward(), true );
-			}
-			else if( playerDistance > nav_radius )
-			{
-				isSuccess = DoSetDestination( GetPlayerRelativePosition(), false );
-			}
-			
-			if( isSuccess == false )
-			{
-				ai.MoveStop( allowSmallStop : true );
-				navAgentUpdate = false;
-				SetIdleAnimation();
-			}
-			else 
-			{
-				navAgentUpdate = true;
-			}
+			Regroup();
 		}
 		else if( ai.targetObject.IsNull() == false && ai.skillManager.IsUsingSkill() == false )
 		{

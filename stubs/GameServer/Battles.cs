@@ -46,40 +46,31 @@ namespace GameServer
                 return answer;
             });
             // The week's daily mission entries come with the login's stage records; a cleared daily mission (stage type 3) uses one.
+            // The special missions' state comes at the sign-in too, ahead of the stage records, whose reader goes on to the
+            // answer's end.
             Func<Request, JsonNode> login = routes["Login"];
             Route("Login", q =>
             {
                 JsonNode answer = login(q);
                 if (answer?["stagePlayInfo"] is JsonObject stages && q.Player != null)
                     stages["weeklyDungeonTicketCount"] = q.Player.WeeklyTickets;
-                return answer;
-            });
-            Func<Request, JsonNode> finishStages = routes["FinishStages"];
-            Route("FinishStages", q =>
-            {
-                JsonNode answer = finishStages(q);
-                if (q.Int("stageID") / 10000 == 3 && answer is JsonObject o)
-                {
-                    if (q.Int("finished") == 1) q.Player.WeeklyTickets--;
-                    o["weeklyDungeonTicketCount"] = q.Player.WeeklyTickets;
-                }
-                return answer;
-            });
-            // The special missions' state, at the sign-in (ahead of the stage records, whose reader goes on to the answer's end)
-            // and with each finish: a cleared one is one of the day's plays and adds 100 points to its act's attainment.
-            Func<Request, JsonNode> signIn = routes["Login"];
-            Route("Login", q =>
-            {
-                JsonNode answer = signIn(q);
                 if (answer is JsonObject o && !o.ContainsKey("err") && q.Player != null)
                     o.Insert(0, "specialMissionsInfo", SpecialMissions(q.Player));
                 return answer;
             });
-            Func<Request, JsonNode> finishSpecial = routes["FinishStages"];
+            // With each finish, a cleared special mission is one of the day's plays and adds 100 points to its act's attainment.
+            Func<Request, JsonNode> finishStages = routes["FinishStages"];
             Route("FinishStages", q =>
             {
-                JsonNode answer = finishSpecial(q);
-                if (SpecialMissionActs.TryGetValue(q.Int("stageID"), out int act) && answer is JsonObject o)
+                JsonNode answer = finishStages(q);
+                if (answer is not JsonObject o)
+                    return answer;
+                if (q.Int("stageID") / 10000 == 3)
+                {
+                    if (q.Int("finished") == 1) q.Player.WeeklyTickets--;
+                    o["weeklyDungeonTicketCount"] = q.Player.WeeklyTickets;
+                }
+                if (SpecialMissionActs.TryGetValue(q.Int("stageID"), out int act))
                 {
                     if (q.Int("finished") == 1)
                     {

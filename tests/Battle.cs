@@ -11,15 +11,11 @@ public static class Battle
     /// <summary>Lays the battle scenes and the prefabs of the battles that load from now on.</summary>
     public static void Lay()
     {
-        Game.OnScene<SceneLevel>(level => LayLevelUI(level: level));
-        Game.OnScene<SceneLevel>(level => LayLevelUI(level: level), "sceneLevel_alliance");
-        Game.OnScene<SceneLevel>(level => LayLevelUI(level: level), "scenelevel_raid");
-        Game.OnScene<SceneLevel_pvp>(level => LayLevelUI(level), "sceneLevel_pvp2");
-        Game.OnScene<SceneLevel_event>(level =>
-        {
-            LayLevelUI(eventArena: true);
-            new GameObject("AudioListener").AddComponent<AudioListener>().transform.parent = level.transform;
-        });
+        Game.OnScene<SceneLevel>(level => LayLevelUI(level));
+        Game.OnScene<SceneLevel>(level => LayLevelUI(level), "sceneLevel_alliance");
+        Game.OnScene<SceneLevel>(level => LayLevelUI(level), "scenelevel_raid");
+        Game.OnScene<SceneLevel_pvp>(level => LayLevelUI(level, pvp: true), "sceneLevel_pvp2");
+        Game.OnScene<SceneLevel_event>(level => LayLevelUI(level, eventArena: true));
         Player.SceneLoading += (scene, root) =>
         {
             if (scene != "stage_1_1")
@@ -34,26 +30,24 @@ public static class Battle
     /// <summary>
     /// What a battle scene holds besides its root script: the game root the units hang under, the level UI with its two tag
     /// buttons and the stage clear text whose tween hands on to the result panel (in PvP to the finish request), and the HUD
-    /// (blank placeholders with their scripts). The PvP and event arena scenes' roots hold the level's audio listener, which
-    /// follows the active hero; the PvP result panels wait hidden. The event arena's victory text hands on to its finish
+    /// (blank placeholders with their scripts). The scene's root holds the level's audio listener, which follows the active
+    /// hero; the PvP result panels wait hidden. The event arena's victory text hands on to its finish
     /// request, its result panel waits hidden, its intro shows both teams, and its HUD holds the two fighting slots of each
     /// side and the awaiters of both teams of five.
     /// </summary>
-    static void LayLevelUI(SceneLevel_pvp pvp = null, bool eventArena = false, SceneLevel level = null)
+    static void LayLevelUI(MonoBehaviour root, bool pvp = false, bool eventArena = false)
     {
         new GameObject("SYSTEM_GAME");
-        if (level != null)   // the stage scenes' root holds the level's audio listener too
-            new GameObject("AudioListener").AddComponent<AudioListener>().transform.parent = level.transform;
+        new GameObject("AudioListener").AddComponent<AudioListener>().transform.parent = root.transform;
         LevelUIManager levelUI = Game.Part<LevelUIManager>(null);
         levelUI.tagButtonList.Add(Game.Part<ClickTag>(null, "TagButton1"));
         levelUI.tagButtonList.Add(Game.Part<ClickTag>(null, "TagButton2"));
         StageClearTextPanel clearText = levelUI.stageClearTextPanel;
         clearText.gameObject.SetActive(false);
         clearText.tweenPos = clearText.gameObject.AddComponent<TweenPosition>();
-        clearText.tweenPos.AddOnFinished(pvp != null ? levelUI.OnPVPWinFxEnded : (EventDelegate.Callback)levelUI.OnStageClearFxEnded);
-        if (pvp != null)
+        clearText.tweenPos.AddOnFinished(pvp ? levelUI.OnPVPWinFxEnded : (EventDelegate.Callback)levelUI.OnStageClearFxEnded);
+        if (pvp)
         {
-            new GameObject("AudioListener").AddComponent<AudioListener>().transform.parent = pvp.transform;
             levelUI.pvpResultPanel.gameObject.SetActive(false);
             levelUI.tournamentResultPanel.gameObject.SetActive(false);
         }

@@ -1,7 +1,7 @@
 public enum GAMEMODE
 {
 	Normal,
-	Stage,
+	Stage = Normal,
 	Tutorial,
 	PVP,
 	Chaotic,

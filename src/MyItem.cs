@@ -348,13 +348,12 @@ public class MyItem
 			initOption.ReadOption(JsonUtil.GetValue(reader, true));
 		}
 		
-		// LoadJson runs once per JSON property, so this block repeats after every field; a comics
-		// card's enLv is moved into quality and enchantLv reset to 0, which only holds if "type"
-		// arrives before "enLv".
-		quality = 0;
-		if(itemType == ITEM_TYPE.ComicsCard)
+		// A comics card's enLv is its quality: moved there once both "type" and "enLv" are read,
+		// whichever comes first (enchantLv holds it until then).
+		if((name.Equals("type") || name.Equals("enLv")) && itemType == ITEM_TYPE.ComicsCard)
 		{
-			quality = enchantLv;
+			if(name.Equals("enLv") || enchantLv != 0)
+				quality = enchantLv;
 			enchantLv = 0;
 		}
 	}

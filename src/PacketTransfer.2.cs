@@ -108,7 +108,9 @@ public partial class PacketTransfer : MonoBehaviour
 
 	public void SellSeveralItemsOk(WWWResult result)
 	{
-		ParseHeroAndItems(result.text);
+		// The items sold out leave the lists that show them (SceneIso8.OnEventItemChanged).
+		List<MyItem> dels = ParseHeroAndItems(result.text).FindAll(item => Global.me.inventory.GetItem(item.isn) == null);
+		Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, "eventtype", "remove", "dels", dels));
 		NotifyResult(result.scene, "SellSeveralItemsOk", result.text);
 	}
 

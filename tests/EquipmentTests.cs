@@ -146,6 +146,35 @@ public class EquipmentTests
     }
 
     [Fact]
+    public void TheIso8SellTabSellsTwoPiecesAndTheyLeaveTheListAtOnce()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The sell tab's tray of slots, joined to the list as the scene joins them.
+            Game.OnScene<SceneIso8>(s =>
+            {
+                Game.Fill(s.panelEquipped, "slots", 8);
+                Game.Fill(s.panelSell, "slots", 4);
+                s.panelItemList.panelSell = s.panelSell;
+            });
+            LobbyPreviewManager.PreviewHeroId = Global.me.GetCurrentDeckHero().HeroId;
+            SceneIso8 iso = game.Open<SceneIso8>(SCENE.ISO8);
+            iso.OnClickTapButton2();
+            Assert.Equal(2, iso.panelItemList.scrollView.ItemCount);
+
+            // Both pieces picked in the list, sold from the tray and confirmed.
+            int coin = Global.me.Coin;
+            for (int i = 0; i < 2; i++)
+                iso.panelItemList.scrollView.mList[i].GetContent<UIListItemISO8>().OnClickSell();
+            iso.panelSell.OnClickSell();
+            Global.GetPrefab<CashPopup>().OnClickUse();
+            game.StepUntil(() => !Global.me.inventory.myItems.Any(i => i.itemType == ITEM_TYPE.ISO8_WEAPON));
+            Assert.Equal(0, iso.panelItemList.scrollView.ItemCount);
+            Assert.Equal(Global.me.Coin, game.Server.PlayerOf(Global.me.userId).Gold);
+        }
+    }
+
+    [Fact]
     public void TheDimensionShopSellsItsGoodsOnceForGoldAndRenewsItsListForCash()
     {
         // The dimension shop built; its list holds goods 1 of MACHINE_ITEMSTORE_LIST.csv: a clear ticket for 100 gold.

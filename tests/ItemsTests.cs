@@ -182,9 +182,10 @@ public class ItemsTests
     }
 
     [Fact]
-    public void TwoCardsOfItsGradeUpgradeACardToTheNextGrade()
+    public void TwoCardsOfItsGradeUpgradeACardToTheNextGradeAndItKeepsItsQuality()
     {
-        using (Game game = Game.ToLobby())
+        // The three cards of quality 2 (the server sends a card's quality as its enLv).
+        using (Game game = Game.ToLobby(p => p.Items.Where(i => i.Type == 400).ToList().ForEach(i => i.EnLv = 2)))
         {
             // The card prefab a slot shows its card with, and the upgrade screen's material slots: as many as a grade 1 upgrade takes (CARD_PRICE.csv).
             Player.PlaceholderLoaded += (path, prefab) => { if (path == "ui/ComicsCard") prefab.GetComponent<ComicsCard>(); };
@@ -194,6 +195,7 @@ public class ItemsTests
             ComicsCard first = cards.panelCardList.scrollView.mList[0].GetContent<ComicsCard>();
             long isn = first.MyItem.isn;
             int coin = Global.me.Coin;
+            Assert.Equal((2, 0), (first.MyItem.Quality, first.MyItem.EnchantLv));
 
             // The card's detail, its upgrade, the other two picked by the auto select, confirmed.
             first.OnClick();
@@ -206,6 +208,7 @@ public class ItemsTests
             Assert.Equal(coin - 1000, Global.me.Coin);
             Assert.Single(Global.me.myComicsCard.GetUneqipCards());
             Assert.Equal(isn, upgrade.panelUpgradeInfo.targetCard.MyItem.isn);
+            Assert.Equal(2, Global.me.inventory.GetItem(isn).Quality);
         }
     }
 

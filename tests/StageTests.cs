@@ -42,4 +42,44 @@ public class StageTests
             game.StepUntil(() => LevelUIManager.Instance.ResultPanel.gameObject.activeInHierarchy);
         }
     }
+
+    /// <summary>Stage 10101 started from its ready screen, the pause button pressed, and the pause panel's button
+    /// (btnIndex as the panel asset sets it: 2 replay, 3 exit) clicked and confirmed.</summary>
+    static void PauseAndClick(Game game, int btnIndex)
+    {
+        Battle.Lay();
+        LevelPlayData.StageIndex = 10101;
+        game.Open<SceneStageReady>(SCENE.StageReady).OnClickStart();
+        game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled());
+        LevelUIManager.Instance.PauseGame(true);
+        var button = Game.Part<ClickPausePanelButton>(LevelUIManager.Instance.PausePanel);
+        button.btnIndex = btnIndex;
+        button.SendMessage("OnClick");
+        Global.popup.OnClickOk();
+    }
+
+    [Fact]
+    public void ThePauseMenusExitGivesTheStoryStageUpWithTheServerAndReturnsToTheLobby()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            PauseAndClick(game, 3);
+            Assert.Equal(LEVEL_RESULT.GiveUp, LevelPlayData.levelResult);
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk);
+            Assert.DoesNotContain(10101, game.Server.PlayerOf(Global.me.userId).ClearedStages);
+            Assert.NotNull(game.Shown<SceneLobby>());
+        }
+    }
+
+    [Fact]
+    public void ThePauseMenusReplayGivesTheStageUpAndReturnsToItsReadyScreen()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            PauseAndClick(game, 2);
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk);
+            Assert.NotNull(game.Shown<SceneStageReady>());
+            Assert.Equal(10101, LevelPlayData.StageIndex);
+        }
+    }
 }

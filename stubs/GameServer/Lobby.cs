@@ -48,6 +48,8 @@ namespace GameServer
             };
         }
 
+        const int AccountNotFound = 50024;
+
         void AddLobbyRoutes()
         {
             Route("IamAlive", q => new JsonObject());
@@ -71,7 +73,15 @@ namespace GameServer
                 Player other = players.Values.FirstOrDefault(x => x.Cid == q.Text("cID")) ?? q.Player;
                 return new JsonObject { ["sLv"] = other.ShieldLevel, ["nick"] = other.NickBase64 };
             });
-            foreach (string name in new[] { "ChangeAccount", "CompleteQuest", "UpdateMPayInfoCN", "AbusingReport" })
+            // The device's account changes from cID's player to newCID's, which must be one: requests without a session are then its.
+            Route("ChangeAccount", q =>
+            {
+                Player next = players.Values.FirstOrDefault(x => x.Cid == q.Text("newCID"));
+                if (next == null) return Err(AccountNotFound);
+                lastPlayer = next;
+                return new JsonObject();
+            });
+            foreach (string name in new[] { "CompleteQuest", "UpdateMPayInfoCN", "AbusingReport" })
                 Route(name, q => new JsonObject());
 
             // ---- mail

@@ -108,6 +108,8 @@ namespace GameServer
         public bool FirstFailRewarded = true;   // the fail care hero taken, or never offered
         public readonly List<(int Ability, int Param, long RewardTime)> TermServices = new List<(int, int, long)>();   // term services: ABILITY, its pick, next daily reward
         public (int Id, bool Complete) GuideQuest;   // the guide quest under way (GUIDE_QUEST.csv; 0: none) and whether it is achieved
+        // The push kinds the player allows, as the publisher's push server names them.
+        public readonly Dictionary<string, bool> Push = new Dictionary<string, bool> { ["allowNoticePush"] = true, ["allowGamePush"] = true, ["allowNightNoticePush"] = true };
         long nextIsn = 1000;
 
         public Player(long uid, string cid)

@@ -1,6 +1,7 @@
 // Stand-in for the game's HTTP server: the start — the server data file, the patch list and its one
 // bundle, PreLogin, Login, the notices read — and the other servers' addresses (chat, rooms, push).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -141,14 +142,15 @@ namespace GameServer
             Route("RealtimeArenaServerList", q => MultiServerList());
             Route("RealtimeEventArenaServerList", q => MultiServerList());
 
-            // The publisher's push settings server: the posted settings, or all allowed.
+            // The publisher's push settings server: each player's (userKey) settings as last posted, all allowed before.
             Route("PushAllow", q =>
             {
-                JsonObject allow = new JsonObject { ["allowNoticePush"] = true, ["allowGamePush"] = true, ["allowNightNoticePush"] = true };
-                if (q.Json != null)
-                    foreach (string key in new[] { "allowNoticePush", "allowGamePush", "allowNightNoticePush" })
-                        if (q.Json[key] != null) allow[key] = q.Json[key].GetValue<bool>();
-                return new JsonObject { ["success"] = true, ["resultData"] = allow };
+                string key = q.Json?["userKey"]?.GetValue<string>() ?? q.Text("userKey");
+                Player p = players.Values.FirstOrDefault(x => x.Cid == key);
+                if (p == null) return new JsonObject { ["success"] = false, ["errorMessage"] = "no player " + key };
+                foreach (string name in p.Push.Keys.ToList())
+                    if (q.Json?[name] != null) p.Push[name] = q.Json[name].GetValue<bool>();
+                return new JsonObject { ["success"] = true, ["resultData"] = new JsonObject(p.Push.Select(kv => KeyValuePair.Create(kv.Key, (JsonNode)kv.Value))) };
             });
         }
     }

@@ -10,6 +10,8 @@ namespace UnityEngine.StandIn {
         public static void Pause(bool paused) {
             foreach (UnityEngine.MonoBehaviour mb in Engine.behaviours.ToArray()) if (!mb.destroyed) Engine.Invoke(mb, "OnApplicationPause", paused, true);
         }
+        // The phone's platform makes another local player (as after the app's data is cleared), which it signs in from now on.
+        public static void NewLocalPlayer() => AndroidDevice.NewLocalPlayer();
         // Runs frames until Application.Quit or the frame limit; answers the number of frames run.
         public static int Run(int maxFrames) {
             int n = 0;

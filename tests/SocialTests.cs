@@ -644,7 +644,7 @@ public class SocialTests
         }
     }
     /// <summary>The friend list's game friends tab, the player and 200002 being friends: the friend's row.</summary>
-    static GameFriendScrollItem FriendRow(Game game, out GameFriendPanel panel)
+    internal static GameFriendScrollItem FriendRow(Game game, out GameFriendPanel panel)
     {
         Other(game, 200002, "ReqBuddy?buddyUID=" + Global.me.userId);
         Other(game, Global.me.userId, "AcceptBuddy?buddyUID=200002");

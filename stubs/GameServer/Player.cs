@@ -70,7 +70,7 @@ namespace GameServer
 
         public readonly long Uid;
         public readonly string Cid;
-        public string Session, Nick, OptData = "";
+        public string Session, Nick, OptData = "", Country = "";   // Country: as the sign-in (PreLogin) gave it
         public int Gold = 10000, Cash = 300, Energy = 60, EnergyMax = 60, ShieldLevel = 1, ShieldExp;
         public int FriendshipPoint, ChaoticStone, Trophy, ArenaPoint, ArenaLife = 5, RepHero, CurDeck = 1;
         public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;

@@ -194,10 +194,13 @@ namespace GameServer
             Route("ViewBuddyInfo", q =>
             {
                 Player o = PlayerOf(q.Long("buddyUID") ?? 0);
+                Alliance a = alliances.GetValueOrDefault(o.AllianceId);
+                // The inventory the profile reads is what the heroes wear (ISO-8 pieces, cards).
                 return new JsonObject
                 {
                     ["sLv"] = o.ShieldLevel, ["sExp"] = o.ShieldExp, ["heroID"] = o.DeckList(), ["curDeckNo"] = o.CurDeck, ["heroList"] = o.HeroList(),
-                    ["inventory"] = new JsonArray(), ["allv"] = 0, ["an"] = "", ["countryCode"] = "en", ["repHeroId"] = o.RepHero,
+                    ["inventory"] = Player.ItemList(o.Items.Where(i => i.Wear)), ["allv"] = a?.Level ?? 0, ["an"] = a == null ? "" : B64(a.Name),
+                    ["countryCode"] = o.Country, ["repHeroId"] = o.RepHero,
                 };
             });
             Route("SearchUID", q =>

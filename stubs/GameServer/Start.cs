@@ -97,6 +97,7 @@ namespace GameServer
                     Starting?.Invoke(player);
                 }
                 player.Session = Guid.NewGuid().ToString("N").Substring(0, 20);
+                player.Country = q.Text("country");
                 lastPlayer = player;
                 return new JsonObject
                 {

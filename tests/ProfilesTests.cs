@@ -1,0 +1,40 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Other players as the lobby's screens show them: a friend's profile and its heroes, the event arena's first screen
+/// and its ranking, the arena league's players and their info.
+/// </summary>
+public class ProfilesTests
+{
+    [Fact]
+    public void AFriendsProfileAndOneOfItsHeroesAreShown()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The friend raised its second hero's level limit (the player's stays at 60) and reached shield level 12.
+            GameServer.Player friend = game.Server.PlayerOf(200002);
+            (friend.Heroes[1].LvMax, friend.ShieldLevel) = (70, 12);
+            GameFriendScrollItem row = SocialTests.FriendRow(game, out _);
+            Game.OnScene<SceneUserInfo>(profile => Game.Fill(profile, "deckHeroes", 3));
+            Game.OnScene<SceneUserHeroInfo>(heroInfo =>
+            {
+                Game.Fill(heroInfo.preview, "previewDatas", 6);
+                Game.Fill(heroInfo.statPanel, "statLabelList", 6);
+                Game.Fill(heroInfo.statPanel, "valueLabelList", 6);
+            });
+
+            row.OnClickVisit();
+            SceneUserInfo shown = game.Shown<SceneUserInfo>();
+            Assert.Equal(("Player200002", 3), (shown.nick.text, shown.heroScrollView.ItemCount));
+            Assert.Equal(string.Format(Localization.Get("COMMON_LV"), 12), shown.shieldLevel.text);
+            Assert.Equal(friend.Decks.Take(3), shown.deckHeroes.Select(card => card.HeroId));
+
+            // That hero, tapped, opens the hero screen on it.
+            shown.heroScrollView.mList.Select(i => i.GetContent<UserInfoHeroListItem>()).Single(h => h.heroCard.HeroId == 1000201).OnClick();
+            SceneUserHeroInfo heroInfo = game.Shown<SceneUserHeroInfo>();
+            Assert.Equal((1000201, "1 / 70"), (LobbyPreviewManager.PreviewHeroId, heroInfo.statPanel.lvLabel.text));
+        }
+    }
+}

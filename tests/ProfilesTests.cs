@@ -37,4 +37,32 @@ public class ProfilesTests
             Assert.Equal((1000201, "1 / 70"), (LobbyPreviewManager.PreviewHeroId, heroInfo.statPanel.lvLabel.text));
         }
     }
+
+    [Fact]
+    public void TheEventArenaIsEnteredFromTheModeListAndLeadsToItsReadyScreen()
+    {
+        using (Game game = ModesTests.ToLobby())
+        {
+            // A running event arena against computer opponents, which the daily renewal brings. Another player played it
+            // to 40 points; the player to 20, its last team heroes of groups 3 and 2.
+            (game.Server.EventArenaNo, game.Server.EventArenaRealtime) = (7, false);
+            GameServer.Player other = game.Server.PlayerOf(200002), me = game.Server.PlayerOf(Global.me.userId);
+            (other.EventArenaPlays, other.EventArenaPoint, me.EventArenaPlays, me.EventArenaPoint) = (3, 40, 1, 20);
+            me.EventArenaTeam.AddRange(new[] { 3, 2 });
+            Global.me.UpdateRenewData(null, true);
+            game.StepUntil(() => Global.me.eventArena.IsOpenEvent(false));
+
+            SceneLobby.Instance.OnClickModeList();
+            game.Shown<SceneModeList>().grid.GetComponentsInChildren<ModeScrollItem>().Single(t => t.mode == ModeScrollItem.Mode.EVENTARENA).OnClick();
+            SceneEventArenaEnemyList arena = game.Shown<SceneEventArenaEnemyList>();
+            game.StepUntil(() => arena.rankScrollView.ItemCount == 2);
+            Assert.Equal(new[] { "Player200002", Global.me.nick }, arena.rankScrollView.mList.Select(i => i.GetContent<EventArenaRankSlot>().nick.text));
+            Assert.Equal((2, 20, 2), (Global.me.eventArena.myRank_.rank, Global.me.eventArena.myRank_.eventArenaPoint, Global.me.eventArena.GetEnterUserCnt()));
+
+            // The ready screen, its team the last one.
+            arena.OnClickReady();
+            game.Shown<SceneEventArenaReady>();
+            Assert.Equal(new[] { 1000301, 1000201, 0 }, Enumerable.Range(0, 3).Select(Global.me.GetCurrentDeckHeroId));
+        }
+    }
 }

@@ -193,7 +193,7 @@ public class SocialTests
             game.Server.EventArenaNo = 7;
             Global.me.UpdateRenewData(null, true);
             game.StepUntil(() => Global.me.eventArena.IsOpenEvent(true));
-            // Its lobby button enters it (the enemy list scene between has no script of the game's).
+            // Entered as its lobby button does, its ready screen opened.
             Assert.True(Global.me.eventArena.Enter());
             SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
             Assert.Equal((7, 100), (Global.me.eventArena.enterEventId, Global.me.eventArena.entranceCost_.qty));
@@ -499,8 +499,8 @@ public class SocialTests
     }
 
     /// <summary>
-    /// A running event arena against computer opponents, which the daily renewal brings: its lobby button enters it (the
-    /// enemy list scene between has no script of the game's), the team of five is picked and the single search matches it.
+    /// A running event arena against computer opponents, which the daily renewal brings: its lobby button enters it, its
+    /// first screen (once answered) leads to the ready screen, the team of five is picked and the single search matches it.
     /// </summary>
     internal static SceneEventArenaReady EventArenaMatched(Game game)
     {
@@ -508,8 +508,10 @@ public class SocialTests
         Global.me.UpdateRenewData(null, true);
         game.StepUntil(() => Global.me.eventArena.IsOpenEvent(false));
         Game.Part<EventArenaButton>(null).OnClickEventArena();
-        game.Step(5);
-        SceneEventArenaReady ready = game.Open<SceneEventArenaReady>(SCENE.EventArenaReady);
+        SceneEventArenaEnemyList arena = game.Shown<SceneEventArenaEnemyList>();
+        game.StepUntil(() => arena.rankScrollView.ItemCount == 1);
+        arena.OnClickReady();
+        SceneEventArenaReady ready = game.Shown<SceneEventArenaReady>();
         foreach (MyHeroInfo hero in Global.me.myHeroes.ToList())
             ready.OnClickHero(hero.HeroId);
         ready.OnClickSingleSearch();

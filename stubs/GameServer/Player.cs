@@ -76,6 +76,8 @@ namespace GameServer
         public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;
         public int Antimatter, MaxItems = 300, DecksPurchased, AttendanceCount;
         public int EventArenaPoint, WeeklyTickets = 2;   // the running event arena's points; the week's daily mission entries
+        public int EventArenaPlays;   // the running event arena's matches started, with the hero groups of the last one's team
+        public readonly List<int> EventArenaTeam = new List<int>();
         public int SpecialMissionPlays;   // the special missions played today
         public readonly Dictionary<int, int> SpecialMissionAp = new Dictionary<int, int>();   // special mission act -> attainment points
         public readonly Dictionary<int, long> SpecialMissionHotTime = new Dictionary<int, long>();   // special mission act -> its hot time's start

@@ -268,12 +268,44 @@ namespace GameServer
             });
 
             // ---- the event arena (SocialJobs.cs reports one as running)
-            Route("GetEventArenaInfo", q => new JsonObject());
+            // The player's standing and team, and the event's ranking: the players who played it, by their points.
+            Route("GetEventArenaInfo", q =>
+            {
+                Player p = q.Player;
+                List<Player> ranked = players.Values.Where(o => o == p || o.EventArenaPlays > 0)
+                    .OrderByDescending(o => o.EventArenaPoint).ThenBy(o => o.Uid).ToList();
+                int rank = ranked.IndexOf(p) + 1;
+                return new JsonObject
+                {
+                    ["eventArenaInfo"] = new JsonObject
+                    {
+                        ["eventArenaPoint"] = p.EventArenaPoint, ["totalPCnt"] = p.EventArenaPlays,
+                        ["heroList"] = Array(p.EventArenaTeam.Select(g => (JsonNode)g)),
+                    },
+                    ["myRank"] = new JsonObject { ["rank"] = rank, ["eventArenaPoint"] = p.EventArenaPoint },
+                    ["rankList"] = new JsonArray(new JsonObject
+                    {
+                        ["eventID"] = q.Int("eventID"), ["rank"] = rank, ["userCnt"] = ranked.Count, ["eventArenaPoint"] = p.EventArenaPoint,
+                    }),
+                    ["rankerList"] = Array(ranked.Select((o, i) =>
+                    {
+                        Hero leader = o.HeroById(o.Decks[0]);
+                        return (JsonNode)new JsonObject
+                        {
+                            ["nick"] = o.Nick, ["eventArenaPoint"] = o.EventArenaPoint, ["rank"] = i + 1,
+                            ["leaderHeroID"] = leader?.Id ?? 0, ["leaderHeroLv"] = leader?.Lv ?? 0, ["aLv"] = leader?.Awaken ?? 0,
+                        };
+                    })),
+                };
+            });
             Route("MatchingEventArena", q => new JsonObject { ["oppositeData"] = Opponent(q.Player, 900002), ["rematchCnt"] = 0, ["rematchMaxCnt"] = 3 });
             // The start takes the entrance fee the event lists (100 gold, see EventArenas).
             Route("RenewalStartEventArena", q =>
             {
                 q.Player.Gold -= 100;
+                q.Player.EventArenaPlays++;
+                q.Player.EventArenaTeam.Clear();
+                q.Player.EventArenaTeam.AddRange(q.Longs("heroList").Select(id => q.Player.HeroById((int)id)?.Gid ?? 0));
                 return new JsonObject { ["gameKey"] = ++q.Player.GameKey, ["ugi"] = q.Player.Ugi() };
             });
             // The match's master client asks for both players: each gets a game key of its own and the points at stake.

@@ -65,4 +65,29 @@ public class ProfilesTests
             Assert.Equal(new[] { 1000301, 1000201, 0 }, Enumerable.Range(0, 3).Select(Global.me.GetCurrentDeckHeroId));
         }
     }
+
+    [Fact]
+    public void AnArenaLeaguePlayersInfoIsShownFromTheArenaList()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // Another player of the league leads it with 150 points, its leader evolved to grade 4; one plays in another league.
+            GameServer.Player other = game.Server.PlayerOf(200002);
+            (other.ArenaPoint, other.Heroes[0].Id, other.Decks[0]) = (150, 1000104, 1000104);
+            game.Server.PlayerOf(200003).ArenaLeague = 2;
+            PVPUserInfoPopup popup = Global.GetPrefab<PVPUserInfoPopup>();
+            Game.Fill(popup.userInfoPanel, "heroCards", 3);
+
+            // The list: that player first, then the computer rival of the player's rank.
+            LobbyBattleEnemyListPanel league = game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).enemyListPanel;
+            game.StepUntil(() => league.scrollView.ItemCount == 2);
+            LobbyBattleEnemyListItem[] rows = league.scrollView.mList.Select(i => i.GetContent<LobbyBattleEnemyListItem>()).ToArray();
+            Assert.Equal(new[] { "Player200002", "Rival1" }, rows.Select(r => r.nickLabel.text));
+
+            // Tapped, its arena info: its nick and team.
+            rows[0].OnClick();
+            game.StepUntil(() => popup.userInfoPanel.nameLabel.text == "Player200002");
+            Assert.Equal(new[] { 1000104, 1000201, 1000301 }, popup.userInfoPanel.heroCards.Select(card => card.HeroId));
+        }
+    }
 }

@@ -73,6 +73,7 @@ namespace GameServer
         public string Session, Nick, OptData = "", Country = "";   // Country: as the sign-in (PreLogin) gave it
         public int Gold = 10000, Cash = 300, Energy = 60, EnergyMax = 60, ShieldLevel = 1, ShieldExp;
         public int FriendshipPoint, ChaoticStone, Trophy, ArenaPoint, ArenaLife = 5, RepHero, CurDeck = 1;
+        public int ArenaLeague = 1;   // the arena league played in this week (the game's PVPLeague: 1 bronze)
         public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;
         public int Antimatter, MaxItems = 300, DecksPurchased, AttendanceCount;
         public int EventArenaPoint, WeeklyTickets = 2;   // the running event arena's points; the week's daily mission entries

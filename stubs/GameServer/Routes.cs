@@ -179,7 +179,12 @@ namespace GameServer
                 ["rank"] = 1, ["arenaPoint"] = q.Player.ArenaPoint, ["arenaLife"] = q.Player.ArenaLife, ["arenaMaxLife"] = 5,
                 ["arenaChargeTime"] = 0, ["topPoint"] = q.Player.ArenaPoint, ["weeklyPlayCount"] = 0,
             });
-            Route("ArenaOpponentInfo", q => Opponent(q.Player, q.Long("opponentUID") ?? 900001));
+            // Another player answers with its own team and nick; the computer rival with the asker's team.
+            Route("ArenaOpponentInfo", q =>
+            {
+                long uid = q.Long("opponentUID") ?? 900001;
+                return players.ContainsKey(uid) ? TournamentPlayer(uid) : Opponent(q.Player, uid);
+            });
             Route("GetArenaReward", q => new JsonObject { ["recvRewardID"] = 0, ["unreadMailCount"] = q.Player.Mails.Count });
             Route("RenewalFinishArena", q =>
             {

@@ -171,10 +171,26 @@ namespace GameServer
                 return new JsonObject();
             });
 
-            // The arena ready screen's opponents, each a plain entry with its arena point (one, of the player's rank).
-            Route("ArenaOpponentList", q => new JsonObject
+            // The arena's opponents (the ready screen) and league players (the enemy list): the computer rival of the player's
+            // rank and points, then the other players of its league, ranked in it by their points.
+            Route("ArenaOpponentList", q =>
             {
-                ["opponentList"] = new JsonArray(new JsonObject { ["uID"] = 900001, ["nick"] = B64("Rival1"), ["point"] = q.Player.ArenaPoint }),
+                Player p = q.Player;
+                List<Player> league = players.Values.Where(o => o.ArenaLeague == p.ArenaLeague)
+                    .OrderByDescending(o => o.ArenaPoint).ThenBy(o => o.Uid).ToList();
+                JsonNode Entry(long uid, string nick, Player o)
+                {
+                    Hero leader = o.HeroById(o.Decks[0]);
+                    return new JsonObject
+                    {
+                        ["uID"] = uid, ["nick"] = nick, ["point"] = o.ArenaPoint, ["arenaPoint"] = o.ArenaPoint, ["leagueID"] = o.ArenaLeague,
+                        ["rank"] = league.IndexOf(o) + 1, ["leaderHeroID"] = leader?.Id ?? 0, ["leaderHeroLv"] = leader?.Lv ?? 0, ["shieldLevel"] = o.ShieldLevel,
+                    };
+                }
+                return new JsonObject
+                {
+                    ["opponentList"] = Array(league.Where(o => o != p).Select(o => Entry(o.Uid, o.NickBase64, o)).Prepend(Entry(900001, B64("Rival1"), p))),
+                };
             });
 
             // The daily renewal also brings the event arenas.

@@ -401,7 +401,7 @@ public class SocialTests
     }
 
     /// <summary>A request of another player (uID) to the game server stand-in, as its own client would send it.</summary>
-    static string Other(Game game, long uid, string request)
+    internal static string Other(Game game, long uid, string request)
     {
         using (var http = new System.Net.Http.HttpClient())
             return http.GetStringAsync(game.Server.Url + request + (request.Contains("?") ? "&" : "?") + "uID=" + uid).Result;
@@ -444,22 +444,18 @@ public class SocialTests
     {
         using (Game game = Game.ToLobby())
         {
-            Game.OnScene<SceneFriendList>(f => { Game.Fill(f, "tabs", 4); f.gameFriends.GetComponent<GameFriendPanel>(); });
             Other(game, 200002, "ReqBuddy?buddyUID=" + Global.me.userId);
+            // The friend list seen before (no friend yet, kept 600 s), the request accepted on the making tab's row.
+            SceneFriendList scene = FriendRequestsTests.MakeFriendTab(game, out MakeFriendPanel making);
+            game.StepUntil(() => making.requestScrollView.ItemCount == 1);
+            making.requestScrollView.mList[0].GetContent<FriendRequestScrollItem>().OnClickAdd();
+            game.StepUntil(() => making.requestScrollView.ItemCount == 0);
 
-            // The request list and its row's accept button.
-            List<UserData> requests = null;
-            Global.userMgr.GetUserList(USER_STATE.REQUESTED, list => requests = list);
-            game.StepUntil(() => requests != null && requests.Count == 1);
-            FriendRequestScrollItem row = Game.Part<FriendRequestScrollItem>(null);
-            row.SetData(requests[0], null, null);
-            row.OnClickAdd();
-            game.Step(3);
-
-            Global.sceneMgr.SwitchSceneWithOption(SCENE.FriendList, SceneFriendList.Tabs.GameFriends, false);
-            GameFriendPanel panel = game.Shown<SceneFriendList>().gameFriends.GetComponent<GameFriendPanel>();
+            scene.OnClickTab2();
+            GameFriendPanel panel = scene.gameFriends.GetComponent<GameFriendPanel>();
             game.StepUntil(() => panel.scrollView.ItemCount == 1);
             Assert.Equal(200002, panel.scrollView.mList[0].GetContent<GameFriendScrollItem>().User.userId);
+            Assert.Contains(200002L, game.Server.PlayerOf(Global.me.userId).Friends);
         }
     }
 

@@ -24,7 +24,8 @@ namespace GameServer
         readonly Dictionary<(long, long), long> nextGive = new Dictionary<(long, long), long>();   // (giver, friend) -> when points can be given again
         readonly Dictionary<long, int> deletes = new Dictionary<long, int>();   // uID -> friends deleted (this server runs for a day at most)
         const int FriendPointSend = 10;
-        const int Master = 0, FirstGrade = 10, Ordinary = 20, AllianceNotFound = 190001, AllianceAlready = 190028, FriendNotExist = 50004;
+        const int Master = 0, FirstGrade = 10, Ordinary = 20, AllianceNotFound = 190001, AllianceAlready = 190028;
+        const int FriendNotExist = 50004, FriendAcceptNotExist = 50011;
 
         static string B64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text ?? ""));
 
@@ -189,7 +190,9 @@ namespace GameServer
             Route("ListReqBuddy", q => new JsonObject
             {
                 ["reqBuddy"] = Array(q.Player.FriendRequests.Select(uid => (JsonNode)User(uid))),
-                ["suggestion"] = Array(players.Keys.Where(uid => uid != q.Player.Uid && !q.Player.Friends.Contains(uid)).Take(10).Select(uid => (JsonNode)User(uid))),
+                // The other players, neither friends nor asked by this one.
+                ["suggestion"] = Array(players.Keys.Where(uid => uid != q.Player.Uid && !q.Player.Friends.Contains(uid)
+                    && !players[uid].FriendRequests.Contains(q.Player.Uid)).Take(10).Select(uid => (JsonNode)User(uid))),
             });
             Route("ViewBuddyInfo", q =>
             {
@@ -215,7 +218,7 @@ namespace GameServer
             Route("AcceptBuddy", q =>
             {
                 long uid = q.Long("buddyUID") ?? 0;
-                q.Player.FriendRequests.Remove(uid);
+                if (!q.Player.FriendRequests.Remove(uid)) return Err(FriendAcceptNotExist);
                 if (q.Flag("deny")) return new JsonObject { ["deny"] = uid };
                 q.Player.Friends.Add(uid);
                 PlayerOf(uid).Friends.Add(q.Player.Uid);

@@ -79,7 +79,8 @@ public class NoticeMailPopup : PopupBase
 	}
 
 	/// <summary>
-	/// The rewards of a claim reply (its "rewards" array).
+	/// The rewards of a claim reply (its "rewards" array); a hero it gives ("newHero") joins the
+	/// player's heroes.
 	/// </summary>
 	public static List<RewardData> ParseRewardList(string text)
 	{
@@ -88,10 +89,9 @@ public class NoticeMailPopup : PopupBase
 		while (reader.Read())
 		{
 			if (JsonUtil.IsPropertyName(reader, "rewards"))
-			{
 				RewardData.LoadJson(reader, out list);
-				break;
-			}
+			else if (JsonUtil.IsPropertyName(reader, "newHero"))
+				Global.me.AddNewHeroJson(reader);
 		}
 		return list;
 	}

@@ -518,6 +518,7 @@ public class ItemsTests
             notice.OnClickClaim();
             game.Shown<SceneHeroResult>().OnClickClaim();
             game.StepUntil(() => Global.me.claimedNoticeList.Contains(7));
+            Assert.NotNull(Global.me.GetHeroByGroupId(4));
             Assert.NotNull(game.Server.PlayerOf(Global.me.userId).HeroByGroup(4));
             game.StepUntil(() => Game.Screen<SceneLobby>() != null);
         }

@@ -102,8 +102,9 @@ namespace GameServer
                 if (heroId == 0 || p.ReadNotices.Contains(no)) return Err(GoodsNotFound);
                 p.ReadNotices.Add(no);
                 Hero hero = NewHero(heroId);
-                if (p.HeroByGroup(hero.Gid) == null) p.Heroes.Add(hero);
-                return new JsonObject { ["rewards"] = new JsonArray(Reward(101, heroId, 1)) };
+                var answer = new JsonObject { ["rewards"] = new JsonArray(Reward(101, heroId, 1)) };
+                if (p.HeroByGroup(hero.Gid) == null) { p.Heroes.Add(hero); answer["newHero"] = hero.Json(); }
+                return answer;
             });
             Route("SetRepHero", q =>
             {

@@ -81,13 +81,31 @@ public class HeroesTests
     {
         using (Game game = Game.ToLobby())
         {
+            // Another player, whose team is the first hero and the fourth, and who started the scheduled raid with them and the
+            // second hero to assist.
+            GameServer.Player other = game.Server.PlayerOf(Global.me.userId + 1);
+            other.Heroes.Add(new GameServer.Hero { Id = 1000401, Gid = 4 });
+            (other.Decks[1], other.Decks[2]) = (1000401, 0);
+            other.RaidTeams.Add((80201, new[] { 1, 4 }, new[] { 2 }));
+
             // The scene's root script is SceneHeroHotRank, which the scene's name doesn't tell the stand-in.
             Game.OnScene<SceneHeroHotRank>(s => { Game.Fill(s, "tabs", 3); Game.Fill(s, "tabPanelRoot", 3); }, "herorank");
             SceneLobby.Instance.OnClickHeroRank();
             SceneHeroHotRank rank = game.Shown<SceneHeroHotRank>();
-            Assert.Single(Global.me.heroHotRank.RankNormalList);
-            Assert.Single(rank.scrollviewNormal.mList);
+            // One entry per hero group: the first is in both teams, the others in one of the two.
+            Assert.Equal(new[] { (1, 1, 100f), (2, 2, 50f), (3, 3, 50f), (4, 4, 50f) },
+                Global.me.heroHotRank.RankNormalList.Select(h => (h.heroGroupId, h.rank, h.usePercent)));
+            Assert.Equal(4, rank.scrollviewNormal.ItemCount);
             Assert.False(rank.noData.activeSelf);
+
+            // The raid tab: the raid's one team and its assist hero.
+            rank.OnClickTab2();
+            HeroHotRankRaid raid = Global.me.heroHotRank.RankRaidList.Single();
+            HeroHotRankTeam.Team team = raid.RankTeam.TeamList.Single();
+            Assert.Equal((1, 100f), (raid.raidId, team.useRate));
+            Assert.Equal(new[] { 1, 4, 0 }, team.heroGroupId);
+            Assert.Equal(2, raid.RankAssist.Single().heroGroupId);
+            Assert.Equal(1, rank.scrollviewRaid.ItemCount);
         }
     }
 
@@ -135,6 +153,11 @@ public class HeroesTests
             game.StepUntil(() => Global.me.numDecksPurchased == 1);
             Assert.Equal(200, Global.me.Cash);
             Assert.False(screen.teamButtonGroup.lockSprite[3].activeSelf);
+            // The fifth team's higher price (GAME_CONFIG.csv) takes the rest.
+            screen.teamButtonGroup.OnClickTeam5();
+            Global.GetPrefab<CashPopup>().OnClickUse();
+            game.StepUntil(() => Global.me.numDecksPurchased == 2);
+            Assert.Equal((0, 0), (Global.me.Cash, game.Server.PlayerOf(Global.me.userId).Cash));
 
             // Leaving the screen sends the changed deck.
             Global.sceneMgr.SwitchToPrevScene();
@@ -222,7 +245,9 @@ public class HeroesTests
             Assert.Equal(SceneHeroResult.RESULT.GotHero, result.resultType);
             Assert.Equal(1, Global.me.GetHero(1000401).Grade);
             Assert.Equal(0, Global.me.inventory.GetItemCount(1060004));
-            Assert.NotNull(game.Server.PlayerOf(Global.me.userId).HeroById(1000401));
+            // The skills of its group's HERO_SKILL.csv rows.
+            Assert.Equal(new[] { 10004101, 10004201 }, Global.me.GetHero(1000401).mySkillList);
+            Assert.Equal(new[] { 10004101, 10004201 }, game.Server.PlayerOf(Global.me.userId).HeroById(1000401).Skills);
         }
     }
     [Fact]

@@ -88,14 +88,16 @@ public class ItemsTests
             InventoryPanel consumables = inventory.panels[0];
             int shown = consumables.scrollView.ItemCount, coin = Global.me.Coin;
 
-            // The two stacks of grade 2 (clear tickets, siege resets) picked, sold after the confirm popup at their price (5 x 50 + 2 x 100).
+            // The stacks of grades 1 and 2 (exp potions, clear tickets, siege resets) picked, sold after the confirm popup at the
+            // price of their ITEM.csv rows (5 x 10 + 5 x 50 + 2 x 100).
             inventory.OnClickMultipleChoice();
-            Assert.True(consumables.OnGradeSelected(new System.Collections.Generic.List<int> { 2 }));
+            Assert.True(consumables.OnGradeSelected(new System.Collections.Generic.List<int> { 1, 2 }));
             inventory.OnClickSell();
             Global.GetPrefab<CashPopup>().OnClickUse();
-            game.StepUntil(() => Global.me.Coin == coin + 450);
+            game.StepUntil(() => Global.me.Coin == coin + 500);
+            Assert.Equal(coin + 500, game.Server.PlayerOf(Global.me.userId).Gold);
             Assert.DoesNotContain(Global.me.inventory.myItems, i => i.itemType == ITEM_TYPE.ConsumableClearTicket);
-            Assert.Equal(shown - 2, consumables.scrollView.ItemCount);
+            Assert.Equal(shown - 3, consumables.scrollView.ItemCount);
         }
     }
 
@@ -143,18 +145,21 @@ public class ItemsTests
     [Fact]
     public void TheLobbyTakesTheDaysAttendanceOnceTheStoryStageIsCleared()
     {
-        using (Game game = Game.ToLobby())
+        // Three days of the month's book attended before today.
+        using (Game game = Game.ToLobby(p => p.AttendanceCount = 3))
         {
             // A new day: Login says so, but before the tutorial's story stage is cleared the lobby doesn't ask.
             Assert.True(Global.me.attendance.isNew);
-            Assert.Equal(0, Global.me.attendance.monthAttendCount);
+            Assert.Equal(3, Global.me.attendance.monthAttendCount);
 
-            // The stage cleared (as its won result records it, see StageTests), back in the lobby: the day is attended.
+            // The stage cleared (as its won result records it, see StageTests), back in the lobby: the day is attended, with the
+            // reward of the fourth day's row of ATTEND_REWARD.csv, which the preview shows.
             int coin = Global.me.Coin;
             Global.me.stagePlayInfo.ClearStage(Global.constant.TutorialStoryStage, 3);
             Global.sceneMgr.SwitchScene(SCENE.Lobby);
-            game.StepUntil(() => Global.me.attendance.monthAttendCount == 1);
-            Assert.Equal(coin + 1000, Global.me.Coin);
+            game.StepUntil(() => Global.me.attendance.monthAttendCount == 4);
+            Assert.Equal((coin + 3000, coin + 3000), (Global.me.Coin, game.Server.PlayerOf(Global.me.userId).Gold));
+            Assert.Equal(3000, Global.me.attendance.monthRewards.Single().qty);
             Assert.True(Global.me.attendance.enableAttendMonth);
             Assert.False(Global.me.attendance.isNew);
         }
@@ -301,6 +306,14 @@ public class ItemsTests
             game.StepUntil(() => Global.me.Coin == coin + 1000);
             Assert.Equal(MISSION_STATUS.COMPLETE, Global.me.FindMissionWithCategoryId(MISSION_CATEGORY.ALLIANCE_DAY).status);
             Assert.False(panel.dailyRewardButton.isEnabled);
+
+            // The mission of the day completed achieves the alliance's mission of the week, whose reward the same tab gives.
+            Assert.True(panel.weeklyRewardButton.isEnabled);
+            panel.OnClickWeeklyReward();
+            game.StepUntil(() => Global.me.Coin == coin + 1000 + 5000);
+            Assert.Equal(MISSION_STATUS.COMPLETE, Global.me.FindMissionWithCategoryId(MISSION_CATEGORY.ALLIANCE_WEEK).status);
+            Assert.Equal((2, coin + 6000), (game.Server.PlayerOf(Global.me.userId).Missions[1000002].State, game.Server.PlayerOf(Global.me.userId).Gold));
+            Assert.False(panel.weeklyRewardButton.isEnabled);
         }
     }
 
@@ -358,7 +371,8 @@ public class ItemsTests
     [Fact]
     public void AnAchievedGuideQuestGivesItsRewardFromTheGuideQuestList()
     {
-        using (Game game = Game.ToLobby(p => p.Missions[300001] = (1, 1)))
+        // The grow guide's quest (GUIDE_QUEST.csv 300001) under way and achieved.
+        using (Game game = Game.ToLobby(p => p.GuideQuest = (300001, true)))
         {
             // The guide quest list, as the guide quest popup opens it.
             Global.sceneMgr.SwitchSceneWithOption(SCENE.EventMissionList, MISSION_CATEGORY.GUIDE_GROW_QUEST);
@@ -366,10 +380,13 @@ public class ItemsTests
             game.Step(5);
             int coin = Global.me.Coin;
 
-            panel.scrollView.mList.Single().GetContent<MissionScrollItem>().OnClickReward();
+            // Claimed for the gold of its row; the quest that requests it comes next, which the alarm's labels announce.
+            Game.Fill(AbstractSigletonUI<MissionAlarmUI>.instance, "desc", 3);
+            panel.scrollView.mList[0].GetContent<MissionScrollItem>().OnClickReward();
             game.StepUntil(() => Global.me.Coin == coin + 1000);
             Assert.Equal(MISSION_STATUS.COMPLETE, Global.me.FindMission(300001).status);
-            Assert.True(panel.scrollView.mList.Single().GetContent<MissionScrollItem>().complete.activeSelf);
+            Assert.True(panel.scrollView.mList[0].GetContent<MissionScrollItem>().complete.activeSelf);
+            Assert.Equal((coin + 1000, 300002), (game.Server.PlayerOf(Global.me.userId).Gold, Global.me.guideQuest.curQuestId));
         }
     }
 
@@ -429,7 +446,7 @@ public class ItemsTests
     static void PastTheStory(GameServer.Player p)
     {
         p.ClearedStages.Add(Global.constant.TutorialStoryStage);
-        p.AttendanceCount = 1;
+        (p.AttendanceCount, p.NextAttendance) = (1, GameServer.WebServer.NextMidnight);
     }
 
     /// <summary>Runs the lobby's entry popups until done, closing the news and the guide quest offer as they come.</summary>
@@ -551,6 +568,9 @@ public class ItemsTests
         {
             Assert.True(Global.me.guideQuest.IsProgressQuest());
             Assert.False(Global.me.guideQuest.IsComplete());
+            // The inventory's tab panels, the alarm's labels that announce the achieved quest.
+            Game.OnScene<SceneInventory>(s => Game.Fill(s, "panels", 6));
+            Game.Fill(AbstractSigletonUI<MissionAlarmUI>.instance, "desc", 3);
             game.Open<SceneInventory>(SCENE.Inventory);
             game.StepUntil(() => Global.me.guideQuest.IsComplete());
             Assert.True(game.Server.PlayerOf(Global.me.userId).GuideQuest.Complete);

@@ -22,9 +22,9 @@ public class ModesTests
     }
 
     /// <summary>The program in the lobby; the screens' scene assets hold the stage list's tabs, the mode tiles and slots.</summary>
-    internal static Game ToLobby()
+    internal static Game ToLobby(Action<GameServer.Player> starting = null)
     {
-        Game game = Game.ToLobby();
+        Game game = Game.ToLobby(starting);
         Game.OnScene<SceneStageList>(list => list.stageListNormalMission.stageTypes =
             new[] { STAGE_TYPE.Normal, STAGE_TYPE.DailyMission, STAGE_TYPE.SpecialMission, STAGE_TYPE.VillainSiege, STAGE_TYPE.Raid });
         Game.OnScene<SceneModeList>(modes =>
@@ -291,6 +291,13 @@ public class ModesTests
             game.StepUntil(() => Rift().openBtn.gameObject.activeSelf);
             Assert.Equal((1, 1), (Rift().Data.groupID, Global.me.hiddenStage.searchCount));
 
+            // Searched again for the research cost (GAME_CONFIG.csv), paid on the popup's button; the first search was free.
+            int coin = Global.me.Coin;
+            Rift().OnClickResearch();
+            Global.GetPrefab<CashPopup>().OnClickUse();
+            game.StepUntil(() => Global.me.hiddenStage.searchCount == 2);
+            Assert.Equal((coin - 100, coin - 100), (Global.me.Coin, player.Gold));
+
             Rift().OnClickOpen();
             Global.popup.OnClickOk();
             game.StepUntil(() => Rift().enterBtn.gameObject.activeSelf);
@@ -336,9 +343,10 @@ public class ModesTests
     }
 
     [Fact]
-    public void TheRunningEventQuestListsItsMissions()
+    public void TheRunningEventQuestListsItsMissionsAndGivesTheRewardOfAnAchievedOne()
     {
-        using (Game game = ToLobby())
+        // The event quest's mission (ACHIEVEMENTS.csv 200001, five of its goal) achieved.
+        using (Game game = ToLobby(p => p.Missions[200001] = (5, 1)))
         {
             StartEvents(game);
             ClickEventButton(EVENT_TYPE.EVENT_QUEST);
@@ -346,7 +354,14 @@ public class ModesTests
             game.Step(5);
             Assert.Equal("Event quest", panel.title.text);
             MissionScrollItem mission = panel.scrollView.mList.Single().GetContent<MissionScrollItem>();
-            Assert.Equal("0/5", mission.progressLabel.text);
+            Assert.Equal("5/5", mission.progressLabel.text);
+
+            // Claimed: the gold of its row.
+            int coin = Global.me.Coin;
+            mission.OnClickReward();
+            game.StepUntil(() => Global.me.FindMission(200001).status == MISSION_STATUS.COMPLETE);
+            Assert.Equal((coin + 1000, coin + 1000), (Global.me.Coin, game.Server.PlayerOf(Global.me.userId).Gold));
+            Assert.True(panel.scrollView.mList.Single().GetContent<MissionScrollItem>().complete.activeSelf);
         }
     }
 

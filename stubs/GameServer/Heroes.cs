@@ -107,13 +107,13 @@ namespace GameServer
             Route("UseItemHeroMap", q =>
             {
                 // The hero map of a group the player lacks brings that group's first grade (id 1000000 + group * 100 + 1),
-                // with the skills of its HERO_LIST.csv row.
+                // with its group's skills.
                 Player p = q.Player;
                 int gid = q.Int("heroGroupID");
                 Hero hero = p.HeroByGroup(gid);
                 if (hero != null || gid <= 0) return Err(GoodsNotFound);
                 Item used = p.UseItem(q.Long("isn") ?? 0, 1);
-                p.Heroes.Add(hero = new Hero { Id = 1000000 + gid * 100 + 1, Gid = gid, Skills = { 10001101, 10001201 } });
+                p.Heroes.Add(hero = NewHero(1000000 + gid * 100 + 1));
                 return new JsonObject { ["newHero"] = hero.Json(), ["updateItemList"] = Player.ItemList(new[] { used }) };
             });
             Route("UpgradeHeroTier", q =>

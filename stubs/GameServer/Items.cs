@@ -33,15 +33,10 @@ namespace GameServer
 
         const int InventoryAddPrice = 100, InventoryAdd = 10, NotEnoughGold = 40023, GoodsNotFound = 40001;
 
-        // The sell prices of the items a player starts with (sellPrice of their ITEM.csv rows).
-        static readonly Dictionary<int, int> SellPrice = new Dictionary<int, int>
-        {
-            [3010001] = 50, [3130001] = 100, [2000001] = 100, [2000002] = 100, [4000001] = 100, [4000002] = 200,
-        };
-
         const int CardUpgradeGold = 1000, CardUpgradeMaterials = 2, CardUnequipCash = 10, CardConvertGold = 500;
-        const int AllianceDayMission = 1000001;
-        static readonly Dictionary<int, int> MissionGold = new Dictionary<int, int> { [100001] = 500, [AllianceDayMission] = 1000 };
+        // The month's attendance book: its group of ATTEND_REWARD.csv (attendGroupId, count, rewardType, rewardValue, rewardCount).
+        const int AttendGroup = 3;
+        static string[] MissionRow(int id) => Tables.Row("ACHIEVEMENTS", 0, id) ?? Tables.Row("ALLIANCE_ACHIEVEMENTS", 0, id);
         static JsonObject MissionJson(int id, (int Acc, int State) m) => new JsonObject { ["achID"] = id, ["acc"] = m.Acc, ["state"] = m.State };
 
         void AddItemsRoutes()
@@ -57,7 +52,7 @@ namespace GameServer
                     Item item = n.Length == 2 ? p.ItemByIsn(n[0]) : null;
                     if (item == null || item.Wear) continue;
                     int count = (int)Math.Min(n[1], item.Qty);
-                    p.Gold += SellPrice.GetValueOrDefault(item.Id) * count;
+                    p.Gold += Tables.Row("ITEM", 0, item.Id).Int(5) * count;   // sellPrice
                     changed.Add(p.UseItem(item.Isn, count));
                 }
                 return new JsonObject { ["updateItemList"] = Player.ItemList(changed), ["ugi"] = p.Ugi() };
@@ -92,15 +87,17 @@ namespace GameServer
                 return new JsonObject { ["heroGroupID"] = q.Int("heroGroupID"), ["curIsoDeckNo"] = hero?.IsoDeck ?? 1 };
             });
 
-            // ---- attendance: the stand-in's one day is a new day until the player attends. Login says so ("attendanceNew")
-            // and carries the stages cleared; the lobby asks once the tutorial's story stage is among them.
+            // ---- attendance: a day is a new day until the player attends; it is attended until the next midnight. Login says
+            // so ("attendanceNew") and carries the stages cleared; the lobby asks once the tutorial's story stage is among them.
             Func<Request, JsonNode> login = routes["Login"];
             Route("Login", q =>
             {
                 JsonNode answer = login(q);
                 if (answer is JsonObject o && !o.ContainsKey("err") && q.Player is Player p)
                 {
-                    o["attendanceNew"] = p.AttendanceCount == 0;
+                    o["attendanceNew"] = p.NextAttendance <= Now;
+                    o.Insert(0, "attendanceCount", p.AttendanceCount);
+                    o.Insert(0, "attendanceRewardGroupID", AttendGroup);
                     o["stagePlayInfo"] ??= new JsonObject
                     {
                         ["stageClearInfo"] = Array(p.ClearedStages.Select(id => (JsonNode)new JsonObject { ["id"] = id, ["cc"] = 1, ["br"] = 3 })),
@@ -110,15 +107,26 @@ namespace GameServer
                 }
                 return answer;
             });
-            // The month's book is group 3 of ATTEND_REWARD.csv; a day's attendance brings that day's row (day 1: 1000 gold).
+            // A new day's attendance counts one more day of the book and brings that day's row ("ar", as the preview shows it).
             Route("AttendanceInfo", q =>
             {
                 Player p = q.Player;
-                if (p.AttendanceCount == 0) { p.AttendanceCount = 1; p.Gold += 1000; }
+                var rewards = new JsonArray();
+                var items = new List<Item>();
+                if (p.NextAttendance <= Now)
+                {
+                    (p.AttendanceCount, p.NextAttendance) = (p.AttendanceCount + 1, NextMidnight);
+                    string[] day = Tables.Where("ATTEND_REWARD", 0, AttendGroup).FirstOrDefault(r => r.Int(1) == p.AttendanceCount);
+                    if (day != null)
+                    {
+                        items.Add(Grant(p, day.Int(2), day.Int(3), day.Int(4)));
+                        rewards.Add(Reward(day.Int(2), day.Int(3), day.Int(4)));
+                    }
+                }
                 return new JsonObject
                 {
-                    ["attendanceCount"] = p.AttendanceCount, ["attendanceRewardGroupID"] = 3, ["unreadMailCount"] = p.Mails.Count,
-                    ["ugi"] = p.Ugi(),
+                    ["attendanceCount"] = p.AttendanceCount, ["attendanceRewardGroupID"] = AttendGroup, ["ar"] = rewards,
+                    ["unreadMailCount"] = p.Mails.Count, ["updateItemList"] = Player.ItemList(items), ["ugi"] = p.Ugi(),
                 };
             });
 
@@ -222,22 +230,30 @@ namespace GameServer
                 return answer;
             });
 
-            // ---- missions: an achieved one gives its reward (gold, REWARD_TYPE 3) once. A mission of the day completed by a member
-            // of an alliance counts for the alliance's mission of the day, which one such completion achieves.
+            // ---- missions: an achieved one gives the reward of its row (ACHIEVEMENTS.csv or ALLIANCE_ACHIEVEMENTS.csv: category at 3,
+            // complete at 10, reward type, value and count at 12-14) once. A mission of the day completed by a member of an alliance
+            // counts for the alliance's mission of the day, whose completion counts for its mission of the week.
             Route("GetAchievementReward", q =>
             {
                 Player p = q.Player;
                 int id = q.Int("missionID");
-                if (!p.Missions.TryGetValue(id, out var mission) || mission.State != 1) return Err(GoodsNotFound);
+                string[] row = MissionRow(id);
+                if (row == null || !p.Missions.TryGetValue(id, out var mission) || mission.State != 1) return Err(GoodsNotFound);
                 p.Missions[id] = (mission.Acc, 2);
-                int gold = MissionGold[id];
-                p.Gold += gold;
+                Item item = Grant(p, row.Int(12), row.Int(13), row.Int(14));
                 var answer = new JsonObject
                 {
-                    ["attachedItemList"] = new JsonArray(Reward(3, 0, gold)), ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
+                    ["attachedItemList"] = new JsonArray(Reward(row.Int(12), row.Int(13), row.Int(14))), ["updateItemList"] = Player.ItemList(new[] { item }),
+                    ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
                 };
-                if (id < AllianceDayMission && p.AllianceId != 0 && p.Missions[AllianceDayMission].State == 0)
-                    answer["achievement"] = new JsonArray(MissionJson(AllianceDayMission, p.Missions[AllianceDayMission] = (1, 1)));
+                int counts = row.Int(3) switch { 1 => 100, 100 => 101, _ => 0 };   // MISSION_CATEGORY DAY -> ALLIANCE_DAY -> ALLIANCE_WEEK
+                string[] alliance = Tables.Row("ALLIANCE_ACHIEVEMENTS", 3, counts);
+                if (alliance != null && p.AllianceId != 0 && p.Missions.TryGetValue(alliance.Int(0), out var team) && team.State == 0)
+                {
+                    int acc = team.Acc + 1;
+                    p.Missions[alliance.Int(0)] = (acc, acc >= alliance.Int(10) ? 1 : 0);
+                    answer["achievement"] = new JsonArray(MissionJson(alliance.Int(0), p.Missions[alliance.Int(0)]));
+                }
                 return answer;
             });
         }

@@ -31,19 +31,42 @@ namespace GameServer
             ["kt"] = Now + 30 * 86400, ["nm"] = B64(m.Title), ["sNo"] = 0,
         };
 
-        static JsonObject Receive(Player p, List<Mail> mails)
+        /// <summary>
+        /// Hands over the mails' rewards. A choice mail (REWARD_TYPE 106: a ticket of ITEM.csv whose useValue is its group of
+        /// RANDOM_PICK.csv) gives the pick chosen (selectId), and stays while none of its picks is chosen. A hero (101) comes as
+        /// a new hero, or as its heroMapRefundCount of its hero maps (HERO_LIST.csv) where the player has its group.
+        /// </summary>
+        static JsonObject Receive(Player p, List<Mail> mails, int selectId = 0)
         {
             var items = new List<Item>();
+            var heroes = new List<Hero>();
+            var rewards = new List<JsonNode>();
             foreach (Mail m in mails)
             {
-                items.Add(Grant(p, m.RewardType, m.RewardValue, m.RewardQty));
+                (int type, int value, int qty) = (m.RewardType, m.RewardValue, m.RewardQty);
+                if (type == 106)
+                {
+                    string[] pick = Tables.Where("RANDOM_PICK", 0, Tables.Row("ITEM", 0, value).Int(6)).FirstOrDefault(r => r.Int(3) == selectId);
+                    if (pick == null) continue;
+                    (type, value, qty) = (pick.Int(2), pick.Int(3), pick.Int(4));
+                }
+                string[] hero = type == 101 ? Tables.Row("HERO_LIST", 0, value) : null;
+                if (hero != null && p.HeroByGroup(hero.Int(1)) == null && heroes.All(h => h.Gid != hero.Int(1)))
+                    heroes.Add(NewHero(value));
+                else
+                {
+                    if (hero != null) (type, value, qty) = (100, hero.Int(12), hero.Int(14));
+                    if (qty > 0) items.Add(Grant(p, type, value, qty));
+                }
+                rewards.Add(Reward(type, value, qty));
                 p.Mails.Remove(m);
             }
+            p.Heroes.AddRange(heroes);
             return new JsonObject
             {
-                ["mailNoList"] = Array(mails.Select(m => (JsonNode)new JsonObject { ["no"] = m.No })),
-                ["attachList"] = Array(mails.Select(m => (JsonNode)Reward(m.RewardType, m.RewardValue, m.RewardQty))),
-                ["updateItemList"] = Player.ItemList(items), ["unreadMailCount"] = p.Mails.Count,
+                ["mailNoList"] = Array(mails.Where(m => !p.Mails.Contains(m)).Select(m => (JsonNode)new JsonObject { ["no"] = m.No })),
+                ["attachList"] = Array(rewards), ["updateItemList"] = Player.ItemList(items),
+                ["newHeroList"] = Array(heroes.Select(h => (JsonNode)h.Json())), ["unreadMailCount"] = p.Mails.Count,
                 ["friendshipPoint"] = p.FriendshipPoint, ["arenaTrophy"] = p.Trophy, ["chaoticStone"] = p.ChaoticStone, ["ugi"] = p.Ugi(),
             };
         }
@@ -79,7 +102,7 @@ namespace GameServer
             {
                 ["mailList"] = Array(q.Player.Mails.Select(m => (JsonNode)MailJson(m))), ["earningBuddyPoint"] = 0,
             });
-            Route("MailReceiveItem", q => Receive(q.Player, q.Player.Mails.Where(m => m.No == q.Long("no")).ToList()));
+            Route("MailReceiveItem", q => Receive(q.Player, q.Player.Mails.Where(m => m.No == q.Long("no")).ToList(), q.Int("selectID")));
             Route("MailReceiveItemAll", q => Receive(q.Player, q.Player.Mails.Where(m => (m.RewardType == 4) == (q.Int("category") == 3)).ToList()));
 
             // ---- the shop's rotation list: empty

@@ -1,7 +1,7 @@
 // Stand-in for the game's HTTP server: odd jobs of the lobby's screens — the stage ready screen's hero map charge,
 // the guide quests' rewards, the chat's reports of a line; what the lobby and the config ask by themselves: the weekly
 // reward of the daily missions, the term service's daily hero maps, the fail care hero, the hero draw event notices, the
-// main hero, the guide quest's arrival at its scene.
+// main hero, the guide quests' start and arrival at their scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,8 +14,8 @@ namespace GameServer
     {
         // The cash a hero map charge costs (the game's VIP_MISSION_PRICE). A charge gives the stage one more hero map drop today.
         const int HeroMapChargeCash = 100;
-        // The guide quests (ACHIEVEMENTS.csv, categories 300/301) and the gold (REWARD_TYPE 3) each gives.
-        static readonly Dictionary<int, int> GuideQuestGold = new Dictionary<int, int> { [300001] = 1000 };
+        // The guide's end: no quest comes after the last one (GuideQuest.isDone).
+        const int GuideDone = 9999999;
         // The weekly reward: the daily mission attainments it takes (STAGE_WEEKLY_REQUIRE_REWARD_COUNT) and the gold it gives.
         const int WeeklyAttainments = 6, WeeklyStageGold = 3000;
         // A term service's daily reward: this many of the hero map picked (ITEM_TYPE 106), once a day.
@@ -47,6 +47,8 @@ namespace GameServer
                         ["abilityID"] = t.Ability, ["param"] = t.Param, ["expireTime"] = Now + 30 * 86400, ["rewardTime"] = t.RewardTime,
                     })));
                     if (p.GuideQuest.Id != 0) o["gq"] = GuideQuestJson(p);
+                    if (p.GuideQuest.Id != 0 && p.GuideQuest.Id != GuideDone && o["achievementList"]?["progressList"] is JsonArray progress)
+                        progress.Add(GuideQuestProgress(p));
                 }
                 return answer;
             });
@@ -118,7 +120,7 @@ namespace GameServer
                 Player p = q.Player;
                 if (p.GuideQuest.Id != q.Int("gqri")) return Err(GoodsNotFound);
                 p.GuideQuest.Complete = true;
-                return new JsonObject { ["gq"] = GuideQuestJson(p) };
+                return new JsonObject { ["gq"] = GuideQuestJson(p), ["achievement"] = new JsonArray(GuideQuestProgress(p)) };
             });
             Route("ReportChat", q =>
             {
@@ -131,17 +133,38 @@ namespace GameServer
                 q.Player.Cash -= HeroMapChargeCash;
                 return new JsonObject { ["todayRemainHeroMapCount"] = 1, ["ugi"] = q.Player.Ugi() };
             });
-            // "gqri": the achieved guide quest, completed for its reward.
+            // The guide starts with the first quest of its kind in GUIDE_QUEST.csv (no request id at 3; its type at 12: 0 hero, 1 grow):
+            // "ty" 0 (hero) with the hero picked ("hi") from the guide's pick (RANDOM_PICK.csv), which joins the player; "ty" 1 (grow).
+            // The answer is the new hero's record at top level with the quest ("gq").
+            Route("StartGuideQuest", q =>
+            {
+                Player p = q.Player;
+                int hero = q.Int("ty") == 0 ? q.Int("hi") : 0;
+                string[] quest = Tables.Rows("GUIDE_QUEST").FirstOrDefault(r => r.Int(3) == 0 && (r.Int(12) == 0) == (q.Int("ty") == 0));
+                bool offered = Tables.Where("RANDOM_PICK", 0, Config("HERO_GUIDE_PICK")).Any(r => r.Int(3) == hero);
+                if (p.GuideQuest.Id != 0 || quest == null || hero != 0 && (!offered || p.HeroByGroup(hero / 100 % 10000) != null)) return Err(GoodsNotFound);
+                (p.GuideQuest, p.GuideHero) = ((quest.Int(0), false), hero);
+                Hero added = hero != 0 ? NewHero(hero) : null;
+                if (added != null) p.Heroes.Add(added);
+                JsonObject answer = added?.Json() ?? new JsonObject();
+                answer["gq"] = GuideQuestJson(p);
+                return answer;
+            });
+            // "gqri": the achieved guide quest under way, completed for the reward of its row (type, value and count at 9-11); the
+            // quest that requests it comes next, or the guide's end.
             Route("ClaimGuideQuestRewards", q =>
             {
                 Player p = q.Player;
                 int id = q.Int("gqri");
-                if (!p.Missions.TryGetValue(id, out var quest) || quest.State != 1 || !GuideQuestGold.TryGetValue(id, out int gold)) return Err(GoodsNotFound);
-                p.Missions[id] = (quest.Acc, 2);
-                p.Gold += gold;
+                string[] quest = Tables.Row("GUIDE_QUEST", 0, id);
+                if (quest == null || p.GuideQuest != (id, true)) return Err(GoodsNotFound);
+                Item item = Grant(p, quest.Int(9), quest.Int(10), quest.Int(11));
+                p.Missions[id] = (1, 2);
+                p.GuideQuest = (Tables.Row("GUIDE_QUEST", 3, id)?.Int(0) ?? GuideDone, false);
                 return new JsonObject
                 {
-                    ["attachedItemList"] = new JsonArray(Reward(3, 0, gold)), ["achievement"] = new JsonArray(MissionJson(id, p.Missions[id])),
+                    ["attachedItemList"] = new JsonArray(Reward(quest.Int(9), quest.Int(10), quest.Int(11))), ["updateItemList"] = Player.ItemList(new[] { item }),
+                    ["achievement"] = new JsonArray(MissionJson(id, p.Missions[id])), ["gq"] = GuideQuestJson(p),
                     ["unreadMailCount"] = p.Mails.Count, ["friendshipPoint"] = p.FriendshipPoint, ["ugi"] = p.Ugi(),
                 };
             });
@@ -149,14 +172,20 @@ namespace GameServer
 
         static JsonObject GuideQuestJson(Player p) => new JsonObject
         {
-            ["gqsi"] = p.GuideQuest.Id, ["gqdata"] = p.GuideQuest.Complete ? 1 : 0, ["cngq"] = p.GuideQuest.Complete, ["gqri"] = false,
+            ["gqsi"] = p.GuideQuest.Id, ["gqhi"] = p.GuideHero, ["gqdata"] = p.GuideQuest.Complete ? 1 : 0, ["cngq"] = p.GuideQuest.Complete,
+            ["gqri"] = false,
         };
 
-        /// <summary>A new hero of level 1 and its two skills (hero id 1000000 + group * 100 + grade, as the game computes it).</summary>
+        /// <summary>The guide quest under way as the mission lists read it (achieved once complete).</summary>
+        static JsonObject GuideQuestProgress(Player p) => MissionJson(p.GuideQuest.Id, p.GuideQuest.Complete ? (1, 1) : (0, 0));
+
+        /// <summary>A new hero of level 1 and the first level of its group's skills (HERO_SKILL.csv: level at 2, heroGroupId at 20);
+        /// hero id 1000000 + group * 100 + grade, as the game computes it.</summary>
         static Hero NewHero(int id)
         {
-            int gid = id / 100 % 10000;
-            return new Hero { Id = id, Gid = gid, Skills = { (10000 + gid) * 1000 + 101, (10000 + gid) * 1000 + 201 } };
+            var hero = new Hero { Id = id, Gid = id / 100 % 10000 };
+            hero.Skills.AddRange(Tables.Where("HERO_SKILL", 20, hero.Gid).Where(r => r.Int(2) == 1).Select(r => r.Int(0)));
+            return hero;
         }
     }
 }

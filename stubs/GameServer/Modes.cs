@@ -1,6 +1,7 @@
 // Stand-in for the game's HTTP server: the play modes beyond the stage — co-op villain siege, the boss raid,
 // dimension rifts, events and event missions.
 using System;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -74,9 +75,13 @@ namespace GameServer
             {
                 ["hiddenStages"] = q.Player.RiftEnd > Now ? new JsonArray(Rift(q.Player)) : new JsonArray(), ["cntDrAtt"] = 0,
             });
+            // The first search is free, each search again costs the gold of GAME_CONFIG.csv's research cost and more each time.
             Route("SearchDimensionalRift", q =>
             {
                 Player p = q.Player;
+                int gold = p.RiftSearches == 0 ? 0 : Config("HIDDEN_STAGE_RESEARCH_COST") + (p.RiftSearches - 1) * Config("HIDDEN_STAGE_RESEARCH_ADD_COST");
+                if (p.Gold < gold) return Err(NotEnoughGold);
+                p.Gold -= gold;
                 (p.RiftGroup, p.RiftSearches) = (1, p.RiftSearches + 1);
                 return new JsonObject
                 {
@@ -117,6 +122,9 @@ namespace GameServer
                 {
                     q.Player.RaidPlays++;
                     o["stageID"] = Raid.stage;
+                    // The hero groups sent, for the usage ranking (hero id 1000000 + group * 100 + grade).
+                    int[] Groups(string list) => q.Longs(list).Where(id => id != 0).Select(id => (int)(id / 100 % 10000)).ToArray();
+                    q.Player.RaidTeams.Add((Raid.stage, Groups("heroList"), Groups("assistList")));
                 }
                 return answer;
             });

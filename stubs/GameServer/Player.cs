@@ -75,6 +75,7 @@ namespace GameServer
         public int FriendshipPoint, ChaoticStone, Trophy, ArenaPoint, ArenaLife = 5, RepHero, CurDeck = 1;
         public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;
         public int Antimatter, MaxItems = 300, DecksPurchased, AttendanceCount;
+        public long NextAttendance;   // when the next day's attendance opens (0: now)
         public int EventArenaPoint, WeeklyTickets = 2;   // the running event arena's points; the week's daily mission entries
         public int SpecialMissionPlays;   // the special missions played today
         public readonly Dictionary<int, int> SpecialMissionAp = new Dictionary<int, int>();   // special mission act -> attainment points
@@ -97,17 +98,21 @@ namespace GameServer
         // shield lab dispatches: mission -> hero groups ("1.2"), start, end, state (0 running, 1 rewarded)
         public readonly Dictionary<int, (string Heroes, long Start, long End, int State)> Dispatches = new Dictionary<int, (string, long, long, int)>();
         // Missions (ACHIEVEMENTS.csv, ALLIANCE_ACHIEVEMENTS.csv) -> progress and MISSION_STATUS (0 progress, 1 achieved, 2 complete):
-        // the day's login mission is achieved, the alliance's mission of the day counts the day's missions its members complete.
-        public readonly Dictionary<int, (int Acc, int State)> Missions = new Dictionary<int, (int, int)> { [100001] = (1, 1), [1000001] = (0, 0) };
+        // the login missions (achieve type 0) of the mission list's categories (day, week, sequence, event) are achieved, the
+        // alliance's missions count the missions its members complete.
+        public readonly Dictionary<int, (int Acc, int State)> Missions = Tables.Rows("ACHIEVEMENTS").Where(r => r.Int(3) >= 1 && r.Int(3) <= 4 && r.Int(7) == 0)
+            .Select(r => (r.Int(0), (1, 1))).Concat(Tables.Rows("ALLIANCE_ACHIEVEMENTS").Select(r => (r.Int(0), (0, 0)))).ToDictionary(m => m.Item1, m => m.Item2);
         public readonly long[] CardSlots = new long[6];   // the cards equipped (isn, 0 empty), in slot order
         public int[] Decks = new int[3 * 5];
         public int GameKey, StageId, RaidPlays;
+        public readonly List<(int Stage, int[] Heroes, int[] Assists)> RaidTeams = new List<(int, int[], int[])>();   // the boss raids started: the hero groups sent
         public int RiftChances = 1, RiftGroup, RiftSearches;   // dimension rift: the day's chances, the group found
         public long RiftEnd;
         public int DailyAttainment, RepHeroChanges = 3;   // the week's daily mission attainments ("wdag"); the main hero changes left today
         public bool FirstFailRewarded = true;   // the fail care hero taken, or never offered
         public readonly List<(int Ability, int Param, long RewardTime)> TermServices = new List<(int, int, long)>();   // term services: ABILITY, its pick, next daily reward
         public (int Id, bool Complete) GuideQuest;   // the guide quest under way (GUIDE_QUEST.csv; 0: none) and whether it is achieved
+        public int GuideHero;   // the hero picked for the hero guide quests
         long nextIsn = 1000;
 
         public Player(long uid, string cid)

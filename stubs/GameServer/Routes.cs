@@ -1,5 +1,5 @@
 // Stand-in for the game's HTTP server: the player's own requests — heroes, equipment and decks, stages,
-// arena, villain siege and the boss raid, a guide quest's start — answered from and applied to the player's state.
+// arena, villain siege and the boss raid — answered from and applied to the player's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +13,9 @@ namespace GameServer
         /// <summary>An error answer: the game reads "E" and the seven-digit code.</summary>
         static JsonObject Err(int code) => new JsonObject { ["err"] = "E" + code.ToString("D7") };
         const int NotEnoughEnergy = 80002, NotEnoughCash = 40024;
+
+        /// <summary>A value of GAME_CONFIG.csv (key, value), which the game reads into its constants.</summary>
+        static int Config(string key) => Tables.Row("GAME_CONFIG", 0, key).Int(1);
 
         static JsonArray Array(IEnumerable<JsonNode> nodes) => new JsonArray(nodes.ToArray());
         static JsonObject Reward(int type, int value, int qty) => new JsonObject { ["type"] = type, ["value"] = value, ["qty"] = qty };
@@ -53,12 +56,30 @@ namespace GameServer
             Route("EnchantEquipment", q => Equipment(q, q.Flag("useCash")));
             Route("AutoEnchantEquipment", q => Equipment(q, false));
             Route("ChangeEquipmentOption", q => new JsonObject { ["opt"] = "", ["tryCnt"] = 1, ["col"] = "" });
+            // The usage ranking of all players, one entry per use counted ("sco") of the teams counted ("tsco"): the hero groups of each
+            // one's current team (stages and the arena), and by boss raid stage the teams started ("a:b:c") and their assist heroes.
             Route("StatisticsHeroUsage", q =>
             {
-                // The usage ranking: the player's own deck stands for everyone's.
-                string groups = string.Join(":", q.Player.Decks.Take(3).Select(id => q.Player.HeroById(id)?.Gid ?? 0));
-                JsonObject Board() => new JsonObject { ["tsco"] = 1, ["tbl"] = new JsonArray(new JsonObject { ["rank"] = 0, ["hgi"] = groups, ["sco"] = 1 }) };
-                return new JsonObject { ["desc"] = new JsonObject { ["stg"] = Board(), ["pvp"] = Board() } };
+                int[] Groups(Player p, IEnumerable<int> ids) => ids.Select(id => p.HeroById(id)?.Gid ?? 0).Where(g => g != 0).ToArray();
+                List<int[]> teams = players.Values.Select(p => Groups(p, p.Decks.Skip((p.CurDeck - 1) * 3).Take(3))).ToList();
+                var raids = players.Values.SelectMany(p => p.RaidTeams).GroupBy(r => r.Stage).ToList();
+                JsonObject Board(IEnumerable<JsonNode> uses, int total) => new JsonObject
+                {
+                    ["tsco"] = total,
+                    ["tbl"] = Array(uses.GroupBy(u => u.ToJsonString()).OrderByDescending(u => u.Count()).ThenBy(u => u.Key)
+                        .Select((u, rank) => (JsonNode)new JsonObject { ["rank"] = rank, ["hgi"] = u.First().DeepClone(), ["sco"] = u.Count() })),
+                };
+                JsonObject Raids(Func<(int Stage, int[] Heroes, int[] Assists), IEnumerable<JsonNode>> uses) => new JsonObject(raids.Select(r =>
+                    KeyValuePair.Create(r.Key.ToString(), (JsonNode)Board(r.SelectMany(uses), r.Count()))));
+                JsonObject single = Board(teams.SelectMany(t => t.Select(g => (JsonNode)g)), teams.Count);
+                return new JsonObject
+                {
+                    ["desc"] = new JsonObject
+                    {
+                        ["stg"] = single, ["pvp"] = single.DeepClone(),
+                        ["wbd"] = Raids(r => new[] { (JsonNode)string.Join(":", r.Heroes) }), ["wbh"] = Raids(r => r.Assists.Select(g => (JsonNode)g)),
+                    },
+                };
             });
             Route("Beyond", q =>
             {
@@ -79,22 +100,15 @@ namespace GameServer
                 p.CurDeck = deck;
                 return new JsonObject();
             });
+            // The next team for its price in GAME_CONFIG.csv: team 4's, then team 5's.
             Route("UnlockDeck", q =>
             {
                 Player p = q.Player;
-                if (p.Cash < 100) return Err(NotEnoughCash);
-                p.Cash -= 100;
+                int cash = Config(p.DecksPurchased == 0 ? "UNLOCK_TEAM_GROUP_4" : "UNLOCK_TEAM_GROUP_5");
+                if (p.Cash < cash) return Err(NotEnoughCash);
+                p.Cash -= cash;
                 p.DecksPurchased++;
                 return new JsonObject { ["numDecksPurchased"] = p.DecksPurchased, ["ugi"] = p.Ugi() };
-            });
-
-
-            // ---- guide quests
-            Route("StartGuideQuest", q =>
-            {
-                // A real-battle quest lends the chosen hero; the grow quest lends none.
-                Hero hero = q.Player.HeroById(q.Int("hi"));
-                return hero != null ? hero.Json() : new JsonObject();
             });
         }
 

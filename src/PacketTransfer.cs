@@ -1106,13 +1106,16 @@ public partial class PacketTransfer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stores deck deckNo as the client now holds it: hero ids by slot, 0 for an empty slot.
+	/// Stores every deck as the client now holds it (so an edited deck the player has since left is
+	/// kept too) and makes deckNo the current one: hero ids by slot, deck after deck from deck 1, 0
+	/// for an empty slot.
 	/// </summary>
 	public void ChangeDeck(GameObject scene, int deckNo)
 	{
 		List<int> heroIds = new List<int>();
-		for (int slot = 0; slot < Global.me.deck.slotLength; slot++)
-			heroIds.Add(Global.me.GetDeckHeroId(deckNo, slot));
+		for (int no = 1; no <= Global.me.deck.MaxDeck; no++)
+			for (int slot = 0; slot < Global.me.deck.slotLength; slot++)
+				heroIds.Add(Global.me.GetDeckHeroId(no, slot));
 
 		StringBuilder param = new StringBuilder();
 		param.Append("ChangeDeck?deckNo=").Append(deckNo);

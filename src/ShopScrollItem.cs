@@ -411,11 +411,11 @@ public class ShopScrollItem : UICustomGridItem
 	/// <summary>
 	/// Called back by name from the packet layer, as is BuyGoodsFail.
 	/// </summary>
-	void BuyGoodsOk(string text)
+	void BuyGoodsOk(BuyGoodsResult result)
 	{
 		bool deleteGoods = false;
 		
-		onBuyGoods(text, data_, ref deleteGoods);
+		onBuyGoods(result.json, data_, ref deleteGoods);
 		
 		if(!deleteGoods)
 		{

@@ -47,6 +47,20 @@ public class ShopViewController : MonoBehaviour
 		ShowCategory(curCategory);
 	}
 
+	/// <summary>
+	/// The tabs' toggles call this when they change (onChange): the tab turned on shows its
+	/// category, which the shop then keeps when it lays itself out again.
+	/// </summary>
+	public void OnClickTab()
+	{
+		UIToggle toggle = UIToggle.current;
+		ShopTabGroupItem tab = toggle != null ? System.Array.Find(tabs, t => t.toggle == toggle) : null;
+		if (tab == null || !toggle.value || tab.category == curCategory)
+			return;
+		Arg.category = tab.category;
+		ShowCategory(tab.category);
+	}
+
 	void ShowCategory(SHOP_CATEGORY category)
 	{
 		curCategory = category;

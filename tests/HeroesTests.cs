@@ -43,7 +43,7 @@ public class HeroesTests
     }
 
     /// <summary>The result screen of a hero's growth, with its preview slot.</summary>
-    static void HeroResult() => Game.OnScene<SceneHeroResult>(s =>
+    internal static void HeroResult() => Game.OnScene<SceneHeroResult>(s =>
     {
         Game.Fill(s.preview, "previewDatas", 1);
         Game.FillAll(s.awakenPanel.heroResultDefaultPanel, 1);
@@ -113,7 +113,7 @@ public class HeroesTests
     }
 
     [Fact]
-    public void TheHeroListSwapsDeckHeroesAndUnlocksTheFourthTeam()
+    public void TheHeroListSwapsDeckHeroesUnlocksTheFourthTeamAndKeepsBothTeams()
     {
         using (Game game = Game.ToLobby())
         {
@@ -136,11 +136,15 @@ public class HeroesTests
             Assert.Equal(200, Global.me.Cash);
             Assert.False(screen.teamButtonGroup.lockSprite[3].activeSelf);
 
-            // Leaving the screen sends the changed deck.
+            // The fourth team chosen (it starts as a copy of the first), then the screen left: the server keeps the
+            // first team as edited and the fourth as the current one.
+            screen.teamButtonGroup.OnClickTeam4();
+            Assert.Equal(4, Global.me.currentDeckNo);
             Global.sceneMgr.SwitchToPrevScene();
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
-            game.StepUntil(() => Game.Screen<SceneLobby>() != null && player.Decks[0] == deck[2]);
+            game.StepUntil(() => Game.Screen<SceneLobby>() != null && player.CurDeck == 4);
             Assert.Equal(new[] { deck[2], deck[1], deck[0] }, player.Decks.Take(3));
+            Assert.Equal(new[] { deck[2], deck[1], deck[0] }, player.Decks.Skip(9).Take(3));
         }
     }
     [Fact]
@@ -385,11 +389,11 @@ public class HeroesTests
         }
     }
     [Fact]
-    public void TheCostumeRoomPutsAnOwnedCostumeOnItsHero()
+    public void TheCostumeRoomSellsACostumeForCashAndPutsItOnItsHero()
     {
-        // Costume 1001 of the leader's group owned (its HERO_LIST.csv rows 2000101, 2000106); the costume list's four
-        // category lists (a private serialized field) and the room's preview slot and stat rows, as their scenes hold them.
-        using (Game game = Game.ToLobby(p => p.Costumes[1001] = 1))
+        // Costume 1001 of the leader's group (its HERO_LIST.csv rows 2000101, 2000106), on sale in the shop's goods; the costume
+        // list's four category lists (a private serialized field) and the room's preview slot and stat rows, as their scenes hold them.
+        using (Game game = Game.ToLobby())
         {
             FieldInfo lists = typeof(SceneHeroCostume).GetField("listScrollView", BindingFlags.NonPublic | BindingFlags.Instance);
             Game.OnScene<SceneHeroCostume>(s => lists.SetValue(s, Enumerable.Range(0, 4).Select(i => Game.Part<UIReuseScrollView>(s)).ToList()));
@@ -401,17 +405,26 @@ public class HeroesTests
             });
             SceneLobby.Instance.OnClickCostume();
             SceneHeroCostume shop = game.Shown<SceneHeroCostume>();
-            shop.OnClickTab3();
-            UIReuseScrollView owned = ((List<UIReuseScrollView>)lists.GetValue(shop))[(int)COSTUME_SHOP_CATEGORY.HAS];
-            owned.mList[0].GetContent<HeroBookListItem>().SendMessage("OnClick");
+            shop.OnClickTabAll();
+            UIReuseScrollView all = ((List<UIReuseScrollView>)lists.GetValue(shop))[(int)COSTUME_SHOP_CATEGORY.ALL];
+            all.mList.Single().GetContent<HeroBookListItem>().SendMessage("OnClick");
 
-            // The room opens on the owned costume; equipped, the hero takes its row and the decks follow.
+            // The room opens on the costume; bought after the confirm popup, for its price in cash.
             SceneHeroCostumeRoom room = game.Shown<SceneHeroCostumeRoom>();
+            int cash = Global.me.Cash, price = ShopItemData.GetShopItemDataWithCostumeId(1001).price;
+            room.OnClickBuyCostume();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.myCostume.HasCostume(1, 1001));
+            Assert.Equal(cash - price, Global.me.Cash);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((1, cash - price), (player.Costumes[1001], player.Cash));
+
+            // Equipped, the hero takes its row and the decks follow.
             room.OnClickEquipCostume();
             game.StepUntil(() => Global.me.GetHeroByGroupId(1).HeroId == 2000101);
             Assert.Equal(2000101, Global.me.GetCurrentDeckHeroId(0));
             Assert.True(room.equipNotify.activeSelf);
-            Assert.Equal(2000101, game.Server.PlayerOf(Global.me.userId).Decks[0]);
+            Assert.Equal(2000101, player.Decks[0]);
         }
     }
     /// <summary>Opens the shield lab from the lobby, with its four machines on its turning model and what lay adds, as its scene holds them.</summary>

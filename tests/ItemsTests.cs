@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -42,26 +43,76 @@ public class ItemsTests
     static ShopScrollItem Goods(int id) =>
         Global.sceneMgr.GetCurrentScene().GetComponentsInChildren<ShopScrollItem>(true).FirstOrDefault(i => i.Data.id == id);
 
+    /// <summary>
+    /// The lobby's shop and gold buttons (shop buttons of the lobby scene) and the shop screen's four tabs, whose toggles call
+    /// the screen's tab handler, as their scenes hold them.
+    /// </summary>
+    static (ButtonToShop Shop, ButtonToShop Gold) ShopButtons()
+    {
+        Game.OnScene<SceneShop>(s =>
+        {
+            Game.Fill(s.shopViewController, "tabs", 4);
+            foreach (ShopTabGroupItem tab in s.shopViewController.tabs)
+                (tab.toggle.group, tab.toggle.onChange) = (1, new List<EventDelegate> { new EventDelegate(s.shopViewController, "OnClickTab") });
+        });
+        ButtonToShop shop = Game.Part<ButtonToShop>(SceneLobby.Instance), gold = Game.Part<ButtonToShop>(SceneLobby.Instance);
+        (gold.category, gold.type) = (SHOP_CATEGORY.GOLD, REWARD_TYPE.GOLD);
+        return (shop, gold);
+    }
+
+    /// <summary>Clicks go once the screen takes touches (a screen shown takes none for a moment).</summary>
+    static void Click(Game game, Component go)
+    {
+        bool clicked = false;
+        game.StepUntil(() => clicked = clicked || UICamera.Click(go.gameObject));
+    }
+
+    static void ClickTab(Game game, SHOP_CATEGORY category) =>
+        Click(game, Game.Screen<SceneShop>().shopViewController.tabs.Single(t => t.category == category).toggle);
+
     [Fact]
-    public void TheShopSellsForGoldAndCashButNotForMoney()
+    public void TheShopsTabsSellForGoldAndCashAndDrawAHeroButNotForMoney()
     {
         using (Game game = Game.ToLobby())
         {
-            // The gold shop (SHOP_WITH_CATEGORY): 1000 gold for 10 cash, bought after the confirm popup.
+            var (shopButton, goldButton) = ShopButtons();
+            HeroesTests.HeroResult();
+
+            // The gold button opens the gold tab: 1000 gold for 10 cash, bought after the confirm popup.
             int coin = Global.me.Coin, cash = Global.me.Cash;
-            Global.sceneMgr.SwitchSceneWithCondition(SCENE.SHOP_WITH_CATEGORY, (int)SHOP_CATEGORY.GOLD);
+            Click(game, goldButton);
             game.StepUntil(() => Goods(601) != null);
             Goods(601).OnClickBuy();
             Global.popup.OnClickOk();
             game.StepUntil(() => Global.me.Coin == coin + 1000);
             Assert.Equal(cash - 10, Global.me.Cash);
 
-            // Cash for real money goes to the store, which refuses: nothing is granted.
-            Global.sceneMgr.MoveShop(SHOP_CATEGORY.CASH, REWARD_TYPE.NONE);
-            game.StepUntil(() => Goods(501) != null);
+            // The cash tab: cash for real money goes to the store, which refuses: nothing is granted. The energy tab lists its goods.
+            ClickTab(game, SHOP_CATEGORY.CASH);
             Goods(501).OnClickBuy();
             game.Step(100);
             Assert.Equal(cash - 10, Global.me.Cash);
+            ClickTab(game, SHOP_CATEGORY.ENERGY);
+            Assert.NotNull(Goods(701));
+            Assert.Null(Goods(601));
+
+            // The lobby's shop: its package tab, then its hero draw tab, whose draw for cash shows the drawn hero, owned now.
+            Global.sceneMgr.SwitchToPrevScene();
+            game.StepUntil(() => Game.Screen<SceneLobby>() != null);
+            Click(game, shopButton);
+            game.Shown<SceneShop>();
+            ClickTab(game, SHOP_CATEGORY.PACKAGE);
+            Assert.NotNull(Goods(211));
+            ClickTab(game, SHOP_CATEGORY.GACHA);
+            int[] owned = Global.me.myHeroes.Select(h => h.HeroGroupId).ToArray();
+            int price = Goods(301).Data.price;
+            Goods(301).OnClickBuy();
+            Global.popup.OnClickOk();
+            game.Shown<SceneHeroResult>();
+            MyHeroInfo drawn = Global.me.GetHero(LobbyPreviewManager.PreviewHeroId);
+            Assert.DoesNotContain(drawn.HeroGroupId, owned);
+            Assert.Equal(cash - 10 - price, Global.me.Cash);
+            Assert.NotNull(game.Server.PlayerOf(Global.me.userId).HeroById(drawn.HeroId));
         }
     }
 
@@ -381,7 +432,7 @@ public class ItemsTests
             // The bundle screen's two goods rows, as its scene holds them.
             Game.OnScene<SceneShopBundleItem>(s => Game.Fill(s, "items", 2));
             Global.sceneMgr.MoveShop(SHOP_CATEGORY.PACKAGE, REWARD_TYPE.NONE);
-            game.StepUntil(() => Global.db.GetShopItemData(211) != null);
+            game.StepUntil(() => Global.db.GetShopItemData(211)?.BundleData != null);   // the shop's goods list with its bundles
 
             // A shop popup's bundle goods of bundle type 1 open the bundle's screen.
             AbstractSigletonUI<ShopPopup>.instance.Buy(Global.db.GetShopItemData(211));

@@ -1,5 +1,5 @@
 // Stand-in for the game's HTTP server: the item screens' requests — inventory size and sales, cards, clear tickets, missions, the shop's goods
-// bought with gold or cash (real-money goods go to the store, which refuses them: nothing is granted here).
+// (hero draws and costumes among them) bought with gold or cash (real-money goods go to the store, which refuses them: nothing is granted here).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +21,25 @@ namespace GameServer
             // SHOP_CATEGORY 2 package: bundle 1, one goods for gold and one for real money.
             new Goods(211, 2, 1, 300, 1, 0, 10, "", 1),
             new Goods(212, 2, 3, 0, 2, 0, 500, "package_1", 1),
+            // SHOP_CATEGORY 3 gacha: a hero draw (REWARD_TYPE 103) for cash.
+            new Goods(301, 3, 2, 100, 103, 0, 1),
         };
+        const int CostumeGoodsBase = 800000, CostumePrice = 100;
+        const string GoodsVersion = "1";
+
+        /// <summary>The shop's goods: those above and, in SHOP_CATEGORY 8, one goods for cash per costume that the shipped
+        /// HERO_LIST.csv rows name (column costumeId; REWARD_TYPE 105, its value the costume).</summary>
+        static IEnumerable<Goods> ShopList() => Shop.Concat(Tables.Rows("HERO_LIST").Select(r => r.Int(32)).Where(c => c > 0).Distinct()
+            .Select(c => new Goods(CostumeGoodsBase + c, 8, 2, CostumePrice, 105, c, 1)));
+
+        /// <summary>A draw's hero: one of the shipped HERO_LIST.csv rows on show (visible) of the first grade and tier, without
+        /// costume and of a group the player doesn't own yet; 0 when none is left.</summary>
+        static int Draw(Player p)
+        {
+            int[] ids = Tables.Rows("HERO_LIST").Where(r => r.Int(2) == 1 && r.Int(3) == 1 && r.Int(32) == 0 && r.Int(43) <= 1 && p.HeroByGroup(r.Int(1)) == null)
+                .Select(r => r.Int(0)).ToArray();
+            return ids.Length == 0 ? 0 : ids[random.Next(ids.Length)];
+        }
 
         static JsonObject GoodsJson(Goods g) => new JsonObject
         {
@@ -107,6 +125,13 @@ namespace GameServer
                     };
                     o.Insert(o.IndexOf("inventory") + 1, "comicsCardList", Array(p.CardSlots.Select(isn => (JsonNode)isn)));   // after the inventory it refers to
                     o.Insert(0, "achievementList", new JsonObject { ["progressList"] = Array(p.Missions.Select(m => (JsonNode)MissionJson(m.Key, m.Value))) });   // ahead of the stage records
+                    // The goods list, when the one the game keeps is of another version (first: the game's reading of the sign-in
+                    // doesn't reach the end).
+                    if (q.Text("shopVersion") != GoodsVersion)
+                    {
+                        o["shopVersion"] = GoodsVersion;
+                        o.Insert(0, "goodsList", Array(ShopList().Select(g => (JsonNode)GoodsJson(g))));
+                    }
                 }
                 return answer;
             });
@@ -124,25 +149,31 @@ namespace GameServer
 
             Route("GetGoodsList", q => new JsonObject
             {
-                ["goodsVersion"] = "1", ["goodsList"] = Array(Shop.Select(g => (JsonNode)GoodsJson(g))),
+                ["goodsVersion"] = GoodsVersion, ["goodsList"] = Array(ShopList().Select(g => (JsonNode)GoodsJson(g))),
                 // The bundles (bundle type 1: a screen of their own).
                 ["bundle"] = new JsonArray(new JsonObject { ["bID"] = 1, ["bi"] = "bundle_1", ["bt"] = 1, ["gID1"] = 211, ["gID2"] = 212 }),
             });
             Route("BuyGoods", q =>
             {
                 Player p = q.Player;
-                Goods g = Shop.FirstOrDefault(x => x.Id == q.Int("goodsID"));
+                Goods g = ShopList().FirstOrDefault(x => x.Id == q.Int("goodsID"));
                 // Real-money goods are bought only through the store, never here.
                 if (g == null || g.PriceType == 3) return Err(GoodsNotFound);
+                // A draw gives the hero it draws; an owned costume isn't sold again.
+                (int type, int value) = g.Type == 103 ? (101, Draw(p)) : (g.Type, g.Value);
+                if (type == 101 && value == 0 || type == 105 && p.Costumes.ContainsKey(value)) return Err(GoodsNotFound);
                 if (g.PriceType == 1 && p.Gold < g.Price) return Err(NotEnoughGold);
                 if (g.PriceType == 2 && p.Cash < g.Price) return Err(NotEnoughCash);
                 if (g.PriceType == 1) p.Gold -= g.Price; else p.Cash -= g.Price;
-                Item item = Grant(p, g.Type, g.Value, g.Qty);
-                return new JsonObject
+                Item item = Grant(p, type, value, g.Qty);
+                var answer = new JsonObject
                 {
-                    ["attachList"] = new JsonArray(Reward(g.Type, g.Value, g.Qty)), ["updateItemList"] = Player.ItemList(new[] { item }),
+                    ["attachList"] = new JsonArray(Reward(type, value, g.Qty)), ["updateItemList"] = Player.ItemList(new[] { item }),
                     ["boughtGoodsID"] = g.Id, ["maxis"] = p.MaxItems, ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
                 };
+                if (type == 101 && p.HeroById(value) is Hero hero) answer["newHeroList"] = new JsonArray(hero.Json());
+                if (type == 105) answer["newCostume"] = new JsonArray(new JsonObject { ["cosID"] = value, ["equipYN"] = false });
+                return answer;
             });
             // The purchase payload the store gets; the store stand-in refuses every purchase.
             Route("StartBilling", q => new JsonObject { ["itemID"] = q.Text("itemID"), ["targetUID"] = q.Text("targetUID") });

@@ -8,7 +8,8 @@ namespace GameServer
 {
     public sealed partial class WebServer
     {
-        /// <summary>Gives a reward (REWARD_TYPE: 1 energy, 2 cash, 3 gold, 4 friendship, 5 trophy, 6 chaotic stone, 8 antimatter, 100 item); returns the item stack it changed.</summary>
+        /// <summary>Gives a reward (REWARD_TYPE: 1 energy, 2 cash, 3 gold, 4 friendship, 5 trophy, 6 chaotic stone, 8 antimatter, 100 item,
+        /// 101 hero, 105 costume); returns the item stack it changed.</summary>
         static Item Grant(Player p, int type, int value, int qty)
         {
             switch (type)
@@ -21,6 +22,8 @@ namespace GameServer
                 case 6: p.ChaoticStone += qty; break;
                 case 8: p.Antimatter += qty; break;
                 case 100: return p.AddItem(value, qty);
+                case 101: if (NewHero(value) is Hero hero && p.HeroByGroup(hero.Gid) == null) p.Heroes.Add(hero); break;   // once a group
+                case 105: p.Costumes[value] = Tables.Row("HERO_LIST", 32, value).Int(1); break;   // the group of its HERO_LIST.csv rows
             }
             return null;
         }

@@ -73,10 +73,10 @@ namespace GameServer
             Route("ChangeDeck", q =>
             {
                 Player p = q.Player;
-                int deck = Math.Clamp(q.Int("deckNo", 1), 1, p.Decks.Length / 3);
+                // "heroList": the decks the game holds, deck after deck from deck 1; "deckNo": the current one.
                 List<long> ids = q.Longs("heroList");
-                for (int slot = 0; slot < 3; slot++) p.Decks[(deck - 1) * 3 + slot] = slot < ids.Count ? (int)ids[slot] : 0;
-                p.CurDeck = deck;
+                for (int i = 0; i < Math.Min(ids.Count, p.Decks.Length); i++) p.Decks[i] = (int)ids[i];
+                p.CurDeck = Math.Clamp(q.Int("deckNo", 1), 1, p.Decks.Length / 3);
                 return new JsonObject();
             });
             Route("UnlockDeck", q =>

@@ -157,6 +157,16 @@ public static class Battle
             tag.transform.parent = new GameObject(tag.name + "Root").transform;
     }
 
+    /// <summary>The stage result panel's buttons, grade stars and heroes, as the battle scene holds them; returns the panel.</summary>
+    public static LevelResultPanel LayResultPanel()
+    {
+        LevelResultPanel result = LevelUIManager.Instance.ResultPanel;
+        Game.FillAll(result, 3);
+        Game.Fill(result, "grades", 3);
+        Game.Fill(result, "heroInfoes", 3);
+        return result;
+    }
+
     /// <summary>The player holds (or lets go of) the attack button of the battle's pad: the active hero fights the nearest foe.</summary>
     public static void HoldAttack(bool hold = true) => LevelUIManager.Instance.normalSkillButton.gameObject.SendMessage("OnPress", hold);
 }

@@ -18,8 +18,10 @@ public class BattlesTests
         {
             Battle.Lay();
             LevelPlayData.StageIndex = 90101;
+            int coin = Global.me.Coin;
             SceneChaoticReady ready = game.Open<SceneChaoticReady>(SCENE.ChaoticReady);
-            ready.heroListScrollView.mList[0].GetContent<ChaoticReadyHeroCard>().OnClick();
+            ChaoticReadyHeroCard hero = ready.heroListScrollView.mList[0].GetContent<ChaoticReadyHeroCard>();
+            hero.OnClick();
             ready.OnClickStart();
             game.StepUntil(() => LevelManager.Instance is LevelManagerChaotic && LevelManager.Instance.isControlEnabled()
                 && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
@@ -29,6 +31,11 @@ public class BattlesTests
             PanelBossLevelResult result = LevelUIManager.Instance.BossResultPanel;
             game.StepUntil(() => result.gameObject.activeInHierarchy);
             Assert.Equal((true, "0%"), (result.sucDesc.gameObject.activeSelf, result.bossHPLabel.text));
+            // The win brought chapter 1's 500 gold (BOSS_REWARD.csv); the hero that fought stays used for today's siege.
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            int group = Global.me.GetHero(hero.heroCard.HeroId).HeroGroupId;
+            Assert.Equal((coin + 500, coin + 500), (Global.me.Coin, player.Gold));
+            Assert.Equal((group, group), (Global.me.stagePlayInfo.VillainSiegeModeUsedHeroList.Single(), player.VillainSiegeUsed.Single()));
         }
     }
 
@@ -38,13 +45,18 @@ public class BattlesTests
         using (Game game = Game.ToLobby())
         {
             ToRaid(game, 3);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            int potions = Global.me.inventory.GetItemCount(3020001);
             Battle.HoldAttack();
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
             Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
-            // FinishRaid counted the boss's kill: the raid's score is renewed; the raid result panel shows its success.
+            // FinishRaid counted the boss's kill: the raid's score is renewed; the raid result panel shows its success and its
+            // reward, the exp potion the raid's stage lists (STAGE_INFO.csv).
             Assert.Equal((1, "1/100"), (game.Server.RaidKills, Global.me.raidData.GetRaidStage(1).GetStringScore()));
+            Assert.Equal((potions + 1, potions + 1), (Global.me.inventory.GetItemCount(3020001), player.Items.Where(i => i.Id == 3020001).Sum(i => i.Qty)));
             PanelRaidLevelResult result = LevelUIManager.Instance.RaidResultPanel;
             game.StepUntil(() => result.gameObject.activeInHierarchy && result.successPanel.activeSelf);
+            Assert.Equal(1, result.scrollview.ItemCount);
         }
     }
 
@@ -76,6 +88,7 @@ public class BattlesTests
         game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
             && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
         Assert.True(LevelPlayData.IsRaid());
+        Game.Lists(LevelUIManager.Instance.RaidResultPanel);   // its reward list, as the battle scene holds it
     }
 
     [Fact]
@@ -84,7 +97,8 @@ public class BattlesTests
         using (Game game = Game.ToLobby())
         {
             // The first hero goes up to the boss, and the player lets go of the pad; the boss beats the team of three, one
-            // after another as they tag in. The raid's result panel offers to continue for cash.
+            // after another as they tag in. The raid's result panel offers to continue for cash, which the player lacks at first.
+            game.Server.PlayerOf(Global.me.userId).Cash = 5;
             ToRaid(game, 3);
             AI hero = LevelManager.Instance.GetActiveHeroAI();
             Battle.HoldAttack();
@@ -93,7 +107,10 @@ public class BattlesTests
             game.StepUntil(() => LevelPlayData.levelResult == LEVEL_RESULT.Fail, 15000);
             PanelRaidLevelResult result = LevelUIManager.Instance.RaidResultPanel;
             game.StepUntil(() => result.gameObject.activeInHierarchy);
-            int cash = game.Server.PlayerOf(Global.me.userId).Cash;
+            result.OnClickRevive();
+            game.StepUntil(() => Global.popup.labelMsg.text == Localization.Get("LB_ERR_W0200005"));
+            Global.popup.OnClickOk();
+            int cash = game.Server.PlayerOf(Global.me.userId).Cash = 300;   // bought meanwhile
             result.OnClickRevive();
             game.StepUntil(() => LevelManager.Instance.isControlEnabled() && !result.gameObject.activeInHierarchy);
             Assert.Equal((cash - 10, cash - 10, 1000), (game.Server.PlayerOf(Global.me.userId).Cash, Global.me.Cash, hero.GetHP()));
@@ -180,7 +197,7 @@ public class BattlesTests
                 // The key mob's death ends the game on the room server; the clear is reported and the co-op result panel shows.
                 game.StepUntil(() => LevelPlayData.levelResult == LEVEL_RESULT.Clear, 3000);
                 game.StepUntil(() => LevelUIManager.Instance.MultiLevelResultPanel.gameObject.activeInHierarchy);
-                Assert.Equal(gold + 500, game.Server.PlayerOf(Global.me.userId).Gold);
+                Assert.Equal((gold + 500, gold + 500), (game.Server.PlayerOf(Global.me.userId).Gold, Global.me.Coin));
             }
         }
         finally
@@ -325,11 +342,7 @@ public class BattlesTests
             game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
                 && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
             Assert.Equal(STAGE_TYPE.SpecialMission, LevelPlayData.StageType);
-            // The result panel's buttons, grade stars and heroes, as the battle scene holds them.
-            LevelResultPanel result = LevelUIManager.Instance.ResultPanel;
-            Game.FillAll(result, 3);
-            Game.Fill(result, "grades", 3);
-            Game.Fill(result, "heroInfoes", 3);
+            LevelResultPanel result = Battle.LayResultPanel();
             Battle.HoldAttack();
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
             Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);

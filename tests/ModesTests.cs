@@ -377,8 +377,10 @@ public class ModesTests
         {
             LevelPlayData.StageIndex = 90101;
             SceneChaoticReady ready = game.Open<SceneChaoticReady>(SCENE.ChaoticReady);
-            // The first hero fought a siege today (as the siege's result leaves it); the popup's list grid, as its prefab holds it.
+            // The first hero fought a siege today (as the siege's result leaves it, here and on the server); the popup's list grid,
+            // as its prefab holds it.
             Global.me.stagePlayInfo.VillainSiegeModeUsedHeroList.Add(Global.me.myHeroes[0].HeroGroupId);
+            game.Server.PlayerOf(Global.me.userId).VillainSiegeUsed.Add(Global.me.myHeroes[0].HeroGroupId);
             int tickets = Global.me.inventory.GetItemCount(3130001);
             VillainSiegeHeroResetPopup popup = Global.GetPrefab<VillainSiegeHeroResetPopup>();
             UIGrid grid = Game.Part<UIGrid>(popup.scrollView);
@@ -389,6 +391,7 @@ public class ModesTests
             popup.OnClickUse();
             Global.popup.OnClickOk();
             game.StepUntil(() => Global.me.stagePlayInfo.VillainSiegeModeUsedHeroList.Count == 0);
+            Assert.Empty(game.Server.PlayerOf(Global.me.userId).VillainSiegeUsed);
             Assert.Equal(tickets - 1, Global.me.inventory.GetItemCount(3130001));
             Assert.False(popup.gameObject.activeSelf);
         }

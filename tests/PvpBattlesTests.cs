@@ -108,6 +108,7 @@ public class PvpBattlesTests
             // The player has founded an alliance (through the game server, as the alliance screen's request does).
             using (var http = new System.Net.Http.HttpClient())
                 http.GetStringAsync(game.Server.Url + "CreateGuild?country=en&guildName=V2FyZGVucw==&uID=" + Global.me.userId).Wait();
+            int coin = game.Server.PlayerOf(Global.me.userId).Gold;
             SceneAllianceWarList list = game.Open<SceneAllianceWarList>(SCENE.AllianceWarList);
             list.OnClickReady();
             SceneAllianceWarReady ready = game.Shown<SceneAllianceWarReady>();
@@ -118,9 +119,14 @@ public class PvpBattlesTests
                 && LevelRoundData.Instance.GetMobAIList().Count == 1, 1500);
             Battle.HoldAttack();
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 6000);
-            // The finish request was answered with the alliance; its result panel shows.
+            // The finish request was answered with the alliance; its result panel shows the mob's score (its 300 hp per 5, and a
+            // kill bonus of 5: GAME_CONFIG.csv), the player's and the alliance's war scores, and the reward of the step passed
+            // (100 gold past 50: ALLIANCE_BATTLE_SCORE_REWARD.csv).
             Assert.Equal((LEVEL_RESULT.Clear, "Wardens"), (LevelPlayData.levelResult, Global.me.myAlliance.myInfo.name));
-            game.StepUntil(() => LevelUIManager.Instance.AllianceLevelResultPanel.gameObject.activeInHierarchy);
+            PanelAllianceLevelResult result = LevelUIManager.Instance.AllianceLevelResultPanel;
+            game.StepUntil(() => result.gameObject.activeInHierarchy);
+            Assert.Equal(("65", "65", "65"), (result.lb_record.text, result.lb_recordMergy.text, result.lb_recordAlliance.text));
+            Assert.Equal((coin + 100, coin + 100), (Global.me.Coin, game.Server.PlayerOf(Global.me.userId).Gold));
         }
     }
 
@@ -138,11 +144,24 @@ public class PvpBattlesTests
                 for (int i = 0; i < 4; i++) t.tableListPanel.matchTableList[i].round = rounds[i];
             });
             Game.OnScene<SceneTournamentReady>(r => Game.Fill(r.panelStart.characterView, "previewDatas", 6));
+            Game.OnScene<SceneTournamentTeamSetting>(t => Game.FillAll(t, 3));
             // Two alliances in the round of 16, founded by other players; the player is a member of the first.
             foreach ((long uid, string request) in new[] { (200002L, "CreateGuild?country=en&guildName=S25pZ2h0cw=="),
                 (200003L, "CreateGuild?country=en&guildName=UmFuZ2Vycw=="), (Global.me.userId, "JoinGuild?guID=5001") })
                 using (var http = new System.Net.Http.HttpClient())
                     http.GetStringAsync(game.Server.Url + request + "&uID=" + uid).Wait();
+            // Before the tournament the player sets its team, its first hero leading the third and the second.
+            game.Server.TournamentPeriod = (int)TOURNAMENT_PERIOD.PREVIOUS;
+            Game.Part<TournamentButton>(null).OnClickTournament();
+            game.Shown<SceneTournament>().OnClickTeamSetting();
+            SceneTournamentTeamSetting team = game.Shown<SceneTournamentTeamSetting>();
+            foreach (int hero in new[] { 1000101, 1000301, 1000201 })
+                team.OnClickHero(hero);
+            team.OnClickTeamSettingComplete();
+            game.StepUntil(() => Global.tournament.GetHeroGroupId(0) != 0);
+            // The round of 16 has begun when the player comes back to the tournament from the lobby.
+            Global.sceneMgr.SwitchScene(SCENE.Lobby);
+            game.StepUntil(() => Game.Screen<SceneLobby>() != null);
             game.Server.TournamentPeriod = (int)TOURNAMENT_PERIOD.ROUND_16;
             Game.Part<TournamentButton>(null).OnClickTournament();
             SceneTournament scene = game.Shown<SceneTournament>();
@@ -155,6 +174,8 @@ public class PvpBattlesTests
             game.StepUntil(() => Global.tournament.enemyUserId == 200003);
             ready.OnClickMatch();
 
+            game.StepUntil(() => LevelManager.Instance is LevelManagerPvP2 && LevelManager.Instance.GetHeroSlotAIList().All(a => a != null), 1500);
+            Assert.Equal(new[] { 1000101, 1000301, 1000201 }, LevelManager.Instance.GetHeroSlotAIList().Select(a => a.characterId));
             Fight(game);
             Assert.Equal(LEVEL_RESULT.Win, LevelPlayData.levelResult);
             // The victory text hands on to the tournament's finish request; its answer shows the match won and its point.

@@ -347,23 +347,30 @@ public class SocialTests
         }
     }
 
+    /// <summary>
+    /// The stand-in reports a running influence war (number 3), which the daily renewal brings; the lobby's preview asks for a
+    /// camp first: the first camp is picked and confirmed. Returns the preview.
+    /// </summary>
+    internal static InfluenceWarPreview FirstCampPicked(Game game)
+    {
+        game.Server.InfluenceWarNo = 3;
+        Global.me.UpdateRenewData(null, true);
+        game.StepUntil(() => Global.me.influenceWar.active);
+        InfluenceWarPreview preview = Game.Part<InfluenceWarPreview>(null);
+        preview.OnClickGotoScene();
+        InfluenceWarSelectPopup.instance.OnClickYesCamps();
+        Global.popup.OnClickOk();
+        game.StepUntil(() => Global.me.influenceWar.isYesCamp);
+        Global.popup.OnClickOk();
+        return preview;
+    }
+
     [Fact]
     public void APlayerPicksACampOfTheInfluenceWarAndEntersIt()
     {
         using (Game game = Game.ToLobby())
         {
-            // The stand-in reports a running influence war; the daily renewal brings it.
-            game.Server.InfluenceWarNo = 3;
-            Global.me.UpdateRenewData(null, true);
-            game.StepUntil(() => Global.me.influenceWar.active);
-
-            // The lobby's preview asks for a camp first; the first camp is picked and confirmed.
-            InfluenceWarPreview preview = Game.Part<InfluenceWarPreview>(null);
-            preview.OnClickGotoScene();
-            InfluenceWarSelectPopup.instance.OnClickYesCamps();
-            Global.popup.OnClickOk();
-            game.StepUntil(() => Global.me.influenceWar.isYesCamp);
-            Global.popup.OnClickOk();
+            InfluenceWarPreview preview = FirstCampPicked(game);
 
             // Then it enters the war's screen, which stays while the war runs.
             preview.OnClickGotoScene();

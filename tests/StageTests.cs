@@ -7,7 +7,8 @@ using Xunit;
 /// server stand-in), the battle scene loads and the level script brings its two mobs. The player, on a first
 /// play (no auto play yet) with the default pad controls, holds the attack button: the hero walks and dashes
 /// to the nearest mob and attacks, the hits land on the clips' skill signals, the mobs fight back and die,
-/// the stage is cleared, FinishStages is answered and the result panel shows.
+/// the stage is cleared, FinishStages is answered and the result panel shows: the gold the stage brought and the exp its
+/// mobs gave each deck hero (StartStages' "expList" lets it count), the same in the game and on the server.
 /// </summary>
 public class StageTests
 {
@@ -20,6 +21,7 @@ public class StageTests
 
             // The adventure map's stage button, then the ready screen's start.
             LevelPlayData.StageIndex = 10101;
+            int coin = Global.me.Coin;
             game.Open<SceneStageReady>(SCENE.StageReady).OnClickStart();
             game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
                 && LevelRoundData.Instance.GetMobAIList().Count == 2);
@@ -38,8 +40,14 @@ public class StageTests
             Assert.InRange(hero.GetHP(), 1, hero.status.MaxHp - 1);
 
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk);
-            Assert.Contains(10101, game.Server.PlayerOf(Global.me.userId).ClearedStages);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Contains(10101, player.ClearedStages);
             game.StepUntil(() => LevelUIManager.Instance.ResultPanel.gameObject.activeInHierarchy);
+            // The clear's 200 gold and the coins picked up; each of the three deck heroes gained the two mobs' 10 exp (MOB_STATUS.csv).
+            FinishStageResult finish = LevelUIManager.Instance.ResultPanel.finishStageResult;
+            Assert.Equal((coin + 200 + finish.addCoinMob, player.Gold), (Global.me.Coin, Global.me.Coin));
+            Assert.All(new[] { 0, 1, 2 }, slot => Assert.Equal((1, 20, 20), (Global.me.GetCurrentDeckHero(slot).Level,
+                Global.me.GetCurrentDeckHero(slot).Exp, player.HeroById(Global.me.GetCurrentDeckHeroId(slot)).Exp)));
         }
     }
 }

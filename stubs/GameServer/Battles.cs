@@ -26,6 +26,54 @@ namespace GameServer
             ["hotTimeLength"] = 3600, ["dailyPlayCount"] = p.SpecialMissionPlays,
         };
 
+        static Hero DeckHero(Player p, int slot) => p.HeroById(p.Decks[(p.CurDeck - 1) * 3 + slot]);
+
+        /// <summary>
+        /// The exp a hero can gain in a stage (StartStages' "expList", the most FinishStages applies): that of each mob its level
+        /// script brings; none at its top level.
+        /// </summary>
+        static int StageExp(int stage, Hero hero) => hero.Lv >= hero.LvMax ? 0 : Tables.StageMobs(stage).Sum(mob => MobStatus(mob).Int(18));
+
+        /// <summary>A mob's row of MOB_STATUS.csv: its status (MOB_LIST.csv) at its level, grade 0, as the game reads a mob's.</summary>
+        static string[] MobStatus(int mob)
+        {
+            string[] m = Tables.Row("MOB_LIST", 0, mob);
+            return Tables.Where("MOB_STATUS", 0, m.Int(3)).FirstOrDefault(r => r.Int(1) == 0 && r.Int(2) == m.Int(23));
+        }
+
+        /// <summary>
+        /// Adds exp as the game does (MyHeroInfo.AddExp): past its level's exp (HERO_STATUS.csv for the hero's status and grade in
+        /// HERO_LIST.csv, 1000 without a row) the hero levels up; at its top level it keeps none.
+        /// </summary>
+        static void GainExp(Hero hero, int exp)
+        {
+            if (hero.Lv >= hero.LvMax) return;
+            hero.Exp += exp;
+            for (int max; hero.Exp > (max = ExpMax(hero));)
+            {
+                hero.Exp -= max;
+                if (++hero.Lv >= hero.LvMax) (hero.Lv, hero.Exp) = (hero.LvMax, 0);
+            }
+        }
+
+        static int ExpMax(Hero hero)
+        {
+            string[] h = Tables.Row("HERO_LIST", 0, hero.Id);
+            string[] status = Tables.Where("HERO_STATUS", 0, h.Int(5)).FirstOrDefault(r => r.Int(1) == h.Int(3) && r.Int(2) == hero.Lv);
+            return status == null ? 1000 : status.Int(18);
+        }
+
+        static JsonArray SiegeUsed(Player p) => Array(p.VillainSiegeUsed.Select(g => (JsonNode)g));
+
+        /// <summary>An auto run's battle won uses its clear tickets (GAME_CONFIG.csv's AUTO_RUN_CLEAR_TICKETS); the answer tells those left.</summary>
+        static void UseAutoRunTicket(Player p, long isn, JsonObject answer)
+        {
+            Item ticket = p.ItemByIsn(isn);
+            if (ticket == null) return;
+            p.UseItem(isn, Tables.Config("AUTO_RUN_CLEAR_TICKETS"));
+            answer["clearTicketsLeft"] = ticket.Qty;
+        }
+
         void AddBattlesRoutes()
         {
             Route("StatStageClear", q =>
@@ -53,12 +101,13 @@ namespace GameServer
             {
                 JsonNode answer = login(q);
                 if (answer?["stagePlayInfo"] is JsonObject stages && q.Player != null)
-                    stages["weeklyDungeonTicketCount"] = q.Player.WeeklyTickets;
+                    (stages["weeklyDungeonTicketCount"], stages["villainSiegeUsedHeroList"]) = (q.Player.WeeklyTickets, SiegeUsed(q.Player));
                 if (answer is JsonObject o && !o.ContainsKey("err") && q.Player != null)
                     o.Insert(0, "specialMissionsInfo", SpecialMissions(q.Player));
                 return answer;
             });
-            // With each finish, a cleared special mission is one of the day's plays and adds 100 points to its act's attainment.
+            // With each finish, a cleared special mission is one of the day's plays and adds 100 points to its act's attainment. A
+            // battle won uses the auto run's clear tickets, and earns influence war points.
             Func<Request, JsonNode> finishStages = routes["FinishStages"];
             Route("FinishStages", q =>
             {
@@ -78,6 +127,11 @@ namespace GameServer
                         q.Player.SpecialMissionAp[act] = q.Player.SpecialMissionAp.GetValueOrDefault(act) + 100;
                     }
                     o["specialMissionsInfo"] = SpecialMissions(q.Player);
+                }
+                if (q.Int("finished") == 1)
+                {
+                    if (q.Player.AutoRun.Ticket != 0) UseAutoRunTicket(q.Player, q.Player.AutoRun.Ticket, o);
+                    if (InfluenceWarWon(q.Player, q.Int("stageID")) is JsonObject war) o["facAllInfo"] = war;
                 }
                 return answer;
             });

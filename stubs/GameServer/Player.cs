@@ -102,6 +102,8 @@ namespace GameServer
         public readonly long[] CardSlots = new long[6];   // the cards equipped (isn, 0 empty), in slot order
         public int[] Decks = new int[3 * 5];
         public int GameKey, StageId, RaidPlays;
+        public (long Ticket, int Count) AutoRun;   // the auto run under way (StartStages): the clear ticket it uses, its run count
+        public readonly List<int> VillainSiegeUsed = new List<int>();   // the hero groups that fought today's villain siege
         public int RiftChances = 1, RiftGroup, RiftSearches;   // dimension rift: the day's chances, the group found
         public long RiftEnd;
         public int DailyAttainment, RepHeroChanges = 3;   // the week's daily mission attainments ("wdag"); the main hero changes left today

@@ -1,6 +1,7 @@
-// Stand-in for the game's HTTP server: the PvP battles' opponents, the alliance war's stage, the tournament match's finish.
+// Stand-in for the game's HTTP server: the PvP battles' opponents, the alliance war's stage, scores and rewards, the tournament match's finish.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -8,6 +9,17 @@ namespace GameServer
     public sealed partial class WebServer
     {
         readonly Dictionary<long, int> tournamentPoints = new Dictionary<long, int>();   // alliance id -> points of its matches
+        readonly Dictionary<long, int> warScores = new Dictionary<long, int>();   // uID -> alliance war score this week
+
+        /// <summary>An alliance's war score: its members'.</summary>
+        int WarScore(Alliance a) => a.Members.Keys.Sum(uid => warScores.GetValueOrDefault(uid));
+
+        /// <summary>
+        /// A mob's alliance war score: the damage its kill takes (its hp: MOB_STATUS.csv's by MOB_LIST.csv's hp permille) per
+        /// GAME_CONFIG.csv's ALLIANCE_BATTLE_SCORE, and the ALLIANCE_BATTLE_KILL_BONUS.
+        /// </summary>
+        static int WarMobScore(int mob) =>
+            MobStatus(mob).Int(3) * Tables.Row("MOB_LIST", 0, mob).Int(9) / 1000 / Tables.Config("ALLIANCE_BATTLE_SCORE") + Tables.Config("ALLIANCE_BATTLE_KILL_BONUS");
 
         void AddPvpBattlesRoutes()
         {
@@ -24,10 +36,31 @@ namespace GameServer
                 answer["allianceBattle"]["STAGE_ID"] = allianceWarStage;
                 return answer;
             });
+            // Its start tells the score of each of the stage's mobs and the reward steps (ALLIANCE_BATTLE_SCORE_REWARD.csv: scoreMin,
+            // scoreMax, type, value, qty); its finish adds the kills' score (idx: Base64 "mob-mob-...") to the player's and gives the
+            // reward of each step it passed.
             Route("StartGuildPve", q =>
             {
                 JsonNode answer = warStart(q);
                 answer["stageID"] = allianceWarStage;
+                answer["data"] = Array(Tables.StageMobs(allianceWarStage).Distinct().Select(mob => (JsonNode)new JsonObject { ["idx"] = mob, ["score"] = WarMobScore(mob) }));
+                answer["rewards"] = Array(Tables.Rows("ALLIANCE_BATTLE_SCORE_REWARD").Select(r => (JsonNode)new JsonObject
+                {
+                    ["scoreMin"] = r.Int(0), ["scoreMax"] = r.Int(1), ["type"] = r.Int(2), ["value"] = r.Int(3), ["qty"] = r.Int(4),
+                }));
+                return answer;
+            });
+            Func<Request, JsonNode> warFinish = routes["FinishGuildPve"];
+            Route("FinishGuildPve", q =>
+            {
+                Player p = q.Player;
+                int score = q.Base64("idx").Split('-', StringSplitOptions.RemoveEmptyEntries).Sum(mob => int.TryParse(mob, out int id) ? WarMobScore(id) : 0);
+                warScores[p.Uid] = warScores.GetValueOrDefault(p.Uid) + score;
+                List<string[]> won = Tables.Rows("ALLIANCE_BATTLE_SCORE_REWARD").Where(r => r.Int(1) <= score).ToList();
+                List<Item> items = won.Select(r => Grant(p, r.Int(2), r.Int(3), r.Int(4))).ToList();
+                JsonNode answer = warFinish(q);
+                answer["rewardList"] = Array(won.Select(r => (JsonNode)Reward(r.Int(2), r.Int(3), r.Int(4))));
+                (answer["updateItemList"], answer["ugi"]) = (Player.ItemList(items), p.Ugi());
                 return answer;
             });
 

@@ -12,7 +12,7 @@ namespace GameServer
     {
         /// <summary>An error answer: the game reads "E" and the seven-digit code.</summary>
         static JsonObject Err(int code) => new JsonObject { ["err"] = "E" + code.ToString("D7") };
-        const int NotEnoughEnergy = 80002, NotEnoughCash = 40024;
+        const int NotEnoughEnergy = 80002, NotEnoughCash = 40024, NoClearTicket = 40037, NotEnoughClearTickets = 40038, RaidContinueNoCash = 230038;
 
         static JsonArray Array(IEnumerable<JsonNode> nodes) => new JsonArray(nodes.ToArray());
         static JsonObject Reward(int type, int value, int qty) => new JsonObject { ["type"] = type, ["value"] = value, ["qty"] = qty };
@@ -144,16 +144,24 @@ namespace GameServer
             Route("StartStages", q =>
             {
                 Player p = q.Player;
-                if (p.Energy < 6) return Err(NotEnoughEnergy);
-                p.Energy -= 6;
+                int energy = Tables.Row("STAGE", 0, q.Int("stageID")).Int(8);
+                if (p.Energy < energy) return Err(NotEnoughEnergy);
+                // An auto run's battles, as they are won, use the clear tickets it names (GAME_CONFIG.csv's AUTO_RUN_CLEAR_TICKETS each).
+                Item ticket = p.ItemByIsn(q.Long("autoRunClearTicketISN") ?? 0);
+                if (q.Long("autoRunClearTicketISN") != null && (ticket?.Type != 301 || ticket.Qty < Tables.Config("AUTO_RUN_CLEAR_TICKETS")))
+                    return Err(ticket == null ? NoClearTicket : NotEnoughClearTickets);
+                p.AutoRun = (ticket?.Isn ?? 0, q.Int("autoRunCount"));
+                p.Energy -= energy;
                 p.StageId = q.Int("stageID");
                 p.GameKey++;
-                // The drops: gold on a few mobs.
+                // The drops: gold on a few mobs. Each deck hero can gain the exp of the stage's mobs.
                 return new JsonObject
                 {
                     ["stageID"] = p.StageId, ["gameKey"] = p.GameKey, ["nextMidnight"] = NextMidnight,
                     ["coin"] = Array(Enumerable.Range(1, 3).Select(i => (JsonNode)new JsonObject { ["idx"] = i, ["count"] = 50 })),
                     ["item"] = new JsonArray(), ["ugi"] = p.Ugi(),
+                    ["expList"] = Array(Enumerable.Range(0, 3).Where(slot => DeckHero(p, slot) != null).Select(slot =>
+                        (JsonNode)new JsonObject { ["slot"] = slot + 1, ["exp"] = StageExp(p.StageId, DeckHero(p, slot)), ["bestCond"] = false })),
                 };
             });
             Route("FinishStages", q => FinishStage(q, q.Int("finished") == 1));
@@ -199,48 +207,73 @@ namespace GameServer
             Route("HeroMapChargeCountLeft", q => new JsonObject { ["leftResetForStage"] = 3 });
             Route("Revival", q =>
             {
-                if (q.Player.Cash < 10) return Err(NotEnoughCash);
-                q.Player.Cash -= 10;
+                int cost = Tables.Row("STAGE", 0, q.Int("stageID")).Int(13);   // the stage's reviveCost
+                if (q.Player.Cash < cost) return Err(NotEnoughCash);
+                q.Player.Cash -= cost;
                 return new JsonObject { ["ugi"] = q.Player.Ugi() };
             });
 
             // ---- villain siege alone, and the boss raid (its schedule and start in Modes.cs)
+            // A siege's team is used for the day (and answered with each finish) until a reset ticket frees its heroes.
             Route("StartVillainSiege", q =>
             {
+                q.Player.VillainSiegeUsed.AddRange(q.Longs("heroGroupIDList").Select(g => (int)g).Except(q.Player.VillainSiegeUsed).ToList());
                 q.Player.GameKey++;
                 return new JsonObject { ["stageID"] = q.Int("stageID"), ["gameKey"] = q.Player.GameKey };
             });
+            // A won siege gives its chapter's rewards (BOSS_REWARD.csv: chapter, order, type, value, qty; the chapter as the result
+            // panel reads it from the stage).
             Route("FinishVillainSiege", q =>
             {
                 Player p = q.Player;
-                if (q.Int("finishType") == 1) p.Gold += 500;
+                List<string[]> rewards = q.Int("finishType") == 1 ? Tables.Where("BOSS_REWARD", 0, q.Int("stageID") / 100 % 100).ToList() : new List<string[]>();
+                List<Item> items = rewards.Select(r => Grant(p, r.Int(2), r.Int(3), r.Int(4))).ToList();
                 return new JsonObject
                 {
                     ["dayOfWeek"] = p.DayOfWeek, ["unreadMailCount"] = p.Mails.Count, ["shieldExp"] = p.ShieldExp, ["shieldLevel"] = p.ShieldLevel,
-                    ["chaoticStone"] = p.ChaoticStone, ["updateItemList"] = new JsonArray(), ["villainSiegeUsedHeroList"] = new JsonArray(),
-                    ["attachedItemList"] = q.Int("finishType") == 1 ? new JsonArray(Reward(3, 0, 500)) : new JsonArray(),
+                    ["chaoticStone"] = p.ChaoticStone, ["updateItemList"] = Player.ItemList(items), ["villainSiegeUsedHeroList"] = SiegeUsed(p),
+                    ["attachedItemList"] = Array(rewards.Select(r => (JsonNode)Reward(r.Int(2), r.Int(3), r.Int(4)))), ["ugi"] = p.Ugi(),
                 };
             });
-            Route("UseVillainSiegeHeroReset", q => new JsonObject
+            Route("UseVillainSiegeHeroReset", q =>
             {
-                ["villainSiegeUsedHeroList"] = new JsonArray(), ["updateItemList"] = Player.ItemList(new[] { q.Player.UseItem(q.Long("isn") ?? 0, 1) }),
+                List<long> freed = q.Longs("heroGroupIDList");
+                q.Player.VillainSiegeUsed.RemoveAll(g => freed.Contains(g));
+                return new JsonObject
+                {
+                    ["villainSiegeUsedHeroList"] = SiegeUsed(q.Player), ["updateItemList"] = Player.ItemList(new[] { q.Player.UseItem(q.Long("isn") ?? 0, 1) }),
+                };
             });
-            JsonObject Revive() => new JsonObject { ["enable"] = true, ["maxCnt"] = 3, ["cash"] = 10, ["useCnt"] = 0, ["vipDiscount"] = 0, ["raidCash"] = 10 };
+            // A raid continue costs the stage's reviveCost (STAGE.csv).
+            JsonObject Revive(int stage)
+            {
+                int cost = Tables.Row("STAGE", 0, stage).Int(13);
+                return new JsonObject { ["enable"] = true, ["maxCnt"] = 3, ["cash"] = cost, ["useCnt"] = 0, ["vipDiscount"] = 0, ["raidCash"] = cost };
+            }
             Route("StartGameRaid", q =>
             {
                 q.Player.GameKey++;
-                return new JsonObject { ["stageID"] = q.Int("stageID"), ["gameKey"] = q.Player.GameKey, ["item"] = new JsonArray(), ["revive"] = Revive() };
+                return new JsonObject { ["stageID"] = q.Int("stageID"), ["gameKey"] = q.Player.GameKey, ["item"] = new JsonArray(), ["revive"] = Revive(q.Int("stageID")) };
             });
             Route("ContinueBossRaid", q =>
             {
-                if (q.Player.Cash < 10) return Err(NotEnoughCash);
-                q.Player.Cash -= 10;
-                return new JsonObject { ["revive"] = Revive(), ["ugi"] = q.Player.Ugi() };
+                JsonObject revive = Revive(q.Int("stageID"));
+                if (q.Player.Cash < (int)revive["cash"]) return Err(RaidContinueNoCash);
+                q.Player.Cash -= (int)revive["cash"];
+                return new JsonObject { ["revive"] = revive, ["ugi"] = q.Player.Ugi() };
             });
-            Route("FinishRaid", q => new JsonObject
+            // A won raid gives one of each item its stage lists (STAGE_INFO.csv, info type 3).
+            Route("FinishRaid", q =>
             {
-                ["Hero"] = new JsonArray(), ["updateItemList"] = new JsonArray(), ["rewardList"] = new JsonArray(),
-                ["sLv"] = q.Player.ShieldLevel, ["sExp"] = q.Player.ShieldExp, ["unreadMailCount"] = q.Player.Mails.Count,
+                Player p = q.Player;
+                List<int> rewards = q.Int("finished") == 1
+                    ? Tables.Where("STAGE_INFO", 0, q.Int("stageID")).Where(r => r.Int(1) == 3).Select(r => r.Int(2)).ToList() : new List<int>();
+                List<Item> items = rewards.Select(id => Grant(p, 100, id, 1)).ToList();
+                return new JsonObject
+                {
+                    ["Hero"] = new JsonArray(), ["updateItemList"] = Player.ItemList(items), ["rewardList"] = Array(rewards.Select(id => (JsonNode)Reward(100, id, 1))),
+                    ["sLv"] = p.ShieldLevel, ["sExp"] = p.ShieldExp, ["unreadMailCount"] = p.Mails.Count,
+                };
             });
 
             // ---- co-op against a villain: the room stand-in plays it, this server keeps the score (its start in Modes.cs)
@@ -248,11 +281,13 @@ namespace GameServer
             {
                 Player p = q.Player;
                 if (q.Int("finishType") == 1) p.Gold += 500;
-                return new JsonObject
+                var answer = new JsonObject
                 {
                     ["dayOfWeek"] = p.DayOfWeek, ["unreadMailCount"] = p.Mails.Count, ["shieldExp"] = p.ShieldExp,
-                    ["shieldLevel"] = p.ShieldLevel, ["updateItemList"] = new JsonArray(), ["rank"] = q.Int("rank"),
+                    ["shieldLevel"] = p.ShieldLevel, ["updateItemList"] = new JsonArray(), ["rank"] = q.Int("rank"), ["ugi"] = p.Ugi(),
                 };
+                if (q.Int("finishType") == 1 && q.Long("autoRunClearTicketISN") is long ticket) UseAutoRunTicket(p, ticket, answer);
+                return answer;
             });
         }
 
@@ -265,16 +300,15 @@ namespace GameServer
             int clearReward = cleared ? 200 : 0;
             p.Gold += coin + clearReward;
             if (cleared) p.ClearedStages.Add(q.Int("stageID"));
-            // The experience the battle reports for each deck hero ("data": Base64 JSON exp1..exp3).
+            // The experience the battle reports for each deck hero ("data": Base64 JSON exp1..exp3), up to what its start offered.
             JsonObject data = null;
             try { data = JsonNode.Parse(q.Base64("data")) as JsonObject; } catch (Exception) { }
             var heroes = new JsonArray();
             for (int slot = 0; slot < 3; slot++)
             {
-                Hero hero = p.HeroById(p.Decks[slot]);
+                Hero hero = DeckHero(p, slot);
                 if (hero == null) continue;
-                hero.Exp += (int?)data?["exp" + (slot + 1)] ?? 0;
-                while (hero.Exp >= hero.Lv * 100 && hero.Lv < hero.LvMax) { hero.Exp -= hero.Lv * 100; hero.Lv++; }
+                GainExp(hero, Math.Min((int?)data?["exp" + (slot + 1)] ?? 0, StageExp(q.Int("stageID"), hero)));
                 heroes.Add(hero.Json());
             }
             p.ShieldExp += cleared ? 10 : 0;
@@ -283,7 +317,7 @@ namespace GameServer
             {
                 ["clearReward"] = clearReward, ["killMob"] = coin, ["Hero"] = heroes, ["sLv"] = p.ShieldLevel, ["sExp"] = p.ShieldExp,
                 ["addShieldExp"] = cleared ? 10 : 0, ["updateItemList"] = new JsonArray(), ["unreadMailCount"] = p.Mails.Count,
-                ["dayOfWeek"] = p.DayOfWeek, ["todayStagePlayCount"] = 1,
+                ["dayOfWeek"] = p.DayOfWeek, ["todayStagePlayCount"] = 1, ["ugi"] = p.Ugi(),
             };
         }
     }

@@ -40,13 +40,13 @@ namespace GameServer
             };
         }
 
-        JsonObject Member(long uid, int grade) { JsonObject m = User(uid); m["mGrade"] = grade; return m; }
+        JsonObject Member(long uid, int grade) { JsonObject m = User(uid); (m["mGrade"], m["gwPt"]) = (grade, warScores.GetValueOrDefault(uid)); return m; }
 
         JsonObject AllianceJson(Alliance a) => a == null ? new JsonObject() : new JsonObject
         {
             ["guID"] = a.Id, ["gname"] = B64(a.Name), ["glv"] = a.Level, ["gExp"] = a.Exp, ["gpt"] = 0, ["country"] = a.Country,
             ["autoJoinYN"] = a.AutoJoin, ["owner"] = a.Owner, ["ownNick"] = PlayerOf(a.Owner).NickBase64, ["notice"] = B64(a.Notice),
-            ["cMemCnt"] = a.Members.Count, ["mems"] = Array(a.Members.Select(m => (JsonNode)Member(m.Key, m.Value))),
+            ["cMemCnt"] = a.Members.Count, ["mems"] = Array(a.Members.Select(m => (JsonNode)Member(m.Key, m.Value))), ["gwPt"] = WarScore(a),
         };
 
         Alliance AllianceOf(Request q, string key = "guID") => alliances.TryGetValue(q.Long(key) ?? 0, out Alliance a) ? a : null;

@@ -43,33 +43,72 @@ namespace GameServer
 
         /// <summary>The number of the influence war this server reports as running (0: none; its rules are row 1 of FACTION_EVENT.csv).</summary>
         public int InfluenceWarNo;
+        const int InfluenceWarRules = 1;
         readonly Dictionary<long, int> factions = new Dictionary<long, int>();   // uID -> camp chosen (1 or 2)
+        readonly Dictionary<long, (int Point, int Plays)> factionPoints = new Dictionary<long, (int, int)>();   // uID -> points won, battles that won them
 
-        /// <summary>"facAllInfo": the war (open since an hour for a day more), the player's camp and standing.</summary>
-        JsonObject InfluenceWar(Player p) => new JsonObject
+        /// <summary>A camp's players, the most points first.</summary>
+        List<long> CampRanking(int camp) =>
+            factions.Where(f => f.Value == camp).Select(f => f.Key).OrderByDescending(uid => factionPoints.GetValueOrDefault(uid).Point).ToList();
+
+        /// <summary>"facAllInfo": the war (open since an hour for a day more), the player's camp and standing, each camp's points, players and ranking.</summary>
+        JsonObject InfluenceWar(Player p)
         {
-            ["facEventList"] = InfluenceWarNo == 0 ? new JsonArray() : new JsonArray(new JsonObject
+            int camp = factions.GetValueOrDefault(p.Uid);
+            JsonObject Camps(Func<int, JsonNode> each) => new JsonObject { ["1"] = each(1), ["2"] = each(2) };
+            return new JsonObject
             {
-                ["eventNo"] = InfluenceWarNo, ["eventType"] = 13, ["eventValue"] = 1, ["sTime"] = Now - 3600, ["eTime"] = Now + 86400,
-                ["title"] = B64("Influence war"), ["msg"] = B64(""),
-            }),
-            ["facUserInfo"] = new JsonObject { ["faction"] = factions.GetValueOrDefault(p.Uid) },
-            ["facUserRankInfo"] = new JsonObject { ["rank"] = 0, ["point"] = 0, ["playCnt"] = 0 },
-        };
+                ["facEventList"] = InfluenceWarNo == 0 ? new JsonArray() : new JsonArray(new JsonObject
+                {
+                    ["eventNo"] = InfluenceWarNo, ["eventType"] = 13, ["eventValue"] = InfluenceWarRules, ["sTime"] = Now - 3600, ["eTime"] = Now + 86400,
+                    ["title"] = B64("Influence war"), ["msg"] = B64(""),
+                }),
+                ["facUserInfo"] = new JsonObject { ["faction"] = camp },
+                ["facUserRankInfo"] = new JsonObject
+                {
+                    ["rank"] = CampRanking(camp).IndexOf(p.Uid) + 1, ["point"] = factionPoints.GetValueOrDefault(p.Uid).Point,
+                    ["playCnt"] = factionPoints.GetValueOrDefault(p.Uid).Plays,
+                },
+                ["facInfo"] = Camps(c => new JsonObject
+                {
+                    ["factionPoint"] = CampRanking(c).Sum(uid => factionPoints.GetValueOrDefault(uid).Point), ["userCnt"] = CampRanking(c).Count,
+                }),
+                ["facRankList"] = Camps(c => Array(CampRanking(c).Select((uid, i) => (JsonNode)new JsonObject
+                {
+                    ["rank"] = i + 1, ["score"] = factionPoints.GetValueOrDefault(uid).Point, ["nick"] = PlayerOf(uid).NickBase64,
+                    ["alliance"] = B64(alliances.GetValueOrDefault(PlayerOf(uid).AllianceId)?.Name), ["hID"] = PlayerOf(uid).RepHero,
+                }))),
+            };
+        }
+
+        /// <summary>
+        /// A battle won in a stage while the war runs earns a player of a camp the points its stage type is worth (FACTION_EVENT_STAGE.csv:
+        /// war, stage type, points): the answer's "facAllInfo" with the points won; null when none are.
+        /// </summary>
+        JsonObject InfluenceWarWon(Player p, int stage)
+        {
+            int point = Tables.Where("FACTION_EVENT_STAGE", 0, InfluenceWarRules).FirstOrDefault(r => r.Int(1) == Tables.Row("STAGE", 0, stage).Int(1)).Int(2);
+            if (InfluenceWarNo == 0 || !factions.ContainsKey(p.Uid) || point == 0) return null;
+            var (won, plays) = factionPoints.GetValueOrDefault(p.Uid);
+            factionPoints[p.Uid] = (won + point, plays + 1);
+            JsonObject war = InfluenceWar(p);
+            war["facAddPt"] = point;
+            return war;
+        }
 
         const int AllianceWarPlays = 3;
         readonly Dictionary<long, int> allianceWarPlays = new Dictionary<long, int>();   // uID -> alliance war plays today
 
         const int WarRankPage = 20;   // the game's AllianceWarRankNumberPerPage
 
-        /// <summary>
-        /// A page (from 1) of the alliance war's weekly ranking: every alliance, by its war score (this server keeps none, so
-        /// all have 0 and rank in founding order).
-        /// </summary>
-        JsonArray WarRanking(int page) => Array(alliances.Values.Select((a, i) => (a, i)).Skip((page - 1) * WarRankPage).Take(WarRankPage).Select(r =>
+        /// <summary>The alliances by their war scores, the best first (in founding order among equals).</summary>
+        List<Alliance> WarRanked() => alliances.Values.OrderByDescending(WarScore).ToList();
+
+        /// <summary>A page (from 1) of the alliance war's weekly ranking: every alliance, by its war score.</summary>
+        JsonArray WarRanking(int page) => Array(WarRanked().Select((a, i) => (a, i)).Skip((page - 1) * WarRankPage).Take(WarRankPage).Select(r =>
         {
             JsonObject alliance = AllianceJson(r.a);
-            (alliance["gwRank"], alliance["gwPt"]) = (r.i + 1, 0);
+            alliance["gwRank"] = r.i + 1;
             return (JsonNode)alliance;
         }));
 
@@ -152,12 +191,18 @@ namespace GameServer
             return answer;
         }
 
-        /// <summary>A player as a match shows it, with its nick.</summary>
+        /// <summary>A player as a match shows it, with its nick and the team it set (its deck's until it sets one).</summary>
         JsonObject TournamentPlayer(long uid)
         {
             Player o = PlayerOf(uid);
             JsonObject player = Opponent(o, uid);
             player["nick"] = o.NickBase64;
+            if (tournamentTeams.TryGetValue(uid, out List<int> team))
+                for (int i = 0; i < 3; i++)
+                {
+                    player.Remove("hero" + (i + 1));
+                    if (i < team.Count && o.HeroByGroup(team[i]) is Hero hero) player["hero" + (i + 1)] = hero.Json();
+                }
             return player;
         }
 
@@ -223,7 +268,7 @@ namespace GameServer
                 answer["gwRank"] = WarRanking(1);
                 answer["gwJoinCnt"] = alliances.Count;
                 if (answer["pgld"] is JsonObject mine && mine.Count > 0)
-                    mine["gwRank"] = alliances.Keys.ToList().IndexOf(q.Player.AllianceId) + 1;
+                    mine["gwRank"] = WarRanked().FindIndex(a => a.Id == q.Player.AllianceId) + 1;
                 // Today's rules: any hero (-1: no class asked; 0: no grade, character or gender asked).
                 answer["allianceBattle"] = new JsonObject
                 {

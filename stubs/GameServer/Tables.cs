@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Microsoft.VisualBasic.FileIO;
 
 namespace GameServer
@@ -49,6 +50,22 @@ namespace GameServer
 
         /// <summary>The first row of table name whose column holds value, or null.</summary>
         public static string[] Row(string name, int column, object value) => Where(name, column, value).FirstOrDefault();
+
+        /// <summary>A setting of GAME_CONFIG.csv (key, value) as a number.</summary>
+        public static int Config(string key) => Row("GAME_CONFIG", 0, key).Int(1);
+
+        /// <summary>The mobs a stage's level script (text/level/STAGEID.txt beside the tables) brings, one entry for each it places.</summary>
+        public static IEnumerable<int> StageMobs(int stage)
+        {
+            string file = Path.Combine(Folder(), "..", "level", stage + ".txt");
+            var nodes = new Stack<JsonNode>(File.Exists(file) ? new[] { JsonNode.Parse(File.ReadAllText(file)) } : new JsonNode[0]);
+            while (nodes.TryPop(out JsonNode node))
+                if (node is JsonArray array) foreach (JsonNode n in array) nodes.Push(n);
+                else if (node is JsonObject o)
+                    foreach (var (key, value) in o)
+                        if (key == "mob") yield return (int)value;
+                        else nodes.Push(value);
+        }
 
         /// <summary>A field read as a number (0 when empty or not one).</summary>
         public static int Int(this string[] row, int column) => row != null && column < row.Length && int.TryParse(row[column], out int v) ? v : 0;

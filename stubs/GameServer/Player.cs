@@ -109,6 +109,8 @@ namespace GameServer
         public int[] Decks = new int[3 * 5];
         public int GameKey, StageId, RaidPlays;
         public readonly List<(int Stage, int[] Heroes, int[] Assists)> RaidTeams = new List<(int, int[], int[])>();   // the boss raids started: the hero groups sent
+        public (long Ticket, int Count) AutoRun;   // the auto run under way (StartStages): the clear ticket it uses, its run count
+        public readonly List<int> VillainSiegeUsed = new List<int>();   // the hero groups that fought today's villain siege
         public int RiftChances = 1, RiftGroup, RiftSearches;   // dimension rift: the day's chances, the group found
         public long RiftEnd;
         public int DailyAttainment, RepHeroChanges = 3;   // the week's daily mission attainments ("wdag"); the main hero changes left today

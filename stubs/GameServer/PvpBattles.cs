@@ -10,6 +10,9 @@ namespace GameServer
     {
         readonly Dictionary<long, int> tournamentPoints = new Dictionary<long, int>();   // alliance id -> points of its matches
         readonly Dictionary<long, int> warScores = new Dictionary<long, int>();   // uID -> alliance war score this week
+        // The alliance war battle's reward steps, which the server hands the game at the start: a battle's score reaching a
+        // step's top gives its reward (REWARD_TYPE, value, qty).
+        static readonly (int Min, int Max, int Type, int Value, int Qty)[] WarRewardSteps = { (0, 50, 3, 0, 100), (50, 200, 3, 0, 300) };
 
         /// <summary>An alliance's war score: its members'.</summary>
         int WarScore(Alliance a) => a.Members.Keys.Sum(uid => warScores.GetValueOrDefault(uid));
@@ -36,17 +39,16 @@ namespace GameServer
                 answer["allianceBattle"]["STAGE_ID"] = allianceWarStage;
                 return answer;
             });
-            // Its start tells the score of each of the stage's mobs and the reward steps (ALLIANCE_BATTLE_SCORE_REWARD.csv: scoreMin,
-            // scoreMax, type, value, qty); its finish adds the kills' score (idx: Base64 "mob-mob-...") to the player's and gives the
+            // Its start tells the score of each of the stage's mobs and the reward steps (WarRewardSteps); its finish adds the kills' score (idx: Base64 "mob-mob-...") to the player's and gives the
             // reward of each step it passed.
             Route("StartGuildPve", q =>
             {
                 JsonNode answer = warStart(q);
                 answer["stageID"] = allianceWarStage;
                 answer["data"] = Array(Tables.StageMobs(allianceWarStage).Distinct().Select(mob => (JsonNode)new JsonObject { ["idx"] = mob, ["score"] = WarMobScore(mob) }));
-                answer["rewards"] = Array(Tables.Rows("ALLIANCE_BATTLE_SCORE_REWARD").Select(r => (JsonNode)new JsonObject
+                answer["rewards"] = Array(WarRewardSteps.Select(r => (JsonNode)new JsonObject
                 {
-                    ["scoreMin"] = r.Int(0), ["scoreMax"] = r.Int(1), ["type"] = r.Int(2), ["value"] = r.Int(3), ["qty"] = r.Int(4),
+                    ["scoreMin"] = r.Min, ["scoreMax"] = r.Max, ["type"] = r.Type, ["value"] = r.Value, ["qty"] = r.Qty,
                 }));
                 return answer;
             });
@@ -56,10 +58,10 @@ namespace GameServer
                 Player p = q.Player;
                 int score = q.Base64("idx").Split('-', StringSplitOptions.RemoveEmptyEntries).Sum(mob => int.TryParse(mob, out int id) ? WarMobScore(id) : 0);
                 warScores[p.Uid] = warScores.GetValueOrDefault(p.Uid) + score;
-                List<string[]> won = Tables.Rows("ALLIANCE_BATTLE_SCORE_REWARD").Where(r => r.Int(1) <= score).ToList();
-                List<Item> items = won.Select(r => Grant(p, r.Int(2), r.Int(3), r.Int(4))).ToList();
+                var won = WarRewardSteps.Where(r => r.Max <= score).ToList();
+                List<Item> items = won.Select(r => Grant(p, r.Type, r.Value, r.Qty)).ToList();
                 JsonNode answer = warFinish(q);
-                answer["rewardList"] = Array(won.Select(r => (JsonNode)Reward(r.Int(2), r.Int(3), r.Int(4))));
+                answer["rewardList"] = Array(won.Select(r => (JsonNode)Reward(r.Type, r.Value, r.Qty)));
                 (answer["updateItemList"], answer["ugi"]) = (Player.ItemList(items), p.Ugi());
                 return answer;
             });

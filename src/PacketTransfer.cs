@@ -613,6 +613,7 @@ public partial class PacketTransfer : MonoBehaviour
 		param.Append( "AutoEnchantEquipment?" );
 		param.Append( "heroGroupID=" ).Append( heroGroupId );
 		param.Append( "&equipType=" ).Append( equipType );
+		param.Append( "&useCash=" ).Append( useCash ? 1 : 0 );
 		// The flags are attached to the returned request so that EquipUpgradeOk can read them back
 		// from result.data. Both upgrade paths share that callback.
 		WWWData hash = Global.www.Get( param.ToString(), scene, "EquipUpgradeOk", string.Empty );

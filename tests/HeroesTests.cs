@@ -34,12 +34,13 @@ public class HeroesTests
         lay?.Invoke(s);
     });
 
-    /// <summary>The leader at tier one's top: grade 6, level cap reached, fully awakened.</summary>
+    /// <summary>The leader at tier one's top: grade 6, level cap reached, fully awakened, its equipment at the top rank (3).</summary>
     static void AtTierOnesTop(GameServer.Player p)
     {
         GameServer.Hero leader = p.Heroes[0];
         p.Decks[0] = p.RepHero = leader.Id = 1000106;
         (leader.Lv, leader.LvMax, leader.Awaken) = (110, 110, 6);
+        leader.Equipment.ForEach(e => e.Id += 3);
     }
 
     /// <summary>The result screen of a hero's growth, with its preview slot.</summary>

@@ -1,4 +1,5 @@
-// Stand-in for the game's HTTP server: the equipment screens' requests — enhancing special equipment, changing its option,
+// Stand-in for the game's HTTP server: the equipment screens' requests — raising a hero's equipment a rank (or to the top)
+// and drawing its random option again, enhancing special equipment, changing its option,
 // taking it off for cash, buying ISO-8 decks, the shield lab's converter and dimension shop (goods for in-game balances) —
 // applied to the player's state.
 using System;
@@ -34,7 +35,93 @@ namespace GameServer
         const int OptionMaterials = 1, OptionGold = 300;
         static readonly Random random = new Random();
 
+        // Consecutive draws of an equipment's option: EQUIPMENT_OPTION_CHANGE_COUNT (the game's default; GAME_CONFIG.csv doesn't set it).
+        const int OptionDraws = 10;
+
         long shopEnd;   // when the dimension shop's list ends
+
+        /// <summary>A row of HERO_EQUIPMENT.csv by its equipItemId, columns as EquipmentData.LoadCSV reads them: 1 heroGroupId,
+        /// 2 equipType, 3 equipRank (also the item's last two digits), 4 equipLevel, 5 rankUpPrice (the gold to reach the row's
+        /// rank), 6 equipItemId, 7 optionGroup (the random option the rank opens), 8..17 five material id/quantity pairs (to reach
+        /// the rank), 18 optionChangePrice (a new draw of the option the row opens), 19 rankUpCashPrice (the cash to leave the rank).</summary>
+        static string[] EquipRow(int item) => Tables.Row("HERO_EQUIPMENT", 6, item);
+
+        /// <summary>The hero of the request and its worn equipment of the request's type.</summary>
+        static (Hero, Item) Worn(Request q)
+        {
+            Hero hero = q.Player.HeroByGroup(q.Int("heroGroupID"));
+            return (hero, hero?.Equipment.FirstOrDefault(e => e.Type == q.Int("equipType")));
+        }
+
+        /// <summary>A draw of RANDOM_OPTION.csv's option group (columns 1 group, 3 ability, 4 min, 5 max): "group-ability-value".</summary>
+        static string Draw(int group)
+        {
+            string[][] rows = Tables.Where("RANDOM_OPTION", 1, group).ToArray();
+            string[] row = rows[random.Next(rows.Length)];
+            return group + "-" + row.Int(3) + "-" + random.Next(row.Int(4), row.Int(5) + 1);
+        }
+
+        /// <summary>
+        /// Raises the worn equipment a rank (auto: rank after rank, while the hero's level and the player's means allow): for the
+        /// next row's gold and materials (from the stacks the request names, any when it names none) or for the current row's
+        /// cash; a rank that opens an option draws it. The first rank that can't be paid is refused.
+        /// </summary>
+        JsonObject Enchant(Request q, bool cash, bool auto)
+        {
+            Player p = q.Player;
+            var (hero, worn) = Worn(q);
+            List<long> named = q.Longs("isn").Where(isn => isn != 0).ToList();
+            var used = new List<Item>();
+            int ranks = 0;
+            while (worn != null && (auto || ranks == 0))
+            {
+                string[] row = EquipRow(worn.Id), next = EquipRow(worn.Id + 1);
+                if (row == null || next == null || next.Int(4) > hero.Lv) break;
+                var materials = Enumerable.Range(0, 5).Select(i => (Id: next.Int(8 + 2 * i), Qty: next.Int(9 + 2 * i))).Where(m => m.Id != 0)
+                    .Select(m => (Stack: p.Items.FirstOrDefault(i => i.Id == m.Id && (named.Count == 0 || named.Contains(i.Isn))), m.Qty)).ToList();
+                int error = cash ? (row.Int(19) <= 0 ? GoodsNotFound : p.Cash < row.Int(19) ? NotEnoughCash : 0)
+                    : p.Gold < next.Int(5) ? NotEnoughGold : materials.Any(m => m.Stack == null || m.Stack.Qty < m.Qty) ? GoodsNotFound : 0;
+                if (error != 0 && ranks == 0) return Err(error);
+                if (error != 0) break;
+                if (cash) p.Cash -= row.Int(19);
+                else
+                {
+                    p.Gold -= next.Int(5);
+                    used.AddRange(materials.Select(m => p.UseItem(m.Stack.Isn, m.Qty)));
+                }
+                worn.Id = next.Int(6);
+                if (next.Int(7) > 0) worn.Opt += (worn.Opt.Length > 0 ? "," : "") + Draw(next.Int(7));
+                ranks++;
+            }
+            if (ranks == 0) return Err(GoodsNotFound);
+            return new JsonObject { ["equip"] = hero.EquipJson(worn), ["updateItemList"] = Player.ItemList(used.Distinct()), ["ugi"] = p.Ugi() };
+        }
+
+        /// <summary>
+        /// Draws the worn equipment's option of the request's group again, for the optionChangePrice of the row that opens it;
+        /// auto: up to OptionDraws draws until one of the target ability comes, each paid (refused unless all can be). "opt" is
+        /// the option now, "col" (auto) the draws in turn, the last of them the one kept.
+        /// </summary>
+        JsonObject ChangeOption(Request q)
+        {
+            Player p = q.Player;
+            var (hero, worn) = Worn(q);
+            int group = q.Int("optionGroupID");
+            bool auto = q.Flag("auto");
+            List<string> options = worn?.Opt.Split(',', StringSplitOptions.RemoveEmptyEntries).ToList() ?? new List<string>();
+            int slot = options.FindIndex(o => o.StartsWith(group + "-"));
+            string[] opens = worn == null ? null : Tables.Where("HERO_EQUIPMENT", 1, hero.Gid).FirstOrDefault(r => r.Int(2) == worn.Type && r.Int(7) == group);
+            if (slot < 0 || opens == null) return Err(GoodsNotFound);
+            int price = opens.Int(18);
+            if (p.Gold < price * (auto ? OptionDraws : 1)) return Err(NotEnoughGold);
+            var draws = new List<string>();
+            do draws.Add(Draw(group));
+            while (auto && draws.Count < OptionDraws && !draws.Last().StartsWith(group + "-" + q.Int("targetOptionType") + "-"));
+            p.Gold -= price * draws.Count;
+            options[slot] = draws.Last();
+            worn.Opt = string.Join(",", options);
+            return new JsonObject { ["opt"] = worn.Opt, ["tryCnt"] = draws.Count, ["col"] = auto ? string.Join(",", draws) : "", ["ugi"] = p.Ugi() };
+        }
 
         void AddShop(JsonNode answer, Player p)
         {
@@ -60,11 +147,14 @@ namespace GameServer
         static JsonObject SpecialAnswer(Player p, Hero hero, Item target, List<long> materials) => new JsonObject
         {
             ["mISN"] = Array(materials.Select(m => (JsonNode)m)), ["rt"] = 1, ["ugi"] = p.Ugi(),
-            [hero != null ? "equip" : "item"] = hero != null ? hero.Json()["equipments"][0].DeepClone() : target.Json(),
+            [hero != null ? "equip" : "item"] = hero != null ? hero.EquipJson(target) : target.Json(),
         };
 
         void AddEquipmentRoutes()
         {
+            Route("EnchantEquipment", q => Enchant(q, q.Flag("useCash"), false));
+            Route("AutoEnchantEquipment", q => Enchant(q, q.Flag("useCash"), true));
+            Route("ChangeEquipmentOption", ChangeOption);
             Route("ClearSpecialEquipment", q =>
             {
                 // The worn special equipment comes back to the inventory for its cash.

@@ -13,6 +13,7 @@ namespace GameServer
         public int Id, Gid, Lv = 1, Exp, Awaken, LvMax = 60;
         public List<int> Skills = new List<int>();
         public Item Special;   // the special equipment worn (out of the inventory while worn)
+        List<Item> equipment;
         // ISO-8: the current deck, each deck's set and its eight slots (isn, 0 empty).
         public int IsoDeck = 1;
         public int IsoDeckAdded;   // the decks bought beyond the first (the game shows that many more open)
@@ -22,10 +23,18 @@ namespace GameServer
         public JsonObject Json()
         {
             JsonObject o = Fields();
-            if (Special != null)
-                o["equipments"] = new JsonArray(new JsonObject { ["gid"] = Gid, ["type"] = Special.Type, ["id"] = Special.Id, ["opt"] = Special.Opt, ["ep"] = Special.EnPt });
+            IEnumerable<Item> worn = Special != null ? Equipment.Append(Special) : Equipment;
+            if (worn.Any())
+                o["equipments"] = new JsonArray(worn.Select(e => (JsonNode)EquipJson(e)).ToArray());
             return o;
         }
+
+        /// <summary>The equipment worn (Id: its item of the rank reached, Type: its ITEM_TYPE, Opt: its random option): a hero
+        /// comes with the first rank of each of its pieces in HERO_EQUIPMENT.csv (columns as EquipmentData.LoadCSV reads them).</summary>
+        public List<Item> Equipment => equipment ??= Tables.Where("HERO_EQUIPMENT", 1, Gid).Where(r => r.Int(3) == 0)
+            .Select(r => new Item { Id = r.Int(6), Type = r.Int(2), Qty = 1 }).ToList();
+
+        public JsonObject EquipJson(Item e) => new JsonObject { ["gid"] = Gid, ["type"] = e.Type, ["id"] = e.Id, ["opt"] = e.Opt, ["ep"] = e.EnPt };
 
         JsonObject Fields() => new JsonObject
         {

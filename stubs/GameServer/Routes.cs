@@ -1,4 +1,4 @@
-// Stand-in for the game's HTTP server: the player's own requests — heroes, equipment and decks, stages,
+// Stand-in for the game's HTTP server: the player's own requests — heroes and decks, stages,
 // arena, villain siege and the boss raid, a guide quest's start — answered from and applied to the player's state.
 using System;
 using System.Collections.Generic;
@@ -49,10 +49,7 @@ namespace GameServer
 
         void AddPlayerRoutes()
         {
-            // ---- heroes and equipment
-            Route("EnchantEquipment", q => Equipment(q, q.Flag("useCash")));
-            Route("AutoEnchantEquipment", q => Equipment(q, false));
-            Route("ChangeEquipmentOption", q => new JsonObject { ["opt"] = "", ["tryCnt"] = 1, ["col"] = "" });
+            // ---- heroes (their equipment in Equipment.cs)
             Route("StatisticsHeroUsage", q =>
             {
                 // The usage ranking: the player's own deck stands for everyone's.
@@ -122,20 +119,6 @@ namespace GameServer
             {
                 ["updateItemList"] = Player.ItemList(items), ["repHeroId"] = p.RepHero,
                 ["hero"] = Array(heroes.Select(h => { JsonObject o = h.Json(); o["isBestCond"] = false; return (JsonNode)o; })),
-            };
-        }
-
-        JsonObject Equipment(Request q, bool useCash)
-        {
-            Player p = q.Player;
-            if (useCash && p.Cash < 10) return Err(NotEnoughCash);
-            if (useCash) p.Cash -= 10;
-            List<Item> used = useCash ? new List<Item>() : q.Longs("isn").Select(isn => p.UseItem(isn, 1)).ToList();
-            Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
-            return new JsonObject
-            {
-                ["Hero"] = hero == null ? new JsonArray() : new JsonArray(hero.Json()),
-                ["updateItemList"] = Player.ItemList(used), ["ugi"] = p.Ugi(),
             };
         }
 

@@ -170,7 +170,8 @@ public class EquipmentTests
             Global.GetPrefab<CashPopup>().OnClickUse();
             game.StepUntil(() => !Global.me.inventory.myItems.Any(i => i.itemType == ITEM_TYPE.ISO8_WEAPON));
             Assert.Equal(0, iso.panelItemList.scrollView.ItemCount);
-            Assert.Equal(Global.me.Coin, game.Server.PlayerOf(Global.me.userId).Gold);
+            // Their sell price (ITEM.csv): 100 each.
+            Assert.Equal((coin + 200, coin + 200), (Global.me.Coin, game.Server.PlayerOf(Global.me.userId).Gold));
         }
     }
 

@@ -96,7 +96,7 @@ public class BattlesTests
             int cash = game.Server.PlayerOf(Global.me.userId).Cash;
             result.OnClickRevive();
             game.StepUntil(() => LevelManager.Instance.isControlEnabled() && !result.gameObject.activeInHierarchy);
-            Assert.Equal((cash - 10, cash - 10, 1000), (game.Server.PlayerOf(Global.me.userId).Cash, Global.me.Cash, hero.GetHP()));
+            Assert.Equal((cash - 10, cash - 10, 2000), (game.Server.PlayerOf(Global.me.userId).Cash, Global.me.Cash, hero.GetHP()));
             Battle.HoldAttack();
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
             Assert.Equal((LEVEL_RESULT.Clear, 1), (LevelPlayData.levelResult, game.Server.RaidKills));

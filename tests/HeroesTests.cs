@@ -144,23 +144,35 @@ public class HeroesTests
         }
     }
     [Fact]
-    public void AnExpPotionRaisesTheHerosLevel()
+    public void ExpPotionsRaiseTheHerosLevelByTheStatusTable()
     {
-        using (Game game = Game.ToLobby())
+        // Eight potions of 100 exp (ITEM.csv useValue): levels 1, 2 and 3 take 100, 200 and 300 (HERO_STATUS.csv), so
+        // the leader reaches level 4 with 200 exp; its level 4 row (HP 1300) shows, and grade 2's (HP 1500) beside it.
+        using (Game game = Game.ToLobby(p => p.AddItem(3020001, 3, 302)))
         {
             SceneHeroInfo_Intergration screen = OpenLeaderInfo(game);
             MyHeroInfo hero = Global.me.GetCurrentDeckHero(0);
             screen.statPanel.OnClickShowExpPotion();
             HeroExpPotionPopup popup = Global.GetPrefab<HeroExpPotionPopup>();
             HeroExpPotionListItem potion = popup.scrollView.GetComponentInChildren<UIGrid>().GetChildList()[0].GetComponent<HeroExpPotionListItem>();
-            potion.OnClickPlus();
-            game.Step(30);
+            potion.OnClickMax();
+            game.Step(60);
+            Assert.Equal(CommonColor.Increase + "4[-] / 60", popup.level.text);
             popup.OnClickUse();
             Global.popup.OnClickOk();
-            game.StepUntil(() => Global.me.GetHero(hero.HeroId).Level == 2);
-            Assert.Equal("2 / 60", screen.statPanel.lvLabel.text);
-            Assert.Equal(4, Global.me.inventory.GetItemCount(3020001));
-            Assert.Equal(2, game.Server.PlayerOf(Global.me.userId).HeroById(hero.HeroId).Lv);
+            game.StepUntil(() => Global.me.GetHero(hero.HeroId).Level == 4);
+            Assert.Equal("4 / 60", screen.statPanel.lvLabel.text);
+            Assert.Equal(200, Global.me.GetHero(hero.HeroId).Exp);
+            int hp = screen.statPanel.statLabelList.FindIndex(l => l.text == Localization.Get("STAT_HP"));
+            Assert.Equal("1300", screen.statPanel.valueLabelList[hp].text);
+            Assert.Equal(0, Global.me.inventory.GetItemCount(3020001));
+            GameServer.Hero served = game.Server.PlayerOf(Global.me.userId).HeroById(hero.HeroId);
+            Assert.Equal((4, 200), (served.Lv, served.Exp));
+
+            Game.Fill(Global.GetPrefab<HeroInfoEvolutionPanel>(), "ability", 5);
+            screen.statButtonPanel.OnClickEvolution();
+            HeroChangeAbility row = Global.GetPrefab<HeroInfoEvolutionPanel>().ability.Single(a => a.labelKind.text == Localization.Get("STAT_HP"));
+            Assert.Equal(("1300", "1500"), (row.labelOldValue.text, row.labelNewValue.text));
         }
     }
     [Fact]

@@ -19,6 +19,20 @@ namespace GameServer
         public readonly int[] IsoSet = new int[3];
         public readonly long[][] Iso = { new long[8], new long[8], new long[8] };
 
+        /// <summary>
+        /// Adds exp as the game's exp popup previews it: a level is gained while the exp held reaches that level's exp (the
+        /// HERO_STATUS.csv row of the status id and grade of the hero's HERO_LIST.csv row; 1000 without one, as
+        /// HeroData.GetExpMax), up to the level cap, where the rest is dropped.
+        /// </summary>
+        public void AddExp(int exp)
+        {
+            string[] hero = Tables.Row("HERO_LIST", 0, Id);
+            int ExpMax() => Tables.Rows("HERO_STATUS").FirstOrDefault(r => r.Int(0) == hero.Int(5) && r.Int(1) == hero.Int(3) && r.Int(2) == Lv)?.Int(18) ?? 1000;
+            for (Exp += exp; Lv < LvMax && Exp >= ExpMax(); Lv++)
+                Exp -= ExpMax();
+            if (Lv >= LvMax) Exp = 0;
+        }
+
         public JsonObject Json()
         {
             JsonObject o = Fields();

@@ -112,10 +112,11 @@ namespace GameServer
                 if (n.Length < 2) continue;
                 Hero hero = p.HeroByGroup(potions ? (int)n[0] : q.Int("heroGroupID"));
                 int count = (int)n[n.Length - 1];
-                items.Add(p.UseItem(n[n.Length - 2], count));
-                if (hero == null) continue;
-                hero.Exp += 100 * count;
-                while (hero.Exp >= hero.Lv * 100 && hero.Lv < hero.LvMax) { hero.Exp -= hero.Lv * 100; hero.Lv++; }
+                Item item = p.UseItem(n[n.Length - 2], count);
+                items.Add(item);
+                if (hero == null || item == null) continue;
+                // A potion gives its ITEM.csv useValue, a hero map the hero's HERO_LIST.csv heroTierExp.
+                hero.AddExp(count * (potions ? Tables.Row("ITEM", 0, item.Id).Int(6) : Tables.Row("HERO_LIST", 0, hero.Id).Int(44)));
                 if (!heroes.Contains(hero)) heroes.Add(hero);
             }
             return new JsonObject

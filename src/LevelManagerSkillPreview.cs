@@ -8,8 +8,12 @@ public class LevelManagerSkillPreview : LevelManager
 {
 	const float ReviveDelay = 1f;
 
+	/// <summary>
+	/// The level's mobs come as the stage's do; only the stage modes' FadeIn starts them.
+	/// </summary>
 	public override void FadeIn()
 	{
+		LevelRoundData.Instance.StartMobRegen();
 		base.FadeIn();
 		SetUpdateEnabled(true);
 		SetControlEnabled(true);

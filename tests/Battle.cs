@@ -14,6 +14,7 @@ public static class Battle
         Game.OnScene<SceneLevel>(level => LayLevelUI(level));
         Game.OnScene<SceneLevel>(level => LayLevelUI(level), "sceneLevel_alliance");
         Game.OnScene<SceneLevel>(level => LayLevelUI(level), "scenelevel_raid");
+        Game.OnScene<SceneLevel>(level => { LayLevelUI(level); LaySkillPreviewUI(); }, "skillpreview");
         Game.OnScene<SceneLevel_pvp>(level => LayLevelUI(level, pvp: true), "sceneLevel_pvp2");
         Game.OnScene<SceneLevel_event>(level => LayLevelUI(level, eventArena: true));
         Player.SceneLoading += (scene, root) =>
@@ -68,6 +69,16 @@ public static class Battle
         Game.FillAll(hud, 2);
         Game.Fill(hud, "playerAwaiter", 5);
         Game.Fill(hud, "enemyAwaiter", 5);
+    }
+
+    /// <summary>The skill preview's own UI, its hero picker hidden until its button opens it, and its hit counter.</summary>
+    static void LaySkillPreviewUI()
+    {
+        GameObject ui = Game.Part(null, "LevelUISkillPreview");
+        ui.SetActive(false);
+        ui.GetComponent<LevelUISkillPreview>().selectHeroList.gameObject.SetActive(false);
+        ui.SetActive(true);
+        Game.Part<InGameHitCount>(null);
     }
 
     /// <summary>

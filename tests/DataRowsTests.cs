@@ -1,0 +1,154 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Screens that live on the shipped data rows, from the lobby: the next stage of the story, the arena's unlock stage,
+/// the news, the library, the arena's rank rewards and the skill preview.
+/// </summary>
+public class DataRowsTests
+{
+    /// <summary>Plays the stage shown on the ready screen to its result: the player holds the attack button until it is cleared.</summary>
+    static LevelResultPanel Play(Game game, SceneStageReady ready)
+    {
+        ready.OnClickStart();
+        game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+            && LevelRoundData.Instance.GetMobAIList().Count == 2);
+        Battle.HoldAttack();
+        game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
+        Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
+        LevelResultPanel result = LevelUIManager.Instance.ResultPanel;
+        game.StepUntil(() => result.gameObject.activeInHierarchy);
+        return result;
+    }
+
+    [Fact]
+    public void TheNextMissionOfStageOneIsPlayed()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            Battle.Lay();
+            LevelPlayData.StageIndex = 10101;
+            LevelResultPanel result = Play(game, game.Open<SceneStageReady>(SCENE.StageReady));
+            // The panel's exit, retry and next mission buttons, as its prefab holds them.
+            Game.Fill(result, "buttons", 3);
+            game.StepUntil(() => result.successPanel.activeSelf);
+            Assert.True(result.buttons[2].gameObject.activeSelf);
+
+            // The result's next mission: the ready screen of 10202 (STAGE.csv: it asks 10101 cleared), and its battle.
+            result.OnClickNextMission();
+            SceneStageReady ready = game.Shown<SceneStageReady>(600);
+            Assert.Equal(10202, LevelPlayData.StageIndex);
+            Play(game, ready);
+            Assert.Contains(10202, game.Server.PlayerOf(Global.me.userId).ClearedStages);
+        }
+    }
+
+    [Fact]
+    public void TheLockedArenaShowsItsUnlockStage()
+    {
+        using (Game game = ModesTests.ToLobby())
+        {
+            SceneLobby.Instance.OnClickModeList();
+            ModeScrollItem arena = game.Shown<SceneModeList>().grid.GetComponentsInChildren<ModeScrollItem>().Single(t => t.mode == ModeScrollItem.Mode.PVP);
+            arena.OnClick();
+            // TIMELINE_BATTLE_UNLOCK's stage, 10205: chapter 2, step 1 of STAGE.csv.
+            Assert.Equal("Arena opens once stage 2-1 STAGE_NAME_10205 is cleared.", Global.popup.labelMsg.text);
+            Assert.Equal(SCENE.ModeList, Global.sceneMgr.CurScene);
+        }
+    }
+
+    [Fact]
+    public void TheNewsPagesAreShownOnEnteringTheLobby()
+    {
+        // Past the story stage, attended today: the lobby's entry shows the news of NEWS_ID, its two pages of NEWS.csv.
+        using (Game game = Game.ToLobby(p => { p.ClearedStages.Add(Global.constant.TutorialStoryStage); p.AttendanceCount = 1; }))
+        {
+            NewsPopup news = null;
+            game.StepUntil(() => (news = Object.FindObjectsOfType<NewsPopup>().FirstOrDefault(n => n.IsVisible())) != null);
+            Assert.Equal(("NEWS_TITLE_1", "NEWS_DESC_1", false, true), (news.title.text, news.desc.text, news.btnPrev.activeSelf, news.btnNext.activeSelf));
+            news.OnClickNext();
+            Assert.Equal(("NEWS_TITLE_2", "NEWS_DESC_2", true, false), (news.title.text, news.desc.text, news.btnPrev.activeSelf, news.btnNext.activeSelf));
+            news.OnClickClose();
+            Assert.True(NewsData.IsCurrentNewsRead());
+        }
+    }
+
+    [Fact]
+    public void TheLibraryListsTheStoryDialogs()
+    {
+        // Stage 10205 cleared: its dialog (DIALOG.csv group 1), the library's chapter 2 (LIBRARY.csv), is open.
+        using (Game game = Game.ToLobby(p => p.ClearedStages.Add(10205)))
+        {
+            // The screen's two tabs; its chapter cell holds the list of the chapter's stages.
+            Game.OnScene<SceneLibrary>(s =>
+            {
+                s.toggles.Add(Game.Part<TabItem>(s, "Tab0"));
+                s.toggles.Add(Game.Part<TabItem>(s, "Tab1"));
+                Game.Lists(s.view.TemplatePrefab.GetComponent<DialogChapterListItem>());
+            });
+            SceneLobby.Instance.OnClickLibrary();
+            SceneLibrary library = game.Shown<SceneLibrary>();
+            library.OnClickTab0();
+            game.Step(5);
+            DialogChapterListItem chapter = library.view.mList.Single().GetContent<DialogChapterListItem>();
+            Assert.Equal("LIBRARY_CHAPTER_2", chapter.lbChapterNumber.text);
+            DialogStageListItem stage = chapter.view.mList.Single().GetContent<DialogStageListItem>();
+            Assert.Equal("STAGE_NAME_10205", stage.lbStageName.text);
+            Assert.False(stage.objLock.activeSelf);
+            Assert.False(library.toggles[1].gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheArenaListShowsTheLeaguesRewards()
+    {
+        // Stage 10205 cleared: the arena's tile opens its list, whose reward button shows ARENA_RANK_REWARD.csv's rows of the
+        // player's league (bronze, 1) and of each league tab.
+        using (Game game = ModesTests.ToLobby())
+        {
+            Global.me.stagePlayInfo.ClearStage(Global.constant.UnlockPVPStageId, 3);
+            SceneLobby.Instance.OnClickModeList();
+            game.Shown<SceneModeList>().grid.GetComponentsInChildren<ModeScrollItem>().Single(t => t.mode == ModeScrollItem.Mode.PVP).OnClick();
+            ScenePvPEnemyList arena = game.Shown<ScenePvPEnemyList>();
+            PVPLeagueRewardPopup rewards = Global.GetPrefab<PVPLeagueRewardPopup>();
+            Game.Lists(rewards);
+            arena.OnClickShowReward();
+            string[] Rows(UIReuseScrollView list) => list.mList.Select(i => i.GetContent<ArenaRewardListItem>().rankLabel.text).ToArray();
+            Assert.Equal(PVPLeague.Bronze, Global.me.myPVP.prevWeekLeague);
+            Assert.Equal(new[] { "Rank 1", "Rank 2~Rank 10" }, Rows(rewards.rankRewardScrollbar));
+            Assert.Equal(new[] { "Play 5 times" }, Rows(rewards.participationRewardScrollbar));
+            Assert.False(rewards.rewardItem.gameObject.activeSelf);
+
+            rewards.OnClickLeague5();
+            ArenaRewardListItem top = rewards.rankRewardScrollbar.mList[0].GetContent<ArenaRewardListItem>();
+            Assert.Equal("500", top.itemIcon.labelCount.text);
+        }
+    }
+
+    [Fact]
+    public void ASkillPreviewIsPlayedAndLeftToTheHeroInfo()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            Battle.Lay();
+            SceneHeroInfo_Intergration info = HeroesTests.OpenLeaderInfo(game);
+            info.OnClickSkillPreview();
+            game.StepUntil(() => LevelManager.Instance is LevelManagerSkillPreview && LevelManager.Instance.isControlEnabled()
+                && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+            Assert.Equal((210101, GAMEMODE.SkillPreview), (LevelPlayData.StageIndex, LevelPlayData.GameMode));
+
+            // The hero tries its attacks on the stage's mob (STAGE.csv's skill preview stage, text/level/210101.txt): the
+            // preview counts each attack's hits, and the mob takes no damage.
+            AI mob = LevelRoundData.Instance.GetMobAIList()[0];
+            UILabel hits = Object.FindObjectsOfType<InGameHitCount>().Single().labelHitCount;
+            Battle.HoldAttack();
+            game.StepUntil(() => int.TryParse(hits.text, out int n) && n > 0, 1200);
+            Assert.Equal(mob.status.MaxHp, mob.GetHP());
+
+            Object.FindObjectsOfType<LevelUISkillPreview>().Single().OnClickExit();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Application.loadedLevelName == "lobby" && Game.Screen<SceneHeroInfo_Intergration>() != null, 1200);
+        }
+    }
+}

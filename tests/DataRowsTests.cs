@@ -62,7 +62,7 @@ public class DataRowsTests
     public void TheNewsPagesAreShownOnEnteringTheLobby()
     {
         // Past the story stage, attended today: the lobby's entry shows the news of NEWS_ID, its two pages of NEWS.csv.
-        using (Game game = Game.ToLobby(p => { p.ClearedStages.Add(Global.constant.TutorialStoryStage); p.AttendanceCount = 1; }))
+        using (Game game = Game.ToLobby(ItemsTests.PastTheStory))
         {
             NewsPopup news = null;
             game.StepUntil(() => (news = Object.FindObjectsOfType<NewsPopup>().FirstOrDefault(n => n.IsVisible())) != null);

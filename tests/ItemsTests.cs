@@ -497,7 +497,7 @@ public class ItemsTests
     // --- What the lobby and the config ask by themselves, under a condition the server's state at the start sets.
 
     /// <summary>The tutorial's story stage cleared and the day attended: the lobby's entry popups that need them come on.</summary>
-    static void PastTheStory(GameServer.Player p)
+    internal static void PastTheStory(GameServer.Player p)
     {
         p.ClearedStages.Add(Global.constant.TutorialStoryStage);
         (p.AttendanceCount, p.NextAttendance) = (1, GameServer.WebServer.NextMidnight);

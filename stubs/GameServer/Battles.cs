@@ -42,25 +42,18 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Adds exp as the game does (MyHeroInfo.AddExp): past its level's exp (HERO_STATUS.csv for the hero's status and grade in
-        /// HERO_LIST.csv, 1000 without a row) the hero levels up; at its top level it keeps none.
+        /// Adds battle exp as the game does (MyHeroInfo.AddExp): past its level's exp (Hero.ExpMax) the hero levels up; at its
+        /// top level it keeps none.
         /// </summary>
         static void GainExp(Hero hero, int exp)
         {
             if (hero.Lv >= hero.LvMax) return;
             hero.Exp += exp;
-            for (int max; hero.Exp > (max = ExpMax(hero));)
+            for (int max; hero.Exp > (max = hero.ExpMax());)
             {
                 hero.Exp -= max;
                 if (++hero.Lv >= hero.LvMax) (hero.Lv, hero.Exp) = (hero.LvMax, 0);
             }
-        }
-
-        static int ExpMax(Hero hero)
-        {
-            string[] h = Tables.Row("HERO_LIST", 0, hero.Id);
-            string[] status = Tables.Where("HERO_STATUS", 0, h.Int(5)).FirstOrDefault(r => r.Int(1) == h.Int(3) && r.Int(2) == hero.Lv);
-            return status == null ? 1000 : status.Int(18);
         }
 
         static JsonArray SiegeUsed(Player p) => Array(p.VillainSiegeUsed.Select(g => (JsonNode)g));

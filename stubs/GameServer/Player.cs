@@ -27,11 +27,16 @@ namespace GameServer
         /// </summary>
         public void AddExp(int exp)
         {
-            string[] hero = Tables.Row("HERO_LIST", 0, Id);
-            int ExpMax() => Tables.Rows("HERO_STATUS").FirstOrDefault(r => r.Int(0) == hero.Int(5) && r.Int(1) == hero.Int(3) && r.Int(2) == Lv)?.Int(18) ?? 1000;
             for (Exp += exp; Lv < LvMax && Exp >= ExpMax(); Lv++)
                 Exp -= ExpMax();
             if (Lv >= LvMax) Exp = 0;
+        }
+
+        /// <summary>The exp of the hero's level: HERO_STATUS.csv's row of its HERO_LIST.csv status id and grade, 1000 without one.</summary>
+        public int ExpMax()
+        {
+            string[] hero = Tables.Row("HERO_LIST", 0, Id);
+            return Tables.Where("HERO_STATUS", 0, hero.Int(5)).FirstOrDefault(r => r.Int(1) == hero.Int(3) && r.Int(2) == Lv)?.Int(18) ?? 1000;
         }
 
         public JsonObject Json()

@@ -300,7 +300,10 @@ namespace GameServer
             int coin = 0;
             foreach (string idx in q.Text("idx").Split('-', StringSplitOptions.RemoveEmptyEntries))
                 if (int.TryParse(idx, out int i) && i >= 1 && i <= 3) coin += 50;
-            int clearReward = cleared ? 200 : 0;
+            // A clear pays the gold and shield exp of its STAGE_CLEAR_REWARD.csv row: the stage and the rank won (a clear ticket's,
+            // sent without one, clears at the three stars the stand-in reports for a cleared stage).
+            string[] reward = cleared ? Tables.Where("STAGE_CLEAR_REWARD", 0, q.Int("stageID")).FirstOrDefault(r => r.Int(1) == q.Int("rank", 3)) : null;
+            int clearReward = reward.Int(4), shieldExp = reward.Int(3);
             p.Gold += coin + clearReward;
             if (cleared) p.ClearedStages.Add(q.Int("stageID"));
             // The experience the battle reports for each deck hero ("data": Base64 JSON exp1..exp3), up to what its start offered.
@@ -314,12 +317,12 @@ namespace GameServer
                 GainExp(hero, Math.Min((int?)data?["exp" + (slot + 1)] ?? 0, StageExp(q.Int("stageID"), hero)));
                 heroes.Add(hero.Json());
             }
-            p.ShieldExp += cleared ? 10 : 0;
+            p.ShieldExp += shieldExp;
             while (p.ShieldExp >= p.ShieldLevel * 50) { p.ShieldExp -= p.ShieldLevel * 50; p.ShieldLevel++; }
             return new JsonObject
             {
                 ["clearReward"] = clearReward, ["killMob"] = coin, ["Hero"] = heroes, ["sLv"] = p.ShieldLevel, ["sExp"] = p.ShieldExp,
-                ["addShieldExp"] = cleared ? 10 : 0, ["updateItemList"] = new JsonArray(), ["unreadMailCount"] = p.Mails.Count,
+                ["addShieldExp"] = shieldExp, ["updateItemList"] = new JsonArray(), ["unreadMailCount"] = p.Mails.Count,
                 ["dayOfWeek"] = p.DayOfWeek, ["todayStagePlayCount"] = 1, ["ugi"] = p.Ugi(),
             };
         }

@@ -11,27 +11,16 @@ namespace GameServer
 {
     public sealed partial class WebServer
     {
-        // A skill level step costs the gold of its row in HERO_SKILL.csv (levelUpGold).
-        const int SkillStepGold = 100;
-        // An awakening grade costs the gold of its row in HERO_AWAKENING.csv (cost).
-        const int AwakenGold = 1000;
-        // A tier-up costs the gold and takes the material count of its row in HERO_TIER_UP.csv (enchantPrice, qty1).
-        const int TierGold = 5000, TierMaterialQty = 2;
-        // An ISO-8 set change costs the changePrice of its row in ISO8_SET.csv, which holds sets 1 and 2.
-        const int IsoSetGold = 500, IsoSets = 2;
-        // An ISO-8 awakening costs the price of its row in ITEM_MIX.csv.
-        const int IsoAwakenGold = 1000;
-        // The antimatter a player holds at most: antimatterMax of SHIELD_LEVEL.csv.
-        const int AntimatterMax = 100;
-        // A costume's hero rows in HERO_LIST.csv take the ids of the group's own rows plus this for each costume number
-        // (costume 1001 of hero 1000101 is hero 2000101).
-        const int CostumeIdStep = 1000000, CostumeBase = 1000;
+        // The tables the game reads for each machine of the shield lab (SHIELD_LAB: 1 generator, 2 dimension shifting,
+        // 3 converter, 4 dimension shop; DBTable) and the column of their reqGold, as their loaders read them.
+        static readonly (string Table, int Gold)[] MachineTables =
+            { default, ("MACHINE_ANTIMATTER", 2), ("MACHINE_WARP", 3), ("MACHINE_BIOMETRICS", 3), ("MACHINE_ITEMSTORE", 3) };
 
-        // A dispatch lasts the time of its MACHINE_WARP_LIST.csv row (seconds; 0: done at once), takes its reqAntimatter,
-        // and brings each hero its rewardExp and the reward of its rewardPickID (RANDOM_PICK.csv 2001: gold).
-        const int DispatchSeconds = 0, DispatchAntimatter = 10, DispatchExp = 100, DispatchGold = 500;
-        // A machine's next level costs the reqGold of its row (MACHINE_ANTIMATTER.csv): (SHIELD_LAB, level) -> gold.
-        static readonly Dictionary<(int, int), int> MachineGold = new Dictionary<(int, int), int> { [(1, 2)] = 1000 };
+        /// <summary>The level cap of a hero id: limitLevel of its HERO_LIST.csv row.</summary>
+        static int LimitLevel(int id) => Tables.Row("HERO_LIST", 0, id).Int(24);
+
+        /// <summary>When the generator's next antimatter is made: the time of its level's MACHINE_ANTIMATTER.csv row on.</summary>
+        static long NextAntimatter(Player p) => Now + Tables.Row("MACHINE_ANTIMATTER", 0, p.Machines.GetValueOrDefault(1)).Int(9);
 
         static JsonObject DispatchJson(int mission, (string Heroes, long Start, long End, int State) d) => new JsonObject
         {
@@ -43,19 +32,12 @@ namespace GameServer
         {
             ["shieldLab"] = new JsonObject
             {
-                ["pa"] = p.AntimatterMade, ["napt"] = Now + 3600, ["cc"] = 0,
+                ["pa"] = p.AntimatterMade, ["napt"] = NextAntimatter(p), ["cc"] = 0,
                 ["mi"] = Array(p.Machines.Select(m => (JsonNode)new JsonObject { ["id"] = m.Key, ["lv"] = m.Value })),
                 ["dispatch"] = Array(p.Dispatches.Select(d => (JsonNode)DispatchJson(d.Key, d.Value))),
             },
             ["antimatter"] = p.Antimatter,
         };
-
-        // A tier-two hero map of a grade (RANKUP_COMPOSE.csv): the map made, the material and count it takes, its gold.
-        static readonly Dictionary<int, (int Item, int Qty, int Gold)> MapRecipes = new Dictionary<int, (int, int, int)> { [2] = (1060002, 2, 1000) };
-        // The grade an evolution ticket raises a hero to, the awakening grade an awakening ticket gives (ITEM.csv useValue).
-        static readonly Dictionary<int, int> TicketGrade = new Dictionary<int, int> { [3040002] = 2, [3050001] = 1 };
-        // A tier evolution ticket makes the hero the top grade of tier two (HERO_LIST.csv 1000126: id + 20, level cap 170).
-        const int TierTopGrade = 6, TierTopLvMax = 170;
 
         /// <summary>Sets up the state of each player the server creates at its first sign-in (tests start from it).</summary>
         public Action<Player> Starting;
@@ -73,7 +55,8 @@ namespace GameServer
         {
             Route("EnhanceSkill", q =>
             {
-                // "skill": the screen's upgrades, "fromId-toId,...": the level sits in the id's last digits.
+                // "skill": the screen's upgrades, "fromId-toId,...": the level sits in the id's last digits. Each level gained
+                // costs the levelUpGold of its row in HERO_SKILL.csv (as SkillUpgradeDesc.GetUpgradeCost sums them).
                 Player p = q.Player;
                 Hero hero = p.HeroById(q.Int("heroID"));
                 if (hero == null) return new JsonObject { ["skill"] = new JsonArray() };
@@ -82,7 +65,7 @@ namespace GameServer
                     int[] ids = entry.Split('-').Select(s => int.TryParse(s, out int v) ? v : 0).ToArray();
                     int i = hero.Skills.IndexOf(ids[0]);
                     if (ids.Length != 2 || i < 0 || ids[1] <= ids[0]) continue;
-                    int gold = (ids[1] - ids[0]) * SkillStepGold;
+                    int gold = Enumerable.Range(ids[0] + 1, ids[1] - ids[0]).Sum(id => Tables.Row("HERO_SKILL", 0, id).Int(18));
                     if (gold > p.Gold) break;
                     p.Gold -= gold;
                     hero.Skills[i] = ids[1];
@@ -91,12 +74,14 @@ namespace GameServer
             });
             Route("Awaken", q =>
             {
-                // One grade of awakening for the hero map and the awakening item of its HERO_AWAKENING.csv row, and its gold.
+                // One grade of awakening for the hero map and the awakening item of its HERO_AWAKENING.csv row (the hero's group
+                // and the next awakening level), and its cost in gold.
                 Player p = q.Player;
                 Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
-                if (hero == null || p.Gold < AwakenGold) return Err(NotEnoughGold);
+                int gold = hero == null ? 0 : Tables.Where("HERO_AWAKENING", 0, hero.Gid).FirstOrDefault(r => r.Int(1) == hero.Awaken + 1).Int(2);
+                if (hero == null || p.Gold < gold) return Err(NotEnoughGold);
                 Item map = p.UseItem(q.Long("heroMapISN") ?? 0, 1), stone = p.UseItem(q.Long("awakeningItemISN") ?? 0, 1);
-                p.Gold -= AwakenGold;
+                p.Gold -= gold;
                 hero.Awaken++;
                 return new JsonObject
                 {
@@ -106,8 +91,8 @@ namespace GameServer
             });
             Route("UseItemHeroMap", q =>
             {
-                // The hero map of a group the player lacks brings that group's first grade (id 1000000 + group * 100 + 1),
-                // with its group's skills.
+                // The hero map of a group the player lacks brings that group's first grade (id 1000000 + group * 100 + 1, as
+                // HeroData.ComputeHeroId computes it), with its group's skills.
                 Player p = q.Player;
                 int gid = q.Int("heroGroupID");
                 Hero hero = p.HeroByGroup(gid);
@@ -118,27 +103,32 @@ namespace GameServer
             });
             Route("UpgradeHeroTier", q =>
             {
-                // Grade 6 of tier one becomes grade 1 of tier two (id + 20 - 5, as HeroData.ReplaceTierAndGrade computes it),
-                // its level cap that of its HERO_LIST.csv row; the materials ("isn": the isn of each) and the gold go.
+                // The hero's top grade of tier one becomes the nextTierHeroId of its HERO_LIST.csv row, with that row's level
+                // cap; the group's HERO_TIER_UP.csv row takes its materials ("isn": the isn of each, in the row's order, as
+                // HeroInfoTierEvolutionPanel sends them; the qty of each) and its enchantPrice in gold.
                 Player p = q.Player;
                 Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
-                if (hero == null || hero.Id % 100 != 6) return Err(GoodsNotFound);
-                if (p.Gold < TierGold) return Err(NotEnoughGold);
-                Item[] used = q.Longs("isn").Select(isn => p.UseItem(isn, TierMaterialQty)).ToArray();
-                p.Gold -= TierGold;
-                Evolve(p, hero, hero.Id + 15);
-                hero.LvMax = 120;
+                int next = hero == null ? 0 : Tables.Row("HERO_LIST", 0, hero.Id).Int(46);
+                if (next == 0) return Err(GoodsNotFound);
+                string[] tier = Tables.Row("HERO_TIER_UP", 0, hero.Gid);
+                if (p.Gold < tier.Int(11)) return Err(NotEnoughGold);
+                int[] qty = Enumerable.Range(0, 5).Where(i => tier.Int(1 + i * 2) != 0).Select(i => tier.Int(2 + i * 2)).ToArray();
+                Item[] used = q.Longs("isn").Select((isn, i) => p.UseItem(isn, qty.ElementAtOrDefault(i))).ToArray();
+                p.Gold -= tier.Int(11);
+                Evolve(p, hero, next);
+                hero.LvMax = LimitLevel(next);
                 return new JsonObject { ["item"] = Player.ItemList(used), ["hero"] = hero.Json(), ["repHeroId"] = p.RepHero, ["ugi"] = p.Ugi() };
             });
             Route("EvolveHero", q =>
             {
-                // The next grade of the group for its hero map (HERO_LIST.csv heroMapId).
+                // The next grade of the group for its hero map (HERO_LIST.csv heroMapId; id + 1, as HeroData.ReplaceTierAndGrade
+                // computes it); the level cap rises as limitLevel does from row to row.
                 Player p = q.Player;
                 Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
                 Item map = p.UseItem(q.Long("heroMapISN") ?? 0, 1);
                 if (hero == null) return new JsonObject();
+                hero.LvMax += LimitLevel(hero.Id + 1) - LimitLevel(hero.Id);
                 Evolve(p, hero, hero.Id + 1);
-                hero.LvMax += 10;
                 return new JsonObject
                 {
                     ["isn"] = map?.Isn ?? 0, ["qty"] = map?.Qty ?? 0, ["id"] = hero.Id, ["mLv"] = hero.LvMax, ["skill"] = string.Join(",", hero.Skills),
@@ -146,31 +136,36 @@ namespace GameServer
             });
             Route("T2UpgradeHeroMap", q =>
             {
-                // The recipe of the grade: its material and gold go, the map made comes.
+                // The tier-two hero map of the grade (its RANKUP_COMPOSE.csv row): the count of its material (requierQty) and
+                // its gold (requierPrice) go, the map made (itemID) comes.
                 Player p = q.Player;
-                if (!MapRecipes.TryGetValue(q.Int("grade"), out var recipe)) return Err(GoodsNotFound);
+                string[] recipe = Tables.Row("RANKUP_COMPOSE", 1, q.Int("grade"));
+                if (recipe == null) return Err(GoodsNotFound);
                 Item material = p.ItemByIsn(q.Long("isn") ?? 0);
-                if (material == null || material.Qty < recipe.Qty) return Err(GoodsNotFound);
-                if (p.Gold < recipe.Gold) return Err(NotEnoughGold);
-                p.Gold -= recipe.Gold;
-                Item[] changed = { p.UseItem(material.Isn, recipe.Qty), p.AddItem(recipe.Item, 1, material.Type) };
+                if (material == null || material.Qty < recipe.Int(3)) return Err(GoodsNotFound);
+                if (p.Gold < recipe.Int(4)) return Err(NotEnoughGold);
+                p.Gold -= recipe.Int(4);
+                Item[] changed = { p.UseItem(material.Isn, recipe.Int(3)), p.AddItem(recipe.Int(0), 1, material.Type) };
                 return new JsonObject { ["updateItemList"] = Player.ItemList(changed), ["ugi"] = p.Ugi() };
             });
             Route("UseItemEvoluteAwakeHero", q =>
             {
-                // An evolution ticket takes the hero to the grade it names, an awakening ticket to its awakening grade.
+                // An evolution ticket takes the hero to the grade it names, an awakening ticket to its awakening grade (the
+                // useValue of its ITEM.csv row); an evolution raises the level cap as limitLevel rises from row to row.
                 Player p = q.Player;
                 Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
                 Item ticket = p.ItemByIsn(q.Long("isn") ?? 0);
-                if (hero == null || ticket == null || !TicketGrade.TryGetValue(ticket.Id, out int grade)) return Err(GoodsNotFound);
+                int grade = ticket == null ? 0 : Tables.Row("ITEM", 0, ticket.Id).Int(6);
+                if (hero == null || grade <= 0) return Err(GoodsNotFound);
                 p.UseItem(ticket.Isn, 1);
                 bool awake = q.Int("itemType") is 305 or 307;
                 if (awake)
                     hero.Awaken = grade;
                 else
                 {
-                    hero.LvMax += (grade - hero.Id % 10) * 10;
-                    Evolve(p, hero, hero.Id - hero.Id % 10 + grade);
+                    int id = hero.Id - hero.Id % 10 + grade;   // as HeroData.ReplaceTierAndGrade computes it
+                    hero.LvMax += LimitLevel(id) - LimitLevel(hero.Id);
+                    Evolve(p, hero, id);
                 }
                 return new JsonObject
                 {
@@ -180,14 +175,17 @@ namespace GameServer
             });
             Route("UseItemTierEvoluteHero", q =>
             {
-                // The hero, flat in the answer beside the ticket's count: tier two's top grade, fully awakened, at the level cap it had.
+                // A hero of tier one (the tier of its HERO_LIST.csv row), flat in the answer beside the ticket's count: the top
+                // grade of its group's tier-two rows (tier 2, no costume) with that row's level cap, fully awakened
+                // (HERO_AWAKENING_MAX_STEP), at the level cap it had.
                 Player p = q.Player;
                 Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
                 Item ticket = p.ItemByIsn(q.Long("isn") ?? 0);
-                if (hero == null || ticket == null || hero.Id % 100 > 10) return Err(GoodsNotFound);
+                string[] top = hero == null ? null : Tables.Where("HERO_LIST", 1, hero.Gid).Where(r => r.Int(43) == 2 && r.Int(32) == 0).MaxBy(r => r.Int(3));
+                if (top == null || ticket == null || Tables.Row("HERO_LIST", 0, hero.Id).Int(43) == 2) return Err(GoodsNotFound);
                 p.UseItem(ticket.Isn, 1);
-                Evolve(p, hero, hero.Id - hero.Id % 100 + 20 + TierTopGrade);
-                (hero.Lv, hero.Awaken, hero.LvMax) = (hero.LvMax, TierTopGrade, TierTopLvMax);
+                Evolve(p, hero, top.Int(0));
+                (hero.Lv, hero.Awaken, hero.LvMax) = (hero.LvMax, Tables.Config("HERO_AWAKENING_MAX_STEP"), top.Int(24));
                 JsonObject answer = hero.Json();
                 answer["isn"] = ticket.Isn;
                 answer["itemQty"] = ticket.Qty;
@@ -196,27 +194,31 @@ namespace GameServer
             });
             Route("ChangeISOSet", q =>
             {
-                // The hero's current ISO-8 deck draws the next set of ISO8_SET.csv for its gold.
+                // The hero's current ISO-8 deck draws the next set of ISO8_SET.csv (sets 1 to its row count) for the
+                // changePrice of its set's row.
                 Player p = q.Player;
                 Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
                 if (hero == null) return Err(GoodsNotFound);
-                if (p.Gold < IsoSetGold) return Err(NotEnoughGold);
-                p.Gold -= IsoSetGold;
                 int deck = Math.Clamp(q.Int("isoDeckNo", 1), 1, hero.IsoSet.Length) - 1;
-                hero.IsoSet[deck] = hero.IsoSet[deck] % IsoSets + 1;
+                int gold = Tables.Row("ISO8_SET", 0, hero.IsoSet[deck]).Int(10);
+                if (p.Gold < gold) return Err(NotEnoughGold);
+                p.Gold -= gold;
+                hero.IsoSet[deck] = hero.IsoSet[deck] % Tables.Rows("ISO8_SET").Count + 1;
                 return new JsonObject { ["isoSetID"] = hero.IsoSet[deck], ["changeResult"] = "1", ["ugi"] = p.Ugi() };
             });
             Route("AwakenISO8", q =>
             {
                 // The piece becomes the ISO-8 of the next grade (the grade is the last digit of its ITEM.csv id) for the
-                // materials ("materialISN") and the gold of its ITEM_MIX.csv row; it keeps its isn and enchant level.
+                // materials ("materialISN") and the price of the ITEM_MIX.csv row of its type and ITEM.csv grade (as
+                // PanelISO8AwakenTarget looks it up); it keeps its isn and enchant level.
                 Player p = q.Player;
                 Item piece = p.ItemByIsn(q.Long("isn") ?? 0);
                 if (piece == null) return Err(GoodsNotFound);
-                if (p.Gold < IsoAwakenGold) return Err(NotEnoughGold);
+                int gold = Tables.Where("ITEM_MIX", 1, piece.Type).FirstOrDefault(r => r.Int(2) == Tables.Row("ITEM", 0, piece.Id).Int(3)).Int(3);
+                if (p.Gold < gold) return Err(NotEnoughGold);
                 List<long> materials = q.Longs("materialISN");
                 foreach (long isn in materials) p.UseItem(isn, 1);
-                p.Gold -= IsoAwakenGold;
+                p.Gold -= gold;
                 piece.Id++;
                 return new JsonObject
                 {
@@ -241,9 +243,12 @@ namespace GameServer
             });
             Route("UpgradeShieldMachine", q =>
             {
-                // The machine's next level for its materials (one stack each, "isn") and its gold.
+                // The machine's next level for its materials (one stack each, "isn") and the reqGold of that level's row in
+                // the machine's table.
                 Player p = q.Player;
-                int type = q.Int("type"), level = p.Machines.GetValueOrDefault(type) + 1, gold = MachineGold.GetValueOrDefault((type, level));
+                int type = q.Int("type"), level = p.Machines.GetValueOrDefault(type) + 1;
+                var (table, column) = type > 0 && type < MachineTables.Length ? MachineTables[type] : default;
+                int gold = table == null ? 0 : Tables.Row(table, 0, level).Int(column);
                 if (p.Gold < gold) return Err(NotEnoughGold);
                 p.Gold -= gold;
                 List<Item> used = q.Longs("isn").Select(isn => p.UseItem(isn, 1)).ToList();
@@ -252,48 +257,57 @@ namespace GameServer
             });
             Route("DispatchHero", q =>
             {
-                // The heroes ("heroGroupIDList") go on the mission for its time and antimatter.
+                // The heroes ("heroGroupIDList") go on the mission for the time (seconds; 0: done at once) and the reqAntimatter
+                // of its MACHINE_WARP_LIST.csv row.
                 Player p = q.Player;
                 int mission = q.Int("missionID");
-                if (p.Dispatches.ContainsKey(mission) || p.Antimatter < DispatchAntimatter) return Err(GoodsNotFound);
-                p.Antimatter -= DispatchAntimatter;
-                var d = p.Dispatches[mission] = (q.Base64("heroGroupIDList").Replace(',', '.'), Now, Now + DispatchSeconds, 0);
+                string[] row = Tables.Row("MACHINE_WARP_LIST", 0, mission);
+                if (p.Dispatches.ContainsKey(mission) || p.Antimatter < row.Int(4)) return Err(GoodsNotFound);
+                p.Antimatter -= row.Int(4);
+                var d = p.Dispatches[mission] = (q.Base64("heroGroupIDList").Replace(',', '.'), Now, Now + row.Int(2), 0);
                 return new JsonObject { ["dispatchInfo"] = DispatchJson(mission, d), ["antimatter"] = p.Antimatter };
             });
             Route("GetDispatchReward", q =>
             {
-                // The mission (-1: every one) whose time is up succeeds: its heroes take the exp, the player the gold.
+                // The mission (-1: every one) whose time is up succeeds: its heroes take the rewardExp of its MACHINE_WARP_LIST.csv
+                // row, the player the first reward of each of its rewardPickIDs (RANDOM_PICK.csv).
                 Player p = q.Player;
                 int mission = q.Int("missionID");
                 var done = p.Dispatches.Where(d => (mission == -1 || d.Key == mission) && d.Value.State == 0 && d.Value.End <= Now).ToList();
                 var results = new JsonArray();
                 var rewards = new JsonArray();
+                var items = new List<Item>();
                 foreach (var (id, d) in done)
                 {
+                    string[] row = Tables.Row("MACHINE_WARP_LIST", 0, id);
                     List<Hero> heroes = d.Heroes.Split('.').Select(g => p.HeroByGroup(int.TryParse(g, out int v) ? v : 0)).Where(h => h != null).ToList();
-                    heroes.ForEach(h => h.Exp += DispatchExp);
-                    p.Gold += DispatchGold;
+                    heroes.ForEach(h => h.Exp += row.Int(9));
+                    foreach (string[] pick in new[] { row.Int(11), row.Int(12) }.Where(k => k > 0).Select(k => Tables.Row("RANDOM_PICK", 0, k)).Where(k => k != null))
+                    {
+                        if (Grant(p, pick.Int(2), pick.Int(3), pick.Int(4)) is Item item) items.Add(item);
+                        rewards.Add(new JsonObject { ["id"] = id, ["type"] = pick.Int(2), ["value"] = pick.Int(3), ["qty"] = pick.Int(4) });
+                    }
                     p.Dispatches[id] = (d.Heroes, d.Start, d.End, 1);
                     results.Add(new JsonObject
                     {
                         ["missionID"] = id, ["clearResult"] = 1, ["im"] = false, ["Hero"] = Array(heroes.Select(h => (JsonNode)h.Json())),
                     });
-                    rewards.Add(new JsonObject { ["id"] = id, ["type"] = 3, ["value"] = 0, ["qty"] = DispatchGold });
                 }
                 return new JsonObject
                 {
-                    ["dispatchRstList"] = results, ["attachedItemList"] = rewards, ["updateItemList"] = new JsonArray(),
+                    ["dispatchRstList"] = results, ["attachedItemList"] = rewards, ["updateItemList"] = Player.ItemList(items),
                     ["sLv"] = p.ShieldLevel, ["sExp"] = p.ShieldExp, ["ugi"] = p.Ugi(),
                 };
             });
             Route("CollectAntimatter", q =>
             {
-                // What the generator made goes into the store, as much as fits; the rest waits.
+                // What the generator made goes into the store, as much as fits (antimatterMax of the player's SHIELD_LEVEL.csv
+                // row); the rest waits.
                 Player p = q.Player;
-                int taken = Math.Min(p.AntimatterMade, Math.Max(0, AntimatterMax - p.Antimatter));
+                int taken = Math.Min(p.AntimatterMade, Math.Max(0, Tables.Row("SHIELD_LEVEL", 0, p.ShieldLevel).Int(5) - p.Antimatter));
                 p.Antimatter += taken;
                 p.AntimatterMade -= taken;
-                return new JsonObject { ["antimatter"] = p.Antimatter, ["pa"] = p.AntimatterMade, ["napt"] = Now + 3600 };
+                return new JsonObject { ["antimatter"] = p.Antimatter, ["pa"] = p.AntimatterMade, ["napt"] = NextAntimatter(p) };
             });
             Func<Request, JsonNode> login = routes["Login"];
             Route("Login", q =>
@@ -307,12 +321,18 @@ namespace GameServer
             });
             Route("CostumeEquip", q =>
             {
-                // An owned costume (0: none) gives the hero its costume's row; the decks follow.
+                // An owned costume gives the hero the HERO_LIST.csv row of its group, grade and tier with that costumeId; none
+                // (0) gives the group's own id (1000000 + group * 100, + 20 at tier two, + grade), as HeroData.ComputeHeroId
+                // finds them. The decks follow.
                 Player p = q.Player;
                 Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
                 int costume = q.Int("costumeID");
                 if (hero == null || costume != 0 && p.Costumes.GetValueOrDefault(costume) != hero.Gid) return Err(GoodsNotFound);
-                Evolve(p, hero, CostumeIdStep + hero.Id % CostumeIdStep + (costume == 0 ? 0 : (costume - CostumeBase) * CostumeIdStep));
+                string[] own = Tables.Row("HERO_LIST", 0, hero.Id);
+                int id = costume == 0 ? 1000000 + hero.Gid * 100 + (own.Int(43) == 2 ? 20 : 0) + own.Int(3)
+                    : Tables.Where("HERO_LIST", 1, hero.Gid).FirstOrDefault(r => r.Int(3) == own.Int(3) && r.Int(32) == costume && r.Int(43) == own.Int(43)).Int(0);
+                if (id == 0) return Err(GoodsNotFound);
+                Evolve(p, hero, id);
                 return new JsonObject
                 {
                     ["desc"] = new JsonObject

@@ -11,32 +11,27 @@ namespace GameServer
 {
     public sealed partial class WebServer
     {
-        // Taking off special equipment costs the cash of SPECIAL_ITEM_REMOVE_1 (grades 0 and 1; the only grade held).
-        const int SpecialClearCash = 100;
-        // The second and third ISO-8 deck cost UNLOCK_ISO8_GROUP_2 / _3 in cash.
-        static readonly int[] IsoDeckCash = { 100, 200 };
-        // The dimension shop's goods (MACHINE_ITEMSTORE_LIST.csv): goods id -> item, its ITEM_TYPE, qty,
-        // price (REWARD_TYPE: 2 cash, 3 gold, 4 friendship, 8 antimatter: balances the game keeps) and its amount.
-        static readonly Dictionary<int, (int Item, int Type, int Qty, int PriceType, int Price)> ShopGoods =
-            new Dictionary<int, (int, int, int, int, int)> { [1] = (3010001, 301, 1, 3, 100) };
-        // A new list before its time costs the cash of MACHINE_ITEMSTORE.csv; the list lasts an hour.
-        const int ShopRenewCash = 50, ShopSeconds = 3600;
+        // Taking off special equipment costs the cash of GAME_CONFIG.csv's SPECIAL_ITEM_REMOVE_ of its ITEM.csv grade (grades 0
+        // and 1 the first).
+        static int ClearCash(int item) => Tables.Config("SPECIAL_ITEM_REMOVE_" + Math.Max(1, Tables.Row("ITEM", 0, item).Int(3)));
 
-        // A special equipment material of grade 1 brings the materialPoint and costs the enhancePrice of its row in
-        // ITEM_MIX_SPECIAL.csv; the points stay below the next grade's maxPoint (grade 1 is the only one ITEM.csv holds).
-        const int SpecialMaterialPoint = 30, SpecialEnhanceGold = 200;
+        /// <summary>A row of ITEM_MIX_SPECIAL.csv by the ITEM.csv type and grade of an item, columns as EquipSpecialEnhanceData.LoadCSV
+        /// reads them: 1 type, 2 grade, 3 maxPoint, 4 materialPoint, 5 enhancePrice (what a material of it brings and costs),
+        /// 9 optionChangeItemQty, 10 optionChangeCost (the materials and gold a new option of it takes).</summary>
+        static string[] MixRow(int item)
+        {
+            string[] it = Tables.Row("ITEM", 0, item);
+            return Tables.Rows("ITEM_MIX_SPECIAL").FirstOrDefault(r => r.Int(1) == it.Int(2) && r.Int(2) == it.Int(3));
+        }
 
-        // A convert (MACHINE_BIOMETRICS.csv) takes two materials and its antimatter, five a day, and gives the reward of
-        // the day's pick (RANDOM_PICK.csv 2002: a hero map of ITEM.csv).
-        const int ConvertMaterials = 2, ConvertAntimatter = 10, ConvertsADay = 5;
-        static readonly (int Item, int Type, int Qty) ConvertReward = (1060004, 106, 1);
+        /// <summary>The row of a shield lab machine table (MACHINE_ITEMSTORE.csv, MACHINE_BIOMETRICS.csv) at the player's level of
+        /// the machine (SHIELD_LAB: 3 converter, 4 dimension shop), of the converter type (column 20) where one is given.</summary>
+        static string[] MachineRow(string table, Player p, int machine, int type = 0) => Tables.Where(table, 0, p.Machines.GetValueOrDefault(machine))
+            .FirstOrDefault(r => type == 0 || r.Int(20) == type);
 
-        // A new option takes the optionChangeItemQty materials and the optionChangeCost gold of the top grade's row in ITEM_MIX_SPECIAL.csv.
-        const int OptionMaterials = 1, OptionGold = 300;
+        // A convert takes two materials (the game's MyShieldLabInfo.MATERIAL_COUNT_FOR_CONVERT; no table holds it).
+        const int ConvertMaterials = 2;
         static readonly Random random = new Random();
-
-        // Consecutive draws of an equipment's option: EQUIPMENT_OPTION_CHANGE_COUNT (the game's default; GAME_CONFIG.csv doesn't set it).
-        const int OptionDraws = 10;
 
         long shopEnd;   // when the dimension shop's list ends
 
@@ -99,8 +94,8 @@ namespace GameServer
 
         /// <summary>
         /// Draws the worn equipment's option of the request's group again, for the optionChangePrice of the row that opens it;
-        /// auto: up to OptionDraws draws until one of the target ability comes, each paid (refused unless all can be). "opt" is
-        /// the option now, "col" (auto) the draws in turn, the last of them the one kept.
+        /// auto: up to EQUIPMENT_OPTION_CHANGE_COUNT (GAME_CONFIG.csv) draws until one of the target ability comes, each paid
+        /// (refused unless all can be). "opt" is the option now, "col" (auto) the draws in turn, the last of them the one kept.
         /// </summary>
         JsonObject ChangeOption(Request q)
         {
@@ -112,22 +107,23 @@ namespace GameServer
             int slot = options.FindIndex(o => o.StartsWith(group + "-"));
             string[] opens = worn == null ? null : Tables.Where("HERO_EQUIPMENT", 1, hero.Gid).FirstOrDefault(r => r.Int(2) == worn.Type && r.Int(7) == group);
             if (slot < 0 || opens == null) return Err(GoodsNotFound);
-            int price = opens.Int(18);
-            if (p.Gold < price * (auto ? OptionDraws : 1)) return Err(NotEnoughGold);
+            int price = opens.Int(18), most = Tables.Config("EQUIPMENT_OPTION_CHANGE_COUNT");
+            if (p.Gold < price * (auto ? most : 1)) return Err(NotEnoughGold);
             var draws = new List<string>();
             do draws.Add(Draw(group));
-            while (auto && draws.Count < OptionDraws && !draws.Last().StartsWith(group + "-" + q.Int("targetOptionType") + "-"));
+            while (auto && draws.Count < most && !draws.Last().StartsWith(group + "-" + q.Int("targetOptionType") + "-"));
             p.Gold -= price * draws.Count;
             options[slot] = draws.Last();
             worn.Opt = string.Join(",", options);
             return new JsonObject { ["opt"] = worn.Opt, ["tryCnt"] = draws.Count, ["col"] = auto ? string.Join(",", draws) : "", ["ugi"] = p.Ugi() };
         }
 
+        /// <summary>The dimension shop's list, which lasts the time (column 11, seconds) of the shop's MACHINE_ITEMSTORE.csv row.</summary>
         void AddShop(JsonNode answer, Player p)
         {
             if (answer is JsonObject o && o["shieldLab"] is JsonObject lab)
             {
-                if (shopEnd <= Now) shopEnd = Now + ShopSeconds;
+                if (shopEnd <= Now) shopEnd = Now + MachineRow("MACHINE_ITEMSTORE", p, 4).Int(11);
                 lab["storeVersion"] = shopEnd.ToString();
                 lab["storeItemList"] = Array(p.ShopGoods.Select(g => (JsonNode)g));
                 lab["purchaseList"] = Array(p.ShopBought.Select(g => (JsonNode)g));
@@ -161,8 +157,9 @@ namespace GameServer
                 Player p = q.Player;
                 Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
                 if (hero?.Special == null) return Err(GoodsNotFound);
-                if (p.Cash < SpecialClearCash) return Err(NotEnoughCash);
-                p.Cash -= SpecialClearCash;
+                int cash = ClearCash(hero.Special.Id);
+                if (p.Cash < cash) return Err(NotEnoughCash);
+                p.Cash -= cash;
                 Item item = hero.Special;
                 hero.Special = null;
                 p.Items.Add(item);
@@ -170,33 +167,38 @@ namespace GameServer
             });
             Route("EquipSpecialEnhance", q =>
             {
-                // The materials go into the equipment as points.
+                // The materials go into the equipment as the materialPoint of their rows in ITEM_MIX_SPECIAL.csv, for the
+                // enhancePrice of those rows; the equipment keeps its grade (a rule of the stand-in).
                 var (p, hero, target, materials) = SpecialWork(q);
                 if (target == null || materials.Count == 0) return Err(GoodsNotFound);
-                if (p.Gold < SpecialEnhanceGold * materials.Count) return Err(NotEnoughGold);
-                p.Gold -= SpecialEnhanceGold * materials.Count;
+                List<string[]> rows = materials.Select(isn => MixRow(p.ItemByIsn(isn).Id)).ToList();
+                if (p.Gold < rows.Sum(r => r.Int(5))) return Err(NotEnoughGold);
+                p.Gold -= rows.Sum(r => r.Int(5));
                 materials.ForEach(isn => p.UseItem(isn, 1));
-                target.EnPt += SpecialMaterialPoint * materials.Count;
+                target.EnPt += rows.Sum(r => r.Int(4));
                 return SpecialAnswer(p, hero, target, materials);
             });
             Route("ChangeSpecialEquipmentOption", q =>
             {
-                // Equipment at the top grade draws a new random option (ability 183 of ABILITY_LIST.csv, option group 1).
+                // Equipment draws a new random option for the optionChangeItemQty materials and the optionChangeCost gold of its
+                // row in ITEM_MIX_SPECIAL.csv (the game offers it at the top grade, whose row asks for one). The option, ability 183
+                // of ABILITY_LIST.csv in option group 1 at 10..100, is a rule of the stand-in: RANDOM_OPTION.csv holds no group 1.
                 var (p, hero, target, materials) = SpecialWork(q);
-                if (target == null || materials.Count < OptionMaterials) return Err(GoodsNotFound);
-                if (p.Gold < OptionGold) return Err(NotEnoughGold);
-                p.Gold -= OptionGold;
+                string[] row = target == null ? null : MixRow(target.Id);
+                if (row == null || materials.Count < row.Int(9)) return Err(GoodsNotFound);
+                if (p.Gold < row.Int(10)) return Err(NotEnoughGold);
+                p.Gold -= row.Int(10);
                 materials.ForEach(isn => p.UseItem(isn, 1));
                 target.Opt = "1-183-" + random.Next(1, 11) * 10;
                 return SpecialAnswer(p, hero, target, materials);
             });
             Route("UnlockIsoDeck", q =>
             {
-                // The hero's next ISO-8 deck opens for its cash.
+                // The hero's next ISO-8 deck opens for its cash: the second and third cost GAME_CONFIG.csv's UNLOCK_ISO8_GROUP_2 / _3.
                 Player p = q.Player;
                 Hero hero = p.HeroById(q.Int("heroID"));
-                if (hero == null || hero.IsoDeckAdded >= IsoDeckCash.Length) return Err(GoodsNotFound);
-                int cash = IsoDeckCash[hero.IsoDeckAdded];
+                if (hero == null || hero.IsoDeckAdded + 1 >= hero.Iso.Length) return Err(GoodsNotFound);
+                int cash = Tables.Config("UNLOCK_ISO8_GROUP_" + (hero.IsoDeckAdded + 2));
                 if (p.Cash < cash) return Err(NotEnoughCash);
                 p.Cash -= cash;
                 int deck = ++hero.IsoDeckAdded;
@@ -210,18 +212,27 @@ namespace GameServer
 
             Route("ConvertMachine", q =>
             {
-                // "items": "isn-count" of the materials; each two of them make one convert.
+                // "items": "isn-count" of the materials; each two of them make one convert. The converter's MACHINE_BIOMETRICS.csv
+                // row (columns as ShieldLabConvertData.LoadCSV reads them: 10 antimatter a convert, 11 converts a day, 12..18 the
+                // picks of the days of the week) sets the cost and the limit; each convert gives an item of the day's pick,
+                // a reward of RANDOM_PICK.csv (2 REWARD_TYPE, 3 its item, 4 qty) drawn among the pick's rows.
                 Player p = q.Player;
                 var used = q.Base64("items").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(s => s.Split('-'))
                     .Select(a => (Item: p.ItemByIsn(long.TryParse(a[0], out long isn) ? isn : 0), Qty: a.Length > 1 && int.TryParse(a[1], out int n) ? n : 0)).ToList();
                 int count = used.Sum(u => u.Qty) / ConvertMaterials;
-                if (count == 0 || used.Any(u => u.Item == null || u.Item.Qty < u.Qty)) return Err(GoodsNotFound);
-                if (p.Converts + count > ConvertsADay || p.Antimatter < ConvertAntimatter * count) return Err(NotEnoughEnergy);
-                p.Antimatter -= ConvertAntimatter * count;
+                string[] row = MachineRow("MACHINE_BIOMETRICS", p, 3, q.Int("convertType"));
+                string[][] picks = Tables.Where("RANDOM_PICK", 0, row.Int(11 + p.DayOfWeek)).Where(r => r.Int(2) == 100).ToArray();
+                if (count == 0 || picks.Length == 0 || used.Any(u => u.Item == null || u.Item.Qty < u.Qty)) return Err(GoodsNotFound);
+                if (p.Converts + count > row.Int(11) || p.Antimatter < row.Int(10) * count) return Err(NotEnoughEnergy);
+                p.Antimatter -= row.Int(10) * count;
                 p.Converts += count;
                 List<Item> changed = used.Select(u => p.UseItem(u.Item.Isn, u.Qty)).ToList();
-                changed.Add(p.AddItem(ConvertReward.Item, ConvertReward.Qty * count, ConvertReward.Type));
-                return new JsonObject { ["updateItemList"] = Player.ItemList(changed), ["cc"] = p.Converts, ["antimatter"] = p.Antimatter };
+                for (int i = 0; i < count; i++)
+                {
+                    string[] pick = picks[random.Next(picks.Length)];
+                    changed.Add(p.AddItem(pick.Int(3), pick.Int(4), Tables.Row("ITEM", 0, pick.Int(3)).Int(2)));
+                }
+                return new JsonObject { ["updateItemList"] = Player.ItemList(changed.Distinct()), ["cc"] = p.Converts, ["antimatter"] = p.Antimatter };
             });
 
             // ---- the shield lab's dimension shop
@@ -229,12 +240,14 @@ namespace GameServer
             Route("EnterShieldLab", q => { JsonNode a = enter(q); AddShop(a, q.Player); return a; });
             Route("ChangeShieldGoodsList", q =>
             {
-                // A new list now, for cash: its goods can be bought again.
+                // A new list now, for the cash of the shop's MACHINE_ITEMSTORE.csv row (column 13): its goods can be bought again.
                 Player p = q.Player;
-                if (p.Cash < ShopRenewCash) return Err(NotEnoughCash);
-                p.Cash -= ShopRenewCash;
+                string[] shop = MachineRow("MACHINE_ITEMSTORE", p, 4);
+                if (shop == null) return Err(GoodsNotFound);
+                if (p.Cash < shop.Int(13)) return Err(NotEnoughCash);
+                p.Cash -= shop.Int(13);
                 p.ShopBought.Clear();
-                shopEnd = Now + ShopSeconds;
+                shopEnd = Now + shop.Int(11);
                 JsonNode a = enter(q);
                 AddShop(a, p);
                 a["ugi"] = p.Ugi();
@@ -242,19 +255,22 @@ namespace GameServer
             });
             Route("BuyShieldGoods", q =>
             {
-                // Goods of the list, once each, for the in-game balance their row names.
+                // Goods of the list, once each: their MACHINE_ITEMSTORE_LIST.csv row (columns as DimensionShopItemData.LoadCSV reads
+                // them: 1 goodsId, 2 item of ITEM.csv, 3 qty, 4 price's REWARD_TYPE, 5 price), paid from the in-game balance it names
+                // (2 cash, 3 gold, 4 friendship, 8 antimatter: balances the game keeps).
                 Player p = q.Player;
                 int id = q.Int("goodsID");
-                if (!p.ShopGoods.Contains(id) || !ShopGoods.TryGetValue(id, out var g)) return Err(GoodsNotFound);
-                int have = g.PriceType switch { 2 => p.Cash, 3 => p.Gold, 4 => p.FriendshipPoint, 8 => p.Antimatter, _ => -1 };
+                string[] g = Tables.Row("MACHINE_ITEMSTORE_LIST", 1, id);
+                if (!p.ShopGoods.Contains(id) || g == null) return Err(GoodsNotFound);
+                int have = g.Int(4) switch { 2 => p.Cash, 3 => p.Gold, 4 => p.FriendshipPoint, 8 => p.Antimatter, _ => -1 };
                 if (have < 0 || p.ShopBought.Contains(id)) return Err(GoodsNotFound);
-                if (have < g.Price) return Err(g.PriceType == 2 ? NotEnoughCash : NotEnoughGold);
-                Grant(p, g.PriceType, 0, -g.Price);
+                if (have < g.Int(5)) return Err(g.Int(4) == 2 ? NotEnoughCash : NotEnoughGold);
+                Grant(p, g.Int(4), 0, -g.Int(5));
                 p.ShopBought.Add(id);
-                Item item = p.AddItem(g.Item, g.Qty, g.Type);
+                Item item = p.AddItem(g.Int(2), g.Int(3), Tables.Row("ITEM", 0, g.Int(2)).Int(2));
                 return new JsonObject
                 {
-                    ["attachList"] = new JsonArray(Reward(100, g.Item, g.Qty)), ["updateItemList"] = Player.ItemList(new[] { item }),
+                    ["attachList"] = new JsonArray(Reward(100, g.Int(2), g.Int(3))), ["updateItemList"] = Player.ItemList(new[] { item }),
                     ["antimatter"] = p.Antimatter, ["friendshipPoint"] = p.FriendshipPoint, ["ugi"] = p.Ugi(),
                 };
             });

@@ -12,7 +12,7 @@ namespace GameServer
         /// <summary>A goods row of the shop: what it costs (PRICE_TYPE 1 gold, 2 cash, 3 real money) and what it gives (REWARD_TYPE).</summary>
         sealed record Goods(int Id, int Category, int PriceType, int Price, int Type, int Value, int Qty, string ItemCode = "", int Bundle = 0);
 
-        // SHOP_CATEGORY 5 cash, 6 gold, 7 energy.
+        // The stand-in's own catalogue (no shipped table holds the goods). SHOP_CATEGORY 5 cash, 6 gold, 7 energy.
         static readonly Goods[] Shop =
         {
             new Goods(501, 5, 3, 0, 2, 0, 100, "cash_100"),
@@ -24,6 +24,7 @@ namespace GameServer
             // SHOP_CATEGORY 3 gacha: a hero draw (REWARD_TYPE 103) for cash.
             new Goods(301, 3, 2, 100, 103, 0, 1),
         };
+        // The costumes' goods ids and price, and the catalogue's version, are the stand-in's own too.
         const int CostumeGoodsBase = 800000, CostumePrice = 100;
         const string GoodsVersion = "1";
 
@@ -49,11 +50,14 @@ namespace GameServer
             ["bundleID"] = g.Bundle,
         };
 
-        const int InventoryAddPrice = 100, InventoryAdd = 10, NotEnoughGold = 40023, GoodsNotFound = 40001;
+        const int NotEnoughGold = 40023, GoodsNotFound = 40001;
 
-        const int CardUpgradeGold = 1000, CardUpgradeMaterials = 2, CardUnequipCash = 10, CardConvertGold = 500;
-        // The month's attendance book: its group of ATTEND_REWARD.csv (attendGroupId, count, rewardType, rewardValue, rewardCount).
-        const int AttendGroup = 3;
+        /// <summary>A card's row of CARD_PRICE.csv (grade, upgradeGoldPrice, convertGoldPrice, unequipCashPrice, upgradeMaterialCount):
+        /// the one of its grade (ITEM.csv column 3).</summary>
+        static string[] CardPrice(Item card) => Tables.Row("CARD_PRICE", 0, Tables.Row("ITEM", 0, card.Id).Int(3));
+        // The month's attendance book: the first group of ATTEND_REWARD.csv (attendGroupId, count, rewardType, rewardValue, rewardCount)
+        // past the new players' (1) and the returning players' (2) books, as AttendData reads them.
+        static int AttendGroup => Tables.Rows("ATTEND_REWARD").Select(r => r.Int(0)).FirstOrDefault(g => g > 2);
         static string[] MissionRow(int id) => Tables.Row("ACHIEVEMENTS", 0, id) ?? Tables.Row("ALLIANCE_ACHIEVEMENTS", 0, id);
         static JsonObject MissionJson(int id, (int Acc, int State) m) => new JsonObject { ["achID"] = id, ["acc"] = m.Acc, ["state"] = m.State };
 
@@ -75,12 +79,14 @@ namespace GameServer
                 }
                 return new JsonObject { ["updateItemList"] = Player.ItemList(changed), ["ugi"] = p.Ugi() };
             });
+            // For GAME_CONFIG.csv's INVENTORY_ADD_PRICE in cash, INVENTORY_ADD more places.
             Route("ExpandInventory", q =>
             {
                 Player p = q.Player;
-                if (p.Cash < InventoryAddPrice) return Err(NotEnoughCash);
-                p.Cash -= InventoryAddPrice;
-                p.MaxItems += InventoryAdd;
+                int price = Tables.Config("INVENTORY_ADD_PRICE");
+                if (p.Cash < price) return Err(NotEnoughCash);
+                p.Cash -= price;
+                p.MaxItems += Tables.Config("INVENTORY_ADD");
                 return new JsonObject { ["maxis"] = p.MaxItems, ["ugi"] = p.Ugi() };
             });
 
@@ -186,16 +192,18 @@ namespace GameServer
             // The purchase payload the store gets; the store stand-in refuses every purchase.
             Route("StartBilling", q => new JsonObject { ["itemID"] = q.Text("itemID"), ["targetUID"] = q.Text("targetUID") });
 
-            // ---- cards: an upgrade turns the card into the one of the next grade (the next item id) for the materials of its grade and
-            // the gold of its CARD_PRICE.csv row; its quality stays.
+            // ---- cards: an upgrade turns the card into the one of the next grade (the next item id) for the materials (cards of its
+            // id) and the gold its grade's CARD_PRICE.csv row asks; its quality stays. A grade whose upgrade gold isn't above 0 is the
+            // last (as the game reads it).
             Route("CardUpgrade", q =>
             {
                 Player p = q.Player;
                 Item card = p.ItemByIsn(q.Long("isn") ?? 0);
+                string[] price = card == null ? null : CardPrice(card);
                 List<long> materials = q.Longs("materialISN");
-                if (card == null || materials.Count != CardUpgradeMaterials || materials.Any(m => p.ItemByIsn(m)?.Id != card.Id)) return Err(GoodsNotFound);
-                if (p.Gold < CardUpgradeGold) return Err(NotEnoughGold);
-                p.Gold -= CardUpgradeGold;
+                if (card == null || price.Int(1) <= 0 || materials.Count != price.Int(4) || materials.Any(m => p.ItemByIsn(m)?.Id != card.Id)) return Err(GoodsNotFound);
+                if (p.Gold < price.Int(1)) return Err(NotEnoughGold);
+                p.Gold -= price.Int(1);
                 foreach (long isn in materials) p.UseItem(isn, 1);
                 card.Id++;
                 return new JsonObject
@@ -205,22 +213,24 @@ namespace GameServer
                 };
             });
 
-            // A conversion gives the card its next quality for one other card of its grade and the convert gold of its
-            // CARD_PRICE.csv row (500 for grades 1 and 2); its id stays.
+            // A conversion gives the card its next quality for one other card of its id and the convert gold of its grade's
+            // CARD_PRICE.csv row; its id stays.
             Route("ConvertQuality", q =>
             {
                 Player p = q.Player;
                 Item card = p.ItemByIsn(q.Long("isn") ?? 0);
                 List<long> materials = q.Longs("materialISN");
                 if (card == null || materials.Count != 1 || materials[0] == card.Isn || p.ItemByIsn(materials[0])?.Id != card.Id) return Err(GoodsNotFound);
-                if (p.Gold < CardConvertGold) return Err(NotEnoughGold);
-                p.Gold -= CardConvertGold;
+                int gold = CardPrice(card).Int(2);
+                if (p.Gold < gold) return Err(NotEnoughGold);
+                p.Gold -= gold;
                 p.UseItem(materials[0], 1);
                 card.EnLv++;
                 return new JsonObject { ["isn"] = card.Isn, ["quality"] = card.EnLv, ["option"] = "", ["mISN"] = new JsonArray(materials[0]), ["ugi"] = p.Ugi() };
             });
 
-            // A card put into a slot replaces (and uses up) the one there; taking one off costs cash (unequipCashPrice of grade 1 in CARD_PRICE.csv).
+            // A card put into a slot replaces (and uses up) the one there; taking one off costs the cash of its grade's CARD_PRICE.csv row
+            // (unequipCashPrice).
             Route("EquipCard", q =>
             {
                 Player p = q.Player;
@@ -238,22 +248,24 @@ namespace GameServer
                 int slot = q.Int("slotNo", -1);
                 Item card = p.ItemByIsn(q.Long("isn") ?? 0);
                 if (card == null || slot < 0 || slot >= p.CardSlots.Length || p.CardSlots[slot] != card.Isn) return Err(GoodsNotFound);
-                if (p.Cash < CardUnequipCash) return Err(NotEnoughCash);
-                p.Cash -= CardUnequipCash;
+                int cash = CardPrice(card).Int(3);
+                if (p.Cash < cash) return Err(NotEnoughCash);
+                p.Cash -= cash;
                 p.CardSlots[slot] = 0;
                 card.Wear = false;
                 return new JsonObject { ["isn"] = card.Isn, ["slotNo"] = slot, ["ugi"] = p.Ugi() };
             });
 
-            // ---- a clear ticket clears a stage cleared before at once, for the stage's energy (as StartStages takes it); the
-            // tickets left go back as "cTicket", the currencies in "ugi".
+            // ---- a clear ticket clears a stage cleared before at once, for the stage's energy (STAGE.csv's requireEnergy, as StartStages
+            // takes it); the tickets left go back as "cTicket", the currencies in "ugi".
             Route("UseItemClearTicket", q =>
             {
                 Player p = q.Player;
                 Item ticket = p.ItemByIsn(q.Long("isn") ?? 0);
                 if (ticket == null || ticket.Type != 301 || !p.ClearedStages.Contains(q.Int("stageID"))) return Err(GoodsNotFound);
-                if (p.Energy < 6) return Err(NotEnoughEnergy);
-                p.Energy -= 6;
+                int energy = Tables.Row("STAGE", 0, q.Int("stageID")).Int(8);
+                if (p.Energy < energy) return Err(NotEnoughEnergy);
+                p.Energy -= energy;
                 p.UseItem(ticket.Isn, 1);
                 JsonObject answer = FinishStage(q, true);
                 answer["cTicket"] = ticket.Qty;

@@ -12,14 +12,10 @@ namespace GameServer
 {
     public sealed partial class WebServer
     {
-        // The cash a hero map charge costs (the game's VIP_MISSION_PRICE). A charge gives the stage one more hero map drop today.
-        const int HeroMapChargeCash = 100;
         // The guide's end: no quest comes after the last one (GuideQuest.isDone).
         const int GuideDone = 9999999;
-        // The weekly reward: the daily mission attainments it takes (STAGE_WEEKLY_REQUIRE_REWARD_COUNT) and the gold it gives.
-        const int WeeklyAttainments = 6, WeeklyStageGold = 3000;
-        // A term service's daily reward: this many of the hero map picked (ITEM_TYPE 106), once a day.
-        const int TermHeroMaps = 5;
+        // The gold the weekly reward gives: the stand-in's own (no shipped table holds it).
+        const int WeeklyStageGold = 3000;
         const int MainHeroChangesUsed = 40023;
 
         /// <summary>The chat lines reported: who reported whom (uID and nick) for what line.</summary>
@@ -52,11 +48,13 @@ namespace GameServer
                 }
                 return answer;
             });
+            // The weekly reward takes the daily mission attainments GAME_CONFIG.csv's STAGE_WEEKLY_REQUIRE_REWARD_COUNT asks.
             Route("GetWeeklyStageReward", q =>
             {
                 Player p = q.Player;
-                if (p.DailyAttainment < WeeklyAttainments) return Err(GoodsNotFound);
-                p.DailyAttainment -= WeeklyAttainments;
+                int attainments = Tables.Config("STAGE_WEEKLY_REQUIRE_REWARD_COUNT");
+                if (p.DailyAttainment < attainments) return Err(GoodsNotFound);
+                p.DailyAttainment -= attainments;
                 p.Gold += WeeklyStageGold;
                 return new JsonObject
                 {
@@ -64,17 +62,19 @@ namespace GameServer
                     ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
                 };
             });
-            // "heroID": the hero map item picked from the term service's pick.
+            // "heroID": the hero map item (ITEM_TYPE 106) picked from the term service's pick (its param: RANDOM_PICK.csv's pickId, with
+            // reward type, value and qty at 2-4), given as many as the pick's row of it says, once a day.
             Route("GetTermServiceReward", q =>
             {
                 Player p = q.Player;
                 int due = p.TermServices.FindIndex(t => t.RewardTime <= Now);
-                if (due < 0) return Err(GoodsNotFound);
+                string[] pick = due < 0 ? null : Tables.Where("RANDOM_PICK", 0, p.TermServices[due].Param).FirstOrDefault(r => r.Int(3) == q.Int("heroID"));
+                if (pick == null) return Err(GoodsNotFound);
                 p.TermServices[due] = (p.TermServices[due].Ability, p.TermServices[due].Param, NextMidnight);
-                Item maps = p.AddItem(q.Int("heroID"), TermHeroMaps, 106);
+                Item maps = p.AddItem(pick.Int(3), pick.Int(4), 106);
                 return new JsonObject
                 {
-                    ["attachedItemList"] = new JsonArray(Reward(100, maps.Id, TermHeroMaps)), ["updateItemList"] = Player.ItemList(new[] { maps }),
+                    ["attachedItemList"] = new JsonArray(Reward(pick.Int(2), maps.Id, pick.Int(4))), ["updateItemList"] = Player.ItemList(new[] { maps }),
                 };
             });
             Route("GetFirstFailReward", q =>
@@ -128,10 +128,12 @@ namespace GameServer
                 lock (ChatReports) ChatReports.Add((q.Player.Uid, q.Long("targetUID") ?? 0, q.Base64("nick"), q.Base64("msg")));
                 return new JsonObject();
             });
+            // A hero map charge costs GAME_CONFIG.csv's VIP_MISSION_PRICE in cash and gives the stage one more hero map drop today.
             Route("HeroMapChargeCount", q =>
             {
-                if (q.Player.Cash < HeroMapChargeCash) return Err(NotEnoughCash);
-                q.Player.Cash -= HeroMapChargeCash;
+                int cash = Tables.Config("VIP_MISSION_PRICE");
+                if (q.Player.Cash < cash) return Err(NotEnoughCash);
+                q.Player.Cash -= cash;
                 return new JsonObject { ["todayRemainHeroMapCount"] = 1, ["ugi"] = q.Player.Ugi() };
             });
             // The guide starts with the first quest of its kind in GUIDE_QUEST.csv (no request id at 3; its type at 12: 0 hero, 1 grow):

@@ -190,9 +190,9 @@ namespace GameServer
             Route("ListReqBuddy", q => new JsonObject
             {
                 ["reqBuddy"] = Array(q.Player.FriendRequests.Select(uid => (JsonNode)User(uid))),
-                // The other players, neither friends nor asked by this one.
+                // The other players, neither friends nor asked by this one (as many as GAME_CONFIG.csv's FRIEND_RECOMMAND_LIST_MAX).
                 ["suggestion"] = Array(players.Keys.Where(uid => uid != q.Player.Uid && !q.Player.Friends.Contains(uid)
-                    && !players[uid].FriendRequests.Contains(q.Player.Uid)).Take(10).Select(uid => (JsonNode)User(uid))),
+                    && !players[uid].FriendRequests.Contains(q.Player.Uid)).Take(Tables.Config("FRIEND_RECOMMAND_LIST_MAX")).Select(uid => (JsonNode)User(uid))),
             });
             Route("ViewBuddyInfo", q =>
             {

@@ -99,7 +99,7 @@ namespace GameServer
         const int AllianceWarPlays = 3;
         readonly Dictionary<long, int> allianceWarPlays = new Dictionary<long, int>();   // uID -> alliance war plays today
 
-        const int WarRankPage = 20;   // the game's AllianceWarRankNumberPerPage
+        static int WarRankPage => Tables.Config("ALLIANCE_BATTLE_NUMBER_PER_PAGE");   // the game's AllianceWarRankNumberPerPage
 
         /// <summary>The alliances by their war scores, the best first (in founding order among equals).</summary>
         List<Alliance> WarRanked() => alliances.Values.OrderByDescending(WarScore).ToList();
@@ -258,15 +258,15 @@ namespace GameServer
             });
             Route("GetFactionUserInfo", q => new JsonObject { ["facAllInfo"] = InfluenceWar(q.Player) });
 
-            // An alliance costs the gold the game asks (its AllianceCreationCost); the game checks the gold before it asks.
+            // An alliance costs the gold the game asks (GAME_CONFIG.csv's ALLIANCE_PRICE, its AllianceCreationCost); the game checks the
+            // gold before it asks.
             Func<Request, JsonNode> create = routes["CreateGuild"];
             Route("CreateGuild", q =>
             {
-                const int Cost = 500000;
                 JsonNode answer = create(q);
                 if (answer["err"] == null)
                 {
-                    q.Player.Gold -= Cost;
+                    q.Player.Gold -= Tables.Config("ALLIANCE_PRICE");
                     answer["ugi"] = q.Player.Ugi();
                 }
                 return answer;

@@ -49,7 +49,7 @@ namespace GameServer
         }
 
         /// <summary>A draw of RANDOM_OPTION.csv's option group (columns 1 group, 3 ability, 4 min, 5 max): "group-ability-value".</summary>
-        static string Draw(int group)
+        static string DrawOption(int group)
         {
             string[][] rows = Tables.Where("RANDOM_OPTION", 1, group).ToArray();
             string[] row = rows[random.Next(rows.Length)];
@@ -85,7 +85,7 @@ namespace GameServer
                     used.AddRange(materials.Select(m => p.UseItem(m.Stack.Isn, m.Qty)));
                 }
                 worn.Id = next.Int(6);
-                if (next.Int(7) > 0) worn.Opt += (worn.Opt.Length > 0 ? "," : "") + Draw(next.Int(7));
+                if (next.Int(7) > 0) worn.Opt += (worn.Opt.Length > 0 ? "," : "") + DrawOption(next.Int(7));
                 ranks++;
             }
             if (ranks == 0) return Err(GoodsNotFound);
@@ -110,7 +110,7 @@ namespace GameServer
             int price = opens.Int(18), most = Tables.Config("EQUIPMENT_OPTION_CHANGE_COUNT");
             if (p.Gold < price * (auto ? most : 1)) return Err(NotEnoughGold);
             var draws = new List<string>();
-            do draws.Add(Draw(group));
+            do draws.Add(DrawOption(group));
             while (auto && draws.Count < most && !draws.Last().StartsWith(group + "-" + q.Int("targetOptionType") + "-"));
             p.Gold -= price * draws.Count;
             options[slot] = draws.Last();

@@ -35,7 +35,7 @@ namespace GameServer
 
         /// <summary>A draw's hero: one of the shipped HERO_LIST.csv rows on show (visible) of the first grade and tier, without
         /// costume and of a group the player doesn't own yet; 0 when none is left.</summary>
-        static int Draw(Player p)
+        static int DrawHero(Player p)
         {
             int[] ids = Tables.Rows("HERO_LIST").Where(r => r.Int(2) == 1 && r.Int(3) == 1 && r.Int(32) == 0 && r.Int(43) <= 1 && p.HeroByGroup(r.Int(1)) == null)
                 .Select(r => r.Int(0)).ToArray();
@@ -174,7 +174,7 @@ namespace GameServer
                 // Real-money goods are bought only through the store, never here.
                 if (g == null || g.PriceType == 3) return Err(GoodsNotFound);
                 // A draw gives the hero it draws; an owned costume isn't sold again.
-                (int type, int value) = g.Type == 103 ? (101, Draw(p)) : (g.Type, g.Value);
+                (int type, int value) = g.Type == 103 ? (101, DrawHero(p)) : (g.Type, g.Value);
                 if (type == 101 && value == 0 || type == 105 && p.Costumes.ContainsKey(value)) return Err(GoodsNotFound);
                 if (g.PriceType == 1 && p.Gold < g.Price) return Err(NotEnoughGold);
                 if (g.PriceType == 2 && p.Cash < g.Price) return Err(NotEnoughCash);

@@ -23,7 +23,6 @@ namespace GameServer
         readonly Dictionary<long, Alliance> alliances = new Dictionary<long, Alliance>();
         readonly Dictionary<(long, long), long> nextGive = new Dictionary<(long, long), long>();   // (giver, friend) -> when points can be given again
         readonly Dictionary<long, int> deletes = new Dictionary<long, int>();   // uID -> friends deleted (this server runs for a day at most)
-        const int FriendPointSend = 10;
         const int Master = 0, FirstGrade = 10, Ordinary = 20, AllianceNotFound = 190001, AllianceAlready = 190028;
         const int FriendNotExist = 50004, FriendAcceptNotExist = 50011;
 
@@ -244,9 +243,9 @@ namespace GameServer
                 int earned = 0;
                 foreach (long friend in p.Friends.Where(f => (uid == -1 || f == uid) && nextGive.GetValueOrDefault((p.Uid, f)) <= Now).ToList())
                 {
-                    PlayerOf(friend).FriendshipPoint += FriendPointSend;
+                    PlayerOf(friend).FriendshipPoint += Tables.Config("FRIEND_POINT_SEND");
                     nextGive[(p.Uid, friend)] = Now + 86400;
-                    earned += FriendPointSend;
+                    earned += Tables.Config("FRIEND_POINT_SEND");
                 }
                 p.FriendshipPoint += earned;
                 return new JsonObject { ["ePt"] = earned };

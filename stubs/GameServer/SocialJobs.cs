@@ -96,7 +96,6 @@ namespace GameServer
             return war;
         }
 
-        const int AllianceWarPlays = 3;
         readonly Dictionary<long, int> allianceWarPlays = new Dictionary<long, int>();   // uID -> alliance war plays today
 
         static int WarRankPage => Tables.Config("ALLIANCE_BATTLE_NUMBER_PER_PAGE");   // the game's AllianceWarRankNumberPerPage
@@ -277,7 +276,7 @@ namespace GameServer
             Route("EnterGuildPveLobby", q =>
             {
                 JsonNode answer = lobby(q);
-                answer["cnfBatKey"] = AllianceWarPlays;
+                answer["cnfBatKey"] = Tables.Config("ALLIANCE_BATTLE_KEY");
                 answer["pvePlayCnt"] = allianceWarPlays.GetValueOrDefault(q.Player.Uid);
                 answer["nextResetTime"] = NextMidnight;
                 // The weekly ranking: its first page, how many alliances it ranks, the player's alliance's rank.

@@ -481,6 +481,7 @@ public class LevelRoundData : MonoBehaviour
 
 		AI ai = aiObject.GetComponent<AI>();
 		ai.SetupMob(data, CHARACTER_TYPE.Monster, data.mob, mobData.level);
+		ai.dropInfoList = data.dropInfoList;
 		if (summoner != null)
 			ai.SetOwnerInfo(summoner);
 		mobAIList.Add(ai);

@@ -41,6 +41,7 @@ public static class Battle
         new GameObject("SYSTEM_GAME");
         new GameObject("AudioListener").AddComponent<AudioListener>().transform.parent = root.transform;
         LevelUIManager levelUI = Game.Part<LevelUIManager>(null);
+        Game.Part<HUDRoot>(Game.Part<Camera>(null, "HUDCamera"));
         levelUI.tagButtonList.Add(Game.Part<ClickTag>(null, "TagButton1"));
         levelUI.tagButtonList.Add(Game.Part<ClickTag>(null, "TagButton2"));
         StageClearTextPanel clearText = levelUI.stageClearTextPanel;

@@ -7,8 +7,8 @@ using Xunit;
 /// server stand-in), the battle scene loads and the level script brings its two mobs. The player, on a first
 /// play (no auto play yet) with the default pad controls, holds the attack button: the hero walks and dashes
 /// to the nearest mob and attacks, the hits land on the clips' skill signals, the mobs fight back and die,
-/// the stage is cleared, FinishStages is answered and the result panel shows: the gold the stage brought and the exp its
-/// mobs gave each deck hero (StartStages' "expList" lets it count), the same in the game and on the server.
+/// the stage is cleared, FinishStages is answered and the result panel shows: the gold the stage and its mobs' drops brought
+/// and the exp its mobs gave each deck hero (StartStages' "expList" lets it count), the same in the game and on the server.
 /// </summary>
 public class StageTests
 {
@@ -43,9 +43,13 @@ public class StageTests
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             Assert.Contains(10101, player.ClearedStages);
             game.StepUntil(() => LevelUIManager.Instance.ResultPanel.gameObject.activeInHierarchy);
-            // The clear's 200 gold and the coins picked up; each of the three deck heroes gained the two mobs' 10 exp (MOB_STATUS.csv).
+            // The clear's 200 gold and the gold the mobs dropped as they died, as picked in the battle (StartStages hands the two
+            // mobs' 10 each, their MOB_STATUS.csv exp, to the mobs at random; a mob drops one); each of the three deck heroes
+            // gained the two mobs' 10 exp.
+            int picked = LevelPlayData.ItemDrop.GetPickCoin();
+            Assert.InRange(picked, 10, 20);
             FinishStageResult finish = LevelUIManager.Instance.ResultPanel.finishStageResult;
-            Assert.Equal((coin + 200 + finish.addCoinMob, player.Gold), (Global.me.Coin, Global.me.Coin));
+            Assert.Equal((coin + 200 + picked, coin + 200 + picked, picked), (Global.me.Coin, player.Gold, finish.addCoinMob));
             Assert.All(new[] { 0, 1, 2 }, slot => Assert.Equal((1, 20, 20), (Global.me.GetCurrentDeckHero(slot).Level,
                 Global.me.GetCurrentDeckHero(slot).Exp, player.HeroById(Global.me.GetCurrentDeckHeroId(slot)).Exp)));
         }

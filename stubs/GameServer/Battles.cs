@@ -42,6 +42,18 @@ namespace GameServer
         }
 
         /// <summary>
+        /// A stage's drops (idx from 1, item 0 for gold), as StartStages hands them out and FinishStages pays those its "idx"
+        /// says were picked: gold from each mob its level script brings, as much as the mob's MOB_STATUS.csv exp (the tables
+        /// name no gold of a mob), then one of each item its STAGE_INFO.csv rows list (info type 3, the items the stage shows).
+        /// </summary>
+        static List<(int Idx, int Item, int Count)> StageDrops(int stage) => Tables.StageMobs(stage).Select(mob => (0, MobStatus(mob).Int(18)))
+            .Concat(Tables.Where("STAGE_INFO", 0, stage).Where(r => r.Int(1) == 3).Select(r => (r.Int(2), 1)))
+            .Select((d, i) => (i + 1, d.Item1, d.Item2)).ToList();
+
+        static JsonArray StageDrops(int stage, bool gold) => Array(StageDrops(stage).Where(d => (d.Item == 0) == gold)
+            .Select(d => (JsonNode)new JsonObject { ["idx"] = d.Idx, ["itemID"] = d.Item, ["count"] = d.Count }));
+
+        /// <summary>
         /// Adds battle exp as the game does (MyHeroInfo.AddExp): past its level's exp (Hero.ExpMax) the hero levels up; at its
         /// top level it keeps none.
         /// </summary>

@@ -152,12 +152,11 @@ namespace GameServer
                 p.Energy -= energy;
                 p.StageId = q.Int("stageID");
                 p.GameKey++;
-                // The drops: gold on a few mobs. Each deck hero can gain the exp of the stage's mobs.
+                // The drops (StageDrops), which the game hands to its mobs. Each deck hero can gain the exp of the stage's mobs.
                 return new JsonObject
                 {
                     ["stageID"] = p.StageId, ["gameKey"] = p.GameKey, ["nextMidnight"] = NextMidnight,
-                    ["coin"] = Array(Enumerable.Range(1, 3).Select(i => (JsonNode)new JsonObject { ["idx"] = i, ["count"] = 50 })),
-                    ["item"] = new JsonArray(), ["ugi"] = p.Ugi(),
+                    ["coin"] = StageDrops(p.StageId, true), ["item"] = StageDrops(p.StageId, false), ["ugi"] = p.Ugi(),
                     ["expList"] = Array(Enumerable.Range(0, 3).Where(slot => DeckHero(p, slot) != null).Select(slot =>
                         (JsonNode)new JsonObject { ["slot"] = slot + 1, ["exp"] = StageExp(p.StageId, DeckHero(p, slot)), ["bestCond"] = false })),
                 };
@@ -297,9 +296,10 @@ namespace GameServer
         JsonObject FinishStage(Request q, bool cleared)
         {
             Player p = q.Player;
-            int coin = 0;
-            foreach (string idx in q.Text("idx").Split('-', StringSplitOptions.RemoveEmptyEntries))
-                if (int.TryParse(idx, out int i) && i >= 1 && i <= 3) coin += 50;
+            // The drops picked up ("idx": their indexes joined by '-'), each once: their gold and their items.
+            var picked = StageDrops(q.Int("stageID")).Where(d => q.Text("idx").Split('-').Contains(d.Idx.ToString())).ToList();
+            int coin = picked.Where(d => d.Item == 0).Sum(d => d.Count);
+            List<Item> items = picked.Where(d => d.Item != 0).Select(d => p.AddItem(d.Item, d.Count)).ToList();
             // A clear pays the gold and shield exp of its STAGE_CLEAR_REWARD.csv row: the stage and the rank won (a clear ticket's,
             // sent without one, clears at the three stars the stand-in reports for a cleared stage).
             string[] reward = cleared ? Tables.Where("STAGE_CLEAR_REWARD", 0, q.Int("stageID")).FirstOrDefault(r => r.Int(1) == q.Int("rank", 3)) : null;
@@ -322,7 +322,7 @@ namespace GameServer
             return new JsonObject
             {
                 ["clearReward"] = clearReward, ["killMob"] = coin, ["Hero"] = heroes, ["sLv"] = p.ShieldLevel, ["sExp"] = p.ShieldExp,
-                ["addShieldExp"] = shieldExp, ["updateItemList"] = new JsonArray(), ["unreadMailCount"] = p.Mails.Count,
+                ["addShieldExp"] = shieldExp, ["updateItemList"] = Player.ItemList(items), ["unreadMailCount"] = p.Mails.Count,
                 ["dayOfWeek"] = p.DayOfWeek, ["todayStagePlayCount"] = 1, ["ugi"] = p.Ugi(),
             };
         }

@@ -50,9 +50,9 @@ public class BattlesTests
             Battle.HoldAttack();
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
             Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
-            // FinishRaid counted the boss's kill: the raid's score is renewed; the raid result panel shows its success and its
-            // reward, the exp potion the raid's stage lists (STAGE_INFO.csv).
-            Assert.Equal((1, "1/100"), (game.Server.RaidKills, Global.me.raidData.GetRaidStage(1).GetStringScore()));
+            // FinishRaid counted the boss's kill: the raid's score is renewed, against its goal (WORLD_BOSS_RAID_DIFFICULTY.csv's
+            // killCount); the raid result panel shows its success and its reward, the exp potion the raid's stage lists (STAGE_INFO.csv).
+            Assert.Equal((1, "1/1"), (game.Server.RaidKills, Global.me.raidData.GetRaidStage(1).GetStringScore()));
             Assert.Equal((potions + 1, potions + 1), (Global.me.inventory.GetItemCount(3020001), player.Items.Where(i => i.Id == 3020001).Sum(i => i.Qty)));
             PanelRaidLevelResult result = LevelUIManager.Instance.RaidResultPanel;
             game.StepUntil(() => result.gameObject.activeInHierarchy && result.successPanel.activeSelf);
@@ -114,6 +114,8 @@ public class BattlesTests
             result.OnClickRevive();
             game.StepUntil(() => LevelManager.Instance.isControlEnabled() && !result.gameObject.activeInHierarchy);
             Assert.Equal((cash - 10, cash - 10, 2000), (game.Server.PlayerOf(Global.me.userId).Cash, Global.me.Cash, hero.GetHP()));
+            // The refused continue isn't counted: one used of the battle's three (GAME_CONFIG.csv's RAID_CONTINUE_MAX).
+            Assert.Equal((2, 1), (LevelPlayData.GetReviveRemainCount(), game.Server.PlayerOf(Global.me.userId).RaidContinues));
             Battle.HoldAttack();
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
             Assert.Equal((LEVEL_RESULT.Clear, 1), (LevelPlayData.levelResult, game.Server.RaidKills));
@@ -155,7 +157,8 @@ public class BattlesTests
         rooms.Start(0);
         try
         {
-            using (Game game = ModesTests.ToLobby())
+            // The fever gauge is 40 short of full (MULTI_BEST_REWARD_MAX), as earlier wins left it.
+            using (Game game = ModesTests.ToLobby(p => p.SiegeFever = 80))
             {
                 PvpBattlesTests.LayRoom(game, rooms);
                 ModesTests.GrowFirstHero(game);
@@ -192,12 +195,21 @@ public class BattlesTests
                         .ForEach(o => f.peer.SetLoadingState(o.view_id, eLoadingState.LS_Complete)));
                 // From here the friends' clients are left alone: their views of the battle would be this process's own objects.
                 game.StepUntil(() => LevelManager.Instance.isControlEnabled() && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
-                int gold = game.Server.PlayerOf(Global.me.userId).Gold;
+                GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+                (int gold, int maps) = (player.Gold, Global.me.inventory.GetItemCount(1060004));
+                PanelMultiLevelResult result = LevelUIManager.Instance.MultiLevelResultPanel;
+                Game.Fill(result, "itemIcons", 3);   // its reward slots, as the battle scene holds them
                 Battle.HoldAttack();
                 // The key mob's death ends the game on the room server; the clear is reported and the co-op result panel shows.
                 game.StepUntil(() => LevelPlayData.levelResult == LEVEL_RESULT.Clear, 3000);
-                game.StepUntil(() => LevelUIManager.Instance.MultiLevelResultPanel.gameObject.activeInHierarchy);
-                Assert.Equal((gold + 500, gold + 500), (game.Server.PlayerOf(Global.me.userId).Gold, Global.me.Coin));
+                game.StepUntil(() => result.gameObject.activeInHierarchy);
+                // First in damage (rank 1), the win's 40 fever points (BOSS_REWARD_MULTI.csv) fill the gauge: the fever rewards of
+                // chapter 1's rank 1, a reward of each row's RANDOM_PICK.csv group: 500 gold, 5 hero maps and one more.
+                Assert.Equal((1, 120, 120), (Global.me.VillainSiegeRank, Global.me.VillainSiegeFeverPoint, player.SiegeFever));
+                Assert.Equal((gold + 500, gold + 500), (player.Gold, Global.me.Coin));
+                Assert.Equal((maps + 6, maps + 6), (Global.me.inventory.GetItemCount(1060004), player.Items.Where(i => i.Id == 1060004).Sum(i => i.Qty)));
+                game.StepUntil(() => result.itemIcons[0].labelCount.text == "500");
+                Assert.Equal(("5", false), (result.itemIcons[1].labelCount.text, result.itemIcons[2].labelCount.enabled));
             }
         }
         finally
@@ -356,8 +368,12 @@ public class BattlesTests
     [Fact]
     public void AStageLostIsRevivedFromItsResultAndWon()
     {
-        // Past the shield level that revives for free, a revive costs the stage's cash.
-        using (Game game = Game.ToLobby(p => (p.ShieldLevel, p.Decks[1], p.Decks[2]) = (16, 0, 0)))
+        // Past the shield level that revives for free, a revive costs the stage's cash. The stage was played yesterday and today.
+        using (Game game = Game.ToLobby(p =>
+        {
+            (p.ShieldLevel, p.Decks[1], p.Decks[2]) = (16, 0, 0);
+            p.StagePlays.AddRange(new[] { (10101, GameServer.WebServer.Now - 86400), (10101, GameServer.WebServer.Now) });
+        }))
         {
             Battle.Lay();
             LevelPlayData.StageIndex = 10101;
@@ -384,6 +400,8 @@ public class BattlesTests
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
             Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
             Assert.Contains(10101, game.Server.PlayerOf(Global.me.userId).ClearedStages);
+            // The revived play is today's second of the stage.
+            Assert.Equal((2, 3), (Global.me.stagePlayInfo.GetTodayStagePlayCount(10101), game.Server.PlayerOf(Global.me.userId).StagePlays.Count));
         }
     }
     [Fact]

@@ -253,7 +253,7 @@ public class ModesTests
             Assert.True(list.raid_root.activeSelf);
             list.raidScrollView.mList[0].GetContent<RaidBossCard>().OnClickSingle();
             SceneRaidReady ready = game.Shown<SceneRaidReady>();
-            Assert.Equal((SceneRaidReady.View.Boss, "0/100"), (SceneRaidReady.ViewState, ready.lbScore.text));
+            Assert.Equal((SceneRaidReady.View.Boss, "0/1"), (SceneRaidReady.ViewState, ready.lbScore.text));   // no kill of its goal (WORLD_BOSS_RAID_DIFFICULTY.csv)
 
             // The team: the three heroes picked on the team view; no assists, confirmed on the popup.
             ready.OnClickGoTeamDeck();
@@ -368,20 +368,26 @@ public class ModesTests
     [Fact]
     public void AVipBuysTheStagesHeroMapChargeOnTheReadyScreen()
     {
-        // A VIP of level 1, whose benefits (VIP.csv) include the hero map charge.
-        using (Game game = Game.ToLobby(p => p.Vip = 1))
+        // A VIP of level 1, whose benefits (VIP.csv) include the hero map charge; two of the stage's three charges a day
+        // (GAME_CONFIG.csv's HERO_MAP_CHARGE_MAX) were bought earlier today.
+        using (Game game = Game.ToLobby(p => { p.Vip = 1; p.HeroMapCharges.AddRange(new[] { (10101, GameServer.WebServer.Now), (10101, GameServer.WebServer.Now) }); }))
         {
             LevelPlayData.StageIndex = 10101;
             SceneStageReady ready = game.Open<SceneStageReady>(SCENE.StageReady);
             int cash = Global.me.Cash;
             Assert.Equal(0, Global.me.stagePlayInfo.GetTodayStageRemainHeroMapCount(10101));
 
-            // The server tells the charges left; the cash popup's use pays for one.
+            // The server tells the charges left; the cash popup's use pays for the last one: the stage's drops today are its
+            // daily limit (none, STAGE.csv) and one for each charge.
             ready.OnClickHeroMapChargeCount();
             game.StepUntil(() => Global.IsPrefabShow<CashPopup>());
             Global.GetPrefab<CashPopup>().OnClickUse();
-            game.StepUntil(() => Global.me.stagePlayInfo.GetTodayStageRemainHeroMapCount(10101) == 1);
-            Assert.Equal(cash - Global.constant.VIP_MISSION_PRICE, Global.me.Cash);
+            game.StepUntil(() => Global.me.stagePlayInfo.GetTodayStageRemainHeroMapCount(10101) == 3);
+            Assert.Equal((cash - Global.constant.VIP_MISSION_PRICE, 3), (Global.me.Cash, game.Server.PlayerOf(Global.me.userId).HeroMapCharges.Count));
+            // None is left today: the button says so instead of offering one.
+            ready.OnClickHeroMapChargeCount();
+            game.StepUntil(() => Global.popup.labelMsg.text == Localization.Get("VIP_7"));
+            Assert.False(Global.IsPrefabShow<CashPopup>());
         }
     }
 

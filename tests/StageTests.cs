@@ -15,7 +15,8 @@ public class StageTests
     [Fact]
     public void StageOneIsPlayedFromTheLobbyToItsResult()
     {
-        using (Game game = Game.ToLobby())
+        // The shield is 5 exp short of its next level (SHIELD_LEVEL.csv: 1000 at level 1).
+        using (Game game = Game.ToLobby(p => p.ShieldExp = 995))
         {
             Battle.Lay();
 
@@ -48,6 +49,8 @@ public class StageTests
             Assert.Equal((coin + 200 + finish.addCoinMob, player.Gold), (Global.me.Coin, Global.me.Coin));
             Assert.All(new[] { 0, 1, 2 }, slot => Assert.Equal((1, 20, 20), (Global.me.GetCurrentDeckHero(slot).Level,
                 Global.me.GetCurrentDeckHero(slot).Exp, player.HeroById(Global.me.GetCurrentDeckHeroId(slot)).Exp)));
+            // The clear's 10 shield exp (STAGE_CLEAR_REWARD.csv) raise the shield to level 2, with 5 over.
+            Assert.Equal((2, 5, 2, 5), (Global.me.ShieldLevel, Global.me.ShieldExp, player.ShieldLevel, player.ShieldExp));
         }
     }
 

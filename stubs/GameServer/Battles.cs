@@ -56,6 +56,9 @@ namespace GameServer
             }
         }
 
+        /// <summary>The entries of a stage (plays, charges) since today's midnight.</summary>
+        static int Today(List<(int Stage, long Time)> entries, int stage) => entries.Count(e => e.Stage == stage && e.Time >= NextMidnight - 86400);
+
         static JsonArray SiegeUsed(Player p) => Array(p.VillainSiegeUsed.Select(g => (JsonNode)g));
 
         /// <summary>An auto run's battle won uses its clear tickets (GAME_CONFIG.csv's AUTO_RUN_CLEAR_TICKETS); the answer tells those left.</summary>
@@ -87,8 +90,8 @@ namespace GameServer
                 return answer;
             });
             // The week's daily mission entries come with the login's stage records; a cleared daily mission (stage type 3) uses one.
-            // The special missions' state comes at the sign-in too, ahead of the stage records, whose reader goes on to the
-            // answer's end.
+            // The special missions' state and the co-op siege's fever gauge come at the sign-in too, ahead of the stage records, whose
+            // reader goes on to the answer's end.
             Func<Request, JsonNode> login = routes["Login"];
             Route("Login", q =>
             {
@@ -96,7 +99,10 @@ namespace GameServer
                 if (answer?["stagePlayInfo"] is JsonObject stages && q.Player != null)
                     (stages["weeklyDungeonTicketCount"], stages["villainSiegeUsedHeroList"]) = (q.Player.WeeklyTickets, SiegeUsed(q.Player));
                 if (answer is JsonObject o && !o.ContainsKey("err") && q.Player != null)
+                {
                     o.Insert(0, "specialMissionsInfo", SpecialMissions(q.Player));
+                    o.Insert(0, "feverPoint", q.Player.SiegeFever);
+                }
                 return answer;
             });
             // With each finish, a cleared special mission is one of the day's plays and adds 100 points to its act's attainment. A

@@ -128,13 +128,20 @@ namespace GameServer
                 lock (ChatReports) ChatReports.Add((q.Player.Uid, q.Long("targetUID") ?? 0, q.Base64("nick"), q.Base64("msg")));
                 return new JsonObject();
             });
-            // A hero map charge costs GAME_CONFIG.csv's VIP_MISSION_PRICE in cash and gives the stage one more hero map drop today.
+            // A hero map charge costs GAME_CONFIG.csv's VIP_MISSION_PRICE in cash and gives the stage one more hero map drop today: it
+            // has its daily limit (STAGE.csv's dailyRewardHeroMapLimit) and one for each charge today (the stand-in's stages drop no
+            // hero maps, so none is used up). The charges left today come first (HeroMapChargeCountLeft).
             Route("HeroMapChargeCount", q =>
             {
-                int cash = Tables.Config("VIP_MISSION_PRICE");
-                if (q.Player.Cash < cash) return Err(NotEnoughCash);
-                q.Player.Cash -= cash;
-                return new JsonObject { ["todayRemainHeroMapCount"] = 1, ["ugi"] = q.Player.Ugi() };
+                Player p = q.Player;
+                int cash = Tables.Config("VIP_MISSION_PRICE"), stage = q.Int("stageID");
+                if (p.Cash < cash) return Err(NotEnoughCash);
+                p.Cash -= cash;
+                p.HeroMapCharges.Add((stage, Now));
+                return new JsonObject
+                {
+                    ["todayRemainHeroMapCount"] = Tables.Row("STAGE", 0, stage).Int(16) + Today(p.HeroMapCharges, stage), ["ugi"] = p.Ugi(),
+                };
             });
             // The guide starts with the first quest of its kind in GUIDE_QUEST.csv (no request id at 3; its type at 12: 0 hero, 1 grow):
             // "ty" 0 (hero) with the hero picked ("hi") from the guide's pick (RANDOM_PICK.csv), which joins the player; "ty" 1 (grow).

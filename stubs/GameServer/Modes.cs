@@ -37,16 +37,23 @@ namespace GameServer
             ["joined"] = 0, ["st"] = 1, ["lv"] = p.Vip,
         };
 
-        /// <summary>The raid on now as the game reads it: its goal of 100 kills and the kills so far (RaidKills).</summary>
+        /// <summary>The raid on now as the game reads it: the kills so far (RaidKills) and its goal, the killCount of its first
+        /// WORLD_BOSS_RAID_DIFFICULTY.csv row that the kills haven't passed (else its last), as DBTable.GetRaidDiffcultData picks it.</summary>
         JsonObject RaidInfo() => new JsonObject
         {
             ["isEnableRaid"] = Raid.id > 0 ? 1 : 0,
             ["raidList"] = Raid.id > 0 ? new JsonArray(new JsonObject
             {
                 ["id"] = Raid.id, ["mob"] = Raid.mob, ["stage"] = Raid.stage, ["start"] = Now - 3600, ["end"] = Now + 86400,
-                ["clearCnt"] = 100, ["killCnt"] = RaidKills, ["isOpen"] = 1,
+                ["clearCnt"] = RaidGoal(), ["killCnt"] = RaidKills, ["isOpen"] = 1,
             }) : new JsonArray(),
         };
+
+        int RaidGoal()
+        {
+            string[][] rows = Tables.Where("WORLD_BOSS_RAID_DIFFICULTY", 0, Raid.id).ToArray();
+            return (rows.FirstOrDefault(r => r.Int(3) >= RaidKills) ?? rows.LastOrDefault()).Int(3);
+        }
 
         void AddModesRoutes()
         {

@@ -148,6 +148,10 @@ namespace GameServer
         // The push kinds the player allows, as the publisher's push server names them.
         public readonly Dictionary<string, bool> Push = new Dictionary<string, bool> { ["allowNoticePush"] = true, ["allowGamePush"] = true, ["allowNightNoticePush"] = true };
         public int GuideHero;   // the hero picked for the hero guide quests
+        // The stages played (each finish) and the hero map charges bought, each with its stage and time; the co-op siege's fever
+        // gauge; the continues of the boss raid battle under way.
+        public readonly List<(int Stage, long Time)> StagePlays = new List<(int, long)>(), HeroMapCharges = new List<(int, long)>();
+        public int SiegeFever, RaidContinues;
         long nextIsn = 1000;
 
         public Player(long uid, string cid)

@@ -12,7 +12,7 @@ namespace GameServer
     {
         /// <summary>An error answer: the game reads "E" and the seven-digit code.</summary>
         static JsonObject Err(int code) => new JsonObject { ["err"] = "E" + code.ToString("D7") };
-        const int NotEnoughEnergy = 80002, NotEnoughCash = 40024, NoClearTicket = 40037, NotEnoughClearTickets = 40038, RaidContinueNoCash = 230038;
+        const int NotEnoughEnergy = 80002, NotEnoughCash = 40024, NoClearTicket = 40037, NotEnoughClearTickets = 40038, RaidContinueNoCash = 230038, RaidContinueCountOver = 230036;
 
         /// <summary>A value of GAME_CONFIG.csv (key, value), which the game reads into its constants.</summary>
         static int Config(string key) => Tables.Row("GAME_CONFIG", 0, key).Int(1);
@@ -207,7 +207,11 @@ namespace GameServer
             });
 
             // ---- stage extras
-            Route("HeroMapChargeCountLeft", q => new JsonObject { ["leftResetForStage"] = 3 });
+            // The charges left today: GAME_CONFIG.csv's HERO_MAP_CHARGE_MAX less those bought today for the stage.
+            Route("HeroMapChargeCountLeft", q => new JsonObject
+            {
+                ["leftResetForStage"] = Math.Max(0, Config("HERO_MAP_CHARGE_MAX") - Today(q.Player.HeroMapCharges, q.Int("stageID"))),
+            });
             Route("Revival", q =>
             {
                 int cost = Tables.Row("STAGE", 0, q.Int("stageID")).Int(13);   // the stage's reviveCost
@@ -247,22 +251,28 @@ namespace GameServer
                     ["villainSiegeUsedHeroList"] = SiegeUsed(q.Player), ["updateItemList"] = Player.ItemList(new[] { q.Player.UseItem(q.Long("isn") ?? 0, 1) }),
                 };
             });
-            // A raid continue costs the stage's reviveCost (STAGE.csv).
-            JsonObject Revive(int stage)
+            // A raid continue costs the stage's reviveCost (STAGE.csv); a raid battle takes GAME_CONFIG.csv's RAID_CONTINUE_MAX of them.
+            JsonObject Revive(Player p, int stage)
             {
                 int cost = Tables.Row("STAGE", 0, stage).Int(13);
-                return new JsonObject { ["enable"] = true, ["maxCnt"] = 3, ["cash"] = cost, ["useCnt"] = 0, ["vipDiscount"] = 0, ["raidCash"] = cost };
+                return new JsonObject
+                {
+                    ["enable"] = true, ["maxCnt"] = Config("RAID_CONTINUE_MAX"), ["cash"] = cost, ["useCnt"] = p.RaidContinues, ["vipDiscount"] = 0, ["raidCash"] = cost,
+                };
             }
             Route("StartGameRaid", q =>
             {
                 q.Player.GameKey++;
-                return new JsonObject { ["stageID"] = q.Int("stageID"), ["gameKey"] = q.Player.GameKey, ["item"] = new JsonArray(), ["revive"] = Revive(q.Int("stageID")) };
+                q.Player.RaidContinues = 0;
+                return new JsonObject { ["stageID"] = q.Int("stageID"), ["gameKey"] = q.Player.GameKey, ["item"] = new JsonArray(), ["revive"] = Revive(q.Player, q.Int("stageID")) };
             });
             Route("ContinueBossRaid", q =>
             {
-                JsonObject revive = Revive(q.Int("stageID"));
+                JsonObject revive = Revive(q.Player, q.Int("stageID"));
+                if (q.Player.RaidContinues >= (int)revive["maxCnt"]) return Err(RaidContinueCountOver);
                 if (q.Player.Cash < (int)revive["cash"]) return Err(RaidContinueNoCash);
                 q.Player.Cash -= (int)revive["cash"];
+                revive["useCnt"] = ++q.Player.RaidContinues;
                 return new JsonObject { ["revive"] = revive, ["ugi"] = q.Player.Ugi() };
             });
             // A won raid gives one of each item its stage lists (STAGE_INFO.csv, info type 3).
@@ -280,14 +290,35 @@ namespace GameServer
             });
 
             // ---- co-op against a villain: the room stand-in plays it, this server keeps the score (its start in Modes.cs)
+            // A win fills the fever gauge by the feverPoint of the first BOSS_REWARD_MULTI.csv row of the chapter (of the stage started)
+            // and the rank, up to GAME_CONFIG.csv's MULTI_BEST_REWARD_MAX (a full gauge starts again from empty), and pays the rows of
+            // the chapter, rank and fever (1 with the gauge full): a reward of each row's RANDOM_PICK.csv group, drawn among its rows.
             Route("FinishVillainSiegeMulti", q =>
             {
                 Player p = q.Player;
-                if (q.Int("finishType") == 1) p.Gold += 500;
+                int max = Config("MULTI_BEST_REWARD_MAX");
+                List<string[]> rows = Tables.Where("BOSS_REWARD_MULTI", 0, p.StageId / 100 % 100).Where(r => r.Int(5) == q.Int("rank")).ToList();
+                var won = new List<(int Order, string[] Pick)>();
+                if (q.Int("finishType") == 1)
+                {
+                    p.SiegeFever = Math.Min(max, (p.SiegeFever >= max ? 0 : p.SiegeFever) + rows.FirstOrDefault().Int(6));
+                    foreach (string[] row in rows.Where(r => r.Int(1) == (p.SiegeFever >= max ? 1 : 0)))
+                    {
+                        string[][] picks = Tables.Where("RANDOM_PICK", 0, row.Int(3)).ToArray();
+                        if (picks.Length > 0) won.Add((row.Int(2), picks[random.Next(picks.Length)]));
+                    }
+                }
+                List<Item> items = won.Select(w => Grant(p, w.Pick.Int(2), w.Pick.Int(3), w.Pick.Int(4))).ToList();
                 var answer = new JsonObject
                 {
-                    ["dayOfWeek"] = p.DayOfWeek, ["unreadMailCount"] = p.Mails.Count, ["shieldExp"] = p.ShieldExp,
-                    ["shieldLevel"] = p.ShieldLevel, ["updateItemList"] = new JsonArray(), ["rank"] = q.Int("rank"), ["ugi"] = p.Ugi(),
+                    ["dayOfWeek"] = p.DayOfWeek, ["unreadMailCount"] = p.Mails.Count, ["shieldExp"] = p.ShieldExp, ["shieldLevel"] = p.ShieldLevel,
+                    ["updateItemList"] = Player.ItemList(items), ["rank"] = q.Int("rank"), ["feverPoint"] = p.SiegeFever, ["ugi"] = p.Ugi(),
+                    ["attachedItemList"] = Array(won.Select(w =>
+                    {
+                        JsonObject reward = Reward(w.Pick.Int(2), w.Pick.Int(3), w.Pick.Int(4));
+                        reward["orderID"] = w.Order;
+                        return (JsonNode)reward;
+                    })),
                 };
                 if (q.Int("finishType") == 1 && q.Long("autoRunClearTicketISN") is long ticket) UseAutoRunTicket(p, ticket, answer);
                 return answer;
@@ -317,13 +348,15 @@ namespace GameServer
                 GainExp(hero, Math.Min((int?)data?["exp" + (slot + 1)] ?? 0, StageExp(q.Int("stageID"), hero)));
                 heroes.Add(hero.Json());
             }
+            // The shield levels up while its exp reaches its level's exp in SHIELD_LEVEL.csv (none past the table's last level).
             p.ShieldExp += shieldExp;
-            while (p.ShieldExp >= p.ShieldLevel * 50) { p.ShieldExp -= p.ShieldLevel * 50; p.ShieldLevel++; }
+            for (int exp; (exp = Tables.Row("SHIELD_LEVEL", 0, p.ShieldLevel).Int(1)) > 0 && p.ShieldExp >= exp; p.ShieldLevel++) p.ShieldExp -= exp;
+            p.StagePlays.Add((q.Int("stageID"), Now));   // a play of the stage today, answered as the day's count
             return new JsonObject
             {
                 ["clearReward"] = clearReward, ["killMob"] = coin, ["Hero"] = heroes, ["sLv"] = p.ShieldLevel, ["sExp"] = p.ShieldExp,
                 ["addShieldExp"] = shieldExp, ["updateItemList"] = new JsonArray(), ["unreadMailCount"] = p.Mails.Count,
-                ["dayOfWeek"] = p.DayOfWeek, ["todayStagePlayCount"] = 1, ["ugi"] = p.Ugi(),
+                ["dayOfWeek"] = p.DayOfWeek, ["todayStagePlayCount"] = Today(p.StagePlays, q.Int("stageID")), ["ugi"] = p.Ugi(),
             };
         }
     }

@@ -137,8 +137,8 @@ public static class Battle
 
     /// <summary>
     /// What the tutorial battle's scene holds besides the other battles': the level UI's skill row (a skill button and the
-    /// union skill's), the tutorial UI's skip button, whose click ends the tutorial, the tag buttons' parents, and the
-    /// tutorial's tooltip prefab.
+    /// union skill's), the tutorial UI's skip button, whose click ends the tutorial, its screen touch mark (hidden until a
+    /// step shows it), whose tap it hands on to the step, the tag buttons' parents, and the tutorial's tooltip prefab.
     /// </summary>
     public static void LayTutorial()
     {
@@ -163,6 +163,8 @@ public static class Battle
         levelUI.skillButtonList.Add(Game.Part<ClickSkill>(null, "UnionSkillButton"));
         levelUI.skillButtonList[1].unionSkill = true;
         EventDelegate.Add(levelUI.tutorialUI.skipButton.onClick, levelUI.tutorialUI.OnClickSkipTutorial);
+        levelUI.tutorialUI.screenTouchMark.AddComponent<TutorialButtonClick>();
+        levelUI.tutorialUI.screenTouchMark.SetActive(false);
         // The tag buttons sit under a parent (the tutorial looks there for their animation).
         foreach (ClickTag tag in levelUI.tagButtonList)
             tag.transform.parent = new GameObject(tag.name + "Root").transform;

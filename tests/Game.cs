@@ -119,7 +119,7 @@ public sealed class Game : IDisposable
 
     /// <summary>
     /// As a scene with root script T loads, before anything of it wakes, lay sets what the scene asset holds.
-    /// scene: a scene whose root script's name the scene's own doesn't tell; its root T is made here.
+    /// scene: a scene whose root script's name the scene's own doesn't tell, the only one laid; its root T is made here.
     /// </summary>
     public static void OnScene<T>(Action<T> lay, string scene = null) where T : MonoBehaviour
     {
@@ -131,7 +131,7 @@ public sealed class Game : IDisposable
                 made.SetActive(false);
                 (made.name, root) = (typeof(T).Name, made.GetComponent<T>());
             }
-            if (!(root is T t))
+            if (!(root is T t) || scene != null && name != scene)
                 return;
             lay(t);
             Lists(t);

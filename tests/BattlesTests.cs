@@ -263,6 +263,16 @@ public class BattlesTests
             Rift().OnClickOpen();
             Global.popup.OnClickOk();
             game.StepUntil(() => Rift().enterBtn.gameObject.activeSelf);
+            // The reward view lists the rewards of the rifts attained (HIDDEN_STAGE_REWARD.csv).
+            HiddenStageRewardPopup rewards = HiddenStageRewardPopup.instance;
+            Game.Lists(rewards);
+            screen.OnClickRewardView();
+            Assert.Equal(3, rewards.scrollView.ItemCount);
+            rewards.OnClose();
+            // The rift stands at 600 of its 1000 attainment points (GAME_CONFIG.csv) when it is fought.
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            player.RiftAttainment = 600;
+            int coin = Global.me.Coin;
 
             // Its entrance lists the rift's stage; its battle button leads to the ready screen, whose start loads the battle.
             HiddenStageSelectPopup select = HiddenStageSelectPopup.instance;
@@ -275,11 +285,20 @@ public class BattlesTests
             game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
                 && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
             Assert.Equal((70101, STAGE_TYPE.DimensionRift, 1), (LevelPlayData.StageIndex, LevelPlayData.StageType, Global.me.hiddenStage.ActiveGroupId));
+            LevelResultPanel result = Battle.LayResultPanel();
             Battle.HoldAttack();
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
             Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
-            Assert.Contains(70101, game.Server.PlayerOf(Global.me.userId).ClearedStages);
-            game.StepUntil(() => LevelUIManager.Instance.ResultPanel.gameObject.activeInHierarchy);
+            Assert.Contains(70101, player.ClearedStages);
+            game.StepUntil(() => result.successPanel.activeInHierarchy);
+            // The clear at three stars (STAGE_CLEAR_REWARD.csv) paid 300 gold and added 500 points: the rift, cleared once, is the
+            // first attained and paid the first reward's 1000 gold; each deck hero gained the mob's 10 exp (MOB_STATUS.csv).
+            MyHiddenStageData rift = Global.me.hiddenStage.GetActive();
+            Assert.Equal((3, 300 + 1000 + result.finishStageResult.addCoinMob), (LevelPlayData.ResultRank, Global.me.Coin - coin));
+            Assert.Equal((1, 1100, 1, player.Gold), (rift.joined, rift.attainment, Global.me.hiddenStage.attainmentCount, Global.me.Coin));
+            Assert.Equal((1, 1100, 1), (player.RiftClears, player.RiftAttainment, player.RiftAttainments));
+            Assert.All(new[] { 0, 1, 2 }, slot => Assert.Equal((10, 10), (Global.me.GetCurrentDeckHero(slot).Exp,
+                player.HeroById(Global.me.GetCurrentDeckHeroId(slot)).Exp)));
         }
     }
 

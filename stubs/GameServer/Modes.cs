@@ -33,8 +33,8 @@ namespace GameServer
         /// <summary>The player's own dimension rift, opened until the day's end, as the game reads it (state 1: opened).</summary>
         static JsonObject Rift(Player p) => new JsonObject
         {
-            ["uID"] = p.Uid, ["nick"] = p.NickBase64, ["hsg"] = p.RiftGroup, ["TTL"] = p.RiftEnd, ["cur"] = 0, ["max"] = 5,
-            ["joined"] = 0, ["st"] = 1, ["lv"] = p.Vip,
+            ["uID"] = p.Uid, ["nick"] = p.NickBase64, ["hsg"] = p.RiftGroup, ["TTL"] = p.RiftEnd, ["cur"] = p.RiftClears, ["max"] = 5,
+            ["joined"] = p.RiftClears, ["st"] = 1, ["lv"] = p.Vip, ["drAtt"] = p.RiftAttainment,
         };
 
         /// <summary>The raid on now as the game reads it: its goal of 100 kills and the kills so far (RaidKills).</summary>
@@ -51,7 +51,7 @@ namespace GameServer
         void AddModesRoutes()
         {
             // The running events come with the login and each renewal, the day's rift search chances with the login. A rift search finds group 1 of
-            // HIDDEN_STAGE_GROUP.csv; opening it uses a chance and keeps the rift open to the day's end.
+            // HIDDEN_STAGE_GROUP.csv; opening it uses a chance and opens a new rift (no clears, no attainment) to the day's end.
             Func<Request, JsonNode> login = routes["Login"];
             Route("Login", q =>
             {
@@ -73,7 +73,7 @@ namespace GameServer
             });
             Route("ListHiddenStage", q => new JsonObject
             {
-                ["hiddenStages"] = q.Player.RiftEnd > Now ? new JsonArray(Rift(q.Player)) : new JsonArray(), ["cntDrAtt"] = 0,
+                ["hiddenStages"] = q.Player.RiftEnd > Now ? new JsonArray(Rift(q.Player)) : new JsonArray(), ["cntDrAtt"] = q.Player.RiftAttainments,
             });
             // The first search is free, each search again costs the gold of GAME_CONFIG.csv's research cost and more each time.
             Route("SearchDimensionalRift", q =>
@@ -91,10 +91,32 @@ namespace GameServer
             Route("OpenDimensionRift", q =>
             {
                 Player p = q.Player;
-                (p.RiftChances, p.RiftSearches, p.RiftEnd) = (p.RiftChances - 1, 0, NextMidnight);
+                (p.RiftChances, p.RiftSearches, p.RiftEnd, p.RiftClears, p.RiftAttainment) = (p.RiftChances - 1, 0, NextMidnight, 0, 0);
                 JsonObject rift = Rift(p);
                 rift["leftHiddenEncounters"] = p.RiftChances;
                 return new JsonObject { ["desc"] = rift };
+            });
+            // A clear of the player's open rift counts a clear of it and adds its stage's attainment score (STAGE_CLEAR_REWARD.csv, by
+            // the rank won) to its attainment. A rift whose attainment reaches GAME_CONFIG.csv's HIDDEN_STAGE_ATTAINMENT is one more
+            // rift attained, and pays that count's row of HIDDEN_STAGE_REWARD.csv.
+            Func<Request, JsonNode> finishStages = routes["FinishStages"];
+            Route("FinishStages", q =>
+            {
+                JsonNode answer = finishStages(q);
+                Player p = q.Player;
+                if (answer is not JsonObject o || q.Int("finished") != 1 || q.Long("ownerUID") != p.Uid || q.Int("hsg") != p.RiftGroup || p.RiftEnd <= Now)
+                    return answer;
+                int max = Config("HIDDEN_STAGE_ATTAINMENT"), before = p.RiftAttainment;
+                p.RiftClears++;
+                p.RiftAttainment += Tables.Where("STAGE_CLEAR_REWARD", 0, q.Int("stageID")).FirstOrDefault(r => r.Int(1) == q.Int("rank", 3)).Int(5);
+                if (before < max && p.RiftAttainment >= max)
+                {
+                    p.RiftAttainments++;
+                    if (Tables.Row("HIDDEN_STAGE_REWARD", 0, p.RiftAttainments) is string[] reward && Grant(p, reward.Int(1), reward.Int(2), reward.Int(3)) is Item item)
+                        ((JsonArray)o["updateItemList"]).Add(item.Json());
+                }
+                (o["drAtt"], o["cntDrAtt"], o["ugi"]) = (p.RiftAttainment, p.RiftAttainments, p.Ugi());
+                return answer;
             });
 
             // Co-op villain siege: the chapter's stage (type 19, step 1) and a game key for the room.

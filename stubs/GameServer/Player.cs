@@ -140,6 +140,7 @@ namespace GameServer
         public (long Ticket, int Count) AutoRun;   // the auto run under way (StartStages): the clear ticket it uses, its run count
         public readonly List<int> VillainSiegeUsed = new List<int>();   // the hero groups that fought today's villain siege
         public int RiftChances = 1, RiftGroup, RiftSearches;   // dimension rift: the day's chances, the group found
+        public int RiftClears, RiftAttainment, RiftAttainments;   // the open rift's clears and attainment; the rifts attained so far
         public long RiftEnd;
         public int DailyAttainment, RepHeroChanges = 3;   // the week's daily mission attainments ("wdag"); the main hero changes left today
         public bool FirstFailRewarded = true;   // the fail care hero taken, or never offered

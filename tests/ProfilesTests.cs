@@ -90,4 +90,33 @@ public class ProfilesTests
             Assert.Equal(new[] { 1000104, 1000201, 1000301 }, popup.userInfoPanel.heroCards.Select(card => card.HeroId));
         }
     }
+
+    [Fact]
+    public void TheLastSeasonsArenaRankRewardIsReceivedOnce()
+    {
+        // The season that ended: rank 4 of the gold league (3).
+        using (Game game = Game.ToLobby(p => p.LastSeason = (3, 4)))
+        {
+            // The arena list's reward panel, its grid and last season's figures as its scene sets them.
+            ScenePvPEnemyList arena = game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList);
+            ArenaRewardPanel panel = Game.Part<ArenaRewardPanel>(arena);
+            Game.Part<UIGrid>(panel);
+            (panel.prevRank, panel.prevUsrCnt) = (4, 10);
+
+            // Received, its reward goes to the mailbox; asked again, nothing more.
+            panel.OnClickReceiveReward();
+            game.StepUntil(() => ItemRewardPopup.IsExist() && ItemRewardPopup.instance.gameObject.activeSelf);
+            ItemRewardPopup.instance.gameObject.SetActive(false);
+            panel.OnClickReceiveReward();
+            game.Step(30);
+            Assert.False(ItemRewardPopup.instance.gameObject.activeSelf);
+            Assert.Equal((2, 2), (Global.me.myMail.UnreadMailCount, game.Server.PlayerOf(Global.me.userId).Mails.Count));
+
+            // The mail brings the row of ARENA_RANK_REWARD.csv for the gold league's ranks 2 to 10: 150 trophies.
+            game.Open<SceneMailBox>(SCENE.Mail);
+            game.StepUntil(() => Global.me.myMail.defaultMailList.Count == 2);
+            MailData mail = Global.me.myMail.defaultMailList.Single(m => m.mailNo != 1);
+            Assert.Equal((REWARD_TYPE.TROPHY, 150), (mail.FirstAttachedRewardType, mail.FirstAttachedRewardQty));
+        }
+    }
 }

@@ -530,6 +530,17 @@ public class SocialTests
             SceneEventArenaReady ready = EventArenaMatched(game);
             Assert.Equal((900002, 5), (Global.userMgr.enemyData.userId, Global.me.GetCurrentDeckList().Count));
 
+            // Three rematches, then the limit is met: a fourth is not asked.
+            for (int i = 1; i <= 3; i++)
+            {
+                ready.matchRoot.OnClickReMatch();
+                game.StepUntil(() => Global.me.eventArena.rematchCount_ == i);
+            }
+            ready.matchRoot.OnClickReMatch();
+            Global.popup.OnClickOk();
+            game.Step(30);
+            Assert.Equal(("0/3", 3), (ready.matchRoot.rematchLabel.text, game.Server.PlayerOf(Global.me.userId).EventArenaRematches));
+
             // The start pays the entrance fee and loads the event arena's battle.
             int gold = Global.me.Coin;
             ready.matchRoot.OnClickStart();
@@ -674,6 +685,36 @@ public class SocialTests
             row.OnClickGiveBuddyPoint();
             game.StepUntil(() => earned.labels[1].text == "+10");
             Assert.Equal((10, 10), (game.Server.PlayerOf(200002).FriendshipPoint, game.Server.PlayerOf(Global.me.userId).FriendshipPoint));
+        }
+    }
+
+    [Fact]
+    public void TheSnsTabListsTheFriendsWhoPlayAndTheirGiftEarnsPointsTheMailListTells()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The platform's SNS friends: two players of the server, by their channel ids, and one who doesn't play.
+            GameServer.Player[] friends = { game.Server.PlayerOf(200003), game.Server.PlayerOf(200005) };
+            game.Server.PlayerOf(200004);   // plays, not an SNS friend
+            PluginsCallback.instance.SendMessage("OnRequestFacebookFriends", "[" + string.Join(",", friends.Select(f => f.Cid).Append("nobody")
+                .Select(cid => "{\"playerID\":\"" + cid + "\",\"name\":\"sns-" + cid + "\"}")) + "]");
+            Game.OnScene<SceneFriendList>(f => { Game.Fill(f, "tabs", 4); f.fbFriends.GetComponent<FBFriendPanel>(); });
+            Global.sceneMgr.SwitchSceneWithOption(SCENE.FriendList, SceneFriendList.Tabs.FaceBookFriends, false);
+            FBFriendPanel sns = game.Shown<SceneFriendList>().fbFriends.GetComponent<FBFriendPanel>();
+            game.StepUntil(() => sns.scrollView.ItemCount == 2);
+            Assert.Equal(friends.Select(f => $"{f.Nick} (sns-{f.Cid})").OrderBy(n => n),
+                sns.scrollView.mList.Select(i => i.GetContent<GameFriendScrollItem>().nick.text).OrderBy(n => n));
+
+            // Given points all at once, each friend gets them and the player earns as many, which the mail list tells.
+            int earning = sns.GetAllEarningPoint();
+            Game.Fill(EarnBuddyPointtAlarmUI.instance, "labels", 2);
+            Game.Fill(EarnBuddyPointtAlarmUI.instance, "typeRoots", 2);
+            sns.OnClickGiveBuddyPointAll();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => EarnBuddyPointtAlarmUI.instance.labels[0].text == "+" + earning);
+            game.Open<SceneMailBox>(SCENE.Mail);
+            game.StepUntil(() => Global.me.todayBuddyPoint == earning);
+            Assert.Equal((20, 10, 10), (game.Server.PlayerOf(Global.me.userId).BuddyPointsEarned, friends[0].FriendshipPoint, friends[1].FriendshipPoint));
         }
     }
 

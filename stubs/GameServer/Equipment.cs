@@ -33,8 +33,6 @@ namespace GameServer
         const int ConvertMaterials = 2;
         static readonly Random random = new Random();
 
-        long shopEnd;   // when the dimension shop's list ends
-
         /// <summary>A row of HERO_EQUIPMENT.csv by its equipItemId, columns as EquipmentData.LoadCSV reads them: 1 heroGroupId,
         /// 2 equipType, 3 equipRank (also the item's last two digits), 4 equipLevel, 5 rankUpPrice (the gold to reach the row's
         /// rank), 6 equipItemId, 7 optionGroup (the random option the rank opens), 8..17 five material id/quantity pairs (to reach
@@ -123,8 +121,8 @@ namespace GameServer
         {
             if (answer is JsonObject o && o["shieldLab"] is JsonObject lab)
             {
-                if (shopEnd <= Now) shopEnd = Now + MachineRow("MACHINE_ITEMSTORE", p, 4).Int(11);
-                lab["storeVersion"] = shopEnd.ToString();
+                if (p.ShopEnd <= Now) p.ShopEnd = Now + MachineRow("MACHINE_ITEMSTORE", p, 4).Int(11);
+                lab["storeVersion"] = p.ShopEnd.ToString();
                 lab["storeItemList"] = Array(p.ShopGoods.Select(g => (JsonNode)g));
                 lab["purchaseList"] = Array(p.ShopBought.Select(g => (JsonNode)g));
             }
@@ -247,7 +245,7 @@ namespace GameServer
                 if (p.Cash < shop.Int(13)) return Err(NotEnoughCash);
                 p.Cash -= shop.Int(13);
                 p.ShopBought.Clear();
-                shopEnd = Now + shop.Int(11);
+                p.ShopEnd = Now + shop.Int(11);
                 JsonNode a = enter(q);
                 AddShop(a, p);
                 a["ugi"] = p.Ugi();

@@ -111,9 +111,15 @@ namespace GameServer
                 Route(name, q => new JsonObject());
 
             // ---- mail
+            // The game reads the friendship points the player earned inside the list's entries.
             Route("MailList", q => new JsonObject
             {
-                ["mailList"] = Array(q.Player.Mails.Select(m => (JsonNode)MailJson(m))), ["earningBuddyPoint"] = 0,
+                ["mailList"] = Array(q.Player.Mails.Select(m =>
+                {
+                    JsonObject mail = MailJson(m);
+                    mail["earningBuddyPoint"] = q.Player.BuddyPointsEarned;
+                    return (JsonNode)mail;
+                })),
             });
             Route("MailReceiveItem", q => Receive(q.Player, q.Player.Mails.Where(m => m.No == q.Long("no")).ToList(), q.Int("selectID")));
             Route("MailReceiveItemAll", q => Receive(q.Player, q.Player.Mails.Where(m => (m.RewardType == 4) == (q.Int("category") == 3)).ToList()));

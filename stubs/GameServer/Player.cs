@@ -102,18 +102,22 @@ namespace GameServer
         public int Gold = 10000, Cash = 300, Energy = 60, EnergyMax = 60, ShieldLevel = 1, ShieldExp;
         public int FriendshipPoint, ChaoticStone, Trophy, ArenaPoint, ArenaLife = 5, RepHero, CurDeck = 1;
         public int ArenaLeague = 1;   // the arena league played in this week (the game's PVPLeague: 1 bronze)
+        public (int League, int Rank) LastSeason;   // the league and rank of the arena season that ended (none: 0)
+        public bool LastSeasonRewarded;   // its rank reward taken
         public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;
         public int Antimatter, MaxItems = 300, DecksPurchased, AttendanceCount;
         public long NextAttendance;   // when the next day's attendance opens (0: now)
         public int EventArenaPoint, WeeklyTickets = 2;   // the running event arena's points; the week's daily mission entries
         public int EventArenaPlays;   // the running event arena's matches started, with the hero groups of the last one's team
         public readonly List<int> EventArenaTeam = new List<int>();
+        public int EventArenaRematches;   // the rematches since the running event arena's last free match
         public int SpecialMissionPlays;   // the special missions played today
         public readonly Dictionary<int, int> SpecialMissionAp = new Dictionary<int, int>();   // special mission act -> attainment points
         public readonly Dictionary<int, long> SpecialMissionHotTime = new Dictionary<int, long>();   // special mission act -> its hot time's start
         public int AntimatterMade;   // shield lab: made by the generator, not collected yet
         public int Converts;   // shield lab: the converter's converts today
         public readonly List<int> ShopGoods = new List<int> { 1 }, ShopBought = new List<int>();   // shield lab: the dimension shop's goods, those bought
+        public long ShopEnd;   // shield lab: when the dimension shop's list ends
         public readonly Dictionary<int, int> Costumes = new Dictionary<int, int>();   // costume id owned -> hero group
         // Every tutorial step is done: the start goes straight into the lobby.
         public long Tutorial = long.MaxValue;
@@ -125,6 +129,7 @@ namespace GameServer
         public readonly List<long> ReadNotices = new List<long>();
         public readonly HashSet<int> ClearedStages = new HashSet<int>();
         public readonly HashSet<long> Friends = new HashSet<long>(), FriendRequests = new HashSet<long>();
+        public int BuddyPointsEarned;   // the friendship points that gives earned (the mail list's "earningBuddyPoint")
         public readonly Dictionary<int, int> Machines = new Dictionary<int, int>();   // shield lab machine -> level
         // shield lab dispatches: mission -> hero groups ("1.2"), start, end, state (0 running, 1 rewarded)
         public readonly Dictionary<int, (string Heroes, long Start, long End, int State)> Dispatches = new Dictionary<int, (string, long, long, int)>();

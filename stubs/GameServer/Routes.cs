@@ -191,7 +191,20 @@ namespace GameServer
                 long uid = q.Long("opponentUID") ?? 900001;
                 return players.ContainsKey(uid) ? TournamentPlayer(uid) : Opponent(q.Player, uid);
             });
-            Route("GetArenaReward", q => new JsonObject { ["recvRewardID"] = 0, ["unreadMailCount"] = q.Player.Mails.Count });
+            // The rank reward of the season that ended, once, by mail: the ARENA_RANK_REWARD.csv row of its league (group) whose
+            // rank range (rank type 1) holds its rank.
+            Route("GetArenaReward", q =>
+            {
+                Player p = q.Player;
+                string[] row = p.LastSeasonRewarded ? null : Tables.Where("ARENA_RANK_REWARD", 7, p.LastSeason.League)
+                    .FirstOrDefault(r => r.Int(1) == 1 && r.Int(2) <= p.LastSeason.Rank && p.LastSeason.Rank <= r.Int(3));
+                if (row != null)
+                {
+                    p.Mails.Add(new Mail { No = p.Mails.Select(m => m.No).DefaultIfEmpty().Max() + 1, RewardType = row.Int(4), RewardValue = row.Int(5), RewardQty = row.Int(6), Title = "Arena" });
+                    p.LastSeasonRewarded = true;
+                }
+                return new JsonObject { ["recvRewardID"] = row.Int(0), ["unreadMailCount"] = p.Mails.Count };
+            });
             Route("RenewalFinishArena", q =>
             {
                 Player p = q.Player;

@@ -176,16 +176,27 @@ namespace GameServer
             });
 
             // ---- friends: players of this process
-            Route("ListBuddy", q => new JsonObject
+            JsonNode Buddy(Player p, long uid)
             {
-                ["buddies"] = Array(q.Player.Friends.Select(uid =>
+                JsonObject friend = User(uid);
+                friend["ngTime"] = nextGive.GetValueOrDefault((p.Uid, uid));
+                return friend;
+            }
+            Route("ListBuddy", q => new JsonObject { ["buddies"] = Array(q.Player.Friends.Select(uid => Buddy(q.Player, uid))) });
+            // The players whose channel ids (cID) the game asks: its SNS friends who play, with their cID.
+            Route("ListSNSBuddy", q =>
+            {
+                string[] asked = q.Base64("cIDList").Split(',');
+                return new JsonObject
                 {
-                    JsonObject friend = User(uid);
-                    friend["ngTime"] = nextGive.GetValueOrDefault((q.Player.Uid, uid));
-                    return (JsonNode)friend;
-                })),
+                    ["buddies"] = Array(players.Values.Where(o => asked.Contains(o.Cid)).Select(o =>
+                    {
+                        JsonNode friend = Buddy(q.Player, o.Uid);
+                        friend["cID"] = o.Cid;
+                        return friend;
+                    })),
+                };
             });
-            Route("ListSNSBuddy", q => new JsonObject { ["buddies"] = new JsonArray() });
             Route("ListReqBuddy", q => new JsonObject
             {
                 ["reqBuddy"] = Array(q.Player.FriendRequests.Select(uid => (JsonNode)User(uid))),
@@ -234,23 +245,27 @@ namespace GameServer
                 deletes[q.Player.Uid] = deletes.GetValueOrDefault(q.Player.Uid) + 1;
                 return new JsonObject { ["buddy"] = uid, ["deleteBuddyCount"] = deletes[q.Player.Uid] };
             });
-            // A friend given points (buddyUID -1: every friend due) gets them and can be given again a day later;
-            // the giver earns as many back ("ePt").
-            Route("GiveBuddyPoint", q =>
+            // A friend given points (buddyUID -1: every friend due; an SNS friend: one of the players buddyUIDList names) gets
+            // them and can be given again a day later; the giver earns as many back ("ePt").
+            JsonObject Give(Player p, IEnumerable<long> friends)
             {
-                Player p = q.Player;
-                long uid = q.Long("buddyUID") ?? 0;
                 int earned = 0;
-                foreach (long friend in p.Friends.Where(f => (uid == -1 || f == uid) && nextGive.GetValueOrDefault((p.Uid, f)) <= Now).ToList())
+                foreach (long friend in friends.Where(f => nextGive.GetValueOrDefault((p.Uid, f)) <= Now).ToList())
                 {
                     PlayerOf(friend).FriendshipPoint += Tables.Config("FRIEND_POINT_SEND");
                     nextGive[(p.Uid, friend)] = Now + 86400;
                     earned += Tables.Config("FRIEND_POINT_SEND");
                 }
                 p.FriendshipPoint += earned;
+                p.BuddyPointsEarned += earned;
                 return new JsonObject { ["ePt"] = earned };
+            }
+            Route("GiveBuddyPoint", q =>
+            {
+                long uid = q.Long("buddyUID") ?? 0;
+                return Give(q.Player, q.Player.Friends.Where(f => uid == -1 || f == uid));
             });
-            Route("GiveSNSBuddyPoint", q => new JsonObject { ["ePt"] = 0 });
+            Route("GiveSNSBuddyPoint", q => Give(q.Player, q.Longs("buddyUIDList").Where(players.ContainsKey)));
 
             // ---- the alliance co-op mode
             Route("EnterGuildPveLobby", q => new JsonObject { ["pgld"] = AllianceJson(alliances.GetValueOrDefault(q.Player.AllianceId)) });
@@ -300,7 +315,12 @@ namespace GameServer
                     })),
                 };
             });
-            Route("MatchingEventArena", q => new JsonObject { ["oppositeData"] = Opponent(q.Player, 900002), ["rematchCnt"] = 0, ["rematchMaxCnt"] = 3 });
+            // The ready screen's search is free and starts the count of rematches (the match screen's, isFree 0) again.
+            Route("MatchingEventArena", q =>
+            {
+                q.Player.EventArenaRematches = q.Flag("isFree") ? 0 : q.Player.EventArenaRematches + 1;
+                return new JsonObject { ["oppositeData"] = Opponent(q.Player, 900002), ["rematchCnt"] = q.Player.EventArenaRematches, ["rematchMaxCnt"] = 3 };
+            });
             // The start takes the entrance fee the event lists (100 gold, see EventArenas).
             Route("RenewalStartEventArena", q =>
             {

@@ -24,9 +24,11 @@ public class ShopViewController : MonoBehaviour
 
 	public void Show(bool isBack, object opt)
 	{
-		// Entering the shop asks for the goods list; the layout follows its answer.
+		// Entering the shop asks for the goods list; the layout follows its answer. A back keeps the rows it lays now, which a
+		// buy again (Repurchase, from the hero result) opens its confirm on.
 		InitLayout();
-		Global.db.UpdateShopData(InitLayout, true);
+		if (!isBack)
+			Global.db.UpdateShopData(InitLayout, true);
 	}
 
 	/// <summary>

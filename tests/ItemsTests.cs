@@ -87,11 +87,13 @@ public class ItemsTests
             game.StepUntil(() => Global.me.Coin == coin + 1000);
             Assert.Equal(cash - 10, Global.me.Cash);
 
-            // The cash tab: cash for real money goes to the store, which refuses: nothing is granted. The energy tab lists its goods.
+            // The cash tab: cash for real money is asked of the server for the store, which refuses (the game's billing ends):
+            // nothing is granted. The energy tab lists its goods.
             ClickTab(game, SHOP_CATEGORY.CASH);
             Goods(501).OnClickBuy();
-            game.Step(100);
-            Assert.Equal(cash - 10, Global.me.Cash);
+            Assert.Equal("cash_100", Plugins.FenretosIAP.itemCode);
+            game.StepUntil(() => Plugins.FenretosIAP.itemCode == "");
+            Assert.Equal((cash - 10, cash - 10), (Global.me.Cash, game.Server.PlayerOf(Global.me.userId).Cash));
             ClickTab(game, SHOP_CATEGORY.ENERGY);
             Assert.NotNull(Goods(701));
             Assert.Null(Goods(601));
@@ -108,11 +110,28 @@ public class ItemsTests
             int price = Goods(301).Data.price;
             Goods(301).OnClickBuy();
             Global.popup.OnClickOk();
-            game.Shown<SceneHeroResult>();
+            SceneHeroResult result = game.Shown<SceneHeroResult>();
             MyHeroInfo drawn = Global.me.GetHero(LobbyPreviewManager.PreviewHeroId);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             Assert.DoesNotContain(drawn.HeroGroupId, owned);
             Assert.Equal(cash - 10 - price, Global.me.Cash);
-            Assert.NotNull(game.Server.PlayerOf(Global.me.userId).HeroById(drawn.HeroId));
+            Assert.NotNull(player.HeroById(drawn.HeroId));
+
+            // Its buy again: back on the shop, the goods' confirm, OK once the shop has settled. Every group the draw gives is
+            // owned now: the drawn hero comes as its maps (heroMapRefundCount of its HERO_LIST.csv row), shown on the result.
+            int heroes = Global.me.myHeroes.Count;
+            game.StepUntil(() => result.closeBtn.activeSelf);
+            result.OnClickRepurchase();
+            game.Step(30);
+            Dictionary<int, int> held = Global.me.inventory.myItems.Select(i => i.itemId).Distinct().ToDictionary(id => id, Global.me.inventory.GetItemCount);
+            Global.popup.OnClickOk();
+            int got = game.Shown<SceneHeroResult>().gachaPanel.heroMapCount;
+            HeroData hero = Global.db.GetHeroData(LobbyPreviewManager.PreviewHeroId);
+            int maps = held.GetValueOrDefault(hero.heroMapId) + hero.heroMapRefundCount;
+            Assert.Equal((hero.heroMapRefundCount, maps), (got, Global.me.inventory.GetItemCount(hero.heroMapId)));
+            Assert.Equal(maps, player.Items.Single(i => i.Id == hero.heroMapId).Qty);
+            Assert.Equal((heroes, heroes), (Global.me.myHeroes.Count, player.Heroes.Count));
+            Assert.Equal((cash - 10 - 2 * price, cash - 10 - 2 * price), (Global.me.Cash, player.Cash));
         }
     }
 
@@ -121,10 +140,21 @@ public class ItemsTests
     {
         using (Game game = Game.ToLobby())
         {
-            Assert.NotNull(game.Open<SceneLibrary>(SCENE.Library));
-            Assert.NotNull(game.Open<SceneComicsCard>(SCENE.ComicsCard));
-            Assert.NotNull(game.Open<SceneIso8>(SCENE.ISO8));
-            Assert.NotNull(game.Open<SceneMissionList>(SCENE.MissionList));
+            // The cards and the mission list from the lobby's buttons, each back to the lobby (a back within 0.3 s of the last
+            // is dropped).
+            void FromLobby<T>(System.Action click) where T : Component
+            {
+                click();
+                Assert.NotNull(game.Shown<T>());
+                game.Step(10);
+                Global.sceneMgr.SwitchToPrevScene();
+                game.StepUntil(() => Game.Screen<SceneLobby>() != null);
+            }
+            FromLobby<SceneComicsCard>(SceneLobby.Instance.OnClickComicsCard);
+            FromLobby<SceneMissionList>(SceneLobby.Instance.OnClickMissionList);
+            // The ISO-8 screen from the manage button of a hero's info, the hero's from the lobby's hero list.
+            HeroesTests.OpenLeaderInfo(game).OnClickISO8Manage();
+            Assert.NotNull(game.Shown<SceneIso8>());
         }
     }
 
@@ -460,15 +490,17 @@ public class ItemsTests
             int coin = Global.me.Coin, energy = Global.me.Energy, cash = Global.me.Cash;
 
             // Its gold goods bought after the confirm popup: 10 energy for 300 gold.
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             bundle.items[0].OnClickBuy();
             Global.GetPrefab<BuyConfirmPopup>().OnClickOk();
             game.StepUntil(() => Global.me.Coin == coin - 300);
-            Assert.Equal(energy + 10, Global.me.Energy);
+            Assert.Equal((energy + 10, coin - 300, energy + 10), (Global.me.Energy, player.Gold, player.Energy));
 
-            // Its real-money goods go to the store, which refuses: nothing is granted.
+            // Its real-money goods are asked of the server for the store, which refuses (the game's billing ends): nothing is granted.
             bundle.items[1].OnClickBuy();
-            game.Step(100);
-            Assert.Equal((coin - 300, cash), (Global.me.Coin, Global.me.Cash));
+            Assert.Equal("package_1", Plugins.FenretosIAP.itemCode);
+            game.StepUntil(() => Plugins.FenretosIAP.itemCode == "");
+            Assert.Equal((coin - 300, cash, cash), (Global.me.Coin, Global.me.Cash, player.Cash));
         }
     }
 

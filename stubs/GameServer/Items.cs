@@ -34,12 +34,14 @@ namespace GameServer
             .Select(c => new Goods(CostumeGoodsBase + c, 8, 2, CostumePrice, 105, c, 1)));
 
         /// <summary>A draw's hero: one of the shipped HERO_LIST.csv rows on show (visible) of the first grade and tier, without
-        /// costume and of a group the player doesn't own yet; 0 when none is left.</summary>
-        static int DrawHero(Player p)
+        /// costume and with its hero map (heroMapId, what a duplicate gives), of a group the player doesn't own yet while one is
+        /// left; null when the table has none.</summary>
+        static string[] DrawHero(Player p)
         {
-            int[] ids = Tables.Rows("HERO_LIST").Where(r => r.Int(2) == 1 && r.Int(3) == 1 && r.Int(32) == 0 && r.Int(43) <= 1 && p.HeroByGroup(r.Int(1)) == null)
-                .Select(r => r.Int(0)).ToArray();
-            return ids.Length == 0 ? 0 : ids[random.Next(ids.Length)];
+            string[][] rows = Tables.Rows("HERO_LIST").Where(r => r.Int(2) == 1 && r.Int(3) == 1 && r.Int(32) == 0 && r.Int(43) <= 1 && r.Int(12) != 0).ToArray();
+            string[][] unowned = rows.Where(r => p.HeroByGroup(r.Int(1)) == null).ToArray();
+            rows = unowned.Length > 0 ? unowned : rows;
+            return rows.Length == 0 ? null : rows[random.Next(rows.Length)];
         }
 
         static JsonObject GoodsJson(Goods g) => new JsonObject
@@ -173,19 +175,25 @@ namespace GameServer
                 Goods g = ShopList().FirstOrDefault(x => x.Id == q.Int("goodsID"));
                 // Real-money goods are bought only through the store, never here.
                 if (g == null || g.PriceType == 3) return Err(GoodsNotFound);
-                // A draw gives the hero it draws; an owned costume isn't sold again.
-                (int type, int value) = g.Type == 103 ? (101, DrawHero(p)) : (g.Type, g.Value);
-                if (type == 101 && value == 0 || type == 105 && p.Costumes.ContainsKey(value)) return Err(GoodsNotFound);
+                // A draw gives the hero it draws, or where the player has its group its heroMapRefundCount of its hero maps (as a
+                // mail's hero); an owned costume isn't sold again.
+                string[] drawn = g.Type == 103 ? DrawHero(p) : null;
+                bool duplicate = drawn != null && p.HeroByGroup(drawn.Int(1)) != null;
+                (int type, int value, int qty) = drawn == null ? (g.Type, g.Value, g.Qty) : duplicate ? (100, drawn.Int(12), drawn.Int(14)) : (101, drawn.Int(0), g.Qty);
+                if (g.Type == 103 && drawn == null || type == 105 && p.Costumes.ContainsKey(value)) return Err(GoodsNotFound);
                 if (g.PriceType == 1 && p.Gold < g.Price) return Err(NotEnoughGold);
                 if (g.PriceType == 2 && p.Cash < g.Price) return Err(NotEnoughCash);
                 if (g.PriceType == 1) p.Gold -= g.Price; else p.Cash -= g.Price;
-                Item item = Grant(p, type, value, g.Qty);
+                Item item = Grant(p, type, value, qty);
+                JsonObject reward = Reward(type, value, qty);
+                if (duplicate) reward["htm"] = drawn.Int(3);   // the drawn hero's grade: the game finds the hero of the maps by it
                 var answer = new JsonObject
                 {
-                    ["attachList"] = new JsonArray(Reward(type, value, g.Qty)), ["updateItemList"] = Player.ItemList(new[] { item }),
+                    ["attachList"] = new JsonArray(reward), ["updateItemList"] = Player.ItemList(new[] { item }),
                     ["boughtGoodsID"] = g.Id, ["maxis"] = p.MaxItems, ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
                 };
-                if (type == 101 && p.HeroById(value) is Hero hero) answer["newHeroList"] = new JsonArray(hero.Json());
+                if (duplicate) (answer["duplicateHeroGroupID"], answer["heroMapCount"]) = (drawn.Int(1), qty);
+                if (type == 101 && p.HeroById(value) is Hero hero) (answer["newHeroList"], answer["newHeroInfo"]) = (new JsonArray(hero.Json()), hero.Json());
                 if (type == 105) answer["newCostume"] = new JsonArray(new JsonObject { ["cosID"] = value, ["equipYN"] = false });
                 return answer;
             });

@@ -113,7 +113,7 @@ public class BattlesTests
             int cash = game.Server.PlayerOf(Global.me.userId).Cash = 300;   // bought meanwhile
             result.OnClickRevive();
             game.StepUntil(() => LevelManager.Instance.isControlEnabled() && !result.gameObject.activeInHierarchy);
-            Assert.Equal((cash - 10, cash - 10, 2000), (game.Server.PlayerOf(Global.me.userId).Cash, Global.me.Cash, hero.GetHP()));
+            Assert.Equal((cash - 10, cash - 10, 2200), (game.Server.PlayerOf(Global.me.userId).Cash, Global.me.Cash, hero.GetHP()));
             Battle.HoldAttack();
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
             Assert.Equal((LEVEL_RESULT.Clear, 1), (LevelPlayData.levelResult, game.Server.RaidKills));
@@ -420,7 +420,7 @@ public class BattlesTests
             ToRaid(game, 3, 1);
             AI boss = LevelRoundData.Instance.GetMobAIList()[0];
             AI striker = LevelManager.Instance.summoners.GetSummoner(false, PartyIndex.TYPE.Summoner1);
-            Assert.Equal(1000206, striker.characterId);
+            Assert.Equal(1000106, striker.characterId);
             Battle.HoldAttack();
             game.StepUntil(() => striker.GetRootGameObject().activeSelf, 3000);
             Battle.HoldAttack(false);

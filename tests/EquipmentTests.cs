@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The lobby's equipment screens against the game server stand-in: special equipment, ISO-8 decks and mix,
+/// The lobby's equipment screens against the game server stand-in: special equipment, ISO-8 decks and sets,
 /// the shield lab's dimension shop; each opened as the program does, its action run, its answer checked.
 /// </summary>
 public class EquipmentTests
@@ -122,26 +122,28 @@ public class EquipmentTests
     }
 
     [Fact]
-    public void TheIso8MixScreenTakesAFullyUpgradedPieceOfTheSameGradeAsTheMaterial()
+    public void TheIso8SetAutoChangeDrawsAndPaysUntilASetOfTheTargetsPiecesComes()
     {
-        // The two ISO-8 pieces of grade 1 held, enchanted to the top (ISO8_MAX_ENCHANT): each can be mixed.
-        using (Game game = Game.ToLobby(p => p.Items.Where(i => i.Type == 200).ToList().ForEach(i => i.EnLv = 5)))
+        // The leader's ISO-8 deck holds set 1 of ISO8_SET.csv; sets 2 and 3 after it hold two and three pieces, 500 gold a
+        // change. 20000 gold: an auto change asks for ISO8_AUTO_CHANGE_GOODS_CONDITION's.
+        using (Game game = Game.ToLobby(p => { p.Heroes[0].IsoSet[0] = 1; p.Gold = 20000; }))
         {
-            // The mix tab's target panel and the tabs, as the mix scene holds them.
-            Game.OnScene<SceneIso8>(s => Game.Fill(s.panelEquipped, "slots", 8));
-            Game.OnScene<SceneISO8Mix>(s => Game.Part<PanelISO8MixTarget>(s.mixISO8.transform));
+            Game.OnScene<SceneIso8>(s => { Game.Fill(s.panelEquipped, "slots", 8); Game.Part<ISOSetSlot>(s.panelSet); Game.Part<ISOSetSlot>(s.panelSet); });
             LobbyPreviewManager.PreviewHeroId = Global.me.GetCurrentDeckHero().HeroId;
             SceneIso8 iso = game.Open<SceneIso8>(SCENE.ISO8);
-            iso.panelItemList.scrollView.mList[0].GetContent<UIListItemISO8>().OnClickUpgradeOrMix();
-            long target = Global.me.TargetItemISN;
+            MyHeroInfo hero = Global.lobbyPreviewMgr.GetPreviewHeroInfo();
+            iso.OnClickTabButton3();
 
-            PanelISO8MixTarget panel = game.Shown<SceneISO8Mix>().mixISO8.GetComponentInChildren<PanelISO8MixTarget>();
-            Assert.Equal(1, panel.scrollView.ItemCount);
-            UIListItemISO8Mix material = panel.scrollView.mList[0].GetContent<UIListItemISO8Mix>();
-            material.OnClickSelect();
-            long other = Global.me.inventory.myItems.Single(i => i.itemType == ITEM_TYPE.ISO8_WEAPON && i.isn != target).isn;
-            Assert.Equal(other, panel.materialISN);
-            Assert.True(material.spriteSelected.gameObject.activeSelf);
+            // Three pieces asked: sets 2 and 3 drawn, both paid; the popup plays them and tells the target met.
+            iso.panelSet.OnClickAutoChange();
+            ISOAutoSetChangePopup popup = ISOAutoSetChangePopup.instance;
+            popup.OnClickSet3();
+            popup.OnClickStart();
+            game.StepUntil(() => popup.title.text == Localization.Get("ISO8_AUTO_CHANGE_POP_RESULT"));
+            Assert.Equal(Localization.Get("ISO8_AUTO_CHANGE_POP_RESULT_1"), popup.descLabel.text);
+            Assert.Equal((3, 19000), (hero.ISOSetId, Global.me.Coin));
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((3, 19000), (player.HeroById(hero.HeroId).IsoSet[0], player.Gold));
         }
     }
 

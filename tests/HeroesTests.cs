@@ -203,13 +203,21 @@ public class HeroesTests
             Assert.Equal(("1300", "1500"), (row.labelOldValue.text, row.labelNewValue.text));
         }
     }
-    [Fact]
-    public void EvolutionSpendsTheHeroMapAndRaisesTheGrade()
+    /// <summary>Sends what the screen would not (it refuses first) and runs frames until the answer came (the busy indicator gone).</summary>
+    static void SendRefused(Game game, System.Action send)
     {
-        using (Game game = Game.ToLobby())
+        send();
+        game.Step(2);
+        game.StepUntil(() => !Global.progress.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void EvolutionSpendsTheNextGradesHeroMapsAndIsRefusedShort()
+    {
+        // The third deck hero at grade 2 of group 3 with three of its hero maps: grade 3 asks two, grade 4 three (HERO_LIST.csv).
+        using (Game game = Game.ToLobby(p => { (p.Heroes[2].Id, p.Heroes[2].LvMax, p.Decks[2]) = (1000302, 70, 1000302); p.AddItem(1060103, 3, 106); }))
         {
-            SceneHeroInfo_Intergration screen = OpenLeaderInfo(game);
-            int id = Global.me.GetCurrentDeckHeroId(0);
+            SceneHeroInfo_Intergration screen = OpenLeaderInfo(game, 2);
             HeroResult();
             Game.Fill(Global.GetPrefab<HeroInfoEvolutionPanel>(), "ability", 5);
             screen.statButtonPanel.OnClickEvolution();
@@ -217,19 +225,32 @@ public class HeroesTests
             Global.popup.OnClickOk();
             SceneHeroResult result = game.Shown<SceneHeroResult>();
             Assert.Equal(SceneHeroResult.RESULT.Evolution, result.resultType);
-            Assert.Equal(id + 1, Global.me.GetCurrentDeckHeroId(0));
-            Assert.Equal(2, Global.me.GetHero(id + 1).Grade);
-            Assert.Equal(1, Global.me.inventory.GetItemCount(1060001));
-            Assert.Equal(id + 1, game.Server.PlayerOf(Global.me.userId).Decks[0]);
+            Assert.Equal((1000303, 3, 80), (Global.me.GetCurrentDeckHeroId(2), Global.me.GetHero(1000303).Grade, Global.me.GetHero(1000303).LevelMax));
+            Assert.Equal(1, Global.me.inventory.GetItemCount(1060103));
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((1000303, 1000303, 1), (player.Decks[2], player.HeroByGroup(3).Id, player.Items.Single(i => i.Id == 1060103).Qty));
+
+            // One map left for grade 4's three: refused, the map kept.
+            SendRefused(game, () => Global.packetTransfer.Evolution(null, Global.me.inventory.GetItemISN(1060103), 1000303, 3));
+            Assert.Equal((1000303, 1), (player.HeroByGroup(3).Id, player.Items.Single(i => i.Id == 1060103).Qty));
+            Assert.Equal((1000303, 1), (Global.me.GetCurrentDeckHeroId(2), Global.me.inventory.GetItemCount(1060103)));
         }
     }
     [Fact]
-    public void AwakeningSpendsItsMaterialsAndGold()
+    public void AwakeningSpendsItsMaterialsAndGoldUpToTheMaxStep()
     {
-        using (Game game = Game.ToLobby())
+        // The third deck hero of group 4 at grade 6, awakened five times, with 21 of its hero maps and two awakening items:
+        // the sixth step (HERO_AWAKENING_MAX_STEP) takes ten maps, one item and 1000 gold (HERO_AWAKENING.csv).
+        using (Game game = Game.ToLobby(p =>
         {
-            SceneHeroInfo_Intergration screen = OpenLeaderInfo(game);
-            int id = Global.me.GetCurrentDeckHeroId(0), gold = Global.me.Coin;
+            GameServer.Hero third = p.Heroes[2];
+            (third.Id, third.Gid, third.Awaken, third.LvMax, p.Decks[2]) = (1000406, 4, 5, 110, 1000406);
+            p.AddItem(1060004, 20, 106);
+            p.AddItem(1070001, 1, 107);
+        }))
+        {
+            SceneHeroInfo_Intergration screen = OpenLeaderInfo(game, 2);
+            int gold = Global.me.Coin;
             HeroResult();
             HeroInfoAwakeningPanel panel = Global.GetPrefab<HeroInfoAwakeningPanel>();
             Game.Fill(panel, "ability", 5);
@@ -237,12 +258,17 @@ public class HeroesTests
             panel.OnClickAwakening();
             Global.popup.OnClickOk();
             SceneHeroResult result = game.Shown<SceneHeroResult>();
-            Assert.Equal(Global.me.GetHero(id).Name, result.awakenPanel.heroResultDefaultPanel.heroNameLabels[0].text);
-            Assert.Equal(1, Global.me.GetHero(id).AwakenGrade);
-            Assert.Equal(gold - 1000, Global.me.Coin);
-            Assert.Equal(0, Global.me.inventory.GetItemCount(1070001));
-            Assert.Equal(1, Global.me.inventory.GetItemCount(1060001));
-            Assert.Equal(1, game.Server.PlayerOf(Global.me.userId).HeroById(id).Awaken);
+            Assert.Equal(Global.me.GetHero(1000406).Name, result.awakenPanel.heroResultDefaultPanel.heroNameLabels[0].text);
+            Assert.Equal(6, Global.me.GetHero(1000406).AwakenGrade);
+            Assert.Equal((gold - 1000, 11, 1), (Global.me.Coin, Global.me.inventory.GetItemCount(1060004), Global.me.inventory.GetItemCount(1070001)));
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((6, gold - 1000, 11), (player.HeroByGroup(4).Awaken, player.Gold, player.Items.Single(i => i.Id == 1060004).Qty));
+
+            // Past the max step, with the materials and gold at hand: refused, nothing taken.
+            SendRefused(game, () => Global.packetTransfer.Awaken(null, Global.me.inventory.GetItemISN(1060004), Global.me.inventory.GetItemISN(1070001), 4));
+            Assert.Equal((6, gold - 1000, 11, 1), (player.HeroByGroup(4).Awaken, player.Gold, player.Items.Single(i => i.Id == 1060004).Qty,
+                player.Items.Single(i => i.Id == 1070001).Qty));
+            Assert.Equal((6, gold - 1000), (Global.me.GetHero(1000406).AwakenGrade, Global.me.Coin));
         }
     }
     [Fact]

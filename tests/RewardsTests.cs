@@ -75,8 +75,13 @@ public class RewardsTests
             GuideQuestPopup popup = Global.GetPrefab<GuideQuestPopup>();
             Game.Lists(popup);
             Game.Fill(popup.preview, "previewDatas", 1);
+            // Its stat rows and skill slots, as its prefab holds them.
+            Game.Fill(popup, "statLabelList", 5); Game.Fill(popup, "valueLabelList", 5); Game.Fill(popup, "activeSkillItemList", 2);
             Game.OnScene<SceneHeroResult>(s => { Game.Fill(s.preview, "previewDatas", 1); Game.FillAll(s.gotHeroPanel.heroResultDefaultPanel, 1); });
             game.StepUntil(() => popup.scrollView.mList.Count == 1, 1000);
+            // The offered hero shown at its group's top grade of tier one (HERO_LIST.csv 1000306) and top level, with its skills.
+            Assert.Equal("8690", popup.valueLabelList[popup.statLabelList.FindIndex(l => l.text == Localization.Get("STAT_HP"))].text);
+            Assert.All(popup.activeSkillItemList, s => Assert.True(s.gameObject.activeSelf));
 
             // The offered hero, picked and confirmed: it joins the player, the guide's first quest starts with it.
             popup.OnSelectHero();

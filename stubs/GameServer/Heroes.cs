@@ -74,19 +74,24 @@ namespace GameServer
             });
             Route("Awaken", q =>
             {
-                // One grade of awakening for the hero map and the awakening item of its HERO_AWAKENING.csv row (the hero's group
-                // and the next awakening level), and its cost in gold.
+                // One grade of awakening, up to HERO_AWAKENING_MAX_STEP, for the hero maps and the awakening items of its
+                // HERO_AWAKENING.csv row (the hero's group and the next awakening level; their ids and counts), and its cost in gold.
                 Player p = q.Player;
                 Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
-                int gold = hero == null ? 0 : Tables.Where("HERO_AWAKENING", 0, hero.Gid).FirstOrDefault(r => r.Int(1) == hero.Awaken + 1).Int(2);
-                if (hero == null || p.Gold < gold) return Err(NotEnoughGold);
-                Item map = p.UseItem(q.Long("heroMapISN") ?? 0, 1), stone = p.UseItem(q.Long("awakeningItemISN") ?? 0, 1);
-                p.Gold -= gold;
+                string[] row = hero == null || hero.Awaken >= Tables.Config("HERO_AWAKENING_MAX_STEP") ? null
+                    : Tables.Where("HERO_AWAKENING", 0, hero.Gid).FirstOrDefault(r => r.Int(1) == hero.Awaken + 1);
+                Item map = p.ItemByIsn(q.Long("heroMapISN") ?? 0), stone = p.ItemByIsn(q.Long("awakeningItemISN") ?? 0);
+                if (row == null || map?.Id != row.Int(3) || map.Qty < row.Int(4) || stone?.Id != row.Int(5) || stone.Qty < row.Int(6))
+                    return Err(GoodsNotFound);
+                if (p.Gold < row.Int(2)) return Err(NotEnoughGold);
+                p.UseItem(map.Isn, row.Int(4));
+                p.UseItem(stone.Isn, row.Int(6));
+                p.Gold -= row.Int(2);
                 hero.Awaken++;
                 return new JsonObject
                 {
-                    ["id"] = hero.Id, ["aLv"] = hero.Awaken, ["mISN"] = map?.Isn ?? 0, ["mQty"] = map?.Qty ?? 0,
-                    ["aISN"] = stone?.Isn ?? 0, ["aQty"] = stone?.Qty ?? 0, ["ugi"] = p.Ugi(),
+                    ["id"] = hero.Id, ["aLv"] = hero.Awaken, ["mISN"] = map.Isn, ["mQty"] = map.Qty,
+                    ["aISN"] = stone.Isn, ["aQty"] = stone.Qty, ["ugi"] = p.Ugi(),
                 };
             });
             Route("UseItemHeroMap", q =>
@@ -121,17 +126,19 @@ namespace GameServer
             });
             Route("EvolveHero", q =>
             {
-                // The next grade of the group for its hero map (HERO_LIST.csv heroMapId; id + 1, as HeroData.ReplaceTierAndGrade
-                // computes it); the level cap rises as limitLevel does from row to row.
+                // The next grade of the group (id + 1, as HeroData.ReplaceTierAndGrade computes it) for the hero maps its
+                // HERO_LIST.csv row names (heroMapId, heroMapCount); the level cap rises as limitLevel does from row to row.
                 Player p = q.Player;
                 Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
-                Item map = p.UseItem(q.Long("heroMapISN") ?? 0, 1);
-                if (hero == null) return new JsonObject();
+                string[] next = hero == null ? null : Tables.Row("HERO_LIST", 0, hero.Id + 1);
+                Item map = p.ItemByIsn(q.Long("heroMapISN") ?? 0);
+                if (next == null || map?.Id != next.Int(12) || map.Qty < next.Int(13)) return Err(GoodsNotFound);
+                p.UseItem(map.Isn, next.Int(13));
                 hero.LvMax += LimitLevel(hero.Id + 1) - LimitLevel(hero.Id);
                 Evolve(p, hero, hero.Id + 1);
                 return new JsonObject
                 {
-                    ["isn"] = map?.Isn ?? 0, ["qty"] = map?.Qty ?? 0, ["id"] = hero.Id, ["mLv"] = hero.LvMax, ["skill"] = string.Join(",", hero.Skills),
+                    ["isn"] = map.Isn, ["qty"] = map.Qty, ["id"] = hero.Id, ["mLv"] = hero.LvMax, ["skill"] = string.Join(",", hero.Skills),
                 };
             });
             Route("T2UpgradeHeroMap", q =>
@@ -195,16 +202,24 @@ namespace GameServer
             Route("ChangeISOSet", q =>
             {
                 // The hero's current ISO-8 deck draws the next set of ISO8_SET.csv (sets 1 to its row count) for the
-                // changePrice of its set's row.
+                // changePrice of its set's row. Auto (1) draws again, each draw paid, until a set of targetCount pieces
+                // comes, ISO8_AUTO_CHANGE draws are made or the gold runs short; "changeResult": the sets drawn, the last kept.
                 Player p = q.Player;
                 Hero hero = p.HeroByGroup(q.Int("heroGroupID"));
                 if (hero == null) return Err(GoodsNotFound);
                 int deck = Math.Clamp(q.Int("isoDeckNo", 1), 1, hero.IsoSet.Length) - 1;
-                int gold = Tables.Row("ISO8_SET", 0, hero.IsoSet[deck]).Int(10);
-                if (p.Gold < gold) return Err(NotEnoughGold);
-                p.Gold -= gold;
-                hero.IsoSet[deck] = hero.IsoSet[deck] % Tables.Rows("ISO8_SET").Count + 1;
-                return new JsonObject { ["isoSetID"] = hero.IsoSet[deck], ["changeResult"] = "1", ["ugi"] = p.Ugi() };
+                bool auto = q.Int("auto") == 1;
+                var drawn = new List<int>();
+                string[] set = Tables.Row("ISO8_SET", 0, hero.IsoSet[deck]);
+                while (drawn.Count < (auto ? Tables.Config("ISO8_AUTO_CHANGE") : 1) && p.Gold >= set.Int(10))
+                {
+                    p.Gold -= set.Int(10);
+                    drawn.Add(hero.IsoSet[deck] = hero.IsoSet[deck] % Tables.Rows("ISO8_SET").Count + 1);
+                    set = Tables.Row("ISO8_SET", 0, hero.IsoSet[deck]);
+                    if (auto && set.Skip(1).Take(8).Count(t => t != "0") == q.Int("targetCount")) break;
+                }
+                if (drawn.Count == 0) return Err(NotEnoughGold);
+                return new JsonObject { ["isoSetID"] = hero.IsoSet[deck], ["changeResult"] = string.Join(",", drawn), ["ugi"] = p.Ugi() };
             });
             Route("AwakenISO8", q =>
             {

@@ -113,7 +113,7 @@ public class BattlesTests
             int cash = game.Server.PlayerOf(Global.me.userId).Cash = 300;   // bought meanwhile
             result.OnClickRevive();
             game.StepUntil(() => LevelManager.Instance.isControlEnabled() && !result.gameObject.activeInHierarchy);
-            Assert.Equal((cash - 10, cash - 10, 2000), (game.Server.PlayerOf(Global.me.userId).Cash, Global.me.Cash, hero.GetHP()));
+            Assert.Equal((cash - 10, cash - 10, 2200), (game.Server.PlayerOf(Global.me.userId).Cash, Global.me.Cash, hero.GetHP()));
             // The refused continue isn't counted: one used of the battle's three (GAME_CONFIG.csv's RAID_CONTINUE_MAX).
             Assert.Equal((2, 1), (LevelPlayData.GetReviveRemainCount(), game.Server.PlayerOf(Global.me.userId).RaidContinues));
             Battle.HoldAttack();
@@ -457,7 +457,7 @@ public class BattlesTests
             ToRaid(game, 3, 1);
             AI boss = LevelRoundData.Instance.GetMobAIList()[0];
             AI striker = LevelManager.Instance.summoners.GetSummoner(false, PartyIndex.TYPE.Summoner1);
-            Assert.Equal(1000206, striker.characterId);
+            Assert.Equal(1000106, striker.characterId);
             Battle.HoldAttack();
             game.StepUntil(() => striker.GetRootGameObject().activeSelf, 3000);
             Battle.HoldAttack(false);

@@ -52,9 +52,9 @@ public class DialogStageListItem : cUIScrollListBase {
 
 	void ShowDialog()
 	{
-		// Hides the current scene and lobby UI while the dialog plays; OnEnd shows them again.
+		// Hides the current scene and lobby UI while the dialog plays; it ends closed (even a stage-start one) and OnEnd shows them again.
 		EnableBackUI(false);
-		Global.dialog.SetData(data.groupId, OnEnd);
+		Global.dialog.SetData(data.groupId, OnEnd, true);
 	}
 
 	void OnEnd()

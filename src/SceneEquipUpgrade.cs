@@ -20,6 +20,8 @@ public class SceneEquipUpgrade : SceneBase<SceneEquipUpgrade>
 	public override void Show(bool isBack, object opt)
 	{
 		base.Show(isBack, opt);
+		if (!isBack)
+			selectedIndex = 0;
 		Refresh();
 	}
 
@@ -78,10 +80,25 @@ public class SceneEquipUpgrade : SceneBase<SceneEquipUpgrade>
 		if (next == null)
 			return;
 
+		if (next.equipLevel > Hero.Level)
+		{
+			Global.popup.ShowOk(string.Format(Localization.Get("HERO_INFO_EQUIPRANKUP_REQUIRE_LEVEL"), Hero.Level, next.equipLevel));
+			return;
+		}
+
 		if (next.rankUpPrice > Global.me.Coin)
 		{
 			Global.popup.ShowOkCancel(Localization.Get("SYS_NOTENOUGH_GOLD"), Global.Root, "MoveToGoldShop");
 			return;
+		}
+
+		foreach (MaterialData material in next.listMaterial)
+		{
+			if (material.quantity > Global.me.inventory.GetItemCount(material.itemId))
+			{
+				Global.popup.ShowOk(Localization.Get("SYS_ITEM_LACK"));
+				return;
+			}
 		}
 
 		Global.packetTransfer.EquipUpgrade(gameObject, Hero.HeroGroupId, next);

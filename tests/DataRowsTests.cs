@@ -97,6 +97,15 @@ public class DataRowsTests
             Assert.Equal("STAGE_NAME_10205", stage.lbStageName.text);
             Assert.False(stage.objLock.activeSelf);
             Assert.False(library.toggles[1].gameObject.activeSelf);
+
+            // Its replay (a stage-start dialog, DIALOG.csv startPoint 0) read to its end closes, back on the library.
+            // The dialog's five character views, as its prefab holds them.
+            Global.dialog.viewDataList = Enumerable.Range(0, 5).Select(i => new DialogCharacterViewData { parent = Game.Part(Global.dialog, "view"), activeList = new GameObject[0] }).ToArray();
+            stage.SendMessage("OnClick");
+            Global.popup.OnClickOk();
+            Assert.True(Global.dialog.gameObject.activeSelf);
+            game.StepUntil(() => { Global.dialog.OnClickBackGround(); return !Global.dialog.gameObject.activeSelf; }, 50);
+            Assert.Same(library, Game.Screen<SceneLibrary>());
         }
     }
 

@@ -19,6 +19,17 @@ public class EquipUpgradeTests
         return game.Shown<SceneEquipUpgrade>();
     }
 
+    /// <summary>The leader's hero info, the stat panel's four equipment slots opening this screen at their piece, as the scene sets them.</summary>
+    static SceneHeroInfo_Intergration Info(Game game) => HeroesTests.OpenLeaderInfo(game, 0, s => s.statPanel.equipSlotList = Enumerable.Range(0, 4)
+        .Select(i => { var slot = Game.Part<HeroInfoEquipSlot>(s.statPanel); (slot.switchScene, slot.equipIndex) = (SCENE.EquipUpgrade, i); return (EquipSlot)slot; }).ToList());
+
+    /// <summary>Opens the screen from the hero info's slot of the piece (1 the head).</summary>
+    static SceneEquipUpgrade OpenAt(Game game, SceneHeroInfo_Intergration info, int piece)
+    {
+        ((HeroInfoEquipSlot)info.statPanel.equipSlotList[piece]).OnRelease();
+        return game.Shown<SceneEquipUpgrade>();
+    }
+
     static EquipmentInfo Weapon => Global.me.GetHeroByGroupId(1).GetEquipmentWithItemType(ITEM_TYPE.EquipWeapon);
 
     static GameServer.Item Kept(GameServer.Player p) => p.HeroByGroup(1).Equipment.Single(e => e.Type == (int)ITEM_TYPE.EquipWeapon);
@@ -51,7 +62,13 @@ public class EquipUpgradeTests
         // Rank 1 takes 500 gold and a hero map 1060001 (two held) and opens an option of group 2.
         using (Game game = Game.ToLobby())
         {
-            SceneEquipUpgrade screen = Open(game);
+            // The head seen from its slot, then back: the equipment tab opens the weapon.
+            SceneHeroInfo_Intergration info = Info(game);
+            OpenAt(game, info, 1);
+            Global.sceneMgr.SwitchToPrevScene();
+            game.Shown<SceneHeroInfo_Intergration>();
+            info.OnClickEquipTabButton(0);
+            SceneEquipUpgrade screen = game.Shown<SceneEquipUpgrade>();
             int gold = Global.me.Coin;
 
             screen.OnClickUpgrade();
@@ -95,8 +112,8 @@ public class EquipUpgradeTests
     public void TheMaxUpgradeRaisesTheWeaponToItsTopForAllItsRanksCosts()
     {
         // Ranks 1 to 3: 500 + 800 + 1000 gold, two hero maps 1060001 and four exp potions 3020001 (five held); ranks 1 and 3
-        // open the options of groups 2 and 3.
-        using (Game game = Game.ToLobby())
+        // open the options of groups 2 and 3; rank 3 asks hero level 5.
+        using (Game game = Game.ToLobby(p => p.Heroes[0].Lv = 5))
         {
             SceneEquipUpgrade screen = Open(game);
             int gold = Global.me.Coin;
@@ -115,6 +132,32 @@ public class EquipUpgradeTests
             Assert.Equal((Weapon0 + 3, Weapon.randomOption.GetOptionAsString()), (Kept(player).Id, Kept(player).Opt));
             Assert.Equal((gold - 2300, 1), (player.Gold, player.Items.Single(i => i.Id == 3020001).Qty));
             Assert.DoesNotContain(player.Items, i => i.Id == 1060001);
+        }
+    }
+
+    [Fact]
+    public void AShortHeroLevelOrMaterialIsRefusedBeforeAsking()
+    {
+        // The weapon at rank 2, whose rank 3 asks hero level 5 (the leader is at 1); the head at rank 0, whose rank 1 asks a hero
+        // map 1060001, none held.
+        using (Game game = Game.ToLobby(p => { Kept(p).Id = Weapon0 + 2; p.Items.RemoveAll(i => i.Id == 1060001); }))
+        {
+            SceneHeroInfo_Intergration info = Info(game);
+            int gold = Global.me.Coin;
+            info.OnClickEquipTabButton(0);
+            game.Shown<SceneEquipUpgrade>().OnClickUpgrade();
+            Assert.Equal(string.Format(Localization.Get("HERO_INFO_EQUIPRANKUP_REQUIRE_LEVEL"), 1, 5), Global.popup.labelMsg.text);
+            Global.popup.OnClickOk();
+
+            Global.sceneMgr.SwitchToPrevScene();
+            game.Shown<SceneHeroInfo_Intergration>();
+            OpenAt(game, info, 1).OnClickUpgrade();
+            Assert.Equal(Localization.Get("SYS_ITEM_LACK"), Global.popup.labelMsg.text);
+            game.Step(30);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            EquipmentInfo head = Global.me.GetHeroByGroupId(1).GetEquipmentWithItemType(ITEM_TYPE.EquipHead);
+            Assert.Equal((Weapon0 + 2, Weapon0 + 100, gold), (Weapon.ItemId, head.ItemId, Global.me.Coin));
+            Assert.Equal((Weapon0 + 2, Weapon0 + 100, gold), (Kept(player).Id, player.HeroByGroup(1).Equipment.Single(e => e.Type == 2).Id, player.Gold));
         }
     }
 

@@ -71,8 +71,8 @@ public class BattleResultsTests
             InfluenceWarRankPanel panel = scene.rank.GetComponent<InfluenceWarRankPanel>();
             game.StepUntil(() => panel.rankScrollview.ItemCount == 2);
             RankSlot first = panel.rankScrollview.mList[0].GetContent<RankSlot>();
-            Assert.Equal(("Player200002", string.Format(Localization.Get("FACTION_EVENT_LAST_RANK"), "1")), (first.nick.text, first.rank.text));
-            Assert.Equal(string.Format(Localization.Get("FACTION_EVENT_LAST_RANK"), "2"), panel.myRank.rank.text);
+            Assert.Equal(("Player200002", "Rank 1"), (first.nick.text, first.rank.text));
+            Assert.Equal("Rank 2", panel.myRank.rank.text);
             Assert.Equal((300L, 2), (Global.me.influenceWar.yesCampPoint, Global.me.influenceWar.yesCampUser));
         }
     }

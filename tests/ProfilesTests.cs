@@ -78,11 +78,12 @@ public class ProfilesTests
             PVPUserInfoPopup popup = Global.GetPrefab<PVPUserInfoPopup>();
             Game.Fill(popup.userInfoPanel, "heroCards", 3);
 
-            // The list: that player first, then the computer rival of the player's rank.
+            // The list: that player first (its rank and points shown), then the computer rival of the player's rank.
             LobbyBattleEnemyListPanel league = game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).enemyListPanel;
             game.StepUntil(() => league.scrollView.ItemCount == 2);
             LobbyBattleEnemyListItem[] rows = league.scrollView.mList.Select(i => i.GetContent<LobbyBattleEnemyListItem>()).ToArray();
             Assert.Equal(new[] { "Player200002", "Rival1" }, rows.Select(r => r.nickLabel.text));
+            Assert.Equal(("Rank 1", "150 points"), (rows[0].rankLabel.text, rows[0].pointLabel.text));
 
             // Tapped, its arena info: its nick and team.
             rows[0].OnClick();

@@ -530,7 +530,8 @@ public class SocialTests
             SceneEventArenaReady ready = EventArenaMatched(game);
             Assert.Equal((900002, 5), (Global.userMgr.enemyData.userId, Global.me.GetCurrentDeckList().Count));
 
-            // Three rematches, then the limit is met: a fourth is not asked.
+            // Three rematches, each for the event's fee, then the limit is met: a fourth is not asked.
+            int before = Global.me.Coin;
             for (int i = 1; i <= 3; i++)
             {
                 ready.matchRoot.OnClickReMatch();
@@ -540,6 +541,7 @@ public class SocialTests
             Global.popup.OnClickOk();
             game.Step(30);
             Assert.Equal(("0/3", 3), (ready.matchRoot.rematchLabel.text, game.Server.PlayerOf(Global.me.userId).EventArenaRematches));
+            Assert.Equal((before - 300, before - 300), (Global.me.Coin, game.Server.PlayerOf(Global.me.userId).Gold));
 
             // The start pays the entrance fee and loads the event arena's battle.
             int gold = Global.me.Coin;

@@ -315,11 +315,16 @@ namespace GameServer
                     })),
                 };
             });
-            // The ready screen's search is free and starts the count of rematches (the match screen's, isFree 0) again.
+            // The ready screen's search is free and starts the count of rematches (the match screen's, isFree 0) again; a rematch
+            // takes the rematch fee the event lists (100 gold, see EventArenas).
             Route("MatchingEventArena", q =>
             {
                 q.Player.EventArenaRematches = q.Flag("isFree") ? 0 : q.Player.EventArenaRematches + 1;
-                return new JsonObject { ["oppositeData"] = Opponent(q.Player, 900002), ["rematchCnt"] = q.Player.EventArenaRematches, ["rematchMaxCnt"] = 3 };
+                if (!q.Flag("isFree")) q.Player.Gold -= 100;
+                return new JsonObject
+                {
+                    ["oppositeData"] = Opponent(q.Player, 900002), ["rematchCnt"] = q.Player.EventArenaRematches, ["rematchMaxCnt"] = 3, ["ugi"] = q.Player.Ugi(),
+                };
             });
             // The start takes the entrance fee the event lists (100 gold, see EventArenas).
             Route("RenewalStartEventArena", q =>

@@ -96,7 +96,7 @@ public class ProfilesTests
     public void TheLastSeasonsArenaRankRewardIsReceivedOnce()
     {
         // The season that ended: rank 4 of the gold league (3).
-        using (Game game = Game.ToLobby(p => p.LastSeason = (3, 4)))
+        using (Game game = Game.ToLobby(p => p.LastSeason = (3, 4, 10)))
         {
             // The arena list's reward panel, its grid and last season's figures as its scene sets them.
             ScenePvPEnemyList arena = game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList);

@@ -79,14 +79,20 @@ namespace GameServer
         void AddLobbyRoutes()
         {
             Route("IamAlive", q => new JsonObject());
-            Route("RenewData", q => new JsonObject
+            // The arena's last season, where one ended, comes with its league, rank and players (the league reward popup shows it).
+            Route("RenewData", q =>
             {
-                ["desc"] = new JsonObject
+                var arena = new JsonObject { ["arenaLife"] = q.Player.ArenaLife, ["arenaMaxLife"] = 5, ["arenaPoint"] = q.Player.ArenaPoint };
+                if (q.Player.LastSeason.League > 0)
+                    (arena["prevLeagudID"], arena["prevRank"], arena["prevUserCnt"]) = (q.Player.LastSeason.League, q.Player.LastSeason.Rank, q.Player.LastSeason.Players);
+                return new JsonObject
                 {
-                    ["dayOfWeek"] = q.Player.DayOfWeek, ["nextMidnight"] = NextMidnight, ["attendanceCount"] = q.Player.AttendanceCount,
-                    ["clearTicketsLeft"] = 0, ["deleteBuddyCount"] = 0, ["leftHiddenEncounters"] = q.Player.RiftChances,
-                    ["arenaInfo"] = new JsonObject { ["arenaLife"] = q.Player.ArenaLife, ["arenaMaxLife"] = 5, ["arenaPoint"] = q.Player.ArenaPoint },
-                },
+                    ["desc"] = new JsonObject
+                    {
+                        ["dayOfWeek"] = q.Player.DayOfWeek, ["nextMidnight"] = NextMidnight, ["attendanceCount"] = q.Player.AttendanceCount,
+                        ["clearTicketsLeft"] = 0, ["deleteBuddyCount"] = 0, ["leftHiddenEncounters"] = q.Player.RiftChances, ["arenaInfo"] = arena,
+                    },
+                };
             });
             Route("SaveOptions", q => { q.Player.OptData = q.Text("optData"); return new JsonObject(); });
             Route("FinishTutorial", q =>

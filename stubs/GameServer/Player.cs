@@ -102,7 +102,7 @@ namespace GameServer
         public int Gold = 10000, Cash = 300, Energy = 60, EnergyMax = 60, ShieldLevel = 1, ShieldExp;
         public int FriendshipPoint, ChaoticStone, Trophy, ArenaPoint, ArenaLife = 5, RepHero, CurDeck = 1;
         public int ArenaLeague = 1;   // the arena league played in this week (the game's PVPLeague: 1 bronze)
-        public (int League, int Rank) LastSeason;   // the league and rank of the arena season that ended (none: 0)
+        public (int League, int Rank, int Players) LastSeason;   // the league, rank and players of the arena season that ended (none: 0)
         public bool LastSeasonRewarded;   // its rank reward taken
         public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;
         public int Antimatter, MaxItems = 300, DecksPurchased, AttendanceCount;

@@ -190,6 +190,11 @@ public class EquipmentData
 		if (rankUpPrice > Global.me.Coin) return false;
 		if (rankUpAntimatter > Global.me.shieldLabInfo.Antimatter) return false;
 
+		return HasMaterials();
+	}
+
+	public bool HasMaterials()
+	{
 		int length = listMaterial.Length;
 		for (int i = 0; i < length; i++)
 		{

@@ -92,13 +92,10 @@ public class SceneEquipUpgrade : SceneBase<SceneEquipUpgrade>
 			return;
 		}
 
-		foreach (MaterialData material in next.listMaterial)
+		if (!next.HasMaterials())
 		{
-			if (material.quantity > Global.me.inventory.GetItemCount(material.itemId))
-			{
-				Global.popup.ShowOk(Localization.Get("SYS_ITEM_LACK"));
-				return;
-			}
+			Global.popup.ShowOk(Localization.Get("SYS_ITEM_LACK"));
+			return;
 		}
 
 		Global.packetTransfer.EquipUpgrade(gameObject, Hero.HeroGroupId, next);

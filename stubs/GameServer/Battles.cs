@@ -50,7 +50,7 @@ namespace GameServer
             .Concat(Tables.Where("STAGE_INFO", 0, stage).Where(r => r.Int(1) == 3).Select(r => (r.Int(2), 1)))
             .Select((d, i) => (i + 1, d.Item1, d.Item2)).ToList();
 
-        static JsonArray StageDrops(int stage, bool gold) => Array(StageDrops(stage).Where(d => (d.Item == 0) == gold)
+        static JsonArray DropsJson(List<(int Idx, int Item, int Count)> drops, bool gold) => Array(drops.Where(d => (d.Item == 0) == gold)
             .Select(d => (JsonNode)new JsonObject { ["idx"] = d.Idx, ["itemID"] = d.Item, ["count"] = d.Count }));
 
         /// <summary>

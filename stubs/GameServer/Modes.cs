@@ -115,7 +115,7 @@ namespace GameServer
                     return answer;
                 int max = Config("HIDDEN_STAGE_ATTAINMENT"), before = p.RiftAttainment;
                 p.RiftClears++;
-                p.RiftAttainment += Tables.Where("STAGE_CLEAR_REWARD", 0, q.Int("stageID")).FirstOrDefault(r => r.Int(1) == q.Int("rank", 3)).Int(5);
+                p.RiftAttainment += ClearRewardRow(q).Int(5);
                 if (before < max && p.RiftAttainment >= max)
                 {
                     p.RiftAttainments++;

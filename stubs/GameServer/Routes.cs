@@ -153,10 +153,11 @@ namespace GameServer
                 p.StageId = q.Int("stageID");
                 p.GameKey++;
                 // The drops (StageDrops), which the game hands to its mobs. Each deck hero can gain the exp of the stage's mobs.
+                var drops = StageDrops(p.StageId);
                 return new JsonObject
                 {
                     ["stageID"] = p.StageId, ["gameKey"] = p.GameKey, ["nextMidnight"] = NextMidnight,
-                    ["coin"] = StageDrops(p.StageId, true), ["item"] = StageDrops(p.StageId, false), ["ugi"] = p.Ugi(),
+                    ["coin"] = DropsJson(drops, true), ["item"] = DropsJson(drops, false), ["ugi"] = p.Ugi(),
                     ["expList"] = Array(Enumerable.Range(0, 3).Where(slot => DeckHero(p, slot) != null).Select(slot =>
                         (JsonNode)new JsonObject { ["slot"] = slot + 1, ["exp"] = StageExp(p.StageId, DeckHero(p, slot)), ["bestCond"] = false })),
                 };
@@ -337,16 +338,20 @@ namespace GameServer
             });
         }
 
+        /// <summary>The STAGE_CLEAR_REWARD.csv row of a finish: the stage and the rank won (a clear ticket's, sent without one,
+        /// clears at the three stars the stand-in reports for a cleared stage).</summary>
+        static string[] ClearRewardRow(Request q) => Tables.Where("STAGE_CLEAR_REWARD", 0, q.Int("stageID")).FirstOrDefault(r => r.Int(1) == q.Int("rank", 3));
+
         JsonObject FinishStage(Request q, bool cleared)
         {
             Player p = q.Player;
             // The drops picked up ("idx": their indexes joined by '-'), each once: their gold and their items.
-            var picked = StageDrops(q.Int("stageID")).Where(d => q.Text("idx").Split('-').Contains(d.Idx.ToString())).ToList();
+            string[] idx = q.Text("idx").Split('-');
+            var picked = StageDrops(q.Int("stageID")).Where(d => idx.Contains(d.Idx.ToString())).ToList();
             int coin = picked.Where(d => d.Item == 0).Sum(d => d.Count);
             List<Item> items = picked.Where(d => d.Item != 0).Select(d => p.AddItem(d.Item, d.Count)).ToList();
-            // A clear pays the gold and shield exp of its STAGE_CLEAR_REWARD.csv row: the stage and the rank won (a clear ticket's,
-            // sent without one, clears at the three stars the stand-in reports for a cleared stage).
-            string[] reward = cleared ? Tables.Where("STAGE_CLEAR_REWARD", 0, q.Int("stageID")).FirstOrDefault(r => r.Int(1) == q.Int("rank", 3)) : null;
+            // A clear pays the gold and shield exp of its clear reward row.
+            string[] reward = cleared ? ClearRewardRow(q) : null;
             int clearReward = reward.Int(4), shieldExp = reward.Int(3);
             p.Gold += coin + clearReward;
             if (cleared) p.ClearedStages.Add(q.Int("stageID"));

@@ -319,8 +319,8 @@ namespace GameServer
             // takes the rematch fee the event lists (100 gold, see EventArenas).
             Route("MatchingEventArena", q =>
             {
-                q.Player.EventArenaRematches = q.Flag("isFree") ? 0 : q.Player.EventArenaRematches + 1;
-                if (!q.Flag("isFree")) q.Player.Gold -= 100;
+                if (q.Flag("isFree")) q.Player.EventArenaRematches = 0;
+                else (q.Player.EventArenaRematches, q.Player.Gold) = (q.Player.EventArenaRematches + 1, q.Player.Gold - 100);
                 return new JsonObject
                 {
                     ["oppositeData"] = Opponent(q.Player, 900002), ["rematchCnt"] = q.Player.EventArenaRematches, ["rematchMaxCnt"] = 3, ["ugi"] = q.Player.Ugi(),

@@ -170,9 +170,13 @@ public class LobbyPreviewManager : MonoBehaviour
 
 	// ---- preview hero
 
+	/// <summary>
+	/// The previewed hero: the player's own, else one made for the preview (a hero shown before it is owned).
+	/// </summary>
 	public MyHeroInfo GetPreviewHeroInfo()
 	{
-		return Global.me.GetHero(PreviewHeroId);
+		MyHeroInfo info = Global.me.GetHero(PreviewHeroId);
+		return info != null || Global.db.GetHeroData(PreviewHeroId) == null ? info : MyHeroInfo.Create(PreviewHeroId, 1, 0);
 	}
 
 	public PreviewDesc GetPreviewHero()

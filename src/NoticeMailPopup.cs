@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// A notice from the mail box: its title, text and link. A notice of a hero draw event offers its
 /// hero: claiming goes to the hero result screen, which claims the reward. The delegate runs when
-/// the popup closes.
+/// the popup closes, or after a claim once the hero result screen is left.
 /// </summary>
 public class NoticeMailPopup : PopupBase
 {
@@ -73,6 +73,11 @@ public class NoticeMailPopup : PopupBase
 		arg.resultType = SceneHeroResult.RESULT.GotHero;
 		arg.popupType = HeroResultDefaultPanel.POPUP_TYPE.EVENT_DRAW_HERO1;
 		arg.mailData = mail;
+		// The lobby goes on once the hero result is left (it runs NOTICE_EVENT_DRAW_HERO), not on coming back to it.
+		OnCloseDelegate close = onClose;
+		onClose = null;
+		Global.executor.Register(() => { if (close != null) close(this); }, EXECUTOR_TIME.NOTICE_EVENT_DRAW_HERO);
+		Global.sceneMgr.IsIgnoreExcutor = true;
 		Hide();
 		Global.sceneMgr.SwitchScene(SCENE.HeroResult, false);
 		Global.sceneMgr.GetCurrentScene(scene => scene.SendMessage("Show", arg));
@@ -80,7 +85,7 @@ public class NoticeMailPopup : PopupBase
 
 	/// <summary>
 	/// The rewards of a claim reply (its "rewards" array); a hero it gives ("newHero") joins the
-	/// player's heroes.
+	/// player's heroes, the items it gives ("updateItemList", a duplicate hero's maps) the inventory.
 	/// </summary>
 	public static List<RewardData> ParseRewardList(string text)
 	{
@@ -92,6 +97,8 @@ public class NoticeMailPopup : PopupBase
 				RewardData.LoadJson(reader, out list);
 			else if (JsonUtil.IsPropertyName(reader, "newHero"))
 				Global.me.AddNewHeroJson(reader);
+			else if (JsonUtil.IsPropertyName(reader, "updateItemList"))
+				Global.me.inventory.AddJson(reader);
 		}
 		return list;
 	}

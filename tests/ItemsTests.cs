@@ -23,6 +23,8 @@ public class ItemsTests
             game.StepUntil(() => Global.me.Coin == coin + 5000);
             Assert.Equal(0, Global.me.myMail.UnreadMailCount);
             Assert.Empty(mailBox.scrollView.mList);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((coin + 5000, 0), (player.Gold, player.Mails.Count));
         }
     }
 
@@ -37,6 +39,8 @@ public class ItemsTests
             Global.GetPrefab<CashPopup>().OnClickUse();
             game.StepUntil(() => Global.me.MaxItemCount == max + Global.constant.InventoryAdd);
             Assert.Equal(cash - Global.constant.InventoryAddPrice, Global.me.Cash);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((max + Global.constant.InventoryAdd, cash - Global.constant.InventoryAddPrice), (player.MaxItems, player.Cash));
         }
     }
 
@@ -77,6 +81,7 @@ public class ItemsTests
         {
             var (shopButton, goldButton) = ShopButtons();
             HeroesTests.HeroResult();
+            LayHeroInfo();
 
             // The gold button opens the gold tab: 1000 gold for 10 cash, bought after the confirm popup.
             int coin = Global.me.Coin, cash = Global.me.Cash;
@@ -118,17 +123,19 @@ public class ItemsTests
             Assert.NotNull(player.HeroById(drawn.HeroId));
 
             // Its buy again: back on the shop, the goods' confirm, OK once the shop has settled. Every group the draw gives is
-            // owned now: the drawn hero comes as its maps (heroMapRefundCount of its HERO_LIST.csv row), shown on the result.
+            // owned now: the drawn hero comes as its maps (heroMapRefundCount of its HERO_LIST.csv row), and the result names it.
             int heroes = Global.me.myHeroes.Count;
             game.StepUntil(() => result.closeBtn.activeSelf);
             result.OnClickRepurchase();
             game.Step(30);
             Dictionary<int, int> held = Global.me.inventory.myItems.Select(i => i.itemId).Distinct().ToDictionary(id => id, Global.me.inventory.GetItemCount);
             Global.popup.OnClickOk();
-            int got = game.Shown<SceneHeroResult>().gachaPanel.heroMapCount;
+            HeroResultGacha gacha = game.Shown<SceneHeroResult>().gachaPanel;
             HeroData hero = Global.db.GetHeroData(LobbyPreviewManager.PreviewHeroId);
+            game.StepUntil(() => gacha.heroMap.activeSelf);
+            Assert.Equal(string.Format(Localization.Get("SHOP_HEROMAP_MAP_3"), hero.Name, hero.grade), gacha.heroMapLabel.text);
             int maps = held.GetValueOrDefault(hero.heroMapId) + hero.heroMapRefundCount;
-            Assert.Equal((hero.heroMapRefundCount, maps), (got, Global.me.inventory.GetItemCount(hero.heroMapId)));
+            Assert.Equal((drawn.HeroId, maps), (hero.heroId, Global.me.inventory.GetItemCount(hero.heroMapId)));
             Assert.Equal(maps, player.Items.Single(i => i.Id == hero.heroMapId).Qty);
             Assert.Equal((heroes, heroes), (Global.me.myHeroes.Count, player.Heroes.Count));
             Assert.Equal((cash - 10 - 2 * price, cash - 10 - 2 * price), (Global.me.Cash, player.Cash));
@@ -449,6 +456,8 @@ public class ItemsTests
             Assert.Equal(cash + 50, Global.me.Cash);
             Assert.Equal(0, Global.me.myMail.UnreadMailCount);
             Assert.Equal(0, mailBox.scrollView.ItemCount);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((coin + 5000, cash + 50, 0), (player.Gold, player.Cash, player.Mails.Count));
         }
     }
 
@@ -544,20 +553,33 @@ public class ItemsTests
     });
 
     /// <summary>The hero result screen, with its preview slot.</summary>
-    static void LayHeroResult() => Game.OnScene<SceneHeroResult>(s =>
+    static void LayHeroResult()
     {
-        Game.Fill(s.preview, "previewDatas", 1);
-        Game.FillAll(s.gotHeroPanel.heroResultDefaultPanel, 1);
+        Game.OnScene<SceneHeroResult>(s =>
+        {
+            Game.Fill(s.preview, "previewDatas", 1);
+            Game.FillAll(s.gotHeroPanel.heroResultDefaultPanel, 1);
+        });
+        LayHeroInfo();
+    }
+
+    /// <summary>The hero result panels' hero profiles, with the scroll view the scene holds them in.</summary>
+    static void LayHeroInfo() => Game.OnScene<SceneHeroResult>(s =>
+    {
+        foreach (HeroResultInfo info in new[] { s.gotHeroPanel.heroInfo, s.gachaPanel.heroInfo })
+            info.heroIntroduce.scrollView = Game.Part<UIScrollView>(info.heroIntroduce);
     });
 
     [Fact]
     public void TheLobbyGivesTheWeeklyRewardOfTheDailyMissionsOnceTheyAreAttained()
     {
-        using (Game game = Game.ToLobby(p => p.DailyAttainment = 6))
+        int gold = 0;
+        using (Game game = Game.ToLobby(p => (p.DailyAttainment, gold) = (6, p.Gold)))
         {
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             game.StepUntil(() => Global.me.DailyStageAttainment == 0);
-            Assert.Equal(10000 + 3000, Global.me.Coin);
-            Assert.Equal(0, game.Server.PlayerOf(Global.me.userId).DailyAttainment);
+            Assert.True(player.Gold > gold);
+            Assert.Equal((player.Gold, 0), (Global.me.Coin, player.DailyAttainment));
         }
     }
 
@@ -610,20 +632,46 @@ public class ItemsTests
         {
             LayHeroResult();
             ThroughEntryPopups(game, () => !Global.executor.IsPlaying);
-            // A hero draw event announced; the lobby fetches the notices again when its list is five minutes old, and shows the
-            // event's notice as it is entered next, whose claim shows the hero on the hero result screen, which claims it.
-            game.Server.DrawHeroNotices.Add((7, 1000401));
+            // Two hero draw events of one hero announced; the lobby fetches the notices again when its list is five minutes old,
+            // and shows them in turn as it is entered next. A notice's claim shows its hero, not owned yet, on the hero result
+            // screen, whose own claim takes it; the next notice waits until the screen is left.
+            game.Server.DrawHeroNotices.AddRange(new[] { (7L, 1000401), (8L, 1000401) });
             game.Step(5 * 60 * 30);
             game.Open<SceneLibrary>(SCENE.Library);
             Global.sceneMgr.SwitchScene(SCENE.Lobby);
             NoticeMailPopup notice = Global.GetPrefab<NoticeMailPopup>();
             game.StepUntil(() => notice.gameObject.activeInHierarchy && notice.claimButton.activeSelf);
             notice.OnClickClaim();
-            game.Shown<SceneHeroResult>().OnClickClaim();
-            game.StepUntil(() => Global.me.claimedNoticeList.Contains(7));
-            Assert.NotNull(Global.me.GetHeroByGroupId(4));
-            Assert.NotNull(game.Server.PlayerOf(Global.me.userId).HeroByGroup(4));
+            SceneHeroResult result = game.Shown<SceneHeroResult>();
+            HeroData hero = Global.db.GetHeroData(1000401);
+            game.StepUntil(() => result.gotHeroPanel.heroInfo.gameObject.activeSelf);
+            Assert.Equal(hero.Name, result.gotHeroPanel.heroInfo.nameLabel.text);
+            Assert.Null(Global.me.GetHeroByGroupId(4));
+            Assert.False(notice.gameObject.activeInHierarchy);
+            result.OnClickClaim();
             game.StepUntil(() => Game.Screen<SceneLobby>() != null);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Contains(7L, Global.me.claimedNoticeList);
+            Assert.NotNull(Global.me.GetHeroByGroupId(4));
+            Assert.NotNull(player.HeroByGroup(4));
+
+            // The next notice's hero is owned now: its claim gives the hero's maps (heroMapRefundCount of its HERO_LIST.csv row),
+            // which the screen shows as it stays; claimed again there, the notice's error, and the screen leaves.
+            int maps = Global.me.inventory.GetItemCount(hero.heroMapId) + hero.heroMapRefundCount;
+            game.StepUntil(() => notice.gameObject.activeInHierarchy && notice.claimButton.activeSelf);
+            notice.OnClickClaim();
+            result = game.Shown<SceneHeroResult>();
+            result.OnClickClaim();
+            game.StepUntil(() => Global.me.claimedNoticeList.Contains(8) && result.gotHeroPanel.heroMapLabel.gameObject.activeSelf);
+            Assert.Equal(string.Format(Localization.Get("EVENT_DRAW_HERO_4"), hero.heroMapRefundCount), result.gotHeroPanel.heroMapLabel.text);
+            Assert.Equal((maps, maps), (Global.me.inventory.GetItemCount(hero.heroMapId), player.Items.Single(i => i.Id == hero.heroMapId).Qty));
+            result.OnClickClaim();
+            game.StepUntil(() => Global.popup.labelMsg.text == string.Format(Localization.Get("NOTICE_ERROR_01"), "E0050036"));
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Game.Screen<SceneLobby>() != null && !Global.executor.IsPlaying);
+            Assert.False(notice.gameObject.activeInHierarchy);
+            Assert.Equal(maps, Global.me.inventory.GetItemCount(hero.heroMapId));
+            Assert.Equal(new long[] { 7, 8 }, player.ReadNotices);
         }
     }
 

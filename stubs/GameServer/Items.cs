@@ -175,24 +175,22 @@ namespace GameServer
                 Goods g = ShopList().FirstOrDefault(x => x.Id == q.Int("goodsID"));
                 // Real-money goods are bought only through the store, never here.
                 if (g == null || g.PriceType == 3) return Err(GoodsNotFound);
-                // A draw gives the hero it draws, or where the player has its group its heroMapRefundCount of its hero maps (as a
-                // mail's hero); an owned costume isn't sold again.
+                // A draw gives the hero it draws; where the player has its group, the player's hero of it (in newHeroList, by which the
+                // game names the result) and its heroMapRefundCount of its hero maps (as a mail's hero). An owned costume isn't sold again.
                 string[] drawn = g.Type == 103 ? DrawHero(p) : null;
-                bool duplicate = drawn != null && p.HeroByGroup(drawn.Int(1)) != null;
-                (int type, int value, int qty) = drawn == null ? (g.Type, g.Value, g.Qty) : duplicate ? (100, drawn.Int(12), drawn.Int(14)) : (101, drawn.Int(0), g.Qty);
+                Hero owned = drawn == null ? null : p.HeroByGroup(drawn.Int(1));
+                (int type, int value, int qty) = drawn == null ? (g.Type, g.Value, g.Qty) : (101, owned?.Id ?? drawn.Int(0), g.Qty);
                 if (g.Type == 103 && drawn == null || type == 105 && p.Costumes.ContainsKey(value)) return Err(GoodsNotFound);
                 if (g.PriceType == 1 && p.Gold < g.Price) return Err(NotEnoughGold);
                 if (g.PriceType == 2 && p.Cash < g.Price) return Err(NotEnoughCash);
                 if (g.PriceType == 1) p.Gold -= g.Price; else p.Cash -= g.Price;
-                Item item = Grant(p, type, value, qty);
-                JsonObject reward = Reward(type, value, qty);
-                if (duplicate) reward["htm"] = drawn.Int(3);   // the drawn hero's grade: the game finds the hero of the maps by it
+                Item item = owned != null ? Grant(p, 100, drawn.Int(12), drawn.Int(14)) : Grant(p, type, value, qty);
                 var answer = new JsonObject
                 {
-                    ["attachList"] = new JsonArray(reward), ["updateItemList"] = Player.ItemList(new[] { item }),
+                    ["attachList"] = new JsonArray(Reward(type, value, qty)), ["updateItemList"] = Player.ItemList(new[] { item }),
                     ["boughtGoodsID"] = g.Id, ["maxis"] = p.MaxItems, ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
                 };
-                if (duplicate) (answer["duplicateHeroGroupID"], answer["heroMapCount"]) = (drawn.Int(1), qty);
+                if (owned != null) (answer["duplicateHeroGroupID"], answer["heroMapCount"]) = (owned.Gid, drawn.Int(14));
                 if (type == 101 && p.HeroById(value) is Hero hero) (answer["newHeroList"], answer["newHeroInfo"]) = (new JsonArray(hero.Json()), hero.Json());
                 if (type == 105) answer["newCostume"] = new JsonArray(new JsonObject { ["cosID"] = value, ["equipYN"] = false });
                 return answer;

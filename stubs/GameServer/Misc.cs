@@ -17,6 +17,8 @@ namespace GameServer
         // The gold the weekly reward gives: the stand-in's own (no shipped table holds it).
         const int WeeklyStageGold = 3000;
         const int MainHeroChangesUsed = 40023;
+        // A notice claimed already, and one no longer held (ended): the codes the game's claim fail takes.
+        const int NoticeClaimed = 50036, NoticeEnded = 50038;
 
         /// <summary>The chat lines reported: who reported whom (uID and nick) for what line.</summary>
         public readonly List<(long From, long Target, string Nick, string Msg)> ChatReports = new List<(long, long, string, string)>();
@@ -95,18 +97,28 @@ namespace GameServer
                     ["type"] = "101", ["id"] = n.HeroId.ToString(), ["qty"] = "1",
                 })) },
             });
-            // A hero draw event notice's hero, once (the claimed notices are the ones GetReadNotice lists).
+            // A hero draw event notice's hero, once (the claimed notices are the ones GetReadNotice lists); where the player has its
+            // group, its heroMapRefundCount of its hero maps (HERO_LIST.csv), as a mail's hero: a reward whose "htm" (the hero's
+            // grade) marks the duplicate and whose qty is the maps.
             Route("ClaimNoticeReward", q =>
             {
                 Player p = q.Player;
                 long no = q.Long("no") ?? 0;
                 var (_, heroId) = DrawHeroNotices.FirstOrDefault(n => n.No == no);
-                if (heroId == 0 || p.ReadNotices.Contains(no)) return Err(GoodsNotFound);
+                if (heroId == 0) return Err(NoticeEnded);
+                if (p.ReadNotices.Contains(no)) return Err(NoticeClaimed);
                 p.ReadNotices.Add(no);
                 Hero hero = NewHero(heroId);
-                var answer = new JsonObject { ["rewards"] = new JsonArray(Reward(101, heroId, 1)) };
-                if (p.HeroByGroup(hero.Gid) == null) { p.Heroes.Add(hero); answer["newHero"] = hero.Json(); }
-                return answer;
+                if (p.HeroByGroup(hero.Gid) == null)
+                {
+                    p.Heroes.Add(hero);
+                    return new JsonObject { ["rewards"] = new JsonArray(Reward(101, heroId, 1)), ["newHero"] = hero.Json() };
+                }
+                string[] row = Tables.Row("HERO_LIST", 0, heroId);
+                JsonObject maps = Reward(100, row.Int(12), row.Int(14));
+                maps["htm"] = row.Int(3);
+                Item item = row.Int(14) > 0 ? Grant(p, 100, row.Int(12), row.Int(14)) : null;
+                return new JsonObject { ["rewards"] = new JsonArray(maps), ["updateItemList"] = Player.ItemList(new[] { item }) };
             });
             Route("SetRepHero", q =>
             {

@@ -214,11 +214,30 @@ public class HeroesTests
     [Fact]
     public void EvolutionSpendsTheNextGradesHeroMapsAndIsRefusedShort()
     {
-        // The third deck hero at grade 2 of group 3 with three of its hero maps: grade 3 asks two, grade 4 three (HERO_LIST.csv).
-        using (Game game = Game.ToLobby(p => { (p.Heroes[2].Id, p.Heroes[2].LvMax, p.Decks[2]) = (1000302, 70, 1000302); p.AddItem(1060103, 3, 106); }))
+        // The third deck hero at grade 1 of group 3 with three of its hero maps, stage 1-2 (10202) open, which drops a fourth
+        // (STAGE_INFO.csv): grade 2 asks one, grade 3 two, grade 4 three (HERO_LIST.csv).
+        using (Game game = Game.ToLobby(p => { p.AddItem(1060103, 3, 106); p.ClearedStages.Add(10101); }))
         {
-            SceneHeroInfo_Intergration screen = OpenLeaderInfo(game, 2);
+            // The stage won, its result offers the evolution the maps allow (LevelResultPanel.ShowHeroDirectUpgrade), taken there.
+            Battle.Lay();
             HeroResult();
+            LevelPlayData.StageIndex = 10202;
+            game.Open<SceneStageReady>(SCENE.StageReady).OnClickStart();
+            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled());
+            LevelResultPanel stage = Battle.LayResultPanel();
+            Battle.HoldAttack();
+            game.StepUntil(() => Global.IsPrefabShow<DirectHeroUpgradePopup>(), 3000);
+            Global.GetPrefab<DirectHeroUpgradePopup>().OnClickEvolution();
+            Assert.Equal(SceneHeroResult.RESULT.Evolution, game.Shown<SceneHeroResult>().resultType);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((1000302, 3), (Global.me.GetCurrentDeckHeroId(2), Global.me.inventory.GetItemCount(1060103)));
+            Assert.Equal((1000302, 3), (player.HeroByGroup(3).Id, player.Items.Single(i => i.Id == 1060103).Qty));
+            game.Shown<SceneHeroResult>().OnClickClose();
+            stage.OnClickExit();
+            game.StepUntil(() => Game.Screen<SceneLobby>() != null, 900);
+
+            // The hero info's evolution: grade 3 for two maps.
+            SceneHeroInfo_Intergration screen = OpenLeaderInfo(game, 2);
             Game.Fill(Global.GetPrefab<HeroInfoEvolutionPanel>(), "ability", 5);
             screen.statButtonPanel.OnClickEvolution();
             Global.GetPrefab<HeroInfoEvolutionPanel>().OnClickEvolution();
@@ -227,11 +246,15 @@ public class HeroesTests
             Assert.Equal(SceneHeroResult.RESULT.Evolution, result.resultType);
             Assert.Equal((1000303, 3, 80), (Global.me.GetCurrentDeckHeroId(2), Global.me.GetHero(1000303).Grade, Global.me.GetHero(1000303).LevelMax));
             Assert.Equal(1, Global.me.inventory.GetItemCount(1060103));
-            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             Assert.Equal((1000303, 1000303, 1), (player.Decks[2], player.HeroByGroup(3).Id, player.Items.Single(i => i.Id == 1060103).Qty));
 
-            // One map left for grade 4's three: refused, the map kept.
-            SendRefused(game, () => Global.packetTransfer.Evolution(null, Global.me.inventory.GetItemISN(1060103), 1000303, 3));
+            // One map left for grade 4's three: the screen refuses before asking, nothing changes.
+            result.OnClickClose();
+            game.Shown<SceneHeroInfo_Intergration>().statButtonPanel.OnClickEvolution();
+            Global.GetPrefab<HeroInfoEvolutionPanel>().OnClickEvolution();
+            Assert.Equal((Localization.Get("SYS_2"), false), (Global.popup.labelMsg.text, Global.progress.gameObject.activeSelf));
+            Global.popup.OnClickOk();
+            game.Step(30);
             Assert.Equal((1000303, 1), (player.HeroByGroup(3).Id, player.Items.Single(i => i.Id == 1060103).Qty));
             Assert.Equal((1000303, 1), (Global.me.GetCurrentDeckHeroId(2), Global.me.inventory.GetItemCount(1060103)));
         }
@@ -250,6 +273,8 @@ public class HeroesTests
         }))
         {
             SceneHeroInfo_Intergration screen = OpenLeaderInfo(game, 2);
+            string[] Stats() => game.Shown<SceneHeroInfo_Intergration>().statPanel.valueLabelList.Select(l => l.text).ToArray();
+            string[] before = Stats();
             int gold = Global.me.Coin;
             HeroResult();
             HeroInfoAwakeningPanel panel = Global.GetPrefab<HeroInfoAwakeningPanel>();
@@ -263,6 +288,11 @@ public class HeroesTests
             Assert.Equal((gold - 1000, 11, 1), (Global.me.Coin, Global.me.inventory.GetItemCount(1060004), Global.me.inventory.GetItemCount(1070001)));
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             Assert.Equal((6, gold - 1000, 11), (player.HeroByGroup(4).Awaken, player.Gold, player.Items.Single(i => i.Id == 1060004).Qty));
+            result.OnClickClose();
+            // The info screen's physical attack, both defenses and HP: grade 6's (HERO_STATUS.csv) raised by step 6's 300‰
+            // (HERO_AWAKENING.csv), step 5's 250‰ before.
+            Assert.Equal(new[] { "250", "125", "125", "2500" }, before.Take(4));
+            Assert.Equal(new[] { "260", "130", "130", "2600" }, Stats().Take(4));
 
             // Past the max step, with the materials and gold at hand: refused, nothing taken.
             SendRefused(game, () => Global.packetTransfer.Awaken(null, Global.me.inventory.GetItemISN(1060004), Global.me.inventory.GetItemISN(1070001), 4));
@@ -517,12 +547,20 @@ public class HeroesTests
     [Fact]
     public void TheShieldLabDispatchesAHeroAndCollectsTheMissionsReward()
     {
-        // The dimension shifting machine built: its mission of MACHINE_WARP_LIST.csv takes one hero and 10 antimatter,
-        // brings each hero 100 exp and the gold of its reward pick; the panel's three hero slots, as its scene holds them.
-        using (Game game = Game.ToLobby(p => { p.Machines[(int)SHIELD_LAB.DIMENSION_SHIFTING] = 1; p.Antimatter = 50; p.ClearedStages.Add(10202); }))
+        // The generator built; the dimension shifting machine built on the make popup (MACHINE_WARP.csv level 1). Its mission of
+        // MACHINE_WARP_LIST.csv takes one hero and 10 antimatter, brings each hero 100 exp and the gold of its reward pick; the
+        // panel's three hero slots, as its scene holds them.
+        using (Game game = Game.ToLobby(p => { p.Machines[(int)SHIELD_LAB.ANTIMATTER_GENERATOR] = 1; p.Antimatter = 50; p.ClearedStages.Add(10202); }))
         {
             SceneShieldLab lab = OpenShieldLab(game, s => Game.Fill(s.panelDimensionShifting, "listRegistedHero", 3));
             lab.ActiveDimensionShifting();
+            lab.OnClickMake();
+            ShieldLabMakePopup make = Global.GetPrefab<ShieldLabMakePopup>();
+            Assert.True(make.btnMake.isEnabled);
+            make.OnClickMake();
+            game.StepUntil(() => Global.me.shieldLabInfo.IsMakeCompleted(SHIELD_LAB.DIMENSION_SHIFTING));
+            Assert.Equal(1, game.Server.PlayerOf(Global.me.userId).Machines[(int)SHIELD_LAB.DIMENSION_SHIFTING]);
+            make.OnClickResultOk();
             lab.OnShowPanelDimensionShifting();
             ShieldDimensionShiftingPanel panel = lab.panelDimensionShifting;
             DimensionShiftingHeroListItem hero = panel.scrollViewHero.mList[0].GetContent<DimensionShiftingHeroListItem>();

@@ -15,8 +15,13 @@ public class StageTests
     [Fact]
     public void StageOneIsPlayedFromTheLobbyToItsResult()
     {
-        // The shield is 5 exp short of its next level (SHIELD_LEVEL.csv: 1000 at level 1).
-        using (Game game = Game.ToLobby(p => p.ShieldExp = 995))
+        // The shield is 5 exp short of its next level (SHIELD_LEVEL.csv: 1000 at level 1); its lab (open once 10202 is cleared)
+        // holds 90 antimatter, its generator made 60 more.
+        using (Game game = Game.ToLobby(p =>
+        {
+            (p.ShieldExp, p.Antimatter, p.AntimatterMade, p.Machines[(int)SHIELD_LAB.ANTIMATTER_GENERATOR]) = (995, 90, 60, 1);
+            p.ClearedStages.Add(10202);
+        }))
         {
             Battle.Lay();
 
@@ -55,6 +60,14 @@ public class StageTests
                 Global.me.GetCurrentDeckHero(slot).Exp, player.HeroById(Global.me.GetCurrentDeckHeroId(slot)).Exp)));
             // The clear's 10 shield exp (STAGE_CLEAR_REWARD.csv) raise the shield to level 2, with 5 over.
             Assert.Equal((2, 5, 2, 5), (Global.me.ShieldLevel, Global.me.ShieldExp, player.ShieldLevel, player.ShieldExp));
+            // Level 2's row holds 200 antimatter (level 1's 100): back in the lobby, the lab collects all 60.
+            LevelUIManager.Instance.ResultPanel.OnClickExit();
+            game.StepUntil(() => Game.Screen<SceneLobby>() != null, 900);
+            Game.OnScene<SceneShieldLab>(s => Game.Fill(s.rotateModel, "objMachines", 4));
+            SceneLobby.Instance.OnClickShieldLab();
+            game.Shown<SceneShieldLab>().CollectAntimatter();
+            game.StepUntil(() => Global.me.shieldLabInfo.Antimatter != 90);
+            Assert.Equal((150, 200, 150, 0), (Global.me.shieldLabInfo.Antimatter, Global.me.shieldLabInfo.AntimatterMax, player.Antimatter, player.AntimatterMade));
         }
     }
 

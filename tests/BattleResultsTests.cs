@@ -74,6 +74,18 @@ public class BattleResultsTests
             Assert.Equal(("Player200002", "Rank 1"), (first.nick.text, first.rank.text));
             Assert.Equal("Rank 2", panel.myRank.rank.text);
             Assert.Equal((300L, 2), (Global.me.influenceWar.yesCampPoint, Global.me.influenceWar.yesCampUser));
+
+            // Its MVP reward and the reward preview: FACTION_EVENT_REWARD.csv's rows of the war, those for taking part with the
+            // player's one battle counted.
+            Assert.Equal(Localization.Get("FACTION_EVENT_REWARD_MVP"), panel.mvpReward.name.text);
+            UnityEngine.StandIn.Player.PlaceholderLoaded += (path, prefab) => { if (path.EndsWith("InfluenceWarRewardPreviewPopup")) Game.Lists(prefab.GetComponent<InfluenceWarRewardPreviewPopup>()); };
+            panel.OnClickReward();
+            InfluenceWarRewardPreviewPopup rewards = InfluenceWarRewardPreviewPopup.instance;
+            game.Step(2);
+            Assert.Equal(4, rewards.rewardScrollView.ItemCount);
+            Assert.Equal(new[] { "Victory reward", "Defeat reward", "Draw reward" }, rewards.rewardScrollView.mList.Take(3).Select(i => i.GetContent<RankRewardSlot>().name.text));
+            Assert.Equal(new[] { ("Take part 5 times", "1/5"), ("Take part 10 times", "1/10") },
+                rewards.joinRewardScrollview.mList.Select(i => i.GetContent<RankRewardSlot>()).Select(r => (r.name.text, r.progressLabel.text)));
         }
     }
 }

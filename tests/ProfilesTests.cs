@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// Other players as the lobby's screens show them: a friend's profile and its heroes, the event arena's first screen
-/// and its ranking, the arena league's players and their info.
+/// and its ranking, the arena league's players and their info, the leagues' moves, the last season's league reward.
 /// </summary>
 public class ProfilesTests
 {
@@ -79,7 +79,8 @@ public class ProfilesTests
             Game.Fill(popup.userInfoPanel, "heroCards", 3);
 
             // The list: that player first (its rank and points shown), then the computer rival of the player's rank.
-            LobbyBattleEnemyListPanel league = game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList).enemyListPanel;
+            ScenePvPEnemyList arena = game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList);
+            LobbyBattleEnemyListPanel league = arena.enemyListPanel;
             game.StepUntil(() => league.scrollView.ItemCount == 2);
             LobbyBattleEnemyListItem[] rows = league.scrollView.mList.Select(i => i.GetContent<LobbyBattleEnemyListItem>()).ToArray();
             Assert.Equal(new[] { "Player200002", "Rival1" }, rows.Select(r => r.nickLabel.text));
@@ -89,31 +90,51 @@ public class ProfilesTests
             rows[0].OnClick();
             game.StepUntil(() => popup.userInfoPanel.nameLabel.text == "Player200002");
             Assert.Equal(new[] { 1000104, 1000201, 1000301 }, popup.userInfoPanel.heroCards.Select(card => card.HeroId));
+
+            // The leagues' popup: the shares of each league's players ARENA_LEAGUE.csv moves up and down.
+            PVPLeaguePopup leagues = Global.GetPrefab<PVPLeaguePopup>();
+            Game.Fill(leagues, "desc", 6);
+            arena.OnClickLeague();
+            Assert.Equal(new[] { "", "The top 20% move up a league.", "The top 15% move up a league.\nThe bottom 15% move down a league." },
+                leagues.desc.Take(3).Select(label => label.text));
+            Assert.Equal("The bottom 20% move down a league.", leagues.desc[5].text);
         }
     }
 
     [Fact]
     public void TheLastSeasonsArenaRankRewardIsReceivedOnce()
     {
-        // The season that ended: rank 4 of the gold league (3).
+        // The season that ended: rank 4 of the gold league (3) of 10 players, which the daily renewal brings.
         using (Game game = Game.ToLobby(p => p.LastSeason = (3, 4, 10)))
         {
-            // The arena list's reward panel, its grid and last season's figures as its scene sets them.
+            Global.me.UpdateRenewData(null, true);
+            game.StepUntil(() => Global.me.myPVP.prevWeekLeague == PVPLeague.Gold);
+
+            // The arena list's league rewards show it: its league, its rank and the reward of ARENA_RANK_REWARD.csv's row of the gold
+            // league's ranks 2 to 10.
             ScenePvPEnemyList arena = game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList);
+            PVPLeagueRewardPopup rewards = Global.GetPrefab<PVPLeagueRewardPopup>();
+            Game.Lists(rewards);
+            arena.OnClickShowReward();
+            Assert.Equal(("Gold league", "Last week: rank 4 (top 40%)"), (rewards.prevLeague.text, rewards.labelPrevRank.text));
+            Assert.True(rewards.rewardItem.gameObject.activeSelf);
+            Assert.Equal(("Rank 2~Rank 10", "150"), (rewards.rewardItem.rankLabel.text, rewards.rewardItem.itemIcon.labelCount.text));
+
+            // Received from the list's reward panel (with the last season as the player's data holds it), it goes to the
+            // mailbox; asked again, nothing more.
             ArenaRewardPanel panel = Game.Part<ArenaRewardPanel>(arena);
             Game.Part<UIGrid>(panel);
-            (panel.prevRank, panel.prevUsrCnt) = (4, 10);
-
-            // Received, its reward goes to the mailbox; asked again, nothing more.
+            (panel.prevRank, panel.prevUsrCnt) = (Global.me.myPVP.prevWeekRank, Global.me.myPVP.prevWeekUserCount);
             panel.OnClickReceiveReward();
             game.StepUntil(() => ItemRewardPopup.IsExist() && ItemRewardPopup.instance.gameObject.activeSelf);
             ItemRewardPopup.instance.gameObject.SetActive(false);
             panel.OnClickReceiveReward();
             game.Step(30);
             Assert.False(ItemRewardPopup.instance.gameObject.activeSelf);
-            Assert.Equal((2, 2), (Global.me.myMail.UnreadMailCount, game.Server.PlayerOf(Global.me.userId).Mails.Count));
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((2, 2, true), (Global.me.myMail.UnreadMailCount, player.Mails.Count, player.LastSeasonRewarded));
 
-            // The mail brings the row of ARENA_RANK_REWARD.csv for the gold league's ranks 2 to 10: 150 trophies.
+            // The mail brings the reward the popup showed.
             game.Open<SceneMailBox>(SCENE.Mail);
             game.StepUntil(() => Global.me.myMail.defaultMailList.Count == 2);
             MailData mail = Global.me.myMail.defaultMailList.Single(m => m.mailNo != 1);

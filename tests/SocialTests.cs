@@ -39,7 +39,12 @@ public class SocialTests
         using (Game game = Game.ToLobby())
         {
             Game.OnScene<ScenePvpMatch>(match => Game.Fill(match.panelStart.characterView, "previewDatas", 6));
-            ArenaReady(game).OnClickStart();
+            ScenePvpReady ready = ArenaReady(game);
+            // Its hero bonus: ARENA_HERO_BONUS.csv's row of one hero of each class the player's heroes are of, none of the fourth.
+            Assert.Equal(new[] { ("1 heroes", "Attack +2% for your combat heroes"), ("1 heroes", "HP +2% for your speed heroes"),
+                ("1 heroes", "Defense +2% for your blast heroes"), (Localization.Get("LB_ARENA_HERO_BONUS_NONE"), "-") },
+                ready.heroBonusGroup.synastryItems.Select(b => (b.labelNumOfHero.text, b.labelDesc.text)));
+            ready.OnClickStart();
             ScenePvpMatch match = game.Shown<ScenePvpMatch>();
             game.StepUntil(() => Global.userMgr.enemyData != null);
             Assert.Equal(900001, Global.userMgr.enemyData.userId);
@@ -261,6 +266,15 @@ public class SocialTests
             game.Step(2);
             Assert.True(vote.votedAlliance.gameObject.activeSelf);
             Assert.False(Global.tournament.voteEnable);
+
+            // Its reward guide lists the tournament's group of TOURNAMENT_EVENT_REWARD.csv: the winners' ranks, the MVP's, the voters'.
+            UnityEngine.StandIn.Player.PlaceholderLoaded += (path, prefab) => { if (path.EndsWith("TournamentGuidePopup")) Game.Lists(prefab.GetComponent<TournamentGuidePopup>()); };
+            vote.OnClickReward();
+            TournamentGuidePopup guide = TournamentGuidePopup.instance;
+            game.Step(2);
+            Assert.Equal((5, 2), (guide.rewardScrollview.ItemCount, guide.voteRewardScollview.ItemCount));
+            Assert.Equal(Localization.Get("TOURNAMENT034"), guide.mvpReward.name.text);
+            Assert.Equal("Winners' ranks up to 4", guide.rewardScrollview.mList[2].GetContent<RankRewardSlot>().name.text);
         }
     }
 
@@ -324,6 +338,19 @@ public class SocialTests
             Assert.Equal(("Wardens", 1), (Global.me.myAlliance.myInfo.name, Global.me.myAlliance.myInfo.currentNum));
             Assert.Equal(gold, Global.me.Coin);   // the 500,000 the mail brought went on the alliance
             game.StepUntil(() => scene.menu[0].panel == SceneAlliance.Panel.Manage);
+
+            // Its manage tab lists the abilities ALLIANCE_SKILL.csv gives level 1; the ability popup compares them with level 2's
+            // and then level 3's, the last an HP bonus.
+            AllianceManagePanel manage = scene.managePanel;
+            Assert.Equal(1, manage.currentAbilityListScrollView.ItemCount);
+            AllianceAbilityPopup abilities = manage.abilityPopup;
+            foreach (UIReuseScrollView list in new[] { abilities.currentScrollView, abilities.nextScrollView })   // its rows, as the scene holds them
+                (list.TemplatePrefab ??= Game.Part(list, "row")).GetComponent<AllianceAbilityListItem>();
+            manage.OnClickShowAbility();
+            Assert.Equal((1, 2), (abilities.currentScrollView.ItemCount, abilities.nextScrollView.ItemCount));
+            abilities.OnClickNext();
+            Assert.Equal(3, abilities.nextScrollView.ItemCount);
+            Assert.Contains("HP +", abilities.nextScrollView.mList[2].GetContent<AllianceAbilityListItem>().ability.text);
         }
     }
 
@@ -335,6 +362,16 @@ public class SocialTests
             CreateAlliance(game, "Wardens");
             SceneAllianceWarList list = game.Open<SceneAllianceWarList>(SCENE.AllianceWarList);
             Assert.Equal(3, Global.me.myAlliance.warRemainTicket);
+
+            // Its rewards: ALLIANCE_BATTLE_RANK_REWARD.csv's ranks, rates and MVP.
+            UnityEngine.StandIn.Player.PlaceholderLoaded += (path, prefab) => { if (path.EndsWith("AllianceWarRewardListPopup")) Game.Lists(prefab.GetComponent<AllianceWarRewardListPopup>()); };
+            list.OnClickReward();
+            AllianceWarRewardListPopup rewards = AllianceWarRewardListPopup.instance;
+            game.Step(2);
+            Assert.Equal(new[] { "Rank 1", "Rank 2~3", "Rank 4~10" }, rewards.scrollviewRank.mList.Select(i => i.GetContent<RankRewardSlot>().name.text));
+            Assert.Equal(new[] { "0% ~ 10%", "10% ~ 50%" }, rewards.scrollviewRate.mList.Select(i => i.GetContent<RankRewardSlot>().name.text));
+            Assert.Equal(Localization.Get("ALLIANCEWAR_MVP"), rewards.mvp.name.text);
+            rewards.OnClose();
 
             // A team of three starts the war: the alliance stage loads with its game key.
             list.OnClickReady();
@@ -443,6 +480,18 @@ public class SocialTests
             game.StepUntil(() => scene.menu[1].panel == SceneAlliance.Panel.Member);
             Assert.Equal(new[] { SceneAlliance.Panel.Manage, SceneAlliance.Panel.Member, SceneAlliance.Panel.Mission },
                 scene.menu.Take(3).Select(m => m.panel).ToArray());
+
+            // The member tab: the player's contribution towards ALLIANCE_EXP_REWARD.csv's first total, whose popup lists the
+            // rewards of the totals and of the day's contribution.
+            scene.OnClickTab2();
+            AllianceMemberPanel members = scene.memberPanel;
+            Assert.Equal((0f, "Contribution 0/1000"), (members.sliderContributionAccum.value, members.labelSliderContributionAccum.text));
+            UnityEngine.StandIn.Player.PlaceholderLoaded += (path, prefab) => { if (path.EndsWith("AllianceContributionRewardPopup")) Game.Lists(prefab.GetComponent<AllianceContributionRewardPopup>()); };
+            members.OnClickShowContributionReward();
+            AllianceContributionRewardPopup rewards = AllianceContributionRewardPopup.instance;
+            game.Step(2);
+            Assert.Equal((3, 2), (rewards.scrollviewAccum.ItemCount, rewards.scrollviewDaily.ItemCount));
+            Assert.Equal("Contribution 0/5000", rewards.scrollviewAccum.mList[1].GetContent<AllianceContributionRewardSlot>().labelGauge.text);
         }
     }
 
@@ -802,13 +851,15 @@ public class SocialTests
         }
     }
     /// <summary>
-    /// The tournament of Knights (5001, founded by 200002) and Rangers (5002, by 200003): Knights' master beat a Rangers
-    /// member, who then lost attacking back.
+    /// The tournament of Knights (5001, founded by 200002) and Rangers (5002, by 200003), a player outside cheering for
+    /// Knights: Knights' master beat a Rangers member, who then lost attacking back.
     /// </summary>
     static void MatchesPlayed(Game game)
     {
         Other(game, 200002, "CreateGuild?country=en&guildName=" + B64("Knights"));
         Other(game, 200003, "CreateGuild?country=en&guildName=" + B64("Rangers"));
+        game.Server.TournamentPeriod = (int)TOURNAMENT_PERIOD.VOTE;
+        Other(game, 200004, "CheerGuildTournament?gID=5001");
         game.Server.TournamentPeriod = (int)TOURNAMENT_PERIOD.ROUND_16;
         foreach ((long uid, long opponent, long alliance, int finish) in new[] { (200002L, 200003L, 5002L, 1), (200003L, 200002L, 5001L, 2) })
         {
@@ -825,6 +876,8 @@ public class SocialTests
             // A result row's two sides, as its prefab holds them.
             Game.OnScene<SceneTournamentResult>(r =>
             {
+                Game.Fill(r.buffLeft, "icons", 3);
+                Game.Fill(r.buffRight, "icons", 3);
                 UIReuseScrollView list = r.resultPanel.scrollview;
                 list.TemplatePrefab ??= Game.Part(list, "row");
                 TournamentResultItem row = list.TemplatePrefab.GetComponent<TournamentResultItem>();
@@ -846,6 +899,9 @@ public class SocialTests
             Assert.Contains(("Player200002", true, true, false), marks);
             Assert.Contains(("Player200002", false, false, true), marks);
             Assert.Equal(1, Global.tournament.GetAllianceData(5001).point);
+            // Knights, cheered for once, have TOURNAMENT_EVENT_BUFF.csv's buff of one vote; Rangers none.
+            Assert.Equal((true, false), (result.buffLeft.gameObject.activeSelf, result.buffRight.gameObject.activeSelf));
+            Assert.Equal(new[] { true, false, false }, result.buffLeft.icons.Select(icon => icon.gameObject.activeSelf));
         }
     }
 

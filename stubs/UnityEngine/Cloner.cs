@@ -59,7 +59,7 @@ namespace UnityEngine {
             if (src is Behaviour b) ((Behaviour)dst).enabled = b.enabled;
         }
 
-        static bool Serializable(Type t) {
+        internal static bool Serializable(Type t) {
             if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t) ||

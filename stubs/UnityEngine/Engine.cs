@@ -88,13 +88,14 @@ namespace UnityEngine {
                     yield return f;
         }
 
-        // Unity's serializer never leaves a serialized array or list of a script null: it starts empty.
+        // Unity's serializer never leaves a serialized array or list of a script null: it starts empty (one of a type it can't
+        // serialize isn't serialized, and stays null).
         // Nor a field of a [Serializable] class of the scripts: it holds a fresh one (nested up to Unity's 7 levels).
         static void EmptyCollections(Component c) => EmptyCollections(c, typeof(MonoBehaviour), 0);
         static void EmptyCollections(object o, Type stop, int depth) {
             foreach (FieldInfo f in Fields(o.GetType(), stop)) {
                 Type ft = f.FieldType;
-                if (!Serialized(f) || f.GetValue(o) != null) continue;
+                if (!Serialized(f) || f.GetValue(o) != null || (ft.IsArray || ft.IsGenericType) && !Cloner.Serializable(ft)) continue;
                 if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
                 else if (depth < 7 && ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && ft.IsDefined(typeof(SerializableAttribute), false)

@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// Screens that live on the shipped data rows, from the lobby: the next stage of the story, the arena's unlock stage,
-/// the news, the library, the arena's rank rewards and the skill preview.
+/// the news, the library, the arena's rank rewards, the skill preview, where a hero map is got and the shop's package.
 /// </summary>
 public class DataRowsTests
 {
@@ -158,6 +158,47 @@ public class DataRowsTests
             Object.FindObjectsOfType<LevelUISkillPreview>().Single().OnClickExit();
             Global.popup.OnClickOk();
             game.StepUntil(() => Application.loadedLevelName == "lobby" && Game.Screen<SceneHeroInfo_Intergration>() != null, 1200);
+        }
+    }
+
+    [Fact]
+    public void TheEvolutionMapSlotShowsTheStagesThatGiveTheMap()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The leader's next grade asks hero map 1060001 (HERO_LIST.csv); its slot shows the stages of OBTAIN.csv that give
+            // it, the normal ones on the first tab, once its toggle has started (the popup's list as its prefab holds it).
+            SceneHeroInfo_Intergration info = HeroesTests.OpenLeaderInfo(game);
+            ItemGatherInfoPopup gather = Global.itemGatherInfo;
+            Game.Lists(gather);
+            info.statButtonPanel.heroMapForEvolution.heroMapSlot.OnClick();
+            game.Step(2);
+            gather.OnClickTab1();
+            ItemGatherInfoItem stage = gather.scrollView.mList.Single().GetContent<ItemGatherInfoItem>();
+            Assert.Equal((10205, "Drops often"), (stage.stageId, stage.stageName.text));
+        }
+    }
+
+    [Fact]
+    public void TheShopsPackageGivesItsRows()
+    {
+        using (Game game = Game.ToLobby())
+        {
+            // The package tab's package for cash (item 5000001): bought after the confirm popup, its three rows of ITEM_PACKAGE.csv
+            // come (costume 1001, 5000 gold, five exp potions), each shown on the reward popup (four icons, as its prefab holds).
+            Global.sceneMgr.MoveShop(SHOP_CATEGORY.PACKAGE, REWARD_TYPE.NONE);
+            ShopScrollItem Package() => Global.sceneMgr.GetCurrentScene().GetComponentsInChildren<ShopScrollItem>(true).FirstOrDefault(i => i.Data.id == 213);
+            game.StepUntil(() => Package() != null);
+            Game.Fill(PackageItemRewardPopup.instance, "itemIcons", 4);
+            int cash = Global.me.Cash, coin = Global.me.Coin, potions = Global.me.inventory.GetItemCount(3020001);
+            Package().OnClickBuy();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.Cash == cash - 200);
+            game.Step(5);
+            Assert.Equal(new[] { "", "5000", "5", "" }, PackageItemRewardPopup.instance.itemIcons.Select(i => i.labelCount.text));
+            Assert.Equal((cash - 200, coin + 5000, potions + 5, true), (Global.me.Cash, Global.me.Coin, Global.me.inventory.GetItemCount(3020001), Global.me.myCostume.HasCostume(1001)));
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((cash - 200, coin + 5000, potions + 5, 1), (player.Cash, player.Gold, player.Items.Single(i => i.Id == 3020001).Qty, player.Costumes[1001]));
         }
     }
 }

@@ -144,6 +144,9 @@ public class EquipmentTests
             Assert.Equal((3, 19000), (hero.ISOSetId, Global.me.Coin));
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             Assert.Equal((3, 19000), (player.HeroById(hero.HeroId).IsoSet[0], player.Gold));
+            // Closed, the set tab shows set 3's effect: its group's first row of ISO8_SET_BUFF.csv (the pieces not worn).
+            popup.OnClose();
+            Assert.Equal(Localization.Get("ABILITY_1") + " 500\n" + Localization.Get("ABILITY_17") + " 30", iso.panelSet.lbAbility.text);
         }
     }
 

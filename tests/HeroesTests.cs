@@ -144,6 +144,14 @@ public class HeroesTests
             int[] deck = Enumerable.Range(0, 3).Select(i => Global.me.GetCurrentDeckHeroId(i)).ToArray();
             Assert.Equal(deck.Append(1000401).OrderBy(id => id), screen.heroListScrollView.mList.Select(i => i.GetContent<HeroManageHeroListItem>().heroCard.HeroId).OrderBy(id => id));
 
+            // The team set popup (its list as the prefab holds it) lists the sets of TEAM_SET_BUFF.csv.
+            TeamSetBuffPopup sets = Global.GetPrefab<TeamSetBuffPopup>();
+            Game.Lists(sets);
+            screen.OnClickTeamSetBuff();
+            Assert.Equal(3, sets.scrollView.ItemCount);
+            Assert.Equal("Old Partners", sets.scrollView.mList[0].GetContent<TeamSetBuffItem>().nameLabel.text);
+            sets.OnClickClose();
+
             // The third hero's card dropped on the leader's slot: the two change places.
             screen.deckHeroes[0].SendMessage("ChangeDeck", deck[2]);
             Assert.Equal(new[] { deck[2], deck[1], deck[0] }, Enumerable.Range(0, 3).Select(i => Global.me.GetCurrentDeckHeroId(i)));
@@ -473,8 +481,11 @@ public class HeroesTests
             UIReuseScrollView all = ((List<UIReuseScrollView>)lists.GetValue(shop))[(int)COSTUME_SHOP_CATEGORY.ALL];
             all.mList.Single().GetContent<HeroBookListItem>().SendMessage("OnClick");
 
-            // The room opens on the costume; bought after the confirm popup, for its price in cash.
+            // The room opens on the costume, with its title (UNIFORM.csv) and the package that holds it (ITEM_PACKAGE.csv).
             SceneHeroCostumeRoom room = game.Shown<SceneHeroCostumeRoom>();
+            Assert.True(room.costumeImage.gameObject.activeSelf && room.packageGroup.activeSelf);
+
+            // Bought after the confirm popup, for its price in cash.
             int cash = Global.me.Cash, price = ShopItemData.GetShopItemDataWithCostumeId(1001).price;
             room.OnClickBuyCostume();
             Global.popup.OnClickOk();

@@ -116,6 +116,14 @@ public class ItemsTests
             Assert.DoesNotContain(drawn.HeroGroupId, owned);
             Assert.Equal(cash - 10 - price, Global.me.Cash);
             Assert.NotNull(player.HeroById(drawn.HeroId));
+            // Its team set tab (its cell as the prefab holds it): the TEAM_SET_BUFF.csv sets of its group (4: sets 1 and 2), the
+            // one whose heroes are all owned now first.
+            HeroResultInfo info = result.gachaPanel.heroInfo;
+            game.StepUntil(() => info.gameObject.activeSelf);
+            info.teamBuffScrollView.TemplatePrefab = Game.Part(info, "TeamSetBuffItem");
+            info.OnTab2();
+            game.Step(2);
+            Assert.Equal(new[] { "Front Line", "Old Partners" }, info.teamBuffScrollView.mList.Select(i => i.GetContent<TeamSetBuffItem>().nameLabel.text));
 
             // Its buy again: back on the shop, the goods' confirm, OK once the shop has settled. Every group the draw gives is
             // owned now: the drawn hero comes as its maps (heroMapRefundCount of its HERO_LIST.csv row), shown on the result.
@@ -233,15 +241,24 @@ public class ItemsTests
             Assert.True(Global.me.attendance.isNew);
             Assert.Equal(3, Global.me.attendance.monthAttendCount);
 
+            // The weekly attendance event starts while the program is in the background; back in front, it renews its data.
+            game.Server.EventsRunning = true;
+            Player.Pause(true);
+            Player.Pause(false);
+
             // The stage cleared (as its won result records it, see StageTests), back in the lobby: the day is attended, with the
-            // reward of the fourth day's row of ATTEND_REWARD.csv, which the preview shows.
+            // reward of the fourth day's row of ATTEND_REWARD.csv and of the first day's row of WEEKLY_ATTEND_REWARD.csv (500
+            // gold), which the preview shows (its list as the prefab holds it).
+            Game.Lists(Global.GetPrefab<AttendRewardPreview>());
             int coin = Global.me.Coin;
             Global.me.stagePlayInfo.ClearStage(Global.constant.TutorialStoryStage, 3);
             Global.sceneMgr.SwitchScene(SCENE.Lobby);
             game.StepUntil(() => Global.me.attendance.monthAttendCount == 4);
-            Assert.Equal((coin + 3000, coin + 3000), (Global.me.Coin, game.Server.PlayerOf(Global.me.userId).Gold));
-            Assert.Equal(3000, Global.me.attendance.monthRewards.Single().qty);
-            Assert.True(Global.me.attendance.enableAttendMonth);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((coin + 3500, coin + 3500, 1), (Global.me.Coin, player.Gold, player.WeekAttendanceCount));
+            Assert.Equal((3000, 500, 1), (Global.me.attendance.monthRewards.Single().qty, Global.me.attendance.weekRewards.Single().qty, Global.me.attendance.weekDayCount));
+            Assert.True(Global.me.attendance.enableAttendMonth && Global.me.attendance.enableAttendWeekly);
+            Assert.Equal(2, Global.GetPrefab<AttendRewardPreview>().attendRewardScrollView.ItemCount);
             Assert.False(Global.me.attendance.isNew);
         }
     }
@@ -301,7 +318,8 @@ public class ItemsTests
     [Fact]
     public void ACardGoesIntoAnEquipSlotComesOffForCashAndSellsForGold()
     {
-        using (Game game = Game.ToLobby())
+        // The cards' random option: attack +30 (RANDOM_OPTION.csv group 2, ability 5).
+        using (Game game = Game.ToLobby(p => p.Items.Where(i => i.Type == 400).ToList().ForEach(i => i.Opt = "2-5-30")))
         {
             // The card prefab a slot shows its card with, and the equip panel's six slots.
             Player.PlaceholderLoaded += (path, prefab) => { if (path == "ui/ComicsCard") prefab.GetComponent<ComicsCard>(); };
@@ -320,6 +338,16 @@ public class ItemsTests
             Global.popup.OnClickOk();
             game.StepUntil(() => Global.me.myComicsCard.GetSlotIndex(card) == 0);
             Assert.True(card.equipped && slots[0].IsCard);
+
+            // The equipped cards' option totals: each ability of CARD_AVAILABLE_ABILITY.csv by its kind (ABILITY_LIST.csv), the
+            // card's attack +30 among them.
+            cards.panelManageEquipCard.OnClickShowOption();
+            game.Step(2);
+            EquipComicsCardOptionPopup.instance.GenerateData(out var attack, out var defence, out var cc, out _);
+            Assert.Equal((ABILITY.AttackPowerUp, 30f), (attack.Single().Id, attack.Single().Param));
+            Assert.Equal(new[] { ABILITY.HPUp, ABILITY.DefensePowerUp }, defence.Select(a => a.Id));
+            Assert.Empty(cc);
+            EquipComicsCardOptionPopup.instance.OnClose();
 
             // The slot's card opens its detail; taking it off costs its grade's cash.
             slots[0].OnClick();

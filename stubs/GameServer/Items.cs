@@ -21,6 +21,8 @@ namespace GameServer
             // SHOP_CATEGORY 2 package: bundle 1, one goods for gold and one for real money.
             new Goods(211, 2, 1, 300, 1, 0, 10, "", 1),
             new Goods(212, 2, 3, 0, 2, 0, 500, "package_1", 1),
+            // A package for cash: ITEM.csv's package item 5000001 (REWARD_TYPE 100), its rows in ITEM_PACKAGE.csv.
+            new Goods(213, 2, 2, 200, 100, 5000001, 1),
             // SHOP_CATEGORY 3 gacha: a hero draw (REWARD_TYPE 103) for cash.
             new Goods(301, 3, 2, 100, 103, 0, 1),
         };
@@ -140,25 +142,35 @@ namespace GameServer
                 }
                 return answer;
             });
-            // A new day's attendance counts one more day of the book and brings that day's row ("ar", as the preview shows it).
+            // A new day's attendance counts one more day of the book and brings that day's row ("ar", as the preview shows it);
+            // while the weekly attendance event runs, one more day of its book too, and that day's row ("ear").
             Route("AttendanceInfo", q =>
             {
                 Player p = q.Player;
-                var rewards = new JsonArray();
+                var (rewards, weekRewards, updated) = (new JsonArray(), new JsonArray(), new JsonArray());
                 var items = new List<Item>();
+                void Pay(string[] day, JsonArray to)
+                {
+                    items.Add(Grant(p, day.Int(2), day.Int(3), day.Int(4)));
+                    to.Add(Reward(day.Int(2), day.Int(3), day.Int(4)));
+                }
                 if (p.NextAttendance <= Now)
                 {
                     (p.AttendanceCount, p.NextAttendance) = (p.AttendanceCount + 1, NextMidnight);
                     string[] day = Tables.Where("ATTEND_REWARD", 0, AttendGroup).FirstOrDefault(r => r.Int(1) == p.AttendanceCount);
-                    if (day != null)
+                    if (day != null) Pay(day, rewards);
+                    if (EventsRunning && Tables.Where("WEEKLY_ATTEND_REWARD", 0, WeeklyAttendGroup).FirstOrDefault(r => r.Int(1) == p.WeekAttendanceCount + 1) is string[] weekDay)
                     {
-                        items.Add(Grant(p, day.Int(2), day.Int(3), day.Int(4)));
-                        rewards.Add(Reward(day.Int(2), day.Int(3), day.Int(4)));
+                        p.WeekAttendanceCount++;
+                        Pay(weekDay, weekRewards);
+                        updated.Add(WeeklyAttendanceNo);
                     }
                 }
                 return new JsonObject
                 {
                     ["attendanceCount"] = p.AttendanceCount, ["attendanceRewardGroupID"] = AttendGroup, ["ar"] = rewards,
+                    ["eventAttendance"] = EventsRunning ? new JsonArray(new JsonObject { ["eventNo"] = WeeklyAttendanceNo, ["count"] = p.WeekAttendanceCount }) : new JsonArray(),
+                    ["updateEventNoList"] = updated, ["ear"] = weekRewards,
                     ["unreadMailCount"] = p.Mails.Count, ["updateItemList"] = Player.ItemList(items), ["ugi"] = p.Ugi(),
                 };
             });
@@ -176,25 +188,30 @@ namespace GameServer
                 // Real-money goods are bought only through the store, never here.
                 if (g == null || g.PriceType == 3) return Err(GoodsNotFound);
                 // A draw gives the hero it draws, or where the player has its group its heroMapRefundCount of its hero maps (as a
-                // mail's hero); an owned costume isn't sold again.
+                // mail's hero); an owned costume isn't sold again. A package (an ITEM.csv item of ITEM_TYPE 500) gives its
+                // ITEM_PACKAGE.csv rows (id, order, type, value, qty) but the costumes owned, for its price less theirs.
                 string[] drawn = g.Type == 103 ? DrawHero(p) : null;
                 bool duplicate = drawn != null && p.HeroByGroup(drawn.Int(1)) != null;
                 (int type, int value, int qty) = drawn == null ? (g.Type, g.Value, g.Qty) : duplicate ? (100, drawn.Int(12), drawn.Int(14)) : (101, drawn.Int(0), g.Qty);
-                if (g.Type == 103 && drawn == null || type == 105 && p.Costumes.ContainsKey(value)) return Err(GoodsNotFound);
-                if (g.PriceType == 1 && p.Gold < g.Price) return Err(NotEnoughGold);
-                if (g.PriceType == 2 && p.Cash < g.Price) return Err(NotEnoughCash);
-                if (g.PriceType == 1) p.Gold -= g.Price; else p.Cash -= g.Price;
-                Item item = Grant(p, type, value, qty);
-                JsonObject reward = Reward(type, value, qty);
-                if (duplicate) reward["htm"] = drawn.Int(3);   // the drawn hero's grade: the game finds the hero of the maps by it
+                var rows = type == 100 && Tables.Row("ITEM", 0, value).Int(2) == 500
+                    ? Tables.Where("ITEM_PACKAGE", 0, value).Select(r => (Type: r.Int(2), Value: r.Int(3), Qty: r.Int(4))).ToList() : new() { (type, value, qty) };
+                int price = g.Price - CostumePrice * rows.RemoveAll(r => r.Type == 105 && p.Costumes.ContainsKey(r.Value));
+                if (g.Type == 103 && drawn == null || rows.Count == 0) return Err(GoodsNotFound);
+                if (g.PriceType == 1 && p.Gold < price) return Err(NotEnoughGold);
+                if (g.PriceType == 2 && p.Cash < price) return Err(NotEnoughCash);
+                if (g.PriceType == 1) p.Gold -= price; else p.Cash -= price;
+                List<Item> items = rows.Select(r => Grant(p, r.Type, r.Value, r.Qty)).ToList();
+                JsonObject[] rewards = rows.Select(r => Reward(r.Type, r.Value, r.Qty)).ToArray();
+                if (duplicate) rewards[0]["htm"] = drawn.Int(3);   // the drawn hero's grade: the game finds the hero of the maps by it
                 var answer = new JsonObject
                 {
-                    ["attachList"] = new JsonArray(reward), ["updateItemList"] = Player.ItemList(new[] { item }),
+                    ["attachList"] = new JsonArray(rewards), ["updateItemList"] = Player.ItemList(items),
                     ["boughtGoodsID"] = g.Id, ["maxis"] = p.MaxItems, ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
                 };
                 if (duplicate) (answer["duplicateHeroGroupID"], answer["heroMapCount"]) = (drawn.Int(1), qty);
                 if (type == 101 && p.HeroById(value) is Hero hero) (answer["newHeroList"], answer["newHeroInfo"]) = (new JsonArray(hero.Json()), hero.Json());
-                if (type == 105) answer["newCostume"] = new JsonArray(new JsonObject { ["cosID"] = value, ["equipYN"] = false });
+                if (rows.Any(r => r.Type == 105))
+                    answer["newCostume"] = Array(rows.Where(r => r.Type == 105).Select(r => (JsonNode)new JsonObject { ["cosID"] = r.Value, ["equipYN"] = false }));
                 return answer;
             });
             // The purchase payload the store gets; the store stand-in refuses every purchase.

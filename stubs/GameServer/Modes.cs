@@ -16,9 +16,12 @@ namespace GameServer
 
         /// <summary>
         /// Whether the timed events run (from an hour ago for a day): an event stage (event type 10: stage 100101, no
-        /// ticket) and an event quest (type 11: the missions of group 1). None runs unless a test sets it.
+        /// ticket), an event quest (type 11: the missions of group 1) and a weekly attendance (type 9: the first group of
+        /// WEEKLY_ATTEND_REWARD.csv). None runs unless a test sets it.
         /// </summary>
         public bool EventsRunning;
+        const int WeeklyAttendanceNo = 3;
+        static int WeeklyAttendGroup => Tables.Rows("WEEKLY_ATTEND_REWARD").Select(r => r.Int(0)).FirstOrDefault();
 
         JsonArray Events()
         {
@@ -27,7 +30,8 @@ namespace GameServer
                 ["eventNo"] = no, ["eventType"] = type, ["eventValue"] = value, ["sTime"] = Now - 3600, ["eTime"] = Now + 86400,
                 ["title"] = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(title)), ["msg"] = "", ["extVal"] = "", ["stage"] = stage,
             };
-            return EventsRunning ? new JsonArray(Event(1, 10, 0, "Event stages", "0:10:1:100101:100101"), Event(2, 11, 1, "Event quest", "")) : new JsonArray();
+            return EventsRunning ? new JsonArray(Event(1, 10, 0, "Event stages", "0:10:1:100101:100101"), Event(2, 11, 1, "Event quest", ""),
+                Event(WeeklyAttendanceNo, 9, WeeklyAttendGroup, "Weekly attendance", "")) : new JsonArray();
         }
 
         /// <summary>The player's own dimension rift, opened until the day's end, as the game reads it (state 1: opened).</summary>

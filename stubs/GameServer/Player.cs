@@ -105,7 +105,7 @@ namespace GameServer
         public (int League, int Rank, int Players) LastSeason;   // the league, rank and players of the arena season that ended (none: 0)
         public bool LastSeasonRewarded;   // its rank reward taken
         public int Vip, VipPoint, DayOfWeek = (int)DateTime.UtcNow.DayOfWeek + 1;
-        public int Antimatter, MaxItems = 300, DecksPurchased, AttendanceCount;
+        public int Antimatter, MaxItems = 300, DecksPurchased, AttendanceCount, WeekAttendanceCount;   // the month's and the weekly event's days attended
         public long NextAttendance;   // when the next day's attendance opens (0: now)
         public int EventArenaPoint, WeeklyTickets = 2;   // the running event arena's points; the week's daily mission entries
         public int EventArenaPlays;   // the running event arena's matches started, with the hero groups of the last one's team

@@ -84,7 +84,11 @@ public class LevelItemDrop
 			return;
 		for (int i = 0; i < dropList.Count; i++)
 		{
-			MobRegenData mob = mobs[UnityEngine.Random.Range(0, mobs.Count)];
+			// A mob pays one gold drop (DropInfo.GetDropCoin): gold goes to a mob that carries none while there is one.
+			List<MobRegenData> free = dropList[i].itemId == 0 ? mobs.FindAll(m => DropInfo.GetDropCoin(m.dropInfoList) == null) : mobs;
+			if (free.Count == 0)
+				free = mobs;
+			MobRegenData mob = free[UnityEngine.Random.Range(0, free.Count)];
 			if (mob.dropInfoList == null)
 				mob.dropInfoList = new List<DropInfo>();
 			mob.dropInfoList.Add((DropInfo)dropList[i].Clone());

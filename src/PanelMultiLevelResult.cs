@@ -35,7 +35,7 @@ public class PanelMultiLevelResult : MonoBehaviour
 
 	public void OnClickNewGame()
 	{
-		LevelManager.Instance.ExitGame(LevelPlayData.IsMulti() ? SCENE.MultiReady : SCENE.ChaoticMultiReady, 0.5f);
+		LevelManager.Instance.ExitGame(SCENE.ChaoticMultiReady, 0.5f);
 	}
 	
 	public void OnClickExit()
@@ -323,7 +323,7 @@ public class PanelMultiLevelResult : MonoBehaviour
 		if(Monster.MonsterNetwork.isRetryGame)
 		{
 			LevelPlayData.Reset(false);
-			LevelManager.Instance.ExitGame(LevelPlayData.IsMulti() ? SCENE.MultiReady : SCENE.ChaoticMultiReady, 0.5f);
+			LevelManager.Instance.ExitGame(SCENE.ChaoticMultiReady, 0.5f);
 		}
 		else
 		{

@@ -14,27 +14,55 @@ public class BattlesTests
     [Fact]
     public void TheVillainSiegeIsFoughtToItsResult()
     {
-        using (Game game = Game.ToLobby())
+        using (Game game = ModesTests.ToLobby())
         {
             Battle.Lay();
-            LevelPlayData.StageIndex = 90101;
+            // The villain siege tab of the stage list (open once VILLAIN_SIEGE_UNLOCK's stage is cleared) shows a card a chapter.
+            Global.me.stagePlayInfo.ClearStage(Global.constant.UnlockVillainSiegeStageId, 3);
+            Game.OnScene<SceneStageList>(list =>
+            {
+                Game.Fill(list.stageListNormalMission, "villanSiegeItemList", 3);
+                foreach (VillanSiegeScrollItem card in list.stageListNormalMission.villanSiegeItemList)
+                    Game.Fill(card, "icons", 2);
+            });
+            Game.OnScene<SceneChaoticReady>(r => Game.Fill(r.preview, "previewDatas", 1));   // where the boss stands
+            SceneLobby.Instance.OnClickStageList();
+            StageListNormalMission stages = game.Shown<SceneStageList>().stageListNormalMission;
+            stages.OnClickBossMode();
+            game.Step(5);
             int coin = Global.me.Coin;
-            SceneChaoticReady ready = game.Open<SceneChaoticReady>(SCENE.ChaoticReady);
+            // Chapter 2's card opens its ready screen: its boss (STAGE_INFO.csv) and the heroes recommended today, each beside
+            // the reward it brings (BOSS_REWARD_REC.csv); the arrows go to chapter 3 and back.
+            stages.villanSiegeItemList[1].OnClick();
+            SceneChaoticReady ready = game.Shown<SceneChaoticReady>();
+            void Shows(int stage, string reward)
+            {
+                ChaoticRecommandHero[] recommended = ready.recomListScrollView.mList.Select(i => i.GetContent<ChaoticRecommandHero>()).ToArray();
+                Assert.Equal(Global.db.GetStageData(stage).Name, ready.title.text);
+                Assert.EndsWith(Global.db.GetMobData(2000101).Name, ready.bossName.text);
+                Assert.Equal((2, reward), (recommended.Length, recommended[0].rewardIcon.labelCount.text));
+            }
+            Shows(90201, "150");
+            ready.OnClickNext();
+            Shows(90301, "200");
+            ready.OnClickPre();
+            Shows(90201, "150");
             ChaoticReadyHeroCard hero = ready.heroListScrollView.mList[0].GetContent<ChaoticReadyHeroCard>();
             hero.OnClick();
             ready.OnClickStart();
             game.StepUntil(() => LevelManager.Instance is LevelManagerChaotic && LevelManager.Instance.isControlEnabled()
                 && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+            Assert.Equal(90201, LevelPlayData.StageIndex);
             Battle.HoldAttack();
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
             Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
             PanelBossLevelResult result = LevelUIManager.Instance.BossResultPanel;
             game.StepUntil(() => result.gameObject.activeInHierarchy);
             Assert.Equal((true, "0%"), (result.sucDesc.gameObject.activeSelf, result.bossHPLabel.text));
-            // The win brought chapter 1's 500 gold (BOSS_REWARD.csv); the hero that fought stays used for today's siege.
+            // The win brought chapter 2's 600 gold (BOSS_REWARD.csv); the hero that fought stays used for today's siege.
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             int group = Global.me.GetHero(hero.heroCard.HeroId).HeroGroupId;
-            Assert.Equal((coin + 500, coin + 500), (Global.me.Coin, player.Gold));
+            Assert.Equal((coin + 600, coin + 600), (Global.me.Coin, player.Gold));
             Assert.Equal((group, group), (Global.me.stagePlayInfo.VillainSiegeModeUsedHeroList.Single(), player.VillainSiegeUsed.Single()));
         }
     }
@@ -62,7 +90,8 @@ public class BattlesTests
 
     /// <summary>
     /// Into the boss raid's battle from the stage list's raid tab: a raid on now, and the first heroes (of the top grade a
-    /// raid takes) in its team, the next ones on its assist deck; the ready screen's three view roots.
+    /// raid takes) in its team, the next ones on its assist deck; the ready screen's three view roots and its boss card's
+    /// stage ability slots, which show the raid stage's STAGE_ABILITY.csv row.
     /// </summary>
     static void ToRaid(Game game, int heroes, int assists = 0)
     {
@@ -71,12 +100,20 @@ public class BattlesTests
         GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
         for (int i = 0; i < 3 + assists; i++)
             Global.me.myHeroes[i].SetData(player.Heroes[i].Id += 5, 1, 0);
-        Game.OnScene<SceneRaidReady>(r => Game.Fill(r, "viewRoot", 3));
+        Game.OnScene<SceneRaidReady>(r =>
+        {
+            Game.Fill(r, "viewRoot", 3);
+            Game.Fill(r.bossInfo_bossView.stageAbiiltys, "slotList", 2);
+            Game.Fill(r.bossInfo_bossView.stageAbiiltys, "lbName", 2);
+        });
         Global.sceneMgr.SwitchSceneWithOption(SCENE.StageList, STAGE_TYPE.Raid);
         game.StepUntil(() => Global.me.raidData.IsOpenCurrentStage());
         game.Step(5);
         Game.Screen<SceneStageList>().stageListNormalMission.raidScrollView.mList[0].GetContent<RaidBossCard>().OnClickSingle();
         SceneRaidReady ready = game.Shown<SceneRaidReady>();
+        StageAbilityIconList abilities = ready.bossInfo_bossView.stageAbiiltys;
+        Assert.Equal((true, false), (abilities.slotList[0].activeSelf, abilities.slotList[1].activeSelf));
+        Assert.StartsWith(Localization.Get("ABILITY_183"), abilities.lbName[0].text);
         ready.OnClickGoTeamDeck();
         foreach (UIListItem hero in ready.selectHeroDeck.heroScrollview.mList.Take(heroes))
             hero.GetContent<ReadyHeroCard>().OnClick();
@@ -92,33 +129,51 @@ public class BattlesTests
     }
 
     [Fact]
-    public void TheBossRaidLostIsContinuedAndWon()
+    public void TheBossRaidLostIsContinuedForItsStagesPriceToItsMax()
     {
         using (Game game = Game.ToLobby())
         {
             // The first hero goes up to the boss, and the player lets go of the pad; the boss beats the team of three, one
-            // after another as they tag in. The raid's result panel offers to continue for cash, which the player lacks at first.
-            game.Server.PlayerOf(Global.me.userId).Cash = 5;
+            // after another as they tag in. The raid's result panel offers to continue for the raid stage's reviveCost
+            // (STAGE.csv: 10 cash) three times (GAME_CONFIG.csv's RAID_CONTINUE_MAX), which the player lacks at first.
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            player.Cash = 5;
             ToRaid(game, 3);
             AI hero = LevelManager.Instance.GetActiveHeroAI();
+            PanelRaidLevelResult result = LevelUIManager.Instance.RaidResultPanel;
             Battle.HoldAttack();
             game.StepUntil(() => Vector3.Distance(LevelRoundData.Instance.GetMobAIList()[0].GetPosition(), hero.GetPosition()) < 4f);
             Battle.HoldAttack(false);
-            game.StepUntil(() => LevelPlayData.levelResult == LEVEL_RESULT.Fail, 15000);
-            PanelRaidLevelResult result = LevelUIManager.Instance.RaidResultPanel;
-            game.StepUntil(() => result.gameObject.activeInHierarchy);
+            void Lost(string left)
+            {
+                game.StepUntil(() => LevelPlayData.levelResult == LEVEL_RESULT.Fail && result.gameObject.activeInHierarchy, 15000);
+                Assert.Equal((true, false, "10", string.Format(Localization.Get("RAID_CONTINUE_COUNT"), left)),
+                    (result.revive_btn.activeSelf, result.revive_btn_free.activeSelf, result.revive_lbCash.text, result.revive_lbRemainCount.text));
+            }
+            Lost("3");
             result.OnClickRevive();
             game.StepUntil(() => Global.popup.labelMsg.text == Localization.Get("LB_ERR_W0200005"));
             Global.popup.OnClickOk();
-            int cash = game.Server.PlayerOf(Global.me.userId).Cash = 300;   // bought meanwhile
+            int cash = player.Cash = 300;   // bought meanwhile
+            // Each continue takes the price on both sides and brings the team back; the refused one isn't counted.
+            for (int used = 1; used <= 3; used++)
+            {
+                if (used > 1)
+                    Lost((4 - used).ToString());
+                result.OnClickRevive();
+                game.StepUntil(() => LevelManager.Instance.isControlEnabled() && !result.gameObject.activeInHierarchy);
+                Assert.Equal((cash - 10 * used, cash - 10 * used, 2200), (player.Cash, Global.me.Cash, hero.GetHP()));
+                Assert.Equal((3 - used, used), (LevelPlayData.GetReviveRemainCount(), player.RaidContinues));
+            }
+            // Past the max the continue is refused, and nothing is taken; the player gives up, and the raid is lost.
+            Lost("0");
             result.OnClickRevive();
-            game.StepUntil(() => LevelManager.Instance.isControlEnabled() && !result.gameObject.activeInHierarchy);
-            Assert.Equal((cash - 10, cash - 10, 2200), (game.Server.PlayerOf(Global.me.userId).Cash, Global.me.Cash, hero.GetHP()));
-            // The refused continue isn't counted: one used of the battle's three (GAME_CONFIG.csv's RAID_CONTINUE_MAX).
-            Assert.Equal((2, 1), (LevelPlayData.GetReviveRemainCount(), game.Server.PlayerOf(Global.me.userId).RaidContinues));
-            Battle.HoldAttack();
+            game.StepUntil(() => Global.popup.labelMsg.text == Localization.Get("LB_ERR_W0230036"));
+            Global.popup.OnClickOk();
+            Assert.Equal((cash - 30, cash - 30, 3), (player.Cash, Global.me.Cash, player.RaidContinues));
+            result.OnClickReviveCancel();
             game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
-            Assert.Equal((LEVEL_RESULT.Clear, 1), (LevelPlayData.levelResult, game.Server.RaidKills));
+            Assert.Equal((LEVEL_RESULT.Fail, 0), (LevelPlayData.levelResult, game.Server.RaidKills));
         }
     }
 
@@ -151,7 +206,7 @@ public class BattlesTests
     }
 
     [Fact]
-    public void TheCoopVillainSiegeIsFoughtToItsResult()
+    public void TheCoopVillainSiegeIsFoughtToItsResultAndAgainInItsRoom()
     {
         var rooms = new room::GameRoomService();
         rooms.Start(0);
@@ -167,8 +222,8 @@ public class BattlesTests
                 ready.heroListScrollView.mList[0].GetContent<HeroManageHeroListItem>().OnClick();
                 ready.OnClickCreateSecretRoom();
                 game.StepUntil(() => Monster.MonsterNetwork.isInRoom && Monster.MonsterNetwork.player.isReady);
-                Monster.MonsterNetwork.roomIndex = Monster.MonsterNetwork.netPeer.currentRoom.roomNumber;
-                // Two friends join, show their decks (the player's own) and get ready: the master starts.
+                uint room = Monster.MonsterNetwork.roomIndex = Monster.MonsterNetwork.netPeer.currentRoom.roomNumber;
+                // Two friends join and show their decks (the player's own).
                 ModesTests.Friend[] friends = { new ModesTests.Friend("friend1", 900001), new ModesTests.Friend("friend2", 900002) };
                 foreach (ModesTests.Friend f in friends)
                 {
@@ -179,37 +234,71 @@ public class BattlesTests
                     {
                         f.peer.localPlayer.properties_0.SetValueProtoBuf(Monster.CustomProperty.MY_PLAYER_SS, PvePlayer.CreateMy());
                         f.peer.UpdatePlayerPropertiesImmediately();
-                        f.peer.SetReady(true);
                     });
                 }
-                ModesTests.Pump(game, () => ready.readyButton.isEnabled, friends);
-                ready.OnClickReady();
-                ModesTests.Pump(game, () => LevelManager.Instance is LevelManagerChaoticMulti, friends);
-
-                // The friends' clients place their heroes and report them loaded (their own level runs elsewhere).
-                foreach (ModesTests.Friend f in friends)
-                    f.Do(() => { f.peer.isClientLoadLevelComplete = false; NetworkController.CreateMyPlayer(Vector3.zero, Quaternion.identity); });
-                ModesTests.Pump(game, () => friends.All(f => f.peer.currentRoom.HasSceneObjectWithCreatorAndGroup(f.peer.localPlayer.userId, eObjectGroup.OG_MyPlayer)), friends);
-                foreach (ModesTests.Friend f in friends)
-                    f.Do(() => f.peer.currentRoom.sceneObjects.Where(o => o.creater_uid == f.peer.localPlayer.userId).ToList()
-                        .ForEach(o => f.peer.SetLoadingState(o.view_id, eLoadingState.LS_Complete)));
-                // From here the friends' clients are left alone: their views of the battle would be this process's own objects.
-                game.StepUntil(() => LevelManager.Instance.isControlEnabled() && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
                 GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+
+                // The friends get ready and the master starts; the friends' clients place their heroes and report them loaded
+                // (their own level runs elsewhere), then they are left alone: their views of the battle would be this process's
+                // own objects. The player holds the attack button; the key mob's death ends the game on the room server, the
+                // clear is reported and the co-op result panel shows, with its reward slots as the battle scene holds them.
+                PanelMultiLevelResult Fight(SceneChaoticMultiReady screen)
+                {
+                    foreach (ModesTests.Friend f in friends)
+                        f.Do(() => f.peer.SetReady(true));
+                    ModesTests.Pump(game, () => screen.readyButton.isEnabled, friends);
+                    screen.OnClickReady();
+                    ModesTests.Pump(game, () => LevelManager.Instance is LevelManagerChaoticMulti, friends);
+                    foreach (ModesTests.Friend f in friends)
+                        f.Do(() => { f.peer.isClientLoadLevelComplete = false; NetworkController.CreateMyPlayer(Vector3.zero, Quaternion.identity); });
+                    ModesTests.Pump(game, () => friends.All(f => f.peer.currentRoom.HasSceneObjectWithCreatorAndGroup(f.peer.localPlayer.userId, eObjectGroup.OG_MyPlayer)), friends);
+                    foreach (ModesTests.Friend f in friends)
+                        f.Do(() => f.peer.currentRoom.sceneObjects.Where(o => o.creater_uid == f.peer.localPlayer.userId).ToList()
+                            .ForEach(o => f.peer.SetLoadingState(o.view_id, eLoadingState.LS_Complete)));
+                    game.StepUntil(() => LevelManager.Instance.isControlEnabled() && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+                    PanelMultiLevelResult panel = LevelUIManager.Instance.MultiLevelResultPanel;
+                    Game.Fill(panel, "itemIcons", 3);
+                    Game.Fill(panel, "btnGroups", 2);   // the retry group, the other
+                    Battle.HoldAttack();
+                    game.StepUntil(() => LevelPlayData.levelResult == LEVEL_RESULT.Clear, 3000);
+                    game.StepUntil(() => panel.gameObject.activeInHierarchy);
+                    return panel;
+                }
+
                 (int gold, int maps) = (player.Gold, Global.me.inventory.GetItemCount(1060004));
-                PanelMultiLevelResult result = LevelUIManager.Instance.MultiLevelResultPanel;
-                Game.Fill(result, "itemIcons", 3);   // its reward slots, as the battle scene holds them
-                Battle.HoldAttack();
-                // The key mob's death ends the game on the room server; the clear is reported and the co-op result panel shows.
-                game.StepUntil(() => LevelPlayData.levelResult == LEVEL_RESULT.Clear, 3000);
-                game.StepUntil(() => result.gameObject.activeInHierarchy);
+                PanelMultiLevelResult result = Fight(ready);
                 // First in damage (rank 1), the win's 40 fever points (BOSS_REWARD_MULTI.csv) fill the gauge: the fever rewards of
                 // chapter 1's rank 1, a reward of each row's RANDOM_PICK.csv group: 500 gold, 5 hero maps and one more.
                 Assert.Equal((1, 120, 120), (Global.me.VillainSiegeRank, Global.me.VillainSiegeFeverPoint, player.SiegeFever));
                 Assert.Equal((gold + 500, gold + 500), (player.Gold, Global.me.Coin));
                 Assert.Equal((maps + 6, maps + 6), (Global.me.inventory.GetItemCount(1060004), player.Items.Where(i => i.Id == 1060004).Sum(i => i.Qty)));
                 game.StepUntil(() => result.itemIcons[0].labelCount.text == "500");
-                Assert.Equal(("5", false), (result.itemIcons[1].labelCount.text, result.itemIcons[2].labelCount.enabled));
+                Assert.Equal(("5", false, "BioMetrics_frame"), (result.itemIcons[1].labelCount.text, result.itemIcons[2].labelCount.enabled,
+                    result.itemIcons[2].SlotSprite.spriteName));
+
+                // Everyone asks to play again: the room goes back to its lobby and the co-op ready screen shows, in the same room.
+                game.StepUntil(() => result.retryGameBtn.isEnabled && result.btnGroups[0].activeSelf);
+                result.OnClickRetryGame();
+                for (int i = 0; i < friends.Length; i++)   // each with a hero of its own (the player's next ones)
+                {
+                    PkHeroInfo hero = Global.me.myHeroes[i + 1].CreatePkHeroInfo();
+                    friends[i].Do(() => friends[i].peer.RetryGame(hero.ToList()));
+                }
+                ModesTests.Pump(game, () => Game.Screen<SceneChaoticMultiReady>() != null, friends);
+                ready = game.Shown<SceneChaoticMultiReady>();
+                Assert.Equal((true, room), (Monster.MonsterNetwork.isInRoom, Monster.MonsterNetwork.netPeer.currentRoom.roomNumber));
+
+                // The second win starts the gauge again from empty: the rewards of rank 1 without fever, 500 gold and a hero map.
+                (gold, maps) = (player.Gold, Global.me.inventory.GetItemCount(1060004));
+                result = Fight(ready);
+                Assert.Equal((40, 40), (Global.me.VillainSiegeFeverPoint, player.SiegeFever));
+                Assert.Equal((gold + 500, gold + 500, maps + 1, maps + 1), (player.Gold, Global.me.Coin, Global.me.inventory.GetItemCount(1060004),
+                    player.Items.Where(i => i.Id == 1060004).Sum(i => i.Qty)));
+
+                // A new game leaves for the co-op ready screen as well.
+                game.StepUntil(() => result.newGameBtn.isEnabled);
+                result.OnClickNewGame();
+                Assert.NotNull(game.Shown<SceneChaoticMultiReady>());
             }
         }
         finally
@@ -329,8 +418,21 @@ public class BattlesTests
             game.Step(5);
             UIListItemButtonStage stage = list.scrollView.mList[0].GetContent<UIListItemButtonStage>();
             Assert.Equal(30101, stage.Data.stageId);
+            // The tab's weekly bonus gauge lists the daily missions' rewards (STAGE_SPECIAL_REWARD.csv): gold, and the hero map of
+            // the pick of its second row.
+            ItemRewardListPopup rewards = AbstractSigletonUI<ItemRewardListPopup>.instance;
+            Game.Lists(rewards);
+            list.dailyAttainmentGage.GetComponent<DailyStageAttainmentGage>().OnClickRewardInfo();
+            game.Step(5);
+            Assert.Equal(new[] { "common_slot02", "BioMetrics_frame" }, rewards.scrollview.mList.Select(i => i.GetContent<ItemRewardSlot>().itemIcon.SlotSprite.spriteName));
+            rewards.OnClose();
+            // The stage's ready screen shows its stage ability (STAGE_ABILITY.csv).
+            Game.OnScene<SceneStageReady>(r => { Game.Fill(r.stageAbilityIconList, "slotList", 2); Game.Fill(r.stageAbilityIconList, "lbName", 2); });
             stage.OnClick();
-            game.Shown<SceneStageReady>().OnClickStart();
+            SceneStageReady ready = game.Shown<SceneStageReady>();
+            Assert.Equal((true, false), (ready.stageAbilityIconList.slotList[0].activeSelf, ready.stageAbilityIconList.slotList[1].activeSelf));
+            Assert.StartsWith(Localization.Get("ABILITY_183"), ready.stageAbilityIconList.lbName[0].text);
+            ready.OnClickStart();
 
             game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
                 && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);

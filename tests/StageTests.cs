@@ -44,11 +44,11 @@ public class StageTests
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             Assert.Contains(10101, player.ClearedStages);
             game.StepUntil(() => LevelUIManager.Instance.ResultPanel.gameObject.activeInHierarchy);
-            // The clear's 200 gold and the gold the mobs dropped as they died, as picked in the battle (StartStages hands the two
-            // mobs' 10 each, their MOB_STATUS.csv exp, to the mobs at random; a mob drops one); each of the three deck heroes
-            // gained the two mobs' 10 exp.
+            // The clear's 200 gold and the gold the mobs dropped as they died, as picked in the battle (StartStages offers the two
+            // mobs' 10 each, their MOB_STATUS.csv exp; the game hands them one to each mob, as a mob drops one); each of the three
+            // deck heroes gained the two mobs' 10 exp.
             int picked = LevelPlayData.ItemDrop.GetPickCoin();
-            Assert.InRange(picked, 10, 20);
+            Assert.Equal(20, picked);
             FinishStageResult finish = LevelUIManager.Instance.ResultPanel.finishStageResult;
             Assert.Equal((coin + 200 + picked, coin + 200 + picked, picked), (Global.me.Coin, player.Gold, finish.addCoinMob));
             Assert.All(new[] { 0, 1, 2 }, slot => Assert.Equal((1, 20, 20), (Global.me.GetCurrentDeckHero(slot).Level,

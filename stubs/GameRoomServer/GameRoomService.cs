@@ -13,7 +13,7 @@ public sealed class GameRoomService
     const int MatchWaitSeconds = 30;       // the PVP waiting countdown the client shows
     const long StartDelayMs = 3000;        // countdown between "everyone loaded" and play
     const long PvpPlayTimeMs = 300 * 1000; // MULTI_PVP_TIME
-    const ulong RetryWaitMs = 10000;
+    const long RetryWaitMs = 10000;        // how long the members may ask to play again after a game over
     const float ReviveSeconds = 8f, ReviveStepSeconds = 2f, ReviveMaxSeconds = 30f; // MULTI_REVIIVE_TIME(_ADD, _MAX)
 
     sealed class Member
@@ -474,7 +474,7 @@ public sealed class GameRoomService
         else if (room.mode == eRoomMode.ROOM_MODE_BATTLE_WORLD)
             proxy.GameOverNotifyBattleWorld(room.Hosts(), ctx, Ok, loserUid, room.Users(), timeOut);
         else
-            proxy.GameOverNotify(room.Hosts(), ctx, Ok, success, RetryWaitMs, room.Users());
+            proxy.GameOverNotify(room.Hosts(), ctx, Ok, success, (ulong)(Now() + RetryWaitMs), room.Users());   // the wait's end, on the server's clock
     }
 
     /// <summary>Revives the heroes whose time has come and ends PVP games that ran out of time.</summary>

@@ -73,6 +73,19 @@ namespace GameServer
 
         static JsonArray SiegeUsed(Player p) => Array(p.VillainSiegeUsed.Select(g => (JsonNode)g));
 
+        /// <summary>
+        /// The villain siege's recommended heroes of each chapter: a hero group for each of the chapter's BOSS_REWARD_REC.csv rows
+        /// (the reward the hero brings, in their order), the visible groups of HERO_LIST.csv in turn from the chapter's own on.
+        /// </summary>
+        static JsonArray SiegeRecommended()
+        {
+            int[] groups = Tables.Rows("HERO_LIST").Where(r => r.Int(2) == 1).Select(r => r.Int(1)).Distinct().ToArray();
+            return Array(Tables.Rows("BOSS_REWARD_REC").GroupBy(r => r.Int(0)).Select(c => (JsonNode)new JsonObject
+            {
+                ["chapter"] = c.Key, ["recommendList"] = Array(c.Select((r, i) => (JsonNode)groups[(c.Key - 1 + i) % groups.Length])),
+            }));
+        }
+
         /// <summary>An auto run's battle won uses its clear tickets (GAME_CONFIG.csv's AUTO_RUN_CLEAR_TICKETS); the answer tells those left.</summary>
         static void UseAutoRunTicket(Player p, long isn, JsonObject answer)
         {
@@ -101,7 +114,8 @@ namespace GameServer
                 }
                 return answer;
             });
-            // The week's daily mission entries come with the login's stage records; a cleared daily mission (stage type 3) uses one.
+            // The week's daily mission entries and the villain siege's recommended heroes come with the login's stage records; a cleared
+            // daily mission (stage type 3) uses one entry.
             // The special missions' state and the co-op siege's fever gauge come at the sign-in too, ahead of the stage records, whose
             // reader goes on to the answer's end.
             Func<Request, JsonNode> login = routes["Login"];
@@ -109,7 +123,8 @@ namespace GameServer
             {
                 JsonNode answer = login(q);
                 if (answer?["stagePlayInfo"] is JsonObject stages && q.Player != null)
-                    (stages["weeklyDungeonTicketCount"], stages["villainSiegeUsedHeroList"]) = (q.Player.WeeklyTickets, SiegeUsed(q.Player));
+                    (stages["weeklyDungeonTicketCount"], stages["villainSiegeUsedHeroList"], stages["villainSiegeRecommendHeroList"])
+                        = (q.Player.WeeklyTickets, SiegeUsed(q.Player), SiegeRecommended());
                 if (answer is JsonObject o && !o.ContainsKey("err") && q.Player != null)
                 {
                     o.Insert(0, "specialMissionsInfo", SpecialMissions(q.Player));

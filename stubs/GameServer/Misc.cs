@@ -14,8 +14,6 @@ namespace GameServer
     {
         // The guide's end: no quest comes after the last one (GuideQuest.isDone).
         const int GuideDone = 9999999;
-        // The gold the weekly reward gives: the stand-in's own (no shipped table holds it).
-        const int WeeklyStageGold = 3000;
         const int MainHeroChangesUsed = 40023;
 
         /// <summary>The chat lines reported: who reported whom (uID and nick) for what line.</summary>
@@ -48,18 +46,26 @@ namespace GameServer
                 }
                 return answer;
             });
-            // The weekly reward takes the daily mission attainments GAME_CONFIG.csv's STAGE_WEEKLY_REQUIRE_REWARD_COUNT asks.
+            // The weekly reward takes the daily mission attainments GAME_CONFIG.csv's STAGE_WEEKLY_REQUIRE_REWARD_COUNT asks, and pays
+            // the daily missions' STAGE_SPECIAL_REWARD.csv rows (stage type 3): each one's reward and one of its RANDOM_PICK.csv group.
             Route("GetWeeklyStageReward", q =>
             {
                 Player p = q.Player;
                 int attainments = Tables.Config("STAGE_WEEKLY_REQUIRE_REWARD_COUNT");
                 if (p.DailyAttainment < attainments) return Err(GoodsNotFound);
                 p.DailyAttainment -= attainments;
-                p.Gold += WeeklyStageGold;
+                var rewards = new List<string[]>();
+                foreach (string[] row in Tables.Where("STAGE_SPECIAL_REWARD", 1, 3))
+                {
+                    if (row.Int(2) != 0) rewards.Add(row);   // its type, value and qty at 2-4, as a pick's
+                    string[][] picks = Tables.Where("RANDOM_PICK", 0, row.Int(5)).ToArray();
+                    if (picks.Length > 0) rewards.Add(picks[random.Next(picks.Length)]);
+                }
+                List<Item> items = rewards.Select(r => Grant(p, r.Int(2), r.Int(3), r.Int(4))).ToList();
                 return new JsonObject
                 {
-                    ["attachedItemList"] = new JsonArray(Reward(3, 0, WeeklyStageGold)), ["wdag"] = p.DailyAttainment,
-                    ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
+                    ["attachedItemList"] = Array(rewards.Select(r => (JsonNode)Reward(r.Int(2), r.Int(3), r.Int(4)))), ["wdag"] = p.DailyAttainment,
+                    ["updateItemList"] = Player.ItemList(items), ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
                 };
             });
             // "heroID": the hero map item (ITEM_TYPE 106) picked from the term service's pick (its param: RANDOM_PICK.csv's pickId, with

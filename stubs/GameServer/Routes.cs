@@ -273,11 +273,13 @@ namespace GameServer
                     ["enable"] = true, ["maxCnt"] = Config("RAID_CONTINUE_MAX"), ["cash"] = cost, ["useCnt"] = p.RaidContinues, ["vipDiscount"] = 0, ["raidCash"] = cost,
                 };
             }
+            // The scheduled raid (the game sends no stage of it) is fought, and its continues priced, on the raid's own stage.
             Route("StartGameRaid", q =>
             {
                 q.Player.GameKey++;
                 q.Player.RaidContinues = 0;
-                return new JsonObject { ["stageID"] = q.Int("stageID"), ["gameKey"] = q.Player.GameKey, ["item"] = new JsonArray(), ["revive"] = Revive(q.Player, q.Int("stageID")) };
+                int stage = Raid.id > 0 && q.Int("eventID") == 0 ? Raid.stage : q.Int("stageID");
+                return new JsonObject { ["stageID"] = stage, ["gameKey"] = q.Player.GameKey, ["item"] = new JsonArray(), ["revive"] = Revive(q.Player, stage) };
             });
             Route("ContinueBossRaid", q =>
             {

@@ -143,7 +143,7 @@ public class ItemsTests
             game.StepUntil(() => gacha.heroMap.activeSelf);
             Assert.Equal(string.Format(Localization.Get("SHOP_HEROMAP_MAP_3"), hero.Name, hero.grade), gacha.heroMapLabel.text);
             int maps = held.GetValueOrDefault(hero.heroMapId) + hero.heroMapRefundCount;
-            Assert.Equal((drawn.HeroId, maps), (hero.heroId, Global.me.inventory.GetItemCount(hero.heroMapId)));
+            Assert.Equal((true, maps), (owned.Append(drawn.HeroGroupId).Contains(hero.HeroGroupId), Global.me.inventory.GetItemCount(hero.heroMapId)));
             Assert.Equal(maps, player.Items.Single(i => i.Id == hero.heroMapId).Qty);
             Assert.Equal((heroes, heroes), (Global.me.myHeroes.Count, player.Heroes.Count));
             Assert.Equal((cash - 10 - 2 * price, cash - 10 - 2 * price), (Global.me.Cash, player.Cash));

@@ -244,7 +244,7 @@ public class LevelPlayData
 	static int revive_count = 0;     // 최대 부활 횟수	 
 	static int revive_cash = 0;    	 // 캐시 가격
 	static int revive_vip_discount = 0;    	 // VIP 적용 시 할인율
-	static int revive_raid_mycash = 0;    // 레이드 동안 소모된 캐시
+	static int revive_raid_mycash = 0;    // 레이드 부활 시 내 보유 캐시
 	
 	static int stageIndex = -1;
 	static int prevStageIndex = -1;
@@ -1265,7 +1265,7 @@ public class LevelPlayData
 	}
 
 	/// <summary>
-	/// 레이드 부활에 사용된 캐시
+	/// 레이드 부활 시 내 보유 캐시
 	/// </summary>
 	public static int ReviveRaidMyCash
 	{

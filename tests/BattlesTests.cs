@@ -131,49 +131,59 @@ public class BattlesTests
     [Fact]
     public void TheBossRaidLostIsContinuedForItsStagesPriceToItsMax()
     {
-        using (Game game = Game.ToLobby())
+        using (Game game = Game.ToLobby(p => p.Cash = 47))
         {
             // The first hero goes up to the boss, and the player lets go of the pad; the boss beats the team of three, one
             // after another as they tag in. The raid's result panel offers to continue for the raid stage's reviveCost
-            // (STAGE.csv: 10 cash) three times (GAME_CONFIG.csv's RAID_CONTINUE_MAX), which the player lacks at first.
+            // (STAGE.csv: 10 cash), beside the player's cash, three times (GAME_CONFIG.csv's RAID_CONTINUE_MAX).
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
-            player.Cash = 5;
             ToRaid(game, 3);
-            AI hero = LevelManager.Instance.GetActiveHeroAI();
-            PanelRaidLevelResult result = LevelUIManager.Instance.RaidResultPanel;
-            Battle.HoldAttack();
-            game.StepUntil(() => Vector3.Distance(LevelRoundData.Instance.GetMobAIList()[0].GetPosition(), hero.GetPosition()) < 4f);
-            Battle.HoldAttack(false);
-            void Lost(string left)
+            AI hero = null;
+            PanelRaidLevelResult result = null;
+            void Fight()
+            {
+                game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+                    && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+                (hero, result) = (LevelManager.Instance.GetActiveHeroAI(), LevelUIManager.Instance.RaidResultPanel);
+                Battle.HoldAttack();
+                game.StepUntil(() => Vector3.Distance(LevelRoundData.Instance.GetMobAIList()[0].GetPosition(), hero.GetPosition()) < 4f);
+                Battle.HoldAttack(false);
+            }
+            void Lost(int used, int cash)
             {
                 game.StepUntil(() => LevelPlayData.levelResult == LEVEL_RESULT.Fail && result.gameObject.activeInHierarchy, 15000);
-                Assert.Equal((true, false, "10", string.Format(Localization.Get("RAID_CONTINUE_COUNT"), left)),
-                    (result.revive_btn.activeSelf, result.revive_btn_free.activeSelf, result.revive_lbCash.text, result.revive_lbRemainCount.text));
+                Assert.Equal((true, "10", cash.ToString(), string.Format(Localization.Get("RAID_CONTINUE_COUNT"), 3 - used)),
+                    (result.revive_hasCashRoot.activeSelf, result.revive_lbCash.text, result.revivie_lbHasCash.text, result.revive_lbRemainCount.text));
             }
-            Lost("3");
-            result.OnClickRevive();
-            game.StepUntil(() => Global.popup.labelMsg.text == Localization.Get("LB_ERR_W0200005"));
-            Global.popup.OnClickOk();
-            int cash = player.Cash = 300;   // bought meanwhile
-            // Each continue takes the price on both sides and brings the team back; the refused one isn't counted.
-            for (int used = 1; used <= 3; used++)
+            // Each continue takes the price on both sides and brings the team back.
+            void Continue(int used, int cash)
             {
-                if (used > 1)
-                    Lost((4 - used).ToString());
+                Lost(used - 1, cash + 10);
                 result.OnClickRevive();
                 game.StepUntil(() => LevelManager.Instance.isControlEnabled() && !result.gameObject.activeInHierarchy);
-                Assert.Equal((cash - 10 * used, cash - 10 * used, 2200), (player.Cash, Global.me.Cash, hero.GetHP()));
+                Assert.Equal((cash, cash, 2200), (player.Cash, Global.me.Cash, hero.GetHP()));
                 Assert.Equal((3 - used, used), (LevelPlayData.GetReviveRemainCount(), player.RaidContinues));
             }
+            Fight();
+            for (int used = 1; used <= 3; used++)
+                Continue(used, 47 - 10 * used);
             // Past the max the continue is refused, and nothing is taken; the player gives up, and the raid is lost.
-            Lost("0");
+            Lost(3, 17);
             result.OnClickRevive();
             game.StepUntil(() => Global.popup.labelMsg.text == Localization.Get("LB_ERR_W0230036"));
             Global.popup.OnClickOk();
-            Assert.Equal((cash - 30, cash - 30, 3), (player.Cash, Global.me.Cash, player.RaidContinues));
+            Assert.Equal((17, 17, 3), (player.Cash, Global.me.Cash, player.RaidContinues));
             result.OnClickReviveCancel();
-            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk && result.failPanel.activeInHierarchy, 3000);
             Assert.Equal((LEVEL_RESULT.Fail, 0), (LevelPlayData.levelResult, game.Server.RaidKills));
+            // Tried again: a continue leaves 7 cash, less than the price, so the next loss ends the raid at once (no revive panel), lost.
+            result.OnClickRetry();
+            game.Shown<SceneRaidReady>().OnClickStart();
+            Global.popup.OnClickOk();
+            Fight();
+            Continue(1, 7);
+            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk && result.failPanel.activeInHierarchy, 15000);
+            Assert.Equal((LEVEL_RESULT.Fail, false, 7, 7), (LevelPlayData.levelResult, result.revivePanel.activeSelf, player.Cash, Global.me.Cash));
         }
     }
 

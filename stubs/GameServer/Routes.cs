@@ -265,12 +265,13 @@ namespace GameServer
                 };
             });
             // A raid continue costs the stage's reviveCost (STAGE.csv); a raid battle takes GAME_CONFIG.csv's RAID_CONTINUE_MAX of them.
+            // raidCash is the player's cash, which the game shows beside the price and checks against it.
             JsonObject Revive(Player p, int stage)
             {
                 int cost = Tables.Row("STAGE", 0, stage).Int(13);
                 return new JsonObject
                 {
-                    ["enable"] = true, ["maxCnt"] = Config("RAID_CONTINUE_MAX"), ["cash"] = cost, ["useCnt"] = p.RaidContinues, ["vipDiscount"] = 0, ["raidCash"] = cost,
+                    ["enable"] = true, ["maxCnt"] = Config("RAID_CONTINUE_MAX"), ["cash"] = cost, ["useCnt"] = p.RaidContinues, ["vipDiscount"] = 0, ["raidCash"] = p.Cash,
                 };
             }
             // The scheduled raid (the game sends no stage of it) is fought, and its continues priced, on the raid's own stage.
@@ -288,6 +289,7 @@ namespace GameServer
                 if (q.Player.Cash < (int)revive["cash"]) return Err(RaidContinueNoCash);
                 q.Player.Cash -= (int)revive["cash"];
                 revive["useCnt"] = ++q.Player.RaidContinues;
+                revive["raidCash"] = q.Player.Cash;
                 return new JsonObject { ["revive"] = revive, ["ugi"] = q.Player.Ugi() };
             });
             // A won raid gives one of each item its stage lists (STAGE_INFO.csv, info type 3).

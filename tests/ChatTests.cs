@@ -2,141 +2,101 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// The chat server stand-in on a free 127.0.0.1 port and two game clients: each is the game's ChatClient (lobby) or
-/// ChatClientAlliance on a GameObject of its own with a PluginsNetwork of its own. The game keeps one chat client per
-/// process (Plugins.chat, Plugins.allianceChat, Global.me, the login hash), so the frames take turns: before a
-/// client's frame its network, player and hash are put in those places and only its GameObject is active. The rest
-/// is the game's flow: Start connects to the server the server data file names, the join answer sends Login with
-/// the GetChatLoginHash answer, the login answer joins a channel, Update pumps FrameMove, and lines land in the
-/// client's ChatDataList.
+/// The chat server stand-in on a free 127.0.0.1 port, as the game server stand-in's server data file names it. The game
+/// connects to it as it does: the lobby's chat client from the start (the nickname step done), the alliance's once the
+/// player has an alliance; each logs in with the game server's GetChatLoginHash answer and joins its channel. The player
+/// opens the chat popup by the lobby's chat button, picks its tab, writes a line in its input and submits it: the server
+/// hands the line to everyone in the channel, the sender among them, with the nick the game server gave the hash.
 /// </summary>
 public class ChatTests
 {
-    static readonly FieldInfo LobbyNet = typeof(Plugins).GetField("chat_", BindingFlags.NonPublic | BindingFlags.Static);
-    static readonly FieldInfo AllianceNet = typeof(Plugins).GetField("allianceChat_", BindingFlags.NonPublic | BindingFlags.Static);
-
-    sealed class Client
-    {
-        readonly long uid;
-        readonly string nick;
-        readonly PluginsNetwork net = new PluginsNetwork();
-        readonly MyAlliance alliance = new MyAlliance();
-        public readonly GameObject go;
-        public readonly ChatClient lobby;
-        public readonly ChatClientAlliance guild;
-
-        public Client(string nick, long uid, long allianceId, params Client[] others)
-        {
-            this.nick = nick;
-            this.uid = uid;
-            alliance.myAllianceId = allianceId;
-            if (allianceId != 0) alliance.myInfo = new AllianceInfo { id = allianceId, name = "Knights" };
-            go = new GameObject(nick);
-            Turn(others);
-            if (allianceId == 0) lobby = go.AddComponent<ChatClient>();
-            else guild = go.AddComponent<ChatClientAlliance>();
-        }
-
-        public List<ChatData> Lines { get { return lobby != null ? lobby.ChatDataList : guild.ChatDataList; } }
-        public bool Joined
-        {
-            get { return lobby != null ? lobby.GetConnectionStatus() == ChatClient.STATE.JoinChannel : guild.GetConnectionStatus() == ChatClientAlliance.STATE.JoinChannel; }
-        }
-
-        /// <summary>Makes this the game's one chat client: its network, player and login hash; the others' objects sleep.</summary>
-        public void Turn(IEnumerable<Client> others)
-        {
-            foreach (Client c in others) c.go.SetActive(false);
-            go.SetActive(true);
-            LobbyNet.SetValue(null, net);
-            AllianceNet.SetValue(null, net);
-            Global.me.userId = uid;
-            Global.me.nick = nick;
-            Global.me.TutorialMainStep = (long)TUTORIAL_MAINSTEP.MAKE_NICK_NAME;
-            Global.me.myAlliance = alliance;
-            // What GetChatLoginHash answers.
-            ServerInfo.OnLoginHash("{\"chatLoginKey\":\"key\",\"chatLoginTimestamp\":\"1700000000\",\"nick\":\"" + nick + "\"}");
-        }
-
-        public void Say(string text, IEnumerable<Client> others)
-        {
-            Turn(others);
-            if (lobby != null) lobby.SendChat(CHAT_TYPE.COMMON, text);
-            else guild.SendChat(CHAT_TYPE.COMMON, text);
-        }
-
-        public void Leave() { net.Disconnect(); }
-    }
-
-    /// <summary>Runs frames, each client in turn, until done.</summary>
-    static void Frames(Func<bool> done, params Client[] clients)
+    /// <summary>Runs frames until done (the chat's replies come on the server's thread, in real time).</summary>
+    static void Until(Game game, Func<bool> done)
     {
         var clock = Stopwatch.StartNew();
         while (!done() && clock.ElapsedMilliseconds < 5000)
         {
-            foreach (Client c in clients)
-            {
-                c.Turn(clients.Where(o => o != c));
-                Player.Step();
-            }
-            Thread.Sleep(5);
+            game.Step();
+            Thread.Sleep(2);
         }
         Assert.True(done());
     }
 
-    /// <summary>The first chat line from the given nick in the client's list.</summary>
-    static ChatData Heard(Client c, string from) { return c.Lines.FirstOrDefault(d => d.type == CHAT_TYPE.COMMON && d.nick == from); }
+    /// <summary>A chat list's cell prefabs, as the popup's prefab holds them: a player's line (the colliders of its nick, alliance
+    /// and picture), a system line (its text's width and parts).</summary>
+    static UIMultiPrefabReuseScrollView.PrefabInfo[] Cells(ChatList list)
+    {
+        ChatItemDefault line = Game.Part<ChatItemDefault>(list);
+        foreach (Component tap in new Component[] { line.allianceName, line.nick, line.sender })
+            tap.gameObject.AddComponent<BoxCollider2D>();
+        ChatItemSystem system = Game.Part<ChatItemSystem>(list);
+        system.textWidth = 600;
+        system.labelPrefab.GetComponent<UILabel>();
+        system.idPrefab.GetComponent<ChatId>();
+        return new[] { line.gameObject, system.gameObject }.Select(cell =>
+        {
+            UnityEngine.StandIn.Player.Laid(cell);
+            cell.SetActive(false);
+            return new UIMultiPrefabReuseScrollView.PrefabInfo { obj = cell, size = new Vector2(600, 60) };
+        }).ToArray();
+    }
 
-    static void TwoClientsSeeEachOthersLine(long allianceId)
+    static void APlayerSaysALineInTheChatPopup(bool alliance)
     {
         var server = new ChatService();
         server.Start(0);
-        Player.Reset();
-        Client alice = null, bob = null;
         try
         {
-            // The server data file as the game server stand-in serves it: the chat servers' addresses.
-            string servers = "[{\"min_channel\":1,\"max_channel\":100,\"server_ip\":\"127.0.0.1\",\"server_port\":" + server.Port + "}]";
-            Assert.True(ServerInfo.ParseVersionFile("{\"select_server\":{\"type\":\"t\"},\"server_list\":[{\"type\":\"t\",\"detail\":{"
-                + "\"chat_server_list\":" + servers + ",\"alliance_server_list\":" + servers + "}}]}"));
-            Assert.True(ServerInfo.ChatServerActive);
+            using (Game game = Game.ToLobby(null, null, server))
+            {
+                Func<List<ChatData>> lines = () => Global.chatClient.ChatDataList;
+                Until(game, () => Global.chatClient.GetConnectionStatus() == ChatClient.STATE.JoinChannel);
+                if (alliance)
+                {
+                    SocialTests.CreateAlliance(game, "Knights");
+                    Until(game, () => Global.chatClientAlliance.GetConnectionStatus() == ChatClientAlliance.STATE.JoinChannel);
+                    lines = () => Global.chatClientAlliance.ChatDataList;
+                }
 
-            alice = new Client("alice", 101, allianceId);
-            bob = new Client("bob", 102, allianceId, alice);
-            Frames(() => alice.Joined && bob.Joined, alice, bob);
-            if (allianceId == 0) Assert.Equal(1, bob.lobby.CurChannelIndex);
+                // The popup's tabs (lobby, alliance, multi) and the channel each of its lists shows, as its prefab holds them.
+                ChatPopup popup = ChatPopup.instance;
+                Game.Fill(popup, "toggles", 3);
+                (popup.chatList.chatType, popup.allianceChatList.chatType, popup.multiChatList.chatType) =
+                    (CHAT_SERVER_TYPE.LOBBY, CHAT_SERVER_TYPE.ALLIANCE, CHAT_SERVER_TYPE.MULTI);
+                foreach (ChatList list in new[] { popup.chatList, popup.allianceChatList, popup.multiChatList })
+                    list.scrollview.prefabs = Cells(list);
+                Global.sceneMgr.topMenu.OnClickChat();
+                game.Step();
+                if (alliance) popup.OnClickAlliance();
+                popup.chatInput.GetComponent<UIInput>().value = "hello all";
+                popup.chatInput.OnSubmit();
 
-            alice.Say("hello bob", new[] { bob });
-            Frames(() => Heard(bob, "alice") != null, alice, bob);
-            bob.Say("hi alice", new[] { alice });
-            Frames(() => Heard(alice, "bob") != null, alice, bob);
-
-            ChatData line = Heard(bob, "alice");
-            Assert.Equal(("hello bob", 101L), (line.msg, line.userId));
-            line = Heard(alice, "bob");
-            Assert.Equal(("hi alice", 102L), (line.msg, line.userId));
-            if (allianceId != 0) Assert.Equal(("Knights", allianceId), (line.allianceName, line.allianceId));
+                Until(game, () => lines().Any(d => d.type == CHAT_TYPE.COMMON));
+                ChatData line = lines().Single(d => d.type == CHAT_TYPE.COMMON);
+                Assert.Equal(("hello all", Global.me.userId, game.Server.PlayerOf(Global.me.userId).Nick), (line.msg, line.userId, line.nick));
+                Assert.Equal("", popup.chatInput.GetComponent<UIInput>().value);
+                if (alliance) Assert.Equal(("Knights", Global.me.myAlliance.myAllianceId), (line.allianceName, line.allianceId));
+                // The popup's list of the tab shows it.
+                ChatList shown = alliance ? popup.allianceChatList : popup.chatList;
+                game.StepUntil(() => shown.GetComponentsInChildren<ChatItemDefault>().Length == 1);
+                ChatItemDefault row = shown.GetComponentsInChildren<ChatItemDefault>()[0];
+                Assert.Equal(("hello all", string.Format(Localization.Get("CHAT_ME"), line.nick)), (row.content.text, row.nick.text));
+            }
         }
         finally
         {
-            foreach (Client c in new[] { alice, bob }) if (c != null) c.Leave();
-            Plugins.Destroy();
-            ServerInfo.InvalidateLoginHash();
-            Player.Reset();
             server.Stop();
         }
     }
 
     [Fact]
-    public void TwoLobbyClientsSeeEachOthersLineInTheirChannel() { TwoClientsSeeEachOthersLine(0); }
+    public void APlayerSaysALineInItsLobbyChannel() { APlayerSaysALineInTheChatPopup(false); }
 
     [Fact]
-    public void TwoAllianceMembersSeeEachOthersLineInTheAllianceChannel() { TwoClientsSeeEachOthersLine(7); }
+    public void AnAllianceMemberSaysALineInTheAllianceChannel() { APlayerSaysALineInTheChatPopup(true); }
 }

@@ -51,10 +51,13 @@ public sealed class Game : IDisposable
     /// <summary>Starts the program from scene "logo" and runs it into the lobby.</summary>
     /// <param name="starting">sets up the player's state as the game server stand-in creates it, before the sign-in reads it</param>
     /// <param name="laying">lays what the scenes on the way hold (OnScene's hooks), before the program starts</param>
-    public static Game ToLobby(Action<GameServer.Player> starting = null, Action laying = null)
+    /// <param name="chat">the chat server stand-in the server data file names, where the test runs one</param>
+    public static Game ToLobby(Action<GameServer.Player> starting = null, Action laying = null, ChatService chat = null)
     {
         var game = new Game();
         game.Server.Starting = starting;
+        if (chat != null)
+            game.Server.ChatPort = chat.Port;
         laying?.Invoke();
         Player.Load("logo");
         game.StepUntil(() => Application.loadedLevelName == "lobby" && Global.me.userId != 0, 3000);

@@ -61,7 +61,7 @@ public class ItemsTests
     }
 
     /// <summary>Clicks go once the screen takes touches (a screen shown takes none for a moment).</summary>
-    static void Click(Game game, Component go)
+    internal static void Click(Game game, Component go)
     {
         bool clicked = false;
         game.StepUntil(() => clicked = clicked || UICamera.Click(go.gameObject));
@@ -308,6 +308,13 @@ public class ItemsTests
             Game.OnScene<SceneComicsCard>(s => { for (int i = 0; i < 6; i++) Game.Part<ComicsCardSlot>(s.panelManageEquipCard.grid); });
             SceneComicsCard cards = game.Open<SceneComicsCard>(SCENE.ComicsCard);
             ComicsCardSlot[] slots = cards.panelManageEquipCard.grid.GetComponentsInChildren<ComicsCardSlot>(true);
+
+            // The equip panel's card shop button: the shop popup's draw goods, its icon shown (its BUNDLE_EACH.csv bundle fetched).
+            ShopPopup shop = AbstractSigletonUI<ShopPopup>.instance;
+            cards.panelManageEquipCard.OnClickShowCardShop();
+            game.StepUntil(() => shop.GetComponentsInChildren<ShopGoodsIcon>().Any(i => i.icon.gameObject.activeSelf));
+            shop.OnClose();
+
             cards.OnClickTab2();
             cards.panelCardList.scrollView.mList[0].GetContent<ComicsCard>().OnClick();
             MyItem card = game.Shown<SceneComicsCardDetail>().comicsCard.MyItem;

@@ -70,7 +70,9 @@ public class RewardsTests
     {
         // A player whose third hero is hero 4: hero 3 of the guide's pick (RANDOM_PICK.csv 1070) is not owned, so the lobby
         // offers the hero guide.
-        using (Game game = Game.ToLobby(p => { GameServer.Hero third = p.Heroes[2]; p.Decks[2] = third.Id = 1000401; third.Gid = 4; }))
+        GuideQuestButton button = null;
+        using (Game game = Game.ToLobby(p => { GameServer.Hero third = p.Heroes[2]; p.Decks[2] = third.Id = 1000401; third.Gid = 4; },
+            () => Game.OnScene<SceneLobby>(lobby => button = Game.Part<GuideQuestButton>(lobby))))
         {
             GuideQuestPopup popup = Global.GetPrefab<GuideQuestPopup>();
             Game.Lists(popup);
@@ -86,26 +88,39 @@ public class RewardsTests
             // The offered hero, picked and confirmed: it joins the player, the guide's first quest starts with it.
             popup.OnSelectHero();
             Global.popup.OnClickOk();
-            game.Shown<SceneHeroResult>();
+            SceneHeroResult result = game.Shown<SceneHeroResult>();
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             Assert.NotNull(Global.me.GetHero(1000301));
             Assert.NotNull(player.HeroById(1000301));
             Assert.Equal((310001, 1000301), (Global.me.guideQuest.curQuestId, Global.me.guideQuest.selectHeroId));
             Assert.Equal(((310001, false), 1000301), (player.GuideQuest, player.GuideHero));
 
-            // Its goal (GUIDE_QUEST.csv: open the inventory) reached, which the alarm's labels announce; its reward claimed on the
-            // guide's panel: the gold of its row, and the guide is over.
+            // Back in the lobby, its guide button (a part of its scene) opens the guide's panel on the quest: not achieved yet, its
+            // reward not offered.
+            result.OnClickClose();
+            game.StepUntil(() => Game.Screen<SceneLobby>() != null);
+            GuideQuestInfoPopup info = button.guideQuestInfo;
+            Assert.False(info.gameObject.activeSelf);
+            button.OnClickGuideQuest();
+            Assert.True(info.gameObject.activeSelf);
+            Assert.Equal(("0/1", false), (info.progressText.text, info.rewardButton.isEnabled));
+
+            // Its goal (GUIDE_QUEST.csv: open the inventory) reached, which the alarm's labels announce; back in the lobby, the
+            // panel offers its reward, claimed: the gold of its row, and the guide is over.
             Game.Fill(AbstractSigletonUI<MissionAlarmUI>.instance, "desc", 3);
             Game.OnScene<SceneInventory>(s => Game.Fill(s, "panels", 6));
             game.Open<SceneInventory>(SCENE.Inventory);
             game.StepUntil(() => Global.me.guideQuest.IsComplete());
+            game.Step(10);   // the back button takes no second press within 0.3 s
+            Global.sceneMgr.topMenu.OnClickBack();
+            game.StepUntil(() => Game.Screen<SceneLobby>() != null && info.rewardButton.isEnabled);
+            Assert.Equal(("1/1", true), (info.progressText.text, info.gameObject.activeInHierarchy));
             int coin = Global.me.Coin;
-            GuideQuestInfoPopup info = Game.Part<GuideQuestInfoPopup>(null);
-            info.Show();
             info.OnClickGuideQuestReward();
             game.StepUntil(() => Global.me.Coin == coin + 1000);
             Assert.Equal(coin + 1000, player.Gold);
             Assert.False(Global.me.enableGuideQuest());
+            Assert.False(info.gameObject.activeSelf);
         }
     }
 }

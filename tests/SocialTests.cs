@@ -296,7 +296,7 @@ public class SocialTests
     }
 
     /// <summary>The player founds an alliance on the alliance screen, with gold a mail of the stand-in brought.</summary>
-    static SceneAlliance CreateAlliance(Game game, string name)
+    internal static SceneAlliance CreateAlliance(Game game, string name)
     {
         LayAlliance();
         game.Server.PlayerOf(Global.me.userId).Mails.Add(new GameServer.Mail { No = 2, RewardType = 3, RewardQty = 500000, Title = "Funds" });

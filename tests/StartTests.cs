@@ -24,23 +24,97 @@ public class StartTests
     /// A new player (no tutorial step done): the title loads the tutorial battle (stage 80101, three tutorial heroes in
     /// deck 2) instead of the lobby. Once the battle gives the player control, the player clicks the tutorial's skip
     /// button: the tutorial stage is recorded as cleared (FinishTutorial, answered) and the battle exits to the lobby.
+    /// There the lobby's guide (tutorialData.txt) plays a guide an entry, each recorded on the server as the player ends
+    /// it: stage 2's and the story stage's start and clear by a touch, the nickname's by its input popup, after which chat
+    /// connects. With the guide over, the next entry brings the day's popups: the weekly reward of the daily missions.
     /// </summary>
     [Fact]
-    public void ANewPlayerStartsInTheTutorialBattleAndSkipsItIntoTheLobby()
+    public void ANewPlayerGoesFromTheTutorialBattleThroughTheLobbysGuideToTheDaysPopupsAndChat()
     {
         bool tutorialBattle = false;
-        using (Game game = Game.ToLobby(player => player.Tutorial = 0, () =>
+        var chat = new ChatService();
+        chat.Start(0);
+        try
         {
-            Battle.Lay();
-            Battle.LayTutorial();
-            Game.OnScene<SceneLevel>(level => LevelUIManager.Instance.StartCoroutine(SkipOnceInControl(() => tutorialBattle = true)));
-        }))
-        {
-            Assert.True(tutorialBattle);
-            Assert.Equal((long)TUTORIAL_MAINSTEP.CLEAR_STAGE_1, game.Server.PlayerOf(Global.me.userId).Tutorial);
-            Assert.Equal((long)TUTORIAL_MAINSTEP.CLEAR_STAGE_1, Global.me.TutorialMainStep);
-            Assert.Equal(1, Global.me.currentDeckNo);
+            using (Game game = Game.ToLobby(player => { player.Tutorial = 0; player.DailyAttainment = 6; }, () =>
+            {
+                Battle.Lay();
+                Battle.LayTutorial();
+                Game.OnScene<SceneLevel>(level => LevelUIManager.Instance.StartCoroutine(SkipOnceInControl(() => tutorialBattle = true)));
+                Game.OnScene<SceneLobby>(LayGuide);
+                Game.OnScene<SceneStageList>(list =>
+                {
+                    list.stageListNormalMission.stageTypes = new[] { STAGE_TYPE.Normal, STAGE_TYPE.DailyMission, STAGE_TYPE.SpecialMission,
+                        STAGE_TYPE.VillainSiege, STAGE_TYPE.Raid };
+                    Game.FillAll(list, 5);
+                });
+            }, chat))
+            {
+                Assert.True(tutorialBattle);
+                GameServer.Player server = game.Server.PlayerOf(Global.me.userId);
+                long done = (long)TUTORIAL_MAINSTEP.CLEAR_STAGE_1;
+                Assert.Equal((done, done), (server.Tutorial, Global.me.TutorialMainStep));
+                Assert.Equal(1, Global.me.currentDeckNo);
+                int coin = Global.me.Coin;
+                ItemRewardListPopup reward = ItemRewardListPopup.instance;
+                Game.Lists(reward);   // its list's cells, as its prefab holds them
+
+                foreach (var (step, guide) in new[] { (901, TUTORIAL_MAINSTEP.CLEAR_STAGE_2), (801, TUTORIAL_MAINSTEP.MAKE_NICK_NAME),
+                    (2004, TUTORIAL_MAINSTEP.START_STAGE_NORMAL), (5900, TUTORIAL_MAINSTEP.STAGE_NORMAL_CLEAR) })
+                {
+                    game.StepUntil(() => Global.Tutorial.ui != null && Global.Tutorial.UI.CurrentStep == step);
+                    Assert.True(Global.Tutorial.IsCurrent(guide));
+                    if (guide == TUTORIAL_MAINSTEP.MAKE_NICK_NAME)
+                    {
+                        // No chat before the nickname; the guide's step opens its input.
+                        Assert.False(Global.chatClient.EnableChat);
+                        NickNameInputPopup nick = Global.GetPrefab<NickNameInputPopup>();
+                        game.StepUntil(() => nick.gameObject.activeInHierarchy);
+                        nick.input.value = "Newbie";
+                        nick.OnClickOk();
+                    }
+                    else
+                        ItemsTests.Click(game, Global.Tutorial.UI.nextTouchButton);
+                    game.StepUntil(() => !Global.Tutorial.IsPlaying());
+                    done |= (long)guide;
+                    Assert.Equal((done, done), (server.Tutorial, Global.me.TutorialMainStep));
+                    if (guide == TUTORIAL_MAINSTEP.MAKE_NICK_NAME)
+                    {
+                        Assert.Equal(("Newbie", "Newbie"), (server.Nick, Global.me.nick));
+                        game.StepUntil(() => Global.chatClient.GetConnectionStatus() == ChatClient.STATE.JoinChannel, 1200);
+                    }
+                    // Off to the stage list and back: the lobby is entered again.
+                    SceneLobby.Instance.OnClickStageList();
+                    game.Shown<SceneStageList>();
+                    game.Step(10);   // the back button takes no second press within 0.3 s
+                    Global.sceneMgr.topMenu.OnClickBack();
+                }
+
+                // The guide over, the entry's day's popups: the weekly reward, here and on the server.
+                game.StepUntil(() => Global.me.DailyStageAttainment == 0);
+                Assert.Equal(Localization.Get("POPUP_STAGE_WEEKLY_BONUS_TITLE"), reward.title.text);
+                Assert.Equal((coin + 3000, coin + 3000, 0, 0), (Global.me.Coin, server.Gold, Global.me.DailyStageAttainment, server.DailyAttainment));
+                Assert.False(Global.Tutorial.IsPlaying());
+            }
         }
+        finally
+        {
+            chat.Stop();
+        }
+    }
+
+    /// <summary>
+    /// The lobby's guide as its scene holds it: a touch to go on (stage 2, the story stage's start and clear) and the
+    /// nickname's input.
+    /// </summary>
+    static void LayGuide(SceneLobby lobby)
+    {
+        TutorialComponent touch = Game.Part<TutorialComponent>(lobby);
+        touch.stepList.AddRange(new[] { 901, 2004, 5900 });
+        touch.nextTouchScreen = true;
+        TutorialComponent nick = Game.Part<TutorialComponent>(lobby);
+        nick.stepList.Add(801);
+        nick.onStart.Add(new EventDelegate(lobby, "OnNickNameInput"));
     }
 
     /// <summary>The player's hand in the tutorial battle: once its first steps give control, the skip button.</summary>

@@ -50,6 +50,8 @@ namespace GameServer
             ["price"] = g.Price, ["goodsType"] = g.Type, ["goodsValue"] = g.Value, ["goodsQty"] = g.Qty, ["itemCode"] = g.ItemCode,
             ["iapPrice"] = g.PriceType == 3 ? "$0.99" : "", ["startTime"] = 0, ["endTime"] = 4100000000L,   // always on sale
             ["bundleID"] = g.Bundle,
+            // its icon: a bundle of BUNDLE_EACH.csv, the texture in it
+            ["icon"] = "goods_" + g.Id, ["texPath"] = "ui/shopItem/goods_" + g.Id + ".png", ["alphaTexPath"] = "ui/shopItem/goods_" + g.Id + "_alpha.png",
         };
 
         const int NotEnoughGold = 40023, GoodsNotFound = 40001;

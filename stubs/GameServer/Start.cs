@@ -1,5 +1,6 @@
 // Stand-in for the game's HTTP server: the start — the server data file, the patch list and its one
-// bundle, PreLogin, Login, the notices read — and the other servers' addresses (chat, rooms, push).
+// bundle, the bundles BUNDLE_EACH.csv lists, PreLogin, Login, the notices read — and the other servers'
+// addresses (chat, rooms, push).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,14 +59,20 @@ namespace GameServer
             };
         }
 
-        byte[] BundleZip()
+        byte[] BundleZip() => bundleZip ??= Zip(BundleName, BundleBytes);
+
+        /// <summary>BundleEach/HASH.zip: the bundle of its own that BUNDLE_EACH.csv (file name, MD5) lists under the hash (the shop
+        /// goods' icons); its bytes stand for art, its name among them. Null for a hash the table doesn't list.</summary>
+        static byte[] EachZip(string hash) => Tables.Row("BUNDLE_EACH", 1, hash) is string[] row
+            ? Zip(row[0], Encoding.ASCII.GetBytes("placeholder asset bundle " + row[0] + "\n")) : null;
+
+        static byte[] Zip(string name, byte[] bytes)
         {
-            if (bundleZip != null) return bundleZip;
             var stream = new MemoryStream();
             using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
-            using (Stream entry = zip.CreateEntry(BundleName).Open())
-                entry.Write(BundleBytes, 0, BundleBytes.Length);
-            return bundleZip = stream.ToArray();
+            using (Stream entry = zip.CreateEntry(name).Open())
+                entry.Write(bytes, 0, bytes.Length);
+            return stream.ToArray();
         }
 
         JsonObject MultiServerList() => new JsonObject

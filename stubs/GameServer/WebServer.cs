@@ -75,10 +75,11 @@ namespace GameServer
                 int status = 200;
                 if (name.EndsWith(".zip"))
                 {
-                    body = BundleZip();
+                    body = path.Contains("/BundleEach/") ? EachZip(name[..^4]) : BundleZip();
                     type = "application/zip";
                     long from = RangeStart(http.Headers["Range"]);
-                    if (from >= body.Length) { status = 416; body = new byte[0]; }
+                    if (body == null) { status = 404; body = new byte[0]; }
+                    else if (from >= body.Length) { status = 416; body = new byte[0]; }
                     else if (from > 0) { status = 206; body = body.AsSpan((int)from).ToArray(); }
                 }
                 else if (name.StartsWith("server_info"))

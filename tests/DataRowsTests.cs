@@ -184,11 +184,16 @@ public class DataRowsTests
     {
         using (Game game = Game.ToLobby())
         {
-            // The package tab's package for cash (item 5000001): bought after the confirm popup, its three rows of ITEM_PACKAGE.csv
+            // The package tab's package for cash (item 5000001): previewed, then bought after the confirm popup, its three rows of ITEM_PACKAGE.csv
             // come (costume 1001, 5000 gold, five exp potions), each shown on the reward popup (four icons, as its prefab holds).
             Global.sceneMgr.MoveShop(SHOP_CATEGORY.PACKAGE, REWARD_TYPE.NONE);
             ShopScrollItem Package() => Global.sceneMgr.GetCurrentScene().GetComponentsInChildren<ShopScrollItem>(true).FirstOrDefault(i => i.Data.id == 213);
             game.StepUntil(() => Package() != null);
+            // Its package button's preview lists the three rows (its list's cells as the prefab sets them).
+            Game.Lists(PackageItemPopup.instance);
+            Package().OnClickPackage();
+            Assert.Equal(new[] { "", "5000", "5" }, PackageItemPopup.instance.scrollView.mList.Select(i => i.GetContent<PackageItemScrollItem>().icon.labelCount.text));
+            PackageItemPopup.instance.OnClickClose();
             Game.Fill(PackageItemRewardPopup.instance, "itemIcons", 4);
             int cash = Global.me.Cash, coin = Global.me.Coin, potions = Global.me.inventory.GetItemCount(3020001);
             Package().OnClickBuy();

@@ -514,6 +514,11 @@ public class HeroesTests
             // The room opens on the costume, with its title (UNIFORM.csv) and the package that holds it (ITEM_PACKAGE.csv).
             SceneHeroCostumeRoom room = game.Shown<SceneHeroCostumeRoom>();
             Assert.True(room.costumeImage.gameObject.activeSelf && room.packageGroup.activeSelf);
+            // The package's price, and its button's preview of the three rows (its list's cells as the prefab sets them).
+            Game.Lists(PackageItemPopup.instance);
+            room.OnClickBuyPackage();
+            Assert.Equal(("200", 3), (room.lableBuyPackage.text, PackageItemPopup.instance.scrollView.mList.Count));
+            PackageItemPopup.instance.OnClickClose();
 
             // Bought after the confirm popup, for its price in cash.
             int cash = Global.me.Cash, price = ShopItemData.GetShopItemDataWithCostumeId(1001).price;

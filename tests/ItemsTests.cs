@@ -33,6 +33,7 @@ public class ItemsTests
     {
         using (Game game = Game.ToLobby())
         {
+            Game.OnScene<SceneInventory>(s => Game.Fill(s, "panels", 6));   // its tab panels, as its scene holds them
             SceneInventory inventory = game.Open<SceneInventory>(SCENE.Inventory);
             int max = Global.me.MaxItemCount, cash = Global.me.Cash;
             inventory.OnClickInventoryAdd();
@@ -80,8 +81,7 @@ public class ItemsTests
         using (Game game = Game.ToLobby())
         {
             var (shopButton, goldButton) = ShopButtons();
-            HeroesTests.HeroResult();
-            LayHeroInfo();
+            LayHeroResult();
 
             // The gold button opens the gold tab: 1000 gold for 10 cash, bought after the confirm popup.
             int coin = Global.me.Coin, cash = Global.me.Cash;
@@ -587,13 +587,15 @@ public class ItemsTests
         return done();
     });
 
-    /// <summary>The hero result screen, with its preview slot.</summary>
+    /// <summary>The hero result screen, with its preview slot and, on its new hero and draw panels, a name, grade and popup
+    /// for each popup type.</summary>
     static void LayHeroResult()
     {
         Game.OnScene<SceneHeroResult>(s =>
         {
             Game.Fill(s.preview, "previewDatas", 1);
-            Game.FillAll(s.gotHeroPanel.heroResultDefaultPanel, 1);
+            foreach (HeroResultDefaultPanel panel in new[] { s.gotHeroPanel.heroResultDefaultPanel, s.gachaPanel.heroResultDefaultPanel })
+                Game.FillAll(panel, (int)HeroResultDefaultPanel.POPUP_TYPE.MAX);
         });
         LayHeroInfo();
     }
@@ -609,7 +611,9 @@ public class ItemsTests
     public void TheLobbyGivesTheWeeklyRewardOfTheDailyMissionsOnceTheyAreAttained()
     {
         int gold = 0;
-        using (Game game = Game.ToLobby(p => (p.DailyAttainment, gold) = (6, p.Gold)))
+        // The reward list popup's list cells, as its prefab sets them.
+        using (Game game = Game.ToLobby(p => (p.DailyAttainment, gold) = (6, p.Gold), () => Player.PlaceholderLoaded += (path, prefab) =>
+            { if (System.IO.Path.GetFileNameWithoutExtension(path) == "ItemRewardListPopup") Game.Lists(prefab.GetComponent<ItemRewardListPopup>()); }))
         {
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             game.StepUntil(() => Global.me.DailyStageAttainment == 0);
@@ -623,10 +627,12 @@ public class ItemsTests
     {
         using (Game game = Game.ToLobby(p => { PastTheStory(p); p.TermServices.Add(((int)ABILITY.TermHeroMap, 3001, 0)); }))
         {
-            // The picker's hero cells, as its prefab holds them.
+            // The picker's hero cells and stat rows, as its prefab holds them.
             SelectHeroGradePopup picker = Global.GetPrefab<SelectHeroGradePopup>();
             picker.prefabRanker1.GetComponent<SelectHeroListItem>();
             Game.Fill(picker.preview, "previewDatas", 1);
+            Game.Fill(picker, "statLabelList", 5);
+            Game.Fill(picker, "valueLabelList", 5);
             ThroughEntryPopups(game, () => picker.grid.GetComponentsInChildren<SelectHeroListItem>().Length == 1);
             picker.grid.GetComponentsInChildren<SelectHeroListItem>()[0].SendMessage("OnClick");
             picker.OnClickSelect();

@@ -192,7 +192,7 @@ namespace GameServer
                 // A draw gives the hero it draws; where the player has its group, the player's hero of it (in newHeroList, by which the
                 // game names the result) and its heroMapRefundCount of its hero maps (as a mail's hero). An owned costume isn't sold again.
                 // A package (an ITEM.csv item of ITEM_TYPE 500) gives its ITEM_PACKAGE.csv rows (id, order, type, value, qty) but the
-                // costumes owned, for its price less theirs.
+                // costumes owned, for its price less theirs (its heroes in newHeroList, as a draw's).
                 string[] drawn = g.Type == 103 ? DrawHero(p) : null;
                 Hero owned = drawn == null ? null : p.HeroByGroup(drawn.Int(1));
                 (int type, int value, int qty) = drawn == null ? (g.Type, g.Value, g.Qty) : (101, owned?.Id ?? drawn.Int(0), g.Qty);
@@ -210,7 +210,8 @@ namespace GameServer
                     ["boughtGoodsID"] = g.Id, ["maxis"] = p.MaxItems, ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
                 };
                 if (owned != null) (answer["duplicateHeroGroupID"], answer["heroMapCount"]) = (owned.Gid, drawn.Int(14));
-                if (type == 101 && p.HeroById(value) is Hero hero) (answer["newHeroList"], answer["newHeroInfo"]) = (new JsonArray(hero.Json()), hero.Json());
+                Hero[] heroes = rows.Where(r => r.Type == 101).Select(r => p.HeroById(r.Value)).Where(h => h != null).ToArray();
+                if (heroes.Length > 0) (answer["newHeroList"], answer["newHeroInfo"]) = (Array(heroes.Select(h => (JsonNode)h.Json())), heroes[0].Json());
                 if (rows.Any(r => r.Type == 105))
                     answer["newCostume"] = Array(rows.Where(r => r.Type == 105).Select(r => (JsonNode)new JsonObject { ["cosID"] = r.Value, ["equipYN"] = false }));
                 return answer;

@@ -6,6 +6,7 @@ using UnityEngine;
 /// The UI event camera. No touches arrive by themselves headless: <see cref="Click"/> delivers a click to
 /// an object the way a touch landing on it would.
 /// </summary>
+[RequireComponent(typeof(Camera))]
 public class UICamera : MonoBehaviour
 {
     public enum EventType { World_3D, UI_3D, World_2D, UI_2D }

@@ -146,20 +146,6 @@ namespace GameServer
                 ["playRaidCnt"] = q.Player.RaidPlays, ["maxPlayRaidCnt"] = 3, ["usedRaidHeroes"] = new JsonArray(),
                 ["raidInfo"] = RaidInfo(),
             });
-            // The scheduled raid's start counts a play.
-            Func<Request, JsonNode> startRaid = routes["StartGameRaid"];
-            Route("StartGameRaid", q =>
-            {
-                JsonNode answer = startRaid(q);
-                if (Raid.id > 0 && q.Int("eventID") == 0 && answer is JsonObject)
-                {
-                    q.Player.RaidPlays++;
-                    // The hero groups sent, for the usage ranking (hero id 1000000 + group * 100 + grade).
-                    int[] Groups(string list) => q.Longs(list).Where(id => id != 0).Select(id => (int)(id / 100 % 10000)).ToArray();
-                    q.Player.RaidTeams.Add((Raid.stage, Groups("heroList"), Groups("assistList")));
-                }
-                return answer;
-            });
         }
     }
 }

@@ -274,12 +274,20 @@ namespace GameServer
                     ["enable"] = true, ["maxCnt"] = Config("RAID_CONTINUE_MAX"), ["cash"] = cost, ["useCnt"] = p.RaidContinues, ["vipDiscount"] = 0, ["raidCash"] = p.Cash,
                 };
             }
-            // The scheduled raid (the game sends no stage of it) is fought, and its continues priced, on the raid's own stage.
+            // The scheduled raid (the game sends no stage of it) is fought, and its continues priced, on the raid's own stage; its
+            // start counts a play and the hero groups sent, for the usage ranking (hero id 1000000 + group * 100 + grade).
             Route("StartGameRaid", q =>
             {
                 q.Player.GameKey++;
                 q.Player.RaidContinues = 0;
-                int stage = Raid.id > 0 && q.Int("eventID") == 0 ? Raid.stage : q.Int("stageID");
+                bool scheduled = Raid.id > 0 && q.Int("eventID") == 0;
+                int stage = scheduled ? Raid.stage : q.Int("stageID");
+                if (scheduled)
+                {
+                    q.Player.RaidPlays++;
+                    int[] Groups(string list) => q.Longs(list).Where(id => id != 0).Select(id => (int)(id / 100 % 10000)).ToArray();
+                    q.Player.RaidTeams.Add((Raid.stage, Groups("heroList"), Groups("assistList")));
+                }
                 return new JsonObject { ["stageID"] = stage, ["gameKey"] = q.Player.GameKey, ["item"] = new JsonArray(), ["revive"] = Revive(q.Player, stage) };
             });
             Route("ContinueBossRaid", q =>

@@ -53,7 +53,7 @@ public class DataRowsTests
             ModeScrollItem arena = game.Shown<SceneModeList>().grid.GetComponentsInChildren<ModeScrollItem>().Single(t => t.mode == ModeScrollItem.Mode.PVP);
             arena.OnClick();
             // TIMELINE_BATTLE_UNLOCK's stage, 10205: chapter 2, step 1 of STAGE.csv.
-            Assert.Equal("Arena opens once stage 2-1 STAGE_NAME_10205 is cleared.", Global.popup.labelMsg.text);
+            Assert.Equal("Arena opens once stage 2-1 Story 2-1 is cleared.", Global.popup.labelMsg.text);
             Assert.Equal(SCENE.ModeList, Global.sceneMgr.CurScene);
         }
     }
@@ -66,9 +66,9 @@ public class DataRowsTests
         {
             NewsPopup news = null;
             game.StepUntil(() => (news = Object.FindObjectsOfType<NewsPopup>().FirstOrDefault(n => n.IsVisible())) != null);
-            Assert.Equal(("NEWS_TITLE_1", "NEWS_DESC_1", false, true), (news.title.text, news.desc.text, news.btnPrev.activeSelf, news.btnNext.activeSelf));
+            Assert.Equal(("News, page 1", "Page 1 of the update news.", false, true), (news.title.text, news.desc.text, news.btnPrev.activeSelf, news.btnNext.activeSelf));
             news.OnClickNext();
-            Assert.Equal(("NEWS_TITLE_2", "NEWS_DESC_2", true, false), (news.title.text, news.desc.text, news.btnPrev.activeSelf, news.btnNext.activeSelf));
+            Assert.Equal(("News, page 2", "Page 2 of the update news.", true, false), (news.title.text, news.desc.text, news.btnPrev.activeSelf, news.btnNext.activeSelf));
             news.OnClickClose();
             Assert.True(NewsData.IsCurrentNewsRead());
         }
@@ -92,9 +92,9 @@ public class DataRowsTests
             library.OnClickTab0();
             game.Step(5);
             DialogChapterListItem chapter = library.view.mList.Single().GetContent<DialogChapterListItem>();
-            Assert.Equal("LIBRARY_CHAPTER_2", chapter.lbChapterNumber.text);
+            Assert.Equal("Chapter 2", chapter.lbChapterNumber.text);
             DialogStageListItem stage = chapter.view.mList.Single().GetContent<DialogStageListItem>();
-            Assert.Equal("STAGE_NAME_10205", stage.lbStageName.text);
+            Assert.Equal("Story 2-1", stage.lbStageName.text);
             Assert.False(stage.objLock.activeSelf);
             Assert.False(library.toggles[1].gameObject.activeSelf);
 

@@ -340,7 +340,7 @@ public class SocialTests
             game.StepUntil(() => scene.menu[0].panel == SceneAlliance.Panel.Manage);
 
             // Its manage tab lists the abilities ALLIANCE_SKILL.csv gives level 1; the ability popup compares them with level 2's
-            // and then level 3's, the last an HP bonus.
+            // and then level 3's, the last an HP bonus, where its next button goes off (GAME_CONFIG.csv's ALLIANCE_LEVEL_MAX).
             AllianceManagePanel manage = scene.managePanel;
             Assert.Equal(1, manage.currentAbilityListScrollView.ItemCount);
             AllianceAbilityPopup abilities = manage.abilityPopup;
@@ -351,6 +351,9 @@ public class SocialTests
             abilities.OnClickNext();
             Assert.Equal(3, abilities.nextScrollView.ItemCount);
             Assert.Contains("HP +", abilities.nextScrollView.mList[2].GetContent<AllianceAbilityListItem>().ability.text);
+            Assert.False(abilities.nextBtn.gameObject.activeSelf);
+            abilities.OnClickNext();
+            Assert.Equal((3, Localization.Get("LB_MAX_LV")), (abilities.nextScrollView.ItemCount, abilities.nextLevelLabel.text));
         }
     }
 

@@ -491,7 +491,12 @@ public class HeroesTests
         }
     }
     [Fact]
-    public void TheCostumeRoomSellsACostumeForCashAndPutsItOnItsHero()
+    public void TheCostumeRoomSellsACostumeForCashAndPutsItOnItsHero() => CostumeRoom(false);
+
+    [Fact]
+    public void TheCostumeRoomSellsThePackageOfACostumeAndPutsItOnItsHero() => CostumeRoom(true);
+
+    static void CostumeRoom(bool package)
     {
         // Costume 1001 of the leader's group (its HERO_LIST.csv rows 2000101, 2000106), on sale in the shop's goods; the costume
         // list's four category lists (a private serialized field) and the room's preview slot and stat rows, as their scenes hold them.
@@ -516,18 +521,28 @@ public class HeroesTests
             Assert.True(room.costumeImage.gameObject.activeSelf && room.packageGroup.activeSelf);
             // The package's price, and its button's preview of the three rows (its list's cells as the prefab sets them).
             Game.Lists(PackageItemPopup.instance);
+            Game.Fill(PackageItemRewardPopup.instance, "itemIcons", 4);
             room.OnClickBuyPackage();
             Assert.Equal(("200", 3), (room.lableBuyPackage.text, PackageItemPopup.instance.scrollView.mList.Count));
-            PackageItemPopup.instance.OnClickClose();
 
-            // Bought after the confirm popup, for its price in cash.
-            int cash = Global.me.Cash, price = ShopItemData.GetShopItemDataWithCostumeId(1001).price;
-            room.OnClickBuyCostume();
-            Global.popup.OnClickOk();
+            // Bought from the preview (the costume, 5000 gold and five exp potions for the package's 200 cash), or alone after the
+            // confirm popup, for its price in cash; the room's package then goes, all its costumes owned.
+            int cash = Global.me.Cash, coin = Global.me.Coin, potions = Global.me.inventory.GetItemCount(3020001);
+            (int price, int gold, int got) = package ? (200, 5000, 5) : (ShopItemData.GetShopItemDataWithCostumeId(1001).price, 0, 0);
+            if (package)
+                PackageItemPopup.instance.OnClickBuy();
+            else
+            {
+                PackageItemPopup.instance.OnClickClose();
+                room.OnClickBuyCostume();
+                Global.popup.OnClickOk();
+            }
             game.StepUntil(() => Global.me.myCostume.HasCostume(1, 1001));
-            Assert.Equal(cash - price, Global.me.Cash);
+            Assert.Equal((cash - price, coin + gold, potions + got, false),
+                (Global.me.Cash, Global.me.Coin, Global.me.inventory.GetItemCount(3020001), room.packageGroup.activeSelf));
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
-            Assert.Equal((1, cash - price), (player.Costumes[1001], player.Cash));
+            Assert.Equal((1, cash - price, coin + gold, potions + got),
+                (player.Costumes[1001], player.Cash, player.Gold, player.Items.Where(i => i.Id == 3020001).Sum(i => i.Qty)));
 
             // Equipped, the hero takes its row and the decks follow.
             room.OnClickEquipCostume();

@@ -325,6 +325,11 @@ public class StatusData : System.ICloneable
 					status.ApplyAbility(ability.Id, ability.Param);
 			}
 			status.iso8SetBuff = player.GetISO8SetBuff(heroInfo);
+			if (status.iso8SetBuff != null)
+			{
+				for (int i = 0; i < status.iso8SetBuff.abilityID.Length; ++i)
+					status.ApplyAbility(status.iso8SetBuff.abilityID[i], status.iso8SetBuff.abilityParam[i]);
+			}
 		}
 
 		SkillSubType.ApplyStatus(heroInfo, ref status, heroInfo.Level, LevelPlayData.StageType == STAGE_TYPE.Raid);

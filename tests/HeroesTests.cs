@@ -424,23 +424,55 @@ public class HeroesTests
         }
     }
     [Fact]
-    public void TheIso8SetTabChangesTheHerosSetForGold()
+    public void TheIso8SetTabShowsTheWornSetsBuffThenChangesTheHerosSetForGold()
     {
-        // The leader's ISO-8 deck holds set 1 of ISO8_SET.csv; the set tab's two piece slots, as its scene holds them.
-        using (Game game = Game.ToLobby(p => p.Heroes[0].IsoSet[0] = 1))
+        // The leader's ISO-8 deck holds set 1 of ISO8_SET.csv (ITEM_TYPE 200 and 201); a piece of type 200 of grade 7 beside the
+        // new player's pieces of grade 1. The list's kind tabs, the hero's slots, the equip popup's and the set tab's two piece
+        // slots, as the scene holds them.
+        using (Game game = Game.ToLobby(p => { p.Heroes[0].IsoSet[0] = 1; p.AddItem(2000007, 1, 200); }))
         {
-            Game.OnScene<SceneIso8>(s => { Game.Fill(s.panelEquipped, "slots", 8); Game.Part<ISOSetSlot>(s.panelSet); Game.Part<ISOSetSlot>(s.panelSet); });
+            Game.OnScene<SceneIso8>(s =>
+            {
+                (s.panelEquipped.popup, s.cameraPopup.equipPopup.scene) = (s.cameraPopup, s);
+                Game.Fill(s.panelEquipped, "slots", 8);
+                Game.Fill(s.cameraPopup.equipPopup, "listSlot", 8);
+                Game.Fill(s.panelItemList, "tabs", 9);
+                Game.Part<ISOSetSlot>(s.panelSet); Game.Part<ISOSetSlot>(s.panelSet);
+            });
             LobbyPreviewManager.PreviewHeroId = Global.me.GetCurrentDeckHero().HeroId;
             SceneIso8 iso = game.Open<SceneIso8>(SCENE.ISO8);
             MyHeroInfo hero = Global.lobbyPreviewMgr.GetPreviewHeroInfo();
+            StatusData before = null, status = null;
+            StatusData.GetHeroStatus(ref before, hero, Global.me, CHARACTER_TYPE.Player);
+
+            // The top piece of the first kind's tab (the grade 7), then of the second's, each into the next open slot.
+            for (int slot = 0; slot < 2; slot++)
+            {
+                if (slot > 0) iso.panelItemList.tabs[slot].SendMessage("OnClick");
+                UIListItemISO8 piece = iso.panelItemList.scrollView.mList[0].GetContent<UIListItemISO8>();
+                piece.OnClickEquip();
+                iso.panelEquipped.slots[slot].SendMessage("OnClick");
+                iso.cameraPopup.equipPopup.OnClickSlot(slot);
+                iso.cameraPopup.equipPopup.OnClickEquip();
+                game.StepUntil(() => hero.GetISO8(slot) == piece.GetISN());
+            }
+            Assert.Equal(new[] { hero.GetISO8(0), hero.GetISO8(1) }, game.Server.PlayerOf(Global.me.userId).HeroById(hero.HeroId).Iso[0].Take(2));
+
+            // The set tab shows the set worn, with the ISO8_SET_BUFF.csv row of its grades (7 + 1: row 2, attack +50, HP +300),
+            // which the hero's stats carry.
             int gold = Global.me.Coin;
             iso.OnClickTabButton3();
-            Assert.Equal(ISO8Set.GetName(1), iso.panelSet.lbSetName.text);
+            Assert.True(iso.panelSet.objSetEff.activeSelf);
+            Assert.Equal(Localization.Get("ABILITY_5") + " 50\n" + Localization.Get("ABILITY_1") + " 300", iso.panelSet.lbAbility.text);
+            StatusData.GetHeroStatus(ref status, hero, Global.me, CHARACTER_TYPE.Player);
+            Assert.Equal(2, status.iso8SetBuff.buffID);
+            Assert.Equal((before.BaseHp + 300, before.BasePhysicalAttackPower + 50), (status.BaseHp, status.BasePhysicalAttackPower));
 
+            // Changed for gold, the set is the next one, whose pieces aren't worn.
             iso.panelSet.OnClickChange();
             Global.GetPrefab<CashPopup>().OnClickUse();
             game.StepUntil(() => hero.ISOSetId == 2);
-            Assert.Equal(ISO8Set.GetName(2), iso.panelSet.lbSetName.text);
+            Assert.Equal((ISO8Set.GetName(2), false), (iso.panelSet.lbSetName.text, iso.panelSet.objSetEff.activeSelf));
             Assert.Equal(gold - 500, Global.me.Coin);
             Assert.Equal(2, game.Server.PlayerOf(Global.me.userId).HeroById(hero.HeroId).IsoSet[0]);
         }

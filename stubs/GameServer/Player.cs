@@ -92,9 +92,11 @@ namespace GameServer
         // A hero id is 1000000 + group * 100 + grade, as the game computes it.
         static readonly (int id, int gid)[] StartHeroes = { (1000101, 1), (1000201, 2), (1000301, 3) };
 
-        // The items a new player owns: rows of Assets/Resources/text/data/ITEM.csv (id, count, ITEM_TYPE).
-        static readonly (int id, int qty, int type)[] StartItems = { (3010001, 5, 301), (3130001, 2, 313), (2000001, 1, 200), (2000002, 1, 200),
-            (3020001, 5, 302), (1060001, 2, 106), (1070001, 1, 107), (1060004, 1, 106) };
+        // The items a new player owns: rows of Assets/Resources/text/data/ITEM.csv (id, count, ITEM_TYPE), one of each ISO-8 piece
+        // (ITEM_TYPE 200-207) of grade 1 among them.
+        static readonly (int id, int qty, int type)[] StartItems = new[] { (3010001, 5, 301), (3130001, 2, 313) }
+            .Concat(Tables.Rows("ITEM").Where(r => r.Int(2) >= 200 && r.Int(2) <= 207 && r.Int(3) == 1).Select(r => (r.Int(0), 1, r.Int(2))))
+            .Concat(new[] { (3020001, 5, 302), (1060001, 2, 106), (1070001, 1, 107), (1060004, 1, 106) }).ToArray();
 
         public readonly long Uid;
         public readonly string Cid;

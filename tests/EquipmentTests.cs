@@ -125,8 +125,8 @@ public class EquipmentTests
     public void TheIso8SetAutoChangeDrawsAndPaysUntilASetOfTheTargetsPiecesComes()
     {
         // The leader's ISO-8 deck holds set 1 of ISO8_SET.csv; sets 2 and 3 after it hold two and three pieces, 500 gold a
-        // change. 20000 gold: an auto change asks for ISO8_AUTO_CHANGE_GOODS_CONDITION's.
-        using (Game game = Game.ToLobby(p => { p.Heroes[0].IsoSet[0] = 1; p.Gold = 20000; }))
+        // change. 19500 gold: short of the ISO8_AUTO_CHANGE_GOODS_CONDITION (20000) an auto change asks for.
+        using (Game game = Game.ToLobby(p => { p.Heroes[0].IsoSet[0] = 1; p.Gold = 19500; }))
         {
             Game.OnScene<SceneIso8>(s => { Game.Fill(s.panelEquipped, "slots", 8); Game.Part<ISOSetSlot>(s.panelSet); Game.Part<ISOSetSlot>(s.panelSet); });
             LobbyPreviewManager.PreviewHeroId = Global.me.GetCurrentDeckHero().HeroId;
@@ -139,11 +139,20 @@ public class EquipmentTests
             ISOAutoSetChangePopup popup = ISOAutoSetChangePopup.instance;
             popup.OnClickSet3();
             popup.OnClickStart();
+            // Short of gold, the start opens the gold shop: only the goods that buy gold (1000 for 10 cash); one bought, it starts.
+            ShopPopup shop = AbstractSigletonUI<ShopPopup>.instance;
+            game.StepUntil(() => shop.GetComponentsInChildren<ShopGoodsGridItem>().Any());
+            ShopGoodsGridItem[] goods = shop.GetComponentsInChildren<ShopGoodsGridItem>();
+            Assert.Equal(new[] { REWARD_TYPE.GOLD }, goods.Select(g => g.Data.goodsType).Distinct());
+            goods[0].OnClickBuy();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => Global.me.Coin == 20500);
+            popup.OnClickStart();
             game.StepUntil(() => popup.title.text == Localization.Get("ISO8_AUTO_CHANGE_POP_RESULT"));
             Assert.Equal(Localization.Get("ISO8_AUTO_CHANGE_POP_RESULT_1"), popup.descLabel.text);
-            Assert.Equal((3, 19000), (hero.ISOSetId, Global.me.Coin));
+            Assert.Equal((3, 19500), (hero.ISOSetId, Global.me.Coin));
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
-            Assert.Equal((3, 19000), (player.HeroById(hero.HeroId).IsoSet[0], player.Gold));
+            Assert.Equal((3, 19500), (player.HeroById(hero.HeroId).IsoSet[0], player.Gold));
             // Closed, the set tab shows set 3's effect: its group's first row of ISO8_SET_BUFF.csv (the pieces not worn).
             popup.OnClose();
             Assert.Equal(Localization.Get("ABILITY_1") + " 500\n" + Localization.Get("ABILITY_17") + " 30", iso.panelSet.lbAbility.text);

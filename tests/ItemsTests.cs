@@ -334,10 +334,12 @@ public class ItemsTests
             SceneComicsCard cards = game.Open<SceneComicsCard>(SCENE.ComicsCard);
             ComicsCardSlot[] slots = cards.panelManageEquipCard.grid.GetComponentsInChildren<ComicsCardSlot>(true);
 
-            // The equip panel's card shop button: the shop popup's draw goods, its icon shown (its BUNDLE_EACH.csv bundle fetched).
+            // The equip panel's card shop button: the shop popup's card draw only (302, not the hero draw), its icon shown (its
+            // BUNDLE_EACH.csv bundle fetched).
             ShopPopup shop = AbstractSigletonUI<ShopPopup>.instance;
             cards.panelManageEquipCard.OnClickShowCardShop();
             game.StepUntil(() => shop.GetComponentsInChildren<ShopGoodsIcon>().Any(i => i.icon.gameObject.activeSelf));
+            Assert.Equal(new[] { 302 }, shop.GetComponentsInChildren<ShopGoodsGridItem>().Select(g => g.Data.id));
             shop.OnClose();
 
             cards.OnClickTab2();

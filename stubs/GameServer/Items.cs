@@ -23,8 +23,9 @@ namespace GameServer
             new Goods(212, 2, 3, 0, 2, 0, 500, "package_1", 1),
             // A package for cash: ITEM.csv's package item 5000001 (REWARD_TYPE 100), its rows in ITEM_PACKAGE.csv.
             new Goods(213, 2, 2, 200, 100, 5000001, 1),
-            // SHOP_CATEGORY 3 gacha: a hero draw (REWARD_TYPE 103) for cash.
+            // SHOP_CATEGORY 3 gacha: a hero draw (REWARD_TYPE 103) for cash, and a card draw: a draw of its value's RANDOM_PICK.csv group.
             new Goods(301, 3, 2, 100, 103, 0, 1),
+            new Goods(302, 3, 2, 100, 103, 4001, 1),
         };
         // The costumes' goods ids and price, and the catalogue's version, are the stand-in's own too.
         const int CostumeGoodsBase = 800000, CostumePrice = 100;
@@ -46,12 +47,19 @@ namespace GameServer
             return rows.Length == 0 ? null : rows[random.Next(rows.Length)];
         }
 
+        /// <summary>A card draw: a draw whose RANDOM_PICK.csv group gives only cards (ITEM.csv items of ITEM_TYPE 400).</summary>
+        static bool CardDraw(Goods g) => g.Type == 103 && Tables.Where("RANDOM_PICK", 0, g.Value).Any() &&
+            Tables.Where("RANDOM_PICK", 0, g.Value).All(r => r.Int(2) == 100 && Tables.Row("ITEM", 0, r.Int(3)).Int(2) == 400);
+
         static JsonObject GoodsJson(Goods g) => new JsonObject
         {
             ["goodsID"] = g.Id, ["category"] = g.Category, ["showCategory"] = g.Category, ["priceType"] = g.PriceType,
             ["price"] = g.Price, ["goodsType"] = g.Type, ["goodsValue"] = g.Value, ["goodsQty"] = g.Qty, ["itemCode"] = g.ItemCode,
             ["iapPrice"] = g.PriceType == 3 ? "$0.99" : "", ["startTime"] = 0, ["endTime"] = 4100000000L,   // always on sale
             ["bundleID"] = g.Bundle,
+            // the shops of other screens it shows in: the ISO-8 auto change's short-of-gold shop the goods that buy gold (REWARD_TYPE 3),
+            // the comics cards' card shop the card draws
+            ["exposeIso8AutoChange"] = g.Type == 3, ["exposeComicsCard"] = CardDraw(g),
             // its icon: a bundle of BUNDLE_EACH.csv, the texture in it
             ["icon"] = "goods_" + g.Id, ["texPath"] = "ui/shopItem/goods_" + g.Id + ".png", ["alphaTexPath"] = "ui/shopItem/goods_" + g.Id + "_alpha.png",
         };
@@ -193,13 +201,16 @@ namespace GameServer
                 // game names the result) and its heroMapRefundCount of its hero maps (as a mail's hero). An owned costume isn't sold again.
                 // A package (an ITEM.csv item of ITEM_TYPE 500) gives its ITEM_PACKAGE.csv rows (id, order, type, value, qty) but the
                 // costumes owned, for its price less theirs (its heroes in newHeroList, as a draw's).
-                string[] drawn = g.Type == 103 ? DrawHero(p) : null;
+                // A draw with a value gives one reward of its RANDOM_PICK.csv group (type, value, qty) instead.
+                string[] pick = g.Type == 103 ? Tables.Where("RANDOM_PICK", 0, g.Value).OrderBy(_ => random.Next()).FirstOrDefault() : null;
+                string[] drawn = g.Type == 103 && pick == null ? DrawHero(p) : null;
                 Hero owned = drawn == null ? null : p.HeroByGroup(drawn.Int(1));
-                (int type, int value, int qty) = drawn == null ? (g.Type, g.Value, g.Qty) : (101, owned?.Id ?? drawn.Int(0), g.Qty);
+                (int type, int value, int qty) = pick != null ? (pick.Int(2), pick.Int(3), pick.Int(4))
+                    : drawn == null ? (g.Type, g.Value, g.Qty) : (101, owned?.Id ?? drawn.Int(0), g.Qty);
                 var rows = type == 100 && Tables.Row("ITEM", 0, value).Int(2) == 500
                     ? Tables.Where("ITEM_PACKAGE", 0, value).Select(r => (Type: r.Int(2), Value: r.Int(3), Qty: r.Int(4))).ToList() : new() { (type, value, qty) };
                 int price = g.Price - CostumePrice * rows.RemoveAll(r => r.Type == 105 && p.Costumes.ContainsKey(r.Value));
-                if (g.Type == 103 && drawn == null || rows.Count == 0) return Err(GoodsNotFound);
+                if (g.Type == 103 && drawn == null && pick == null || rows.Count == 0) return Err(GoodsNotFound);
                 if (g.PriceType == 1 && p.Gold < price) return Err(NotEnoughGold);
                 if (g.PriceType == 2 && p.Cash < price) return Err(NotEnoughCash);
                 if (g.PriceType == 1) p.Gold -= price; else p.Cash -= price;

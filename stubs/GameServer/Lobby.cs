@@ -21,7 +21,7 @@ namespace GameServer
                 case 5: p.Trophy += qty; break;
                 case 6: p.ChaoticStone += qty; break;
                 case 8: p.Antimatter += qty; break;
-                case 100: return p.AddItem(value, qty);
+                case 100: return p.AddItem(value, qty, Tables.Row("ITEM", 0, value).Int(2));
                 case 101: if (NewHero(value) is Hero hero && p.HeroByGroup(hero.Gid) == null) p.Heroes.Add(hero); break;   // once a group
                 case 105: p.Costumes[value] = Tables.Row("HERO_LIST", 32, value).Int(1); break;   // the group of its HERO_LIST.csv rows
             }

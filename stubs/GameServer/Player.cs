@@ -181,10 +181,10 @@ namespace GameServer
         public Hero HeroByGroup(int gid) => Heroes.FirstOrDefault(h => h.Gid == gid);
         public Item ItemByIsn(long isn) => Items.FirstOrDefault(i => i.Isn == isn);
 
-        /// <summary>Adds qty of an item (stacking on one of the same id) and returns the changed entry.</summary>
+        /// <summary>Adds qty of an item (stacking on one of the same id, unless ITEM.csv's maxStack is 1) and returns the changed entry.</summary>
         public Item AddItem(int id, int qty, int type = 0)
         {
-            Item item = Items.FirstOrDefault(i => i.Id == id && !i.Wear);
+            Item item = Tables.Row("ITEM", 0, id).Int(4) == 1 ? null : Items.FirstOrDefault(i => i.Id == id && !i.Wear);
             if (item == null) Items.Add(item = new Item { Isn = nextIsn++, Id = id, Type = type });
             item.Qty += qty;
             return item;

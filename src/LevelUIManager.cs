@@ -2024,6 +2024,11 @@ public class LevelUIManager : MonoBehaviour
 			}
 			else if( LevelPlayData.GameMode == GAMEMODE.Chaotic )
 			{
+				// The chapter keeps today's boss HP (as the result panel shows it) and clears; a boss not met keeps its own.
+				StagePlayInfo playInfo = Global.me.stagePlayInfo;
+				AI boss = LevelManager.Instance.GetBossAI();
+				playInfo.SetCurrentTodayVillainSiegeInfo(boss != null ? boss.GetHP() : playInfo.GetVillainSiegeBossHp(),
+					boss != null ? (int)((float)boss.GetHP() / (float)boss.status.MaxHp * 100) : playInfo.GetVillainSiegeBossHpPrecent(), isWinner == 1);
 				Global.packetTransfer.FinishVillainSiege(gameObject, isWinner);
 			}
 			else if( LevelPlayData.IsRaid() )

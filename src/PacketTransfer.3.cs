@@ -713,6 +713,8 @@ public partial class PacketTransfer : MonoBehaviour
 		sb.Append("&gameKey=").Append(LevelPlayData.GameKey);
 		sb.Append("&finishType=").Append(isCleared);
 		sb.Append("&clearTime=").Append(LevelPlayData.ClearTime);
+		sb.Append("&bossHp=").Append(Global.me.stagePlayInfo.GetVillainSiegeBossHp());
+		sb.Append("&bossHpPercent=").Append(Global.me.stagePlayInfo.GetVillainSiegeBossHpPrecent());
 		sb.Append("&battleLog=").Append(CryptUtil.Base64Encode(BattleLogCollector.Instance.ToString()));
 
 		Global.www.Get(sb.ToString(), scene, "FinishVillainSiegeOk", string.Empty, true, 0, false, 20f, true);

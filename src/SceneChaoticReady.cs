@@ -333,6 +333,7 @@ public class SceneChaoticReady : SceneBase<SceneChaoticReady>
 	private void StartGameRoutine()
 	{
 		Global.me.stagePlayInfo.VillainSiegeCurrentChapter = chapter;
+		Global.me.stagePlayInfo.UpdateCurrentVillainSiegeRecomList();
 		Global.me.deck.Sort();
 		Global.packetTransfer.StartVillainSiege(this.gameObject);
 	}

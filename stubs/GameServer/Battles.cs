@@ -71,19 +71,25 @@ namespace GameServer
         /// <summary>The entries of a stage (plays, charges) since today's midnight.</summary>
         static int Today(List<(int Stage, long Time)> entries, int stage) => entries.Count(e => e.Stage == stage && e.Time >= NextMidnight - 86400);
 
-        static JsonArray SiegeUsed(Player p) => Array(p.VillainSiegeUsed.Select(g => (JsonNode)g));
+        static JsonArray SiegeUsed(Player p, bool multi = false) => Array((multi ? p.VillainSiegeMultiUsed : p.VillainSiegeUsed).Select(g => (JsonNode)g));
+
+        /// <summary>Today's villain siege of each chapter fought ("vsph"): its clears, and the boss HP its last finish left.</summary>
+        static JsonArray SiegeDay(Player p) => Array(p.SiegeFinishes.Where(f => f.Time >= NextMidnight - 86400).GroupBy(f => f.Chapter)
+            .Select(c => (JsonNode)new JsonObject { ["chapID"] = c.Key, ["tc"] = c.Count(f => f.Won), ["bhv"] = c.Last().BossHp, ["bhp"] = c.Last().BossHpPercent }));
 
         /// <summary>
         /// The villain siege's recommended heroes of each chapter: a hero group for each of the chapter's BOSS_REWARD_REC.csv rows
         /// (the reward the hero brings, in their order), the visible groups of HERO_LIST.csv in turn from the chapter's own on.
         /// </summary>
-        static JsonArray SiegeRecommended()
+        static JsonArray SiegeRecommended() => Array(Tables.Rows("BOSS_REWARD_REC").GroupBy(r => r.Int(0)).Select(c => (JsonNode)new JsonObject
+        {
+            ["chapter"] = c.Key, ["recommendList"] = Array(c.Select((r, i) => (JsonNode)SiegeRecommendedHero(c.Key, i))),
+        }));
+
+        static int SiegeRecommendedHero(int chapter, int row)
         {
             int[] groups = Tables.Rows("HERO_LIST").Where(r => r.Int(2) == 1).Select(r => r.Int(1)).Distinct().ToArray();
-            return Array(Tables.Rows("BOSS_REWARD_REC").GroupBy(r => r.Int(0)).Select(c => (JsonNode)new JsonObject
-            {
-                ["chapter"] = c.Key, ["recommendList"] = Array(c.Select((r, i) => (JsonNode)groups[(c.Key - 1 + i) % groups.Length])),
-            }));
+            return groups[(chapter - 1 + row) % groups.Length];
         }
 
         /// <summary>An auto run's battle won uses its clear tickets (GAME_CONFIG.csv's AUTO_RUN_CLEAR_TICKETS); the answer tells those left.</summary>
@@ -114,8 +120,8 @@ namespace GameServer
                 }
                 return answer;
             });
-            // The week's daily mission entries and the villain siege's recommended heroes come with the login's stage records; a cleared
-            // daily mission (stage type 3) uses one entry.
+            // The week's daily mission entries, the villain siege's recommended heroes, its day and the heroes used (alone and co-op)
+            // come with the login's stage records; a cleared daily mission (stage type 3) uses one entry.
             // The special missions' state and the co-op siege's fever gauge come at the sign-in too, ahead of the stage records, whose
             // reader goes on to the answer's end.
             Func<Request, JsonNode> login = routes["Login"];
@@ -123,13 +129,29 @@ namespace GameServer
             {
                 JsonNode answer = login(q);
                 if (answer?["stagePlayInfo"] is JsonObject stages && q.Player != null)
-                    (stages["weeklyDungeonTicketCount"], stages["villainSiegeUsedHeroList"], stages["villainSiegeRecommendHeroList"])
-                        = (q.Player.WeeklyTickets, SiegeUsed(q.Player), SiegeRecommended());
+                    (stages["weeklyDungeonTicketCount"], stages["villainSiegeUsedHeroList"], stages["villainSiegeRecommendHeroList"], stages["vsph"],
+                        stages["villainSiegeMultiUsedHeroList"]) = (q.Player.WeeklyTickets, SiegeUsed(q.Player), SiegeRecommended(), SiegeDay(q.Player),
+                        SiegeUsed(q.Player, true));
                 if (answer is JsonObject o && !o.ContainsKey("err") && q.Player != null)
                 {
                     o.Insert(0, "specialMissionsInfo", SpecialMissions(q.Player));
                     o.Insert(0, "feverPoint", q.Player.SiegeFever);
                 }
+                return answer;
+            });
+            // The renew brings the villain siege's day and the heroes used too, with the day's plays of the stages, which the renew's
+            // reading of these records takes anew (a stage they don't list reads as not played today).
+            Func<Request, JsonNode> renew = routes["RenewData"];
+            Route("RenewData", q =>
+            {
+                JsonNode answer = renew(q);
+                if (answer?["desc"] is JsonObject desc)
+                    desc["stagePlayCountList"] = new JsonObject
+                    {
+                        ["todayStagePlayCountList"] = Array(q.Player.StagePlays.Select(s => s.Stage).Distinct().Where(s => Today(q.Player.StagePlays, s) > 0)
+                            .Select(s => (JsonNode)new JsonObject { ["id"] = s, ["pc"] = Today(q.Player.StagePlays, s) })),
+                        ["vsph"] = SiegeDay(q.Player), ["villainSiegeUsedHeroList"] = SiegeUsed(q.Player), ["villainSiegeMultiUsedHeroList"] = SiegeUsed(q.Player, true),
+                    };
                 return answer;
             });
             // With each finish, a cleared special mission is one of the day's plays and adds 100 points to its act's attainment. A

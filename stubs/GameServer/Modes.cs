@@ -130,10 +130,15 @@ namespace GameServer
                 return answer;
             });
 
-            // Co-op villain siege: the chapter's stage (type 19, step 1) and a game key for the room.
+            // Co-op villain siege: the chapter's stage (type 19, step 1) and a game key for the room. Each member's hero ("uID:hero
+            // group") is used for the day's co-op siege, as the siege alone uses its team (and answered with each finish).
             Route("StartVillainSiegeMulti", q =>
             {
                 Player p = q.Player;
+                foreach (string member in q.Base64("uIDnHeroGroupIDList").Split(',', StringSplitOptions.RemoveEmptyEntries))
+                    if (member.Split(':') is [string uid, string group] && players.TryGetValue(long.Parse(uid), out Player m)
+                        && !m.VillainSiegeMultiUsed.Contains(int.Parse(group)))
+                        m.VillainSiegeMultiUsed.Add(int.Parse(group));
                 p.StageId = 190001 + q.Int("chapter", 1) * 100;
                 p.GameKey++;
                 return new JsonObject { ["stageID"] = p.StageId, ["gameKey"] = p.GameKey };

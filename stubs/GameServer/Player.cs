@@ -143,7 +143,10 @@ namespace GameServer
         public int GameKey, StageId, RaidPlays;
         public readonly List<(int Stage, int[] Heroes, int[] Assists)> RaidTeams = new List<(int, int[], int[])>();   // the boss raids started: the hero groups sent
         public (long Ticket, int Count) AutoRun;   // the auto run under way (StartStages): the clear ticket it uses, its run count
-        public readonly List<int> VillainSiegeUsed = new List<int>();   // the hero groups that fought today's villain siege
+        public readonly List<int> VillainSiegeUsed = new List<int>(), VillainSiegeMultiUsed = new List<int>();   // the hero groups that fought today's villain siege, alone and co-op
+        public int[] SiegeTeam = new int[0];   // the hero groups of the villain siege under way
+        // the villain siege's finishes: the chapter, won, the boss HP left (as the game sent it: the value and percent), and when
+        public readonly List<(int Chapter, bool Won, int BossHp, int BossHpPercent, long Time)> SiegeFinishes = new List<(int, bool, int, int, long)>();
         public int RiftChances = 1, RiftGroup, RiftSearches;   // dimension rift: the day's chances, the group found
         public int RiftClears, RiftAttainment, RiftAttainments;   // the open rift's clears and attainment; the rifts attained so far
         public long RiftEnd;

@@ -237,22 +237,29 @@ namespace GameServer
             // A siege's team is used for the day (and answered with each finish) until a reset ticket frees its heroes.
             Route("StartVillainSiege", q =>
             {
-                q.Player.VillainSiegeUsed.AddRange(q.Longs("heroGroupIDList").Select(g => (int)g).Except(q.Player.VillainSiegeUsed).ToList());
+                q.Player.SiegeTeam = q.Longs("heroGroupIDList").Select(g => (int)g).ToArray();
+                q.Player.VillainSiegeUsed.AddRange(q.Player.SiegeTeam.Except(q.Player.VillainSiegeUsed).ToList());
                 q.Player.GameKey++;
                 return new JsonObject { ["stageID"] = q.Int("stageID"), ["gameKey"] = q.Player.GameKey };
             });
             // A won siege gives its chapter's rewards (BOSS_REWARD.csv: chapter, order, type, value, qty; the chapter as the result
-            // panel reads it from the stage).
+            // panel reads it from the stage), and the chapter's BOSS_REWARD_REC.csv row of each recommended hero in the team (its nth
+            // row for its nth hero, as the panel picks them) as "recReward". Each finish is kept for the day (its boss HP left, a clear).
             Route("FinishVillainSiege", q =>
             {
                 Player p = q.Player;
-                List<string[]> rewards = q.Int("finishType") == 1 ? Tables.Where("BOSS_REWARD", 0, q.Int("stageID") / 100 % 100).ToList() : new List<string[]>();
-                List<Item> items = rewards.Select(r => Grant(p, r.Int(2), r.Int(3), r.Int(4))).ToList();
+                (int chapter, bool won) = (q.Int("stageID") / 100 % 100, q.Int("finishType") == 1);
+                p.SiegeFinishes.Add((chapter, won, q.Int("bossHp"), q.Int("bossHpPercent"), Now));
+                List<string[]> rewards = won ? Tables.Where("BOSS_REWARD", 0, chapter).ToList() : new List<string[]>();
+                List<string[]> recRewards = won ? Tables.Where("BOSS_REWARD_REC", 0, chapter).Where((r, i) => p.SiegeTeam.Contains(SiegeRecommendedHero(chapter, i))).ToList()
+                    : new List<string[]>();
+                List<Item> items = rewards.Concat(recRewards).Select(r => Grant(p, r.Int(2), r.Int(3), r.Int(4))).ToList();
                 return new JsonObject
                 {
                     ["dayOfWeek"] = p.DayOfWeek, ["unreadMailCount"] = p.Mails.Count, ["shieldExp"] = p.ShieldExp, ["shieldLevel"] = p.ShieldLevel,
                     ["chaoticStone"] = p.ChaoticStone, ["updateItemList"] = Player.ItemList(items), ["villainSiegeUsedHeroList"] = SiegeUsed(p),
                     ["attachedItemList"] = Array(rewards.Select(r => (JsonNode)Reward(r.Int(2), r.Int(3), r.Int(4)))), ["ugi"] = p.Ugi(),
+                    ["recReward"] = new JsonObject { ["attachedItemList"] = Array(recRewards.Select(r => (JsonNode)Reward(r.Int(2), r.Int(3), r.Int(4)))) },
                 };
             });
             Route("UseVillainSiegeHeroReset", q =>
@@ -338,6 +345,7 @@ namespace GameServer
                 {
                     ["dayOfWeek"] = p.DayOfWeek, ["unreadMailCount"] = p.Mails.Count, ["shieldExp"] = p.ShieldExp, ["shieldLevel"] = p.ShieldLevel,
                     ["updateItemList"] = Player.ItemList(items), ["rank"] = q.Int("rank"), ["feverPoint"] = p.SiegeFever, ["ugi"] = p.Ugi(),
+                    ["villainSiegeMultiUsedHeroList"] = SiegeUsed(p, true),
                     ["attachedItemList"] = Array(won.Select(w =>
                     {
                         JsonObject reward = Reward(w.Pick.Int(2), w.Pick.Int(3), w.Pick.Int(4));

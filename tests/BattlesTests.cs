@@ -14,27 +14,34 @@ public class BattlesTests
     [Fact]
     public void TheVillainSiegeIsFoughtToItsResult()
     {
-        using (Game game = ModesTests.ToLobby())
+        // The villain siege tab of the stage list (open once VILLAIN_SIEGE_UNLOCK's stage is cleared) shows a card a chapter.
+        using (Game game = ModesTests.ToLobby(p => p.ClearedStages.Add(10305)))
         {
             Battle.Lay();
-            // The villain siege tab of the stage list (open once VILLAIN_SIEGE_UNLOCK's stage is cleared) shows a card a chapter.
-            Global.me.stagePlayInfo.ClearStage(Global.constant.UnlockVillainSiegeStageId, 3);
             Game.OnScene<SceneStageList>(list =>
             {
                 Game.Fill(list.stageListNormalMission, "villanSiegeItemList", 3);
                 foreach (VillanSiegeScrollItem card in list.stageListNormalMission.villanSiegeItemList)
                     Game.Fill(card, "icons", 2);
             });
-            Game.OnScene<SceneChaoticReady>(r => Game.Fill(r.preview, "previewDatas", 1));   // where the boss stands
-            SceneLobby.Instance.OnClickStageList();
-            StageListNormalMission stages = game.Shown<SceneStageList>().stageListNormalMission;
-            stages.OnClickBossMode();
-            game.Step(5);
-            int coin = Global.me.Coin;
-            // Chapter 2's card opens its ready screen: its boss (STAGE_INFO.csv) and the heroes recommended today, each beside
-            // the reward it brings (BOSS_REWARD_REC.csv); the arrows go to chapter 3 and back.
-            stages.villanSiegeItemList[1].OnClick();
-            SceneChaoticReady ready = game.Shown<SceneChaoticReady>();
+            Game.OnScene<SceneChaoticReady>(r =>
+            {
+                Game.Fill(r.preview, "previewDatas", 1);   // where the boss stands
+                Game.Fill(r, "selectHeroes", 3);   // the team's slots
+            });
+            SceneChaoticReady Ready(int chapter)
+            {
+                game.StepUntil(() => Game.Screen<SceneLobby>() != null, 1200);
+                SceneLobby.Instance.OnClickStageList();
+                StageListNormalMission stages = game.Shown<SceneStageList>().stageListNormalMission;
+                stages.OnClickBossMode();
+                game.Step(5);
+                stages.villanSiegeItemList[chapter - 1].OnClick();
+                return game.Shown<SceneChaoticReady>();
+            }
+            // Chapter 2's card opens its ready screen: its boss (STAGE_INFO.csv) and the heroes recommended today (groups 2 and 3),
+            // each beside the reward it brings (BOSS_REWARD_REC.csv); the arrows go to chapter 3 and back.
+            SceneChaoticReady ready = Ready(2);
             void Shows(int stage, string reward)
             {
                 ChaoticRecommandHero[] recommended = ready.recomListScrollView.mList.Select(i => i.GetContent<ChaoticRecommandHero>()).ToArray();
@@ -47,23 +54,87 @@ public class BattlesTests
             Shows(90301, "200");
             ready.OnClickPre();
             Shows(90201, "150");
-            ChaoticReadyHeroCard hero = ready.heroListScrollView.mList[0].GetContent<ChaoticReadyHeroCard>();
-            hero.OnClick();
-            ready.OnClickStart();
-            game.StepUntil(() => LevelManager.Instance is LevelManagerChaotic && LevelManager.Instance.isControlEnabled()
-                && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
-            Assert.Equal(90201, LevelPlayData.StageIndex);
-            Battle.HoldAttack();
-            game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
-            Assert.Equal(LEVEL_RESULT.Clear, LevelPlayData.levelResult);
-            PanelBossLevelResult result = LevelUIManager.Instance.BossResultPanel;
-            game.StepUntil(() => result.gameObject.activeInHierarchy);
-            Assert.Equal((true, "0%"), (result.sucDesc.gameObject.activeSelf, result.bossHPLabel.text));
-            // The win brought chapter 2's 600 gold (BOSS_REWARD.csv); the hero that fought stays used for today's siege.
+            ready.OnClickNext();
+
+            // The hero of a group alone in the team (the slots' heroes taken out, the group's taken from the list) fights: holds
+            // attack to the win, or lets go at the boss, which beats it (the retry with another hero offered is declined). The
+            // boss's HP at the start and the result panel with its bonus row.
+            void Team(int group)
+            {
+                foreach (ChaoticReadyHeroCard slot in ready.selectHeroes.Where(s => Global.me.IsCurrentDeckHero(s.heroCard.HeroId)).ToArray())
+                    slot.OnClick();
+                ready.heroListScrollView.mList.Select(i => i.GetContent<ChaoticReadyHeroCard>())
+                    .Single(c => Global.me.GetHero(c.heroCard.HeroId).HeroGroupId == group).OnClick();
+            }
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
-            int group = Global.me.GetHero(hero.heroCard.HeroId).HeroGroupId;
-            Assert.Equal((coin + 600, coin + 600), (Global.me.Coin, player.Gold));
-            Assert.Equal((group, group), (Global.me.stagePlayInfo.VillainSiegeModeUsedHeroList.Single(), player.VillainSiegeUsed.Single()));
+            (int, PanelBossLevelResult) Fight(int group, bool win)
+            {
+                Team(group);
+                ready.OnClickStart();
+                game.StepUntil(() => LevelManager.Instance is LevelManagerChaotic && LevelManager.Instance.isControlEnabled()
+                    && LevelRoundData.Instance.GetMobAIList().Count == 1, 1200);
+                (AI boss, AI hero) = (LevelManager.Instance.GetBossAI(), LevelManager.Instance.GetActiveHeroAI());
+                int hp = boss.GetHP();
+                Game.Lists(LevelUIManager.Instance.StageRetry);
+                Game.Fill(LevelUIManager.Instance.BossResultPanel, "bonusItemIcons", 3);
+                Battle.HoldAttack();
+                if (!win)
+                {
+                    game.StepUntil(() => Vector3.Distance(boss.GetPosition(), hero.GetPosition()) < 4f);
+                    game.Step(30);
+                    Battle.HoldAttack(false);
+                    game.StepUntil(() => LevelUIManager.Instance.StageRetry.gameObject.activeInHierarchy, 6000);
+                    LevelUIManager.Instance.StageRetry.OnClickCancel();
+                }
+                game.StepUntil(() => LevelPlayData.Progress == STAGE_PROGRESS.FinishOk, 3000);
+                PanelBossLevelResult result = LevelUIManager.Instance.BossResultPanel;
+                game.StepUntil(() => result.gameObject.activeInHierarchy && result.exitBtn.isEnabled);
+                return (hp, result);
+            }
+
+            // Chapter 3 lost with group 3, recommended: the panel shows the bonus row the win would have brought (200 gold,
+            // BOSS_REWARD_REC.csv). The boss's HP left is the chapter's for today, on both sides.
+            (_, PanelBossLevelResult result) = Fight(3, false);
+            int left = Global.me.stagePlayInfo.GetVillainSiegeBossHp(3), percent = Global.me.stagePlayInfo.GetVillainSiegeBossHpPrecent(3);
+            (int Chapter, bool Won, int BossHp, int BossHpPercent, long) finish = player.SiegeFinishes.Single();
+            Assert.Equal((LEVEL_RESULT.Fail, percent + "%", (3, false, left, percent)), (LevelPlayData.levelResult, result.bossHPLabel.text,
+                (finish.Chapter, finish.Won, finish.BossHp, finish.BossHpPercent)));
+            Assert.InRange(percent, 1, 99);
+            Assert.Equal((true, "200"), (result.bonusItemIconRoot.gameObject.activeSelf, result.bonusItemIcons[0].labelCount.text));
+            result.OnClickExit();
+            // Fought again with group 2, not recommended there: the boss comes back at that HP. The win pays chapter 3's 700 gold
+            // (BOSS_REWARD.csv) and no bonus, on both sides.
+            ready = Ready(3);
+            Assert.Equal(percent + "%", ready.bossHpLabel.text);
+            int coin = Global.me.Coin, hp;
+            (hp, result) = Fight(2, true);
+            Assert.Equal((left, LEVEL_RESULT.Clear, "0%", false), (hp, LevelPlayData.levelResult, result.bossHPLabel.text,
+                result.bonusItemIconRoot.gameObject.activeSelf));
+            Assert.Equal((coin + 700, coin + 700), (Global.me.Coin, player.Gold));
+            result.OnClickExit();
+            // Won today, chapter 3 is refused (VILLAINSIEGE_TODAY_MAX), also once signed in again.
+            for (int signIn = 0; ; signIn++)
+            {
+                ready = Ready(3);
+                Team(1);
+                ready.OnClickStart();
+                Assert.Equal(Localization.Get("LB_ERR_W0200041"), Global.popup.labelMsg.text);
+                Global.popup.OnClickOk();
+                if (signIn == 1)
+                    break;
+                LevelLoader.LoadTitleLevel();
+                game.StepUntil(() => Application.loadedLevelName == "lobby" && Global.me.userId != 0, 3000);
+            }
+            // Chapter 1 won with group 1, recommended there first: its 500 gold and the bonus row of the hero's 100, on both sides
+            // (its second's row, group 2's, not in the team, is not shown). The heroes that fought stay used.
+            ready.OnClickPre();
+            ready.OnClickPre();
+            (_, result) = Fight(1, true);
+            Assert.Equal((true, "100", false), (result.bonusItemIconRoot.gameObject.activeSelf, result.bonusItemIcons[0].labelCount.text,
+                result.bonusItemIcons[1].gameObject.activeSelf));
+            Assert.Equal((coin + 1300, coin + 1300), (Global.me.Coin, player.Gold));
+            Assert.Equal(("1,2,3", "1,2,3"), (string.Join(",", Global.me.stagePlayInfo.VillainSiegeModeUsedHeroList.Order()),
+                string.Join(",", player.VillainSiegeUsed.Order())));
         }
     }
 
@@ -226,7 +297,8 @@ public class BattlesTests
             using (Game game = ModesTests.ToLobby(p => p.SiegeFever = 80))
             {
                 PvpBattlesTests.LayRoom(game, rooms);
-                ModesTests.GrowFirstHero(game);
+                ModesTests.GrowHero(game);
+                ModesTests.GrowHero(game, 1);   // a second, for the retry
                 Game.OnScene<SceneChaoticMultiReady>(r => Game.Fill(r.preview, "previewDatas", 3));
                 SceneChaoticMultiReady ready = game.Open<SceneChaoticMultiReady>(SCENE.ChaoticMultiReady);
                 ready.heroListScrollView.mList[0].GetContent<HeroManageHeroListItem>().OnClick();
@@ -286,17 +358,23 @@ public class BattlesTests
                 Assert.Equal(("5", false, "BioMetrics_frame"), (result.itemIcons[1].labelCount.text, result.itemIcons[2].labelCount.enabled,
                     result.itemIcons[2].SlotSprite.spriteName));
 
-                // Everyone asks to play again: the room goes back to its lobby and the co-op ready screen shows, in the same room.
+                // The hero that fought is used for today's co-op siege, on both sides. Everyone asks to play again, the player with
+                // its other grown hero (the friends with its third): the room goes back to its lobby and the co-op ready screen
+                // shows, in the same room, the used hero greyed out of the list's drag to the slot.
+                int used = Monster.MonsterNetwork.player.userHeroGroupId, other = used == 1 ? 2 : 1;
+                Assert.Equal((true, used), (Global.me.IsChaoticMultiUsedHero(used), player.VillainSiegeMultiUsed.Single()));
                 game.StepUntil(() => result.retryGameBtn.isEnabled && result.btnGroups[0].activeSelf);
                 result.OnClickRetryGame();
-                for (int i = 0; i < friends.Length; i++)   // each with a hero of its own (the player's next ones)
-                {
-                    PkHeroInfo hero = Global.me.myHeroes[i + 1].CreatePkHeroInfo();
-                    friends[i].Do(() => friends[i].peer.RetryGame(hero.ToList()));
-                }
+                PkHeroInfo third = Global.me.myHeroes[2].CreatePkHeroInfo();
+                foreach (ModesTests.Friend f in friends)
+                    f.Do(() => f.peer.RetryGame(third.ToList()));
                 ModesTests.Pump(game, () => Game.Screen<SceneChaoticMultiReady>() != null, friends);
                 ready = game.Shown<SceneChaoticMultiReady>();
-                Assert.Equal((true, room), (Monster.MonsterNetwork.isInRoom, Monster.MonsterNetwork.netPeer.currentRoom.roomNumber));
+                Assert.Equal((true, room, other), (Monster.MonsterNetwork.isInRoom, Monster.MonsterNetwork.netPeer.currentRoom.roomNumber,
+                    Monster.MonsterNetwork.player.userHeroGroupId));
+                int Drags(int group) => ready.heroListScrollView.mList.Select(i => i.GetContent<HeroManageHeroListItem>())
+                    .Single(h => Global.me.GetHero(h.heroCard.HeroId).HeroGroupId == group).GetComponents<HeroCardDragDropItem>().Length;
+                Assert.Equal((0, 1), (Drags(used), Drags(other)));
 
                 // The second win starts the gauge again from empty: the rewards of rank 1 without fever, 500 gold and a hero map.
                 (gold, maps) = (player.Gold, Global.me.inventory.GetItemCount(1060004));
@@ -305,10 +383,21 @@ public class BattlesTests
                 Assert.Equal((gold + 500, gold + 500, maps + 1, maps + 1), (player.Gold, Global.me.Coin, Global.me.inventory.GetItemCount(1060004),
                     player.Items.Where(i => i.Id == 1060004).Sum(i => i.Qty)));
 
-                // A new game leaves for the co-op ready screen as well.
+                // Both grown heroes used: no retry is offered. A new game leaves for the co-op ready screen as well. Signed in again,
+                // the screen refuses both: the slot's hero stays.
                 game.StepUntil(() => result.newGameBtn.isEnabled);
+                Assert.Equal((false, "1,2", "1,2"), (result.btnGroups[0].activeSelf, string.Join(",", player.VillainSiegeMultiUsed.Order()),
+                    string.Join(",", Global.me.stagePlayInfo.GetChaoticModeUsedHeroList(true).Order())));
                 result.OnClickNewGame();
                 Assert.NotNull(game.Shown<SceneChaoticMultiReady>());
+                LevelLoader.LoadTitleLevel();
+                game.StepUntil(() => Application.loadedLevelName == "lobby" && Global.me.userId != 0, 3000);
+                ready = game.Open<SceneChaoticMultiReady>(SCENE.ChaoticMultiReady);
+                int slot = Global.me.GetCurrentDeckHeroId(0);
+                foreach (HeroManageHeroListItem hero in ready.heroListScrollView.mList.Select(i => i.GetContent<HeroManageHeroListItem>()).ToArray())
+                    hero.OnClick();
+                game.Step(5);
+                Assert.Equal((2, slot, ready), (ready.heroListScrollView.mList.Count, Global.me.GetCurrentDeckHeroId(0), Game.Screen<SceneChaoticMultiReady>()));
             }
         }
         finally

@@ -13,12 +13,12 @@ using Xunit;
 /// </summary>
 public class ModesTests
 {
-    /// <summary>The player's first hero grown to what co-op asks (MULTI_LIMIT_LEVEL, MULTI_LIMIT_GRADE), here and on the server.</summary>
-    internal static void GrowFirstHero(Game game)
+    /// <summary>The player's nth hero (the first) grown to what co-op asks (MULTI_LIMIT_LEVEL, MULTI_LIMIT_GRADE), here and on the server.</summary>
+    internal static void GrowHero(Game game, int n = 0)
     {
-        GameServer.Hero hero = game.Server.PlayerOf(Global.me.userId).Heroes[0];
-        (hero.Id, hero.Lv) = (1000104, Global.constant.MultiLimitLevel);
-        Global.me.myHeroes[0].SetData(hero.Id, hero.Lv, 0);
+        GameServer.Hero hero = game.Server.PlayerOf(Global.me.userId).Heroes[n];
+        (hero.Id, hero.Lv) = (1000004 + hero.Gid * 100, Global.constant.MultiLimitLevel);
+        Global.me.myHeroes[n].SetData(hero.Id, hero.Lv, 0);
     }
 
     /// <summary>The program in the lobby; the screens' scene assets hold the stage list's tabs, the mode tiles and slots.</summary>
@@ -91,7 +91,7 @@ public class ModesTests
             Tile(ModeScrollItem.Mode.CHAOTICMULTI).OnClick();
             game.Step(30);
             Assert.Equal(SCENE.ModeList, Global.sceneMgr.CurScene);
-            GrowFirstHero(game);
+            GrowHero(game);
             Tile(ModeScrollItem.Mode.CHAOTICMULTI).OnClick();
             game.StepUntil(() => Game.Screen<SceneChaoticMultiReady>() != null);
         }
@@ -196,7 +196,7 @@ public class ModesTests
             using (Game game = ToLobby())
             {
                 game.Server.RoomServerPort = rooms.Port;
-                GrowFirstHero(game);
+                GrowHero(game);
                 Game.OnScene<SceneChaoticMultiReady>(r => Game.Fill(r.preview, "previewDatas", 3));
                 SceneChaoticMultiReady ready = game.Open<SceneChaoticMultiReady>(SCENE.ChaoticMultiReady);
                 // The player picks the grown hero and makes a secret room: the server list names the room server.

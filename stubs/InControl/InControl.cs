@@ -1,4 +1,5 @@
-// Stand-in for the InControl input plug-in: the device and binding types the game names; no input device is ever attached.
+// Stand-in for the InControl input plug-in: the device and binding types the game names; no input device is ever attached,
+// the null device's buttons are never pressed and its stick is at rest unless a test tilts it, as the player would a pad's.
 using UnityEngine;
 
 namespace InControl
@@ -33,10 +34,10 @@ namespace InControl
 		public bool WasPressed { get { return false; } }
 	}
 
-	/// <summary>A stick or direction pad: at rest here.</summary>
+	/// <summary>A stick or direction pad: at rest unless tilted.</summary>
 	public class TwoAxisInputControl
 	{
-		public Vector2 Vector { get { return Vector2.zero; } }
+		public Vector2 Vector { get; set; }
 	}
 
 	public enum InputControlType

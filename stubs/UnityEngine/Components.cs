@@ -120,7 +120,7 @@ namespace UnityEngine {
         public void Clear() { }
     }
 
-    // --- physics: nothing is ever hit
+    // --- physics: nothing is ever hit by a ray; a trigger collider tells of the colliders that come into it
     public struct RaycastHit {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
@@ -129,13 +129,36 @@ namespace UnityEngine {
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
     }
+    // Each frame after the agents walk (Touch), a trigger sends OnTriggerEnter(other) to its object when another object's
+    // collider comes within it (a box about its center, at its object's scale; the other's radius counts), once a stay.
     public class Collider : Component {
+        static readonly List<Collider> live = new List<Collider>();
+        [NonSerialized] readonly List<Collider> inside = new List<Collider>();
+        public Collider() { live.Add(this); }
         public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        internal virtual float Reach => 0f;
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
+        bool On => enabled && gameObject.activeInHierarchy;
+        internal static void Touch() {
+            live.RemoveAll(c => c.destroyed);
+            foreach (Collider c in live.ToArray()) {
+                if (!(c is BoxCollider t) || !t.isTrigger) continue;
+                foreach (Collider o in live.ToArray()) {
+                    bool within = t.On && !o.isTrigger && o.On && o.gameObject != t.gameObject && t.Holds(o);
+                    if (!within) t.inside.Remove(o);
+                    else if (!t.inside.Contains(o)) { t.inside.Add(o); t.gameObject.SendMessage("OnTriggerEnter", o, SendMessageOptions.DontRequireReceiver); }
+                }
+            }
+        }
     }
     public class BoxCollider : Collider {
         public Vector3 size { get; set; } = Vector3.one;
         public Vector3 center { get; set; }
+        internal bool Holds(Collider o) {
+            Vector3 d = o.transform.position - transform.TransformPoint(center), half = Vector3.Scale(size, transform.lossyScale) * 0.5f;
+            return Mathf.Abs(d.x) <= half.x + o.Reach && Mathf.Abs(d.y) <= half.y + o.Reach && Mathf.Abs(d.z) <= half.z + o.Reach;
+        }
     }
     public class SphereCollider : Collider { }
     public class MeshCollider : Collider { }
@@ -143,6 +166,7 @@ namespace UnityEngine {
         public Vector3 center { get; set; }
         public float height { get; set; } = 2f;
         public float radius { get; set; } = 0.5f;
+        internal override float Reach => radius;
     }
     public class Collider2D : Behaviour { }
     public class BoxCollider2D : Collider2D {

@@ -357,7 +357,8 @@ namespace UnityEngine {
                     Debug.LogError("Trying to Invoke method: " + i.mb.GetType().Name + "." + i.method + " couldn't be called.");
             }
             Resume(Phase.Update);
-            NavMeshAgent.Advance(Time.deltaTime);   // agents walk their paths, animations play on (Components.cs)
+            NavMeshAgent.Advance(Time.deltaTime);   // agents walk their paths, triggers meet what comes in, animations play on (Components.cs)
+            Collider.Touch();
             Animation.Advance();
             Broadcast("LateUpdate", mb => mb.started && Running(mb));
             Resume(Phase.EndOfFrame);

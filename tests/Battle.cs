@@ -83,8 +83,9 @@ public static class Battle
     }
 
     /// <summary>
-    /// What the prefabs hold: a hero's or mob's model with its clips' object and the controller of its side (the clips'
-    /// skill signals, the model's skills); its AI prefab with its state scripts; the common AI pattern; the battle camera.
+    /// What the prefabs hold: a hero's or mob's body (its agent and character collider), model with its clips' object and the
+    /// controller of its side (the clips' skill signals, the model's skills); its AI prefab with its state scripts; the common
+    /// AI pattern; the battle camera.
     /// </summary>
     static void LayPrefab(string path, GameObject prefab)
     {
@@ -100,6 +101,7 @@ public static class Battle
         {
             int id = int.Parse(name.Substring(name.IndexOf('_') + 1));
             prefab.AddComponent<NavMeshAgent>();
+            prefab.AddComponent<CharacterController>();
             Child(path, prefab, "model").AddComponent<Animation>();
             GameObject controllers = Child(path, prefab, mob ? "Controllers_mob" : "Controllers_player");
             controllers.AddComponent<AudioSource>();
@@ -139,7 +141,8 @@ public static class Battle
     /// <summary>
     /// What the tutorial battle's scene holds besides the other battles': the level UI's skill row (a skill button and the
     /// union skill's), the tutorial UI's skip button, whose click ends the tutorial, its screen touch mark (hidden until a
-    /// step shows it), whose tap it hands on to the step, the tag buttons' parents, and the tutorial's tooltip prefab.
+    /// step shows it), click arrow and screen lock, whose taps it hands on to the step, the tag buttons' parents, and the
+    /// tutorial's tooltip prefab; in the story stage's, the point (a trigger) its first step walks the hero to.
     /// </summary>
     public static void LayTutorial()
     {
@@ -166,9 +169,18 @@ public static class Battle
         EventDelegate.Add(levelUI.tutorialUI.skipButton.onClick, levelUI.tutorialUI.OnClickSkipTutorial);
         levelUI.tutorialUI.screenTouchMark.AddComponent<TutorialButtonClick>();
         levelUI.tutorialUI.screenTouchMark.SetActive(false);
+        levelUI.tutorialUI.click.gameObject.AddComponent<TutorialButtonClick>();
+        levelUI.tutorialUI.screenLock.AddComponent<TutorialButtonClick>();
         // The tag buttons sit under a parent (the tutorial looks there for their animation).
         foreach (ClickTag tag in levelUI.tagButtonList)
             tag.transform.parent = new GameObject(tag.name + "Root").transform;
+        if (Global.Tutorial.IsStage1())
+            return;
+        // The story stage's point the tutorial sends the hero to, a trigger a little ahead.
+        GameObject point = new GameObject("click");
+        point.AddComponent<TutorialTrigger>();
+        point.AddComponent<BoxCollider>().isTrigger = true;
+        point.transform.position = new Vector3(0f, 0f, 4f);
     }
 
     /// <summary>The stage result panel's buttons, grade stars and heroes, as the battle scene holds them; returns the panel.</summary>

@@ -91,6 +91,7 @@ public sealed class Game : IDisposable
         // ... and where it has none, by setting back the values a start finds (see Kept).
         foreach ((FieldInfo field, object value) in Kept)
             field.SetValue(null, value);
+        InControl.InputManager.ActiveDevice.Direction.Vector = Vector2.zero;   // the pad's stick let go
         Player.Reset();
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
         Server.Stop();

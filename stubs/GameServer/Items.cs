@@ -48,8 +48,8 @@ namespace GameServer
         }
 
         /// <summary>A card draw: a draw whose RANDOM_PICK.csv group gives only cards (ITEM.csv items of ITEM_TYPE 400).</summary>
-        static bool CardDraw(Goods g) => g.Type == 103 && Tables.Where("RANDOM_PICK", 0, g.Value).Any() &&
-            Tables.Where("RANDOM_PICK", 0, g.Value).All(r => r.Int(2) == 100 && Tables.Row("ITEM", 0, r.Int(3)).Int(2) == 400);
+        static bool CardDraw(Goods g) => g.Type == 103 && Tables.Where("RANDOM_PICK", 0, g.Value).ToArray() is { Length: > 0 } picks &&
+            picks.All(r => r.Int(2) == 100 && Tables.Row("ITEM", 0, r.Int(3)).Int(2) == 400);
 
         static JsonObject GoodsJson(Goods g) => new JsonObject
         {
@@ -202,7 +202,7 @@ namespace GameServer
                 // A package (an ITEM.csv item of ITEM_TYPE 500) gives its ITEM_PACKAGE.csv rows (id, order, type, value, qty) but the
                 // costumes owned, for its price less theirs (its heroes in newHeroList, as a draw's).
                 // A draw with a value gives one reward of its RANDOM_PICK.csv group (type, value, qty) instead.
-                string[] pick = g.Type == 103 ? Tables.Where("RANDOM_PICK", 0, g.Value).OrderBy(_ => random.Next()).FirstOrDefault() : null;
+                string[] pick = g.Type == 103 ? Pick(g.Value) : null;
                 string[] drawn = g.Type == 103 && pick == null ? DrawHero(p) : null;
                 Hero owned = drawn == null ? null : p.HeroByGroup(drawn.Int(1));
                 (int type, int value, int qty) = pick != null ? (pick.Int(2), pick.Int(3), pick.Int(4))

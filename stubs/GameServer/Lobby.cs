@@ -8,6 +8,13 @@ namespace GameServer
 {
     public sealed partial class WebServer
     {
+        /// <summary>A reward of a RANDOM_PICK.csv group (2 REWARD_TYPE, 3 value, 4 qty), drawn among its rows; null when it has none.</summary>
+        static string[] Pick(int group)
+        {
+            string[][] picks = Tables.Where("RANDOM_PICK", 0, group).ToArray();
+            return picks.Length == 0 ? null : picks[random.Next(picks.Length)];
+        }
+
         /// <summary>Gives a reward (REWARD_TYPE: 1 energy, 2 cash, 3 gold, 4 friendship, 5 trophy, 6 chaotic stone, 8 antimatter, 100 item,
         /// 101 hero, 105 costume); returns the item stack it changed.</summary>
         static Item Grant(Player p, int type, int value, int qty)

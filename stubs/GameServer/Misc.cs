@@ -60,8 +60,7 @@ namespace GameServer
                 foreach (string[] row in Tables.Where("STAGE_SPECIAL_REWARD", 1, 3))
                 {
                     if (row.Int(2) != 0) rewards.Add(row);   // its type, value and qty at 2-4, as a pick's
-                    string[][] picks = Tables.Where("RANDOM_PICK", 0, row.Int(5)).ToArray();
-                    if (picks.Length > 0) rewards.Add(picks[random.Next(picks.Length)]);
+                    if (Pick(row.Int(5)) is string[] pick) rewards.Add(pick);
                 }
                 List<Item> items = rewards.Select(r => Grant(p, r.Int(2), r.Int(3), r.Int(4))).ToList();
                 return new JsonObject

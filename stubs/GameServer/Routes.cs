@@ -336,8 +336,7 @@ namespace GameServer
                     p.SiegeFever = Math.Min(max, (p.SiegeFever >= max ? 0 : p.SiegeFever) + rows.FirstOrDefault().Int(6));
                     foreach (string[] row in rows.Where(r => r.Int(1) == (p.SiegeFever >= max ? 1 : 0)))
                     {
-                        string[][] picks = Tables.Where("RANDOM_PICK", 0, row.Int(3)).ToArray();
-                        if (picks.Length > 0) won.Add((row.Int(2), picks[random.Next(picks.Length)]));
+                        if (Pick(row.Int(3)) is string[] pick) won.Add((row.Int(2), pick));
                     }
                 }
                 List<Item> items = won.Select(w => Grant(p, w.Pick.Int(2), w.Pick.Int(3), w.Pick.Int(4))).ToList();

@@ -189,10 +189,11 @@ public class DataRowsTests
             Global.sceneMgr.MoveShop(SHOP_CATEGORY.PACKAGE, REWARD_TYPE.NONE);
             ShopScrollItem Package() => Global.sceneMgr.GetCurrentScene().GetComponentsInChildren<ShopScrollItem>(true).FirstOrDefault(i => i.Data.id == 213);
             game.StepUntil(() => Package() != null);
-            // Its package button's preview lists the three rows (its list's cells as the prefab sets them).
+            // Its package button's preview lists the three rows (its list's cells as the prefab sets them), the costume by its ITEM.csv name.
             Game.Lists(PackageItemPopup.instance);
             Package().OnClickPackage();
             Assert.Equal(new[] { "", "5000", "5" }, PackageItemPopup.instance.scrollView.mList.Select(i => i.GetContent<PackageItemScrollItem>().icon.labelCount.text));
+            Assert.Equal(string.Format(Localization.Get("PACKAGE_03"), Localization.Get("ITEM_1001"), 1), PackageItemPopup.instance.scrollView.mList[0].GetContent<PackageItemScrollItem>().desc.text);
             PackageItemPopup.instance.OnClickClose();
             Game.Fill(PackageItemRewardPopup.instance, "itemIcons", 4);
             int cash = Global.me.Cash, coin = Global.me.Coin, potions = Global.me.inventory.GetItemCount(3020001);

@@ -811,6 +811,9 @@ public partial class AI : MonoBehaviour {
         SetGuardPoint( -1 );
         // When a custom AI drives auto play, idle means the patrol state and not the idle script.
         if ( null != autoPlayState && autoPlayStateUsed && null != autoPlayIdleState ) {
+            if ( byForce ) {
+                DisableState_Die();
+            }
             SetState( autoPlayIdleState );
         }
         else {

@@ -815,8 +815,8 @@ public partial class AI : MonoBehaviour
                     // Targets with no accumulated damage entry sort after those with one; the
                     // damage is compared descending so the heaviest hitter comes first.
                     var lad = accumDamageList.Find(a1 => a1.ai == l);
-                    if (lad == null) return 1;
                     var rad = accumDamageList.Find(a1 => a1.ai == r);
+                    if (lad == null) return rad == null ? 0 : 1;
                     if (rad == null) return -1;
 
                     int ret = rad.Damage.CompareTo(lad.Damage);

@@ -44,7 +44,7 @@ public partial class AI : MonoBehaviour
 		if (LevelPlayData.AutoPlay == AUTOPLAY.SkillAndGimmick)
 			gimmickSqrDist = closestSqrDist;
 		else
-			gimmickSqrDist = Mathf.Min(Mathf.Pow(NavRadius + 2f, 2f), sight);
+			gimmickSqrDist = Mathf.Min(Mathf.Pow(NavRadius + 2f, 2f), closestSqrDist);
 
 		for (int count = candidates.Count, i = 0; i < count; i++)
 		{

@@ -916,8 +916,8 @@ public partial class AI : MonoBehaviour
 		
         // The regen scale multiplies the existing scale, so calling this again on the same data
         // compounds it.
-        data.scale *= regenData.scale;
-        if(regenData.stageGimmickId > 0)
+        if (regenData != null) data.scale *= regenData.scale;
+        if(regenData != null && regenData.stageGimmickId > 0)
         {
             GimmickPhaseData gimmickPhaseData = Global.db.GetStageGimmickData(regenData.stageGimmickId);
             if (gimmickPhaseData != null)
@@ -1249,6 +1249,7 @@ public partial class AI : MonoBehaviour
         if (null != hitState) hitState.Init();
         if (null != dieState) dieState.Init();
         if (null != strikerState) strikerState.Init();
+        if (null != partyState) partyState.Init();
         if (null != disappearState) disappearState.Init();
         if (null != autoPlayState) autoPlayState.Init();
         if (null != autoPlayIdleState) autoPlayIdleState.Init();

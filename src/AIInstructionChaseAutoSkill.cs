@@ -47,11 +47,11 @@ public class AIInstructionChaseAutoSkill : AIInstructionHandler
 
 				ai.UseAutoSkill(LevelPlayData.IsPvP());
 
-				// Returning true after a skill starts ends the step without waiting for the skill.
+				// Once a skill starts, the step waits for the skill to end before finishing.
 				if (ai.skillManager.IsUsingSkill())
 				{
 					playing = true;
-					return true;
+					return false;
 				}
 				
 				// NEAR re-picks every frame so the chase follows the closest target.

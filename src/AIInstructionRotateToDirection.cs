@@ -51,11 +51,11 @@ public class AIInstructionRotateToDirection : AIInstructionHandler
             }
 
             // 회전 각도 조정
-            if (angle_ < 0)
+            if (angle_ < -180)
             {
                 angle_ += 360;
             }
-            else if (angle_ > 360)
+            else if (angle_ > 180)
             {
                 angle_ -= 360;
             }

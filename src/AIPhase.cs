@@ -238,11 +238,12 @@ public class AIPhase
         {
             if (isReset)
             {
-                // totalRate was summed before this reset, so it is still 0 here and the draw below
-                // picks the first pattern.
+                // totalRate is summed again during this reset, so the draw below weighs every
+                // pattern.
                 for (int i = 0; i < num; ++i)
                 {
                     patterns[i].IsFinished = false;
+                    totalRate += patterns[i].percent;
                 }
             }
             

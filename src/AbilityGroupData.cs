@@ -555,7 +555,7 @@ public class AbilityGroupData
                             else if (str.Equals("HEROCLASS2"))
                                 builder.Append(Localization.Get("HEROCLASS_" + (int)param[2]));
                             else if (str.Equals("HEROCLASS3"))
-                                builder.Append(Localization.Get("HEROCLASS_" + (int)param[3]));
+                                builder.Append(Localization.Get("HEROCLASS_" + (int)param[2]));
 
                             i += 9;
                         }
@@ -567,7 +567,7 @@ public class AbilityGroupData
                             else if (str.Equals("HEROSUBTYPE2"))
                                 builder.Append(Localization.Get("HERO_SUBTYPE_" + (int)param[2]));
                             else if (str.Equals("HEROSUBTYPE3"))
-                                builder.Append(Localization.Get("HERO_SUBTYPE_" + (int)param[3]));
+                                builder.Append(Localization.Get("HERO_SUBTYPE_" + (int)param[2]));
 
                             i += 11;
                         }
@@ -729,7 +729,7 @@ public class AbilityGroupData
             return;
         
         // Here targetAI is also used as the caster.
-        Apply(targetAI, MakeHitBuffInfo(targetAI, abilityGroupId, null));
+        Apply(targetAI, MakeHitBuffInfo(targetAI, abilityGroupId, abilityDesc, skillId, skillKind));
     }
 
     public override string ToString()

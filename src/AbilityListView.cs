@@ -17,12 +17,15 @@ public class AbilityListView : MonoBehaviour
 	public void SetData(ref List<Ability> baseAbilities, bool usesResultValue = false)
 	{
 		int idx = 0;
-		// No bounds check on itemList here, so more non-empty abilities than pooled rows throws.
+		// Abilities beyond the pooled rows are dropped.
 		for (int i = 0; i < baseAbilities.Count; ++i)
 		{
 			var ability = baseAbilities[i];
 			if (ability.Id == ABILITY.NONE)
 				continue;
+
+			if (idx >= itemList.Count)
+				break;
 
 			if (usesResultValue)
 				itemList[idx].Init(isBase:true, name:Ability.GetTypeName(ability.Id), param:null, isNew:false, paramRight:ability.GetParamText());
@@ -47,6 +50,9 @@ public class AbilityListView : MonoBehaviour
 			if (ability.Id == ABILITY.NONE)
 				continue;
 
+			if (idx >= itemList.Count)
+				break;
+
 			itemList[idx].Init(isBase:true,
 								name:Ability.GetTypeName(ability.Id),
 								param:ability.GetParamText(), isNew:false, paramRight:null);
@@ -60,6 +66,9 @@ public class AbilityListView : MonoBehaviour
 			Ability ability = randomAbilities[i];
 			if (ability.Id == ABILITY.NONE)
 				continue;
+
+			if (idx >= itemList.Count)
+				break;
 
 			itemList[idx].Init(isBase:false,
 								name:Ability.GetTypeName(ability.Id),
@@ -332,11 +341,14 @@ public class AbilityListView : MonoBehaviour
 			var listItem = itemList[itemIdx++];
 			listItem.Init(isBase:false, name:ability.Name, param:ability.GetParamText(), isNew:isNew, paramRight:null);
 
-			// Every random skill is listed after each ability, with no pool bounds check here.
+			// Every random skill is listed after each ability, as far as the pool allows.
 			if (option.randomSkills.Count > 0)
 			{
 				for (int j = 0; j < option.randomSkills.Count; j++)
 				{
+					if (itemIdx >= itemList.Count)
+						break;
+
 					listItem = itemList[itemIdx++];
 					listItem.Init(isBase: false, name: SkillData.GetName(option.randomSkills[j]), param: string.Empty, isNew: isNew, paramRight: null);
 				}

@@ -84,7 +84,8 @@ public abstract class AbstractSigletonUI<T> : MonoBehaviour where T : Component
 	
 	protected virtual void OnDestroy()
 	{
-		instance_ = null;
+		if (instance_ == this)
+			instance_ = null;
 	}
 	
 	protected void SetEventListener(GameObject eventListener, string methodName)

@@ -62,6 +62,9 @@ public class AiNavigation : MonoBehaviour
 	public void RemoveAi( AI ai )
 	{
 		mAiList.Remove( ai );
+		GameObject prefabInst;
+		if ( mAiPrefabInstCache.TryGetValue( ai, out prefabInst ) && prefabInst != null )
+			Destroy( prefabInst );
 		mAiPrefabInstCache.Remove( ai );
 		mAiSearchTypeCache.Remove( ai );
 	}

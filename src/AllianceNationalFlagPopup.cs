@@ -11,6 +11,7 @@ public class AllianceNationalFlagPopup : PopupBase
 	public GameObject selectAllButton;
 
 	GameObject eventTarget;
+	string selectedCountryCode;
 
 	public void Show(string countryCode, GameObject eventTarget, bool showSelectAllButton = false)
 	{
@@ -52,10 +53,11 @@ public class AllianceNationalFlagPopup : PopupBase
 
 	void InitList(string countryCode)
 	{
-		// The list is built only once, so a later Show with a different code does not change which
-		// flag is preselected.
+		selectedCountryCode = countryCode;
+		// The list is built only once; a later Show only changes which flag is preselected.
 		if (scrollView.init)
 		{
+			SelectCountryCode(countryCode);
 			return;
 		}
 		
@@ -79,7 +81,7 @@ public class AllianceNationalFlagPopup : PopupBase
 				content.SetData(languageCodeList[index], gameObject);
 				// Selection is applied while each row is bound, so a row rebuilt later still
 				// reflects its code.
-				if (countryCode.Equals(content.countryCode))
+				if (selectedCountryCode.Equals(content.countryCode))
 				{
 					content.SetSelected(true);
 				}
@@ -97,6 +99,7 @@ public class AllianceNationalFlagPopup : PopupBase
 	/// </summary>
 	void SelectCountryCode(string countryCode)
 	{
+		selectedCountryCode = countryCode;
 		List<UIListItem> items = scrollView.mList;
 		for (int i = 0, max = items.Count; i < max; ++i)
 		{
@@ -123,7 +126,7 @@ public class AllianceNationalFlagPopup : PopupBase
 				return content.countryCode;
 			}
 		}
-		// Returns null when nothing is selected, and OnClickOK forwards that null unchanged.
-		return null;
+		// Falls back to the last chosen code when the selected row is not currently built.
+		return selectedCountryCode;
 	}
 }

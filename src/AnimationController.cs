@@ -185,8 +185,16 @@ public class AnimationController : MonoBehaviour
 		//#효과는 끔
 		Reset();
 
-		modelOrigin = this.Model;
-		this.Model.SetActive(false);
+		if(modelOrigin == null)
+		{
+			modelOrigin = this.Model;
+			this.Model.SetActive(false);
+		}
+		else
+		{
+			this.Model.SetActive(false);
+			Recycle(this.Model);
+		}
 
 		// 붙이고
 		AttachModel(resName, scale);
@@ -1096,7 +1104,7 @@ public class AnimationController : MonoBehaviour
 			return 0f;
 		}
 
-		return clip.length * GetAnimationSpeed(aniName);
+		return clip.length / GetAnimationSpeed(aniName);
 	}
 	
 	public float GetAnimationFrame(string aniName)

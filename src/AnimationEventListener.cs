@@ -11,7 +11,10 @@ public class AnimationEventListener : MonoBehaviour
 	//이벤트를 받을 게임오브젝트를 준비한다
 	private void Start()
 	{
-		UpdateEventSource();
+		if (null == eventSource)
+		{
+			UpdateEventSource();
+		}
 	}
 
 

@@ -32,8 +32,8 @@ public class ArenaRewardPanel : MonoBehaviour
 		bool find = false;
 
 		// Rank as a fraction of players in units of 0.01%, e.g. rank 50 of 2000 gives 250. Integer
-		// division truncates, and a zero prevUsrCnt throws here.
-		int my = (prevRank * 10000) / prevUsrCnt;
+		// division truncates, and a zero prevUsrCnt gives 0.
+		int my = prevUsrCnt > 0 ? (prevRank * 10000) / prevUsrCnt : 0;
 		for(int i=0; i < list.Count; ++i)
 		{
 			bool isSelected = false;

@@ -153,6 +153,7 @@ public class AssetBundleMgr : MonoBehaviour {
 			catch(Exception e) {
 				Debug.LogError("[PATCH] File Delete : " + e.ToString(), LogFilter.PATCH);
 				data.failedReason = 2;
+				data.failed = true;
 				OnDownloadCompleted(data);
 				yield break;
 			}
@@ -231,9 +232,12 @@ public class AssetBundleMgr : MonoBehaviour {
 			else if(request.State == HTTPRequestStates.Error) {
 				// An Error state counts as retryable when nothing was on disk before, or when this
 				// attempt received bytes. An error on a resumed file that got no data at all ends
-				// the loop without setting failed.
+				// the loop and is marked failed.
 				if(length == 0 || request.DownloadLength > 0) {
 					retry = true;
+					data.failed = true;
+				}
+				else {
 					data.failed = true;
 				}
 			}
@@ -807,10 +811,11 @@ public class AssetBundleMgr : MonoBehaviour {
 		Unzip(zipPath);
 		
 		AssetBundle assetBundle = AssetBundle.CreateFromFile(unity3dPath);
-		// On failure the entry stays in eventTable, so later requests for this name are queued but
-		// no new download starts.
+		// On failure the entry is removed from eventTable, so a later request for this name starts
+		// a new download.
 		if(assetBundle == null) {
 			Debug.LogError("[DOWN] error! install path:" + unity3dPath + ", url:" + url + ", zip:" + zipPath, LogFilter.SYSTEM);
+			eventTable.Remove(name);
 			yield break;
 		}
 		

@@ -168,11 +168,11 @@ public class AttendRewardPopup : PopupBase
 				AttendRewardSlot[] list = weeks[weekIdex];
 
 				AttendRewardSlot slot = null;
-				// This compares i, not the day within the week, against the slot count. From week
-				// two on, slots are usually created from the prefab.
-				if(list != null && list.Length > i)
+				// This compares the day within the week against the slot count of that week's pivot.
+				// Slots are created from the prefab only past that count.
+				if(list != null && list.Length > day)
 				{
-					slot = list[i];
+					slot = list[day];
 
 					// pivot이 아닌 경우 capacity를 넘어갔을 때 creation
 				}

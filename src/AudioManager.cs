@@ -30,9 +30,8 @@ public class AudioManager : MonoBehaviour
         }
         set
         {
-            // The stored value is half the given value, so reading bgmVolume and writing it back
-            // halves it again.
-            bgmVolume_ = value * 0.5f;
+            // The stored value is the given value. The source plays at half of it.
+            bgmVolume_ = value;
             AudioSource bgm = GetComponent<AudioSource>();
             if (bgm != null)
             {
@@ -118,9 +117,10 @@ public class AudioManager : MonoBehaviour
         {
             audioSource.volume = NGUITools.soundVolume;
 
-            // For a loop, Play() uses the clip already assigned to audioSource, not audioClip.
+            // For a loop, audioClip is assigned to audioSource before Play().
             if (loop)
             {
+                audioSource.clip = audioClip;
                 audioSource.loop = true;
                 audioSource.Play();
             }
@@ -223,8 +223,8 @@ public class AudioManager : MonoBehaviour
         if (audioSource == null)
             return;
 
-        // When sound is muted this returns early, so a looping source stays enabled and playing.
-        if (NGUITools.soundVolume <= 0.0f)
+        // When sound is muted and the source is not playing this returns early.
+        if (NGUITools.soundVolume <= 0.0f && !audioSource.isPlaying)
             return;
 
         if (audioSource.enabled == true)
@@ -272,12 +272,11 @@ public class AudioManager : MonoBehaviour
 
         bgm.loop = loop;
 
-        // A volume of zero or less, including the -1 default, falls back to bgmVolume, which is
-        // already halved.
+        // A volume of zero or less, including the -1 default, falls back to half of bgmVolume.
         if (volume > 0.0f)
             bgm.volume = volume;
         else
-            bgm.volume = bgmVolume;
+            bgm.volume = bgmVolume * 0.5f;
 
         // 배경 음악 세팅 및 플레이
         bgm.Stop();

@@ -52,7 +52,7 @@ public class AutoSkillInfo {
         }
     }
     public SkillData Data {
-        get { return skillInfo.Data; }
+        get { return skillInfo != null ? skillInfo.Data : null; }
         // The setter only takes effect when no skillInfo exists yet. It then builds one with
         // damageMul 0. If skillInfo is already set, the value is not stored.
         set {

@@ -53,6 +53,7 @@ public class BossHPBar : HUDBuffIcon
 	public void Link(AI ai)
 	{
 		// Clears the hide flag so a bar that is fading out can be reused for a new boss.
+		StopCoroutine("HideRoutine");
 		hide = false;
 		
 		LinkedAI = ai;

@@ -463,11 +463,12 @@ public class BuffManager : MonoBehaviour
     public void AddBuff_PVPPlay(HitBuffInfo buff)
     {
         bool removed = false;
+        bool exsit = IsExist(buff.Type);
 
         AddTable(buff.Clone() as HitBuffInfo, ref removed);
         // 이펙트가 기존 상태를 타고 가도록 하기 위해..
 
-        OnAddBuff(buff.Type, buff, IsExist(buff.Type));
+        OnAddBuff(buff.Type, buff, exsit);
     }
 
     /// <summary>
@@ -951,9 +952,9 @@ public class BuffManager : MonoBehaviour
                 ai.ResetScaleDown(0f);
                 break;
             case ABILITY.Immune:
-                // Immunities are removed by the Param1 values of the Immune buffs still in the
-                // table, joined with commas and parsed back to ability ids.
-                RemoveImmuneList(GetBuffParam1String(ABILITY.Immune));
+                // The immunity named by this buff's Param1 is removed, parsed back to an
+                // ability id.
+                RemoveImmuneList(((int)buff.Param1).ToString());
 
                 break;
             case ABILITY.Invisibility:

@@ -190,8 +190,8 @@ public class ChatClient : MonoBehaviour
 		if(!Global.me.IsClearTutorial(TUTORIAL_MAINSTEP.MAKE_NICK_NAME)) { return; }
 
 
-		// State is set before the server lookup, so when no server is found the state stays
-		// TryConnect and the timeout coroutine never starts.
+		// State is set before the server lookup; when no server is found it returns to
+		// NotConnected so Update can try again.
 		state				= STATE.TryConnect;
 		checkConnectState	= false;
 		
@@ -211,6 +211,11 @@ public class ChatClient : MonoBehaviour
 			Plugins.chat.Connect(this, server.server_ip, (ushort)server.server_port);
 
 			StartCoroutine(ConnectTimeout());	// CheckTimeout 20 seconds
+		}
+		else
+		{
+			state					= STATE.NotConnected;
+			lastDisconnectedTime	= Time.realtimeSinceStartup;
 		}		
 		
 	}
@@ -276,6 +281,9 @@ public class ChatClient : MonoBehaviour
 			}
 			else
 			{
+				// State is set before SendJoinChannel, so an out-of-range join, which disconnects
+				// inside that call, ends here as NotConnected.
+				state = STATE.TryJoinChannel;
 				// A remembered channel is used only if it lies inside this server's range;
 				// otherwise the server's recommendation is taken.
 				if (tryChannel != -1 && tryChannel >= minChannel && tryChannel <= maxChannel)
@@ -287,9 +295,6 @@ public class ChatClient : MonoBehaviour
 					SendJoinChannel(recommand_channel_idx, true);
 				}
 				tryChannel = -1;
-				// State is set after SendJoinChannel, so an out-of-range join, which disconnects
-				// inside that call, ends here as TryJoinChannel and not NotConnected.
-				state = STATE.TryJoinChannel;
 			}	
 		}
 	}

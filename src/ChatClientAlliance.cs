@@ -624,7 +624,7 @@ public class ChatClientAlliance : MonoBehaviour
 		{
 			if (state != STATE.NotConnected)
 			{
-				if (!Plugins.chat.IsConnectState())
+				if (!Plugins.allianceChat.IsConnectState())
 				{
 					Disconnect(false);
 					ResetRetryConnectCount();

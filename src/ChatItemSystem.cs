@@ -332,7 +332,15 @@ public class ChatItemSystem : MonoBehaviour
 				break;
 			}
 			printedLen--;
-			// Once printedLen reaches 0 the text is no longer shortened.
+			if(printedLen <= 0) {
+				if(xOffset_ > 0) {
+					label.text = string.Empty;
+					printedLen = 0;
+				} else {
+					printedLen = 1;
+				}
+				break;
+			}
 			if(printedLen > 0 && printedLen < msg.Length) {
 				msg = msg.Substring(0, printedLen);
 			}

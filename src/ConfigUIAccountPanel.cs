@@ -271,6 +271,7 @@ public class ConfigUIAccountPanel : MonoBehaviour
 			// Load
 			if (Global.service.IsAndroidCN() == true)
 			{
+				oldPid = JsonUtil.GetValue(text, "playerId");
 				SelectChannelConnectOption_Load();
 			}
 			else

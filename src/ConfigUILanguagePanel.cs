@@ -41,6 +41,11 @@ public class ConfigUILanguageListItem : cUIScrollListBase
 			// The active language row takes no clicks, so it cannot be chosen again.
 			collider2D.enabled = false;
 		}
+		else
+		{
+			GetComponent<UIToggle>().value = false;
+			collider2D.enabled = true;
+		}
 		flagSprite.spriteName = "Lang_" + code.ToUpper();
 	}
 

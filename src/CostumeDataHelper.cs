@@ -148,8 +148,9 @@ public class CostumeDataHelper
 	}
 	
 	/// <summary>
-	/// Builds one hero per group, owned groups first and then by group id. Only the first visible
-	/// costume met per group decides the filter, so which costume that is depends on table order.
+	/// Builds one hero per group, owned groups first and then by group id. For Available and Sale
+	/// any visible costume of the group may qualify; otherwise the first visible costume met per
+	/// group decides the filter, so which costume that is depends on table order.
 	/// </summary>
 	public bool GetListHasCostumeHero( ref List<HeroData> listHasCostume, HeroCostumeSortList sortType, bool orderByDesc )
 	{
@@ -203,7 +204,10 @@ public class CostumeDataHelper
 					
 					if( herodata != null )
 					{
-						doneList.Add( costumeData.HeroGroupId );
+						if( sortType != HeroCostumeSortList.Available && sortType != HeroCostumeSortList.Sale )
+						{
+							doneList.Add( costumeData.HeroGroupId );
+						}
 						
 						switch( sortType )
 						{
@@ -213,6 +217,7 @@ public class CostumeDataHelper
 						case HeroCostumeSortList.Available:
 							if( costumeData.HasCostume() == true )
 							{
+								doneList.Add( costumeData.HeroGroupId );
 								listHasCostume.Add( herodata );
 							}
 							break;
@@ -225,6 +230,7 @@ public class CostumeDataHelper
 						case HeroCostumeSortList.Sale:
 							if( costumeData.IsOnSale == true )
 							{
+								doneList.Add( costumeData.HeroGroupId );
 								listHasCostume.Add( herodata );
 							}
 							break;

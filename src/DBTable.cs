@@ -535,12 +535,18 @@ public class DBTable : MonoBehaviour
 	{
 		get
 		{
-			// Reading this first also puts guide quests into missionTable_, which is then
-			// non-empty. The missionTable getter will then skip ACHIEVEMENTS and
-			// ALLIANCE_ACHIEVEMENTS.
+			// When the mission table is still empty, reading it loads ACHIEVEMENTS,
+			// ALLIANCE_ACHIEVEMENTS and guide quests together, filling this table as well.
 			if (guideQuestTutoTable_.Count == 0)
 			{
-				MissionData.LoadGuideCSV("text/data/GUIDE_QUEST.csv",ref missionTable_, ref guideQuestTutoTable_);
+				if (missionTable_.Count == 0)
+				{
+					Dictionary<int, MissionData> missions = missionTable;
+				}
+				else
+				{
+					MissionData.LoadGuideCSV("text/data/GUIDE_QUEST.csv",ref missionTable_, ref guideQuestTutoTable_);
+				}
 			}
 			
 			return guideQuestTutoTable_;

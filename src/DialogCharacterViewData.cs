@@ -151,17 +151,18 @@ public class DialogCharacterViewData {
 		CameraController.EnableCamera(obj, false);
 
 		Animation ani = obj.GetComponentInChildren<Animation>();
-		if(ani == null) return;
-
-	    obj_ani = ani;
-		if(null != obj_ani["dialog_idle"])
-	    {
-			obj_ani.Play("dialog_idle");
-	    }
-        else
-        {
-	        obj_ani.Play("idle");
-        }
+		if(ani != null)
+		{
+		    obj_ani = ani;
+			if(null != obj_ani["dialog_idle"])
+		    {
+				obj_ani.Play("dialog_idle");
+		    }
+	        else
+	        {
+		        obj_ani.Play("idle");
+	        }
+		}
 		
 		if(string.IsNullOrEmpty(appearAniName) == false)
 		{

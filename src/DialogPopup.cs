@@ -336,7 +336,7 @@ public class DialogPopup : MonoBehaviour
 			// Mission text is shown whole, without the typing animation.
 			this.labelAni.isStartAnimation = false;
 			this.labelAni.NGUILabel.text = dialogText;
-			if (missionData.isGuideQuest)
+			if (missionData != null && missionData.isGuideQuest)
 			{
 				this.rewardButton.SetActive(true);
 			}
@@ -490,8 +490,9 @@ public class DialogPopup : MonoBehaviour
 		}
 
 
+		int targetMissionId = missionId;
 		Hide();
-		Global.sceneMgr.SwitchSceneWithOption(SCENE.MissionList, missionId);
+		Global.sceneMgr.SwitchSceneWithOption(SCENE.MissionList, targetMissionId);
 	}
 
 	/// <summary>
@@ -804,10 +805,11 @@ public class DialogPopup : MonoBehaviour
 
 		if(data.obj != null)
 		{
-			// Same character in the same slot: only undim it, keep preSlot, and skip reloading.
+			// Same character in the same slot: only undim it, record it as preSlot, and skip reloading.
 			if(Data.CharPrefabName == data.prefabName)
 			{
 				data.Enable();
+				preSlot = slot;
 				return;
 			}
 			else

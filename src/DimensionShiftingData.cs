@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class DimensionShiftingData
 {
@@ -158,8 +159,8 @@ public class DimensionShiftingMissionData
             data.enableQuickEnd = loadData.GetBool(++i);
             data.quickEndCash = loadData.GetInt(++i);
             data.rewardExp = loadData.GetInt(++i);
-            // Read as an integer, so the rate holds whole numbers only.
-            data.succesExpRate = loadData.GetInt(++i);
+            // Read as a float, so the rate may hold fractional values.
+            float.TryParse(loadData.GetValue(++i), NumberStyles.Float, CultureInfo.InvariantCulture, out data.succesExpRate);
             for (int j = 0; j < data.rewardPickIDs.Length; ++j)
             {
                 data.rewardPickIDs[j] = loadData.GetInt(++i);

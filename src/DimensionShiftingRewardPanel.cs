@@ -116,6 +116,7 @@ public class DimensionShiftingRewardPanel : cUIScrollListBase
     {
         if (false == isReward)
         {
+            UpdateRewardIcons();
             return;
         }
 

@@ -108,10 +108,9 @@ public class DimensionShopItemData
             int i = 0;
             DimensionShopItemData data = new DimensionShopItemData();
 
-            // The first read pre-increments, so groupId comes from column 1 and goodsId reads that
-            // same column; column 0 is never read.
-            data.groupId = loadData.GetInt( ++i );
-            data.goodsId = loadData.GetInt( i );
+            // groupId comes from column 0 and goodsId from column 1.
+            data.groupId = loadData.GetInt( i );
+            data.goodsId = loadData.GetInt( ++i );
             data.itemId = loadData.GetInt( ++i );
             data.itemQty = loadData.GetInt( ++i );
             data.priceRewardType = (REWARD_TYPE)loadData.GetInt( ++i );

@@ -189,7 +189,7 @@ public class DroppedItem : MonoBehaviour
     void Destroy()
     {
         state_ = STATE.DESTROY;
-        Component.Destroy(this.gameObject);
+        Component.Destroy(rootObj != null ? rootObj : gameObject);
     }
 
     private float GetY()

@@ -18,9 +18,8 @@ public class EnchantResultEffects : MonoBehaviour
         if (characterGrade < 1 || resultEffects.Length < characterGrade)
             return;
 
-        // The check is > 0, so the effect at index 0 is never turned off here; only HideAll hides
-        // it.
-        if (currentShowEffectId > 0)
+        // The check is >= 0, so any effect shown before, including index 0, is turned off here.
+        if (currentShowEffectId >= 0)
         {
             resultEffects[currentShowEffectId].SetActive (false);
         }

@@ -267,6 +267,7 @@ public class EnemyData : IPlayer
 		}
 
 		this.nick = nick;
+		teamBuffList = null;
 
 		heroes.Clear();
 		int deckCount = enemyData.GetCurrentDeckCount();
@@ -291,13 +292,13 @@ public class EnemyData : IPlayer
 
 	public void UpdateNumOfHeroClass()
 	{
-		// Iterates over slots 0..3 only, because the loop bound is the class array length, not the
-		// hero count.
+		// Clears every class counter, then counts every hero slot.
 		int length = numOfHeroClass.Length;
 		for (int i = 0; i < length; i++)
 			numOfHeroClass[i] = 0;
 
-		for (int i = 0; i < length; i++)
+		int numHero = NumHero();
+		for (int i = 0; i < numHero; i++)
 		{
 			MyHeroInfo enemy = GetHeroAt(i);
 			// Requires classType to be a valid index below numOfHeroClass.Length.

@@ -133,16 +133,6 @@ public class EquipMaxUpgradeConfirmPopup : PopupBase
                 // fails.
                 if (totalAntimatter > Global.me.shieldLabInfo.Antimatter)
                     break;
-
-                exist = rewardList.Find(element => element.type == REWARD_TYPE.ANTIMATTER);
-                if (exist != null)
-                {
-                    exist.qty += data.rankUpAntimatter;
-                }
-                else
-                {
-                    rewardList.Add(new RewardData() { qty = data.rankUpAntimatter, type = REWARD_TYPE.ANTIMATTER });
-                }
             }
 
             // Gold is checked before the item counts are recorded, so a rank that fails here adds
@@ -169,6 +159,19 @@ public class EquipMaxUpgradeConfirmPopup : PopupBase
             else
             {
                 break;
+            }
+
+            if (data.rankUpAntimatter > 0)
+            {
+                exist = rewardList.Find(element => element.type == REWARD_TYPE.ANTIMATTER);
+                if (exist != null)
+                {
+                    exist.qty += data.rankUpAntimatter;
+                }
+                else
+                {
+                    rewardList.Add(new RewardData() { qty = data.rankUpAntimatter, type = REWARD_TYPE.ANTIMATTER });
+                }
             }
 
             totalCost += data.rankUpPrice;

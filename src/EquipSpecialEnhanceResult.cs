@@ -89,6 +89,7 @@ public class EquipSpecialEnhanceResult : PopupBase
 				break;
 			case SPECIAL_EQUIP_RESULT.FAIL:
 				ShowFailPopup();
+				SetOkButton(true);
 				break;
 		}
 	}

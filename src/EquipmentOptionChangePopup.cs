@@ -28,6 +28,8 @@ public class EquipmentOptionChangePopup : PopupBase
 
         this.consecutiveChangeBtn.text = string.Format(Localization.Get("BTN_APPLY_OPTION_AUTO"), Global.constant.EquipOptionConsecutiveChangeCount);
 
+        selectedIndex = 0;
+
         if (list != null)
         {
             int count = list.Count;
@@ -61,11 +63,11 @@ public class EquipmentOptionChangePopup : PopupBase
                             mItem.SetSelected(index == listItem.Index);
                         }
                     });
+
+                    option.SetSelected(index == selectedIndex);
                 }
             });
         }
-
-        selectedIndex = 0;
 
         scrollView.mList[0].GetContent<EquipmentOptionListItem>().SetSelected(true);
 

@@ -46,7 +46,7 @@ public class EventPopup : PopupBase
 		/// <summary>
 		/// Only a tab currently selected gets its deactivate call.
 		/// </summary>
-		public void					Close() { if (tab.value) OnActive(false); }
+		public void					Close() { if (tab.value) OnActive(false); isShowed = false; }
 
 		protected abstract bool		OnActive(bool active);
 

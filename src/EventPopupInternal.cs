@@ -63,7 +63,7 @@ public class EventPopupInternal : PopupBase
 		else
 		{
 			{
-				// Same state sorts by sTime; a PROGRESS right side sorts right above left, and
+				// Same state sorts by sTime; PROGRESS sorts above any other state, and
 				// FINISHED goes after READY.
 				eventList.Sort((ServerEvent l, ServerEvent r) => 
 				{
@@ -73,8 +73,14 @@ public class EventPopupInternal : PopupBase
 					if ( r.state == EVENT_STATE.PROGRESS)
 						return 1;
 
+					if ( l.state == EVENT_STATE.PROGRESS)
+						return -1;
+
 					if ( l.state == EVENT_STATE.FINISHED && r.state == EVENT_STATE.READY)
 						return 1;
+
+					if ( l.state == EVENT_STATE.READY && r.state == EVENT_STATE.FINISHED)
+						return -1;
 
 					// Mixed states fall back to new-first, then the nearer start time for READY or
 					// the nearer end time otherwise.

@@ -501,6 +501,7 @@ public static class Extensions
         {
             sb.Append(p.StandardOutput.ReadToEnd());
         }
+        sb.Append(p.StandardOutput.ReadToEnd());
         if (sb.Length > 0)
         {
             System.IO.File.WriteAllText(logFilename, sb.ToString());
@@ -515,6 +516,7 @@ public static class Extensions
         {
             sb.Append(p.StandardOutput.ReadToEnd());
         }
+        sb.Append(p.StandardOutput.ReadToEnd());
         if (sb.Length > 0)
         {
             UnityEngine.Debug.Log(sb.ToString());

@@ -74,7 +74,7 @@ public class FreeGiftGoodsData
 		}
 
 		// Load
-		FreeGiftGoodsLocalData t = JsonParser.Parse<FreeGiftGoodsLocalData>(strData);
+		FreeGiftGoodsLocalData t = JsonParser.Parse<FreeGiftGoodsLocalData>(CryptUtil.AESDecrypt(strData));
 		if (t == null || t.table == null)
 		{
 			Debug.LogErrorPopup("REFUND_SHOP_DATA parsing error!");

@@ -512,10 +512,38 @@ public class GifDecoder
 
 		for (int i = 0; i < pixel.Length; i++)
 		{
-			gifTexture.SetPixel (i % width, (height - 1) - (i / width), pallet [pixel [i]]);
+			int row = interlace_flag ? InterlacedRow (i / width, height) : (i / width);
+			gifTexture.SetPixel (i % width, (height - 1) - row, pallet [pixel [i]]);
 		}
 		gifTexture.Apply ();
 		return gifTexture;
+	}
+
+	/// <summary>
+	/// Maps the n-th stored row of an interlaced image to its display row: every 8th row from 0,
+	/// every 8th from 4, every 4th from 2, then every 2nd from 1.
+	/// </summary>
+	private static int InterlacedRow (int r, int height)
+	{
+		int c1 = (height + 7) / 8;
+		if (r < c1)
+		{
+			return r * 8;
+		}
+		r -= c1;
+		int c2 = (height + 3) / 8;
+		if (r < c2)
+		{
+			return 4 + r * 8;
+		}
+		r -= c2;
+		int c3 = (height + 1) / 4;
+		if (r < c3)
+		{
+			return 2 + r * 4;
+		}
+		r -= c3;
+		return 1 + r * 2;
 	}
 
 	/// <summary>

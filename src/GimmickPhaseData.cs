@@ -123,14 +123,14 @@ public class GimmickPhaseData
 			{
 				int ratio = CommonUtil.RoundToInt(((float)targetAI.GetHP() / targetAI.status.MaxHp) * 100);
 				// Walks from the last phase down and takes the first whose threshold is at or
-				// below the HP percent; e.g. thresholds 70/40/10 at 55% pick phase 0.
+				// above the HP percent; e.g. thresholds 70/40/10 at 55% pick phase 0.
 				for (int i = 2; i >= 0; --i)
 				{
 					if (phaseData.conditionValues[i] == 0)
 					{
 						continue;
 					}
-					if (phaseData.conditionValues[i] <= ratio)
+					if (ratio <= phaseData.conditionValues[i])
 					{
 						if (targetAI.data.stageGimmickPhase != i)
 						{

@@ -1026,7 +1026,7 @@ public class GlobalConstants
             var currValueF = (float)currValue;
             var otherValueF = infoEx.attr.permillage
                 ? CommonUtil.GetNormalizedPermillage(Convert.ToInt32(v))
-                : Convert.ToSingle(v);
+                : Convert.ToSingle(v, System.Globalization.CultureInfo.InvariantCulture);
 
             if (currValueF != otherValueF)
                 Debug.LogError(LogFilter.CSV, "GameConfig key({0}) value does not equil!! init:{1} comp:{2}", infoEx.info.Name, currValueF, otherValueF);
@@ -1092,7 +1092,7 @@ public class GlobalConstants
                         }
                         else
                         {
-                            value = Convert.ToSingle(csv.GetValue(1, false));
+                            value = Convert.ToSingle(csv.GetValue(1, false), System.Globalization.CultureInfo.InvariantCulture);
                         }
 
                         infoEx.info.SetMemberValue(this, value);

@@ -61,9 +61,9 @@ public class GuideQuestPopupResult : MonoBehaviour
 					// reward data itself, not a copy.
 					if (rewardList[i].type == REWARD_TYPE.HERO_MAP) rewardList[i].value = heroId;
 					rewardItemIcons[i].Init(rewardList[i]);
-					// Each shown reward overwrites the same tooltip, so it ends up holding the
-					// last reward's text.
-					tooltipReward1.SetText(rewardList[i].guide_desc);
+					// The first two rewards each set their own tooltip.
+					if (i == 0) tooltipReward1.SetText(rewardList[i].guide_desc);
+					else if (i == 1) tooltipReward2.SetText(rewardList[i].guide_desc);
 				}
 				else
 				{

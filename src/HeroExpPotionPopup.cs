@@ -286,12 +286,14 @@ public class HeroExpPotionPopup : PopupBase
                     heroInfoClone.Exp = 0;
                     HeroLevel++;
                     t = 0;
-                    // At the level cap the gauge ends empty and leftover exp is dropped.
+                    // At the level cap the gauge ends empty; the clone keeps the leftover exp so
+                    // that minus and cancel take back exactly what was added.
                     if (heroInfoClone.Level == heroInfoClone.LevelMax)
                     {
                         ExpGauge = 0;
+                        heroInfoClone.Exp = destExp;
                         isAnimating = false;
-                        break;
+                        yield break;
                     }
                 }
                 yield return 0;

@@ -24,13 +24,14 @@ public class HeroInfoAwakeningPanel : PopupBase {
 
 	/// <summary>
 	/// Leaving early still shows the panel, with cards and materials from the last use and
-	/// nextAwakenData kept as before.
+	/// nextAwakenData cleared.
 	/// </summary>
 	public void Show(MyHeroInfo heroInfo)
 	{
 		base.Show();
 
 		myHeroInfo = heroInfo;
+		nextAwakenData = null;
 
 		// 이미 각성이 최대치
 		if (heroInfo.AwakenGrade >= Global.constant.AwakenLevelMax)

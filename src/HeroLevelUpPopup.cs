@@ -60,9 +60,11 @@ public class HeroLevelUpPopup : PopupBase
 			}
 		}
 
-		// When no hero gained a level the popup is neither shown nor closed.
+		// When no hero gained a level the popup closes.
 		if (levelUpList != null)
 			this.Show(levelUpList, onCloseDelegate, autoCloseTime);
+		else
+			Close();
 	}
 
 	/// <summary>

@@ -122,7 +122,7 @@ public class HeroManageHeroData
 		{
 			// A grade tie falls through to the later keys, so rows with equal grade are not left
 			// in an arbitrary order.
-			return descOrder ? ret : -ret;
+			return descOrder ? -ret : ret;
 		}
 
 		if (HERO_SORT.UnUsed == heroTierSort)

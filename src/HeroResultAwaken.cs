@@ -89,7 +89,8 @@ public class HeroResultAwaken : MonoBehaviour
         hpNewLabel.text = CommonUtil.GetStatTextFormat(nextStatus.FinalHp, prevStatus.FinalHp);
 
         // The leader skill belongs to the new awaken grade; without data or a skill,
-        // hasLeaderSkill stays as it was and the skill block is not shown.
+        // hasLeaderSkill stays false and the skill block is not shown.
+        hasLeaderSkill = false;
         HeroAwakeData nextData = Global.db.GetHeroAwakenData(heroInfo.HeroGroupId, heroInfo.AwakenGrade);
         if (nextData != null)
         {

@@ -27,6 +27,7 @@ public class HeroResultEvolutionEffect : MonoBehaviour {
 	
 	HeroResultEvolution parentPanel;
 	Coroutine playCuffOffFxCoroutine;
+	SkinnedMeshRenderer[] swappedRenderers_;
 	
 	/// <summary>
 	/// Starts hidden; Play is what activates it.
@@ -56,6 +57,12 @@ public class HeroResultEvolutionEffect : MonoBehaviour {
 		}
 		playCuffOffFxCoroutine = null;
 		elapsed = 0.0f;
+		if( oldMaterialList_.Count > 0 && swappedRenderers_ != null ) {
+			RestoreMaterials(swappedRenderers_);
+		}
+		if( hiddenObjectList_.Count > 0 ) {
+			ShowRemoveInEvolution( true );
+		}
 	}
 	
 	void Start () {
@@ -88,6 +95,7 @@ public class HeroResultEvolutionEffect : MonoBehaviour {
 			meshRenderers[i].enabled = false;
 		
 		SkinnedMeshRenderer[] renderers = hero.GetComponentsInChildren<SkinnedMeshRenderer>(true);
+		swappedRenderers_ = renderers;
 		int numRenderer = renderers.Length;
 		for (int i = 0; i < numRenderer ; ++i)
 		{
@@ -156,7 +164,7 @@ public class HeroResultEvolutionEffect : MonoBehaviour {
 		
 		// FadeIn reuses the same elapsed counter, so it must restart from zero here.
 		elapsed = 0f;
-		StartCoroutine(FadeIn(renderers));
+		playCuffOffFxCoroutine = StartCoroutine(FadeIn(renderers));
 		for(int i = 0;i < renderers_particleRenderers.Length;++i)
 			renderers_particleRenderers[i].enabled = true;
 		for(int i = 0;i < renderers_particleSys.Length;++i)

@@ -59,6 +59,7 @@ public class HeroResultGacha : MonoBehaviour {
 			heroMapLabel.text = string.Format(Localization.Get("SHOP_HEROMAP_MAP_2"),heroMapName);
 		}
 		
+		reBuyShopItemData = null;
 		if( shopItemData != null )
 		{
 			reBuyShopItemData = Global.db.GetShopItemDataByStreak(shopItemData.id);

@@ -145,7 +145,7 @@ public class HeroSubTypeData
 			// This column is read as raw text and handed to autoAbilityParam.Set, unlike the
 			// integer columns around it.
 			subTypeToSubType.autoAbilityParam.Set(csvData.GetValue(++idx, false));		// 3		autoAbilityParam
-			subTypeToSubType.autoAbilityRate = csvData.GetInt(++idx);				// 5	autoAbilityRate
+			subTypeToSubType.autoAbilityRate = csvData.GetFloat(++idx);				// 5	autoAbilityRate
 			subTypeToSubType.cooltime = csvData.GetFloat(++idx);				// 1.5	cooltime
 			subTypeToSubType.abilityGroupId = csvData.GetInt(++idx);				// 7	abilityGroupId
 

@@ -63,7 +63,7 @@ public class HeroSubTypeSkillIcon : MonoBehaviour
         {
             SetData(heroData.ability_raid, isRaid);
         }
-        else if(!heroData.abilitys.Valid(index))
+        else if(heroData.abilitys.Valid(index))
         {
             SetData(heroData.abilitys[index], isRaid);
         }

@@ -98,10 +98,9 @@ public class HiddenStage {
 	public MyHiddenStageData GetActive() {
 		for (int i = 0; i < dataList.Count; i++) {
 			MyHiddenStageData data = dataList[i];
-			// A stage matches on either id, so a user stage with eventId 0 also matches whenever
-			// ActiveEventId is 0. The group id check is what separates the candidates, and the
-			// first match in list order wins.
-			if (data.uID == ActiveUserId || data.eventId == ActiveEventId) {
+			// A stage matches only when both its user id and event id equal the active ones, and
+			// the group id check then picks the entry. The first match in list order wins.
+			if (data.uID == ActiveUserId && data.eventId == ActiveEventId) {
 				if (data.groupID == ActiveGroupId) {
 					return data;
 				}

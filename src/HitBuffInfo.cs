@@ -249,6 +249,7 @@ public class HitBuffInfo : BuffData
         isIconDisplay = true;
         uidCaster = 0;
         uidTarget = 0;
+        stackCount = 0;
         enabled = true;
     }
 

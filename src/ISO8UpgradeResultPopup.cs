@@ -130,6 +130,11 @@ public class ISO8UpgradeResultPopup : PopupBase
 			this.coroutine = null;
 			this.curEnchantLv = this.destEnchantLv;
 			this.curItem.EnchantLv = this.curEnchantLv;
+			ISO8EnchantLevelData destLevelData = Global.db.GetISO8EnchantLevelData(this.itemGrade, this.destEnchantLv + 1);
+			if (destLevelData != null)
+			{
+				this.expMax = (float)destLevelData.exp;
+			}
 			this.UpdateEnchantLabel();
 			float next = 1f;
 			this.ShowExp(ref next);
@@ -161,7 +166,8 @@ public class ISO8UpgradeResultPopup : PopupBase
 				this.oldItem.EnchantLv = this.curItem.EnchantLv;
 				this.curItem.EnchantLv = this.curEnchantLv;
 				this.expOrigin = 0f;
-				this.expMax = (float)Global.db.GetISO8EnchantLevelData(this.itemGrade, this.curEnchantLv).exp;
+				ISO8EnchantLevelData nextLevelData = Global.db.GetISO8EnchantLevelData(this.itemGrade, this.curEnchantLv + 1);
+				this.expMax = (nextLevelData != null) ? (float)nextLevelData.exp : this.expMax;
 				t = 0f;
 				this.UpdateEnchantLabel();
 				// Reaching the enchant maximum ends the animation; no next level is animated.
@@ -263,8 +269,11 @@ public class ISO8UpgradeResultPopup : PopupBase
 
 	public override void Hide()
 	{
-		this.audioCountLoop.Stop();
-		this.audioCountLoop.enabled = false;
+		if (this.audioCountLoop)
+		{
+			this.audioCountLoop.Stop();
+			this.audioCountLoop.enabled = false;
+		}
 		base.Hide();
 	}
 

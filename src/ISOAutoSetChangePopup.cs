@@ -105,6 +105,7 @@ public class ISOAutoSetChangePopup : AbstractPopupUI<ISOAutoSetChangePopup>
 	void Show_(MyHeroInfo heroInfo, GameObject eventListener, string methodName)
 	{
 		this.heroInfo = heroInfo;
+		state = STATE.INIT;
 		// targetSet keeps the last choice between openings; it starts as SET3.
 		Select(targetSet);
 		UpdateUI();

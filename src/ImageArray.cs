@@ -14,16 +14,19 @@ public class ImageArray : MonoBehaviour
 	private float space;
 	
 	private List<UISprite> imgList = new List<UISprite>();
+	private bool shown;
 
     void Awake()
     {
         // Starts hidden until Show is called with a positive count.
-        gameObject.SetActive(false);
+        if (!shown)
+            gameObject.SetActive(false);
     }
 
     public void Show(int count)
     {
         // A negative count also hides the row, but it does not return early and runs the layout.
+        shown = true;
         gameObject.SetActive(count > 0);
         if (count == 0)
             return;

@@ -213,7 +213,7 @@ public class ImageCacheLoader : SingletonMono_DestoryType<ImageCacheLoader>
             }
         }
         // display texture
-        if (download.texture != null)
+        if (download.texture != null && !download.isCanceled)
         {
             if (tex != null)
             {
@@ -229,7 +229,8 @@ public class ImageCacheLoader : SingletonMono_DestoryType<ImageCacheLoader>
 
         // The request is removed from the list and the callback fires even when loading failed.
         RemoveDownloadFromList(download);
-        DispatchEvent();
+        if (!download.isCanceled)
+            DispatchEvent();
     }
 
     private bool AddDownloadToList(ImageDownloadData download)

@@ -77,11 +77,11 @@ public class InfluenceWarPreview : MonoBehaviour
 
 	void Refresh() {
 
-		if( yesCampSymbol ) {
+		if( yesCampSymbol && influenceWar.data != null ) {
 			CommonUtil.SetTexture( yesCampSymbol, influenceWar.data.yesCampsSymbol );
 		}
 
-		if( noCampSymbol ) {
+		if( noCampSymbol && influenceWar.data != null ) {
 			CommonUtil.SetTexture( noCampSymbol, influenceWar.data.noCampsSymbol );
 		}
 

@@ -17,6 +17,7 @@ public class InfluenceWarRewardPopup : AbstractPopupUI<InfluenceWarRewardPopup>
 		// shown.
 		for(int i=0; i<slotList.Length; ++i) {
 			if(i < list.Count) {
+				slotList[i].gameObject.SetActive(true);
 				slotList[i].SetData(list[i].name, list[i].rewards);
 			} else {
 				slotList[i].gameObject.SetActive(false);

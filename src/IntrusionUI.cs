@@ -14,6 +14,10 @@ public class IntrusionUI : AbstractSigletonUI<IntrusionUI>
 
     public float hiddenTime = 3.0f;
 
+    private bool rootPositionsSaved;
+    private Vector3 allyRootPosition;
+    private Vector3 enemyRootPosition;
+
     public static float Duration
     {
         get { return instance.hiddenTime; }
@@ -38,6 +42,17 @@ public class IntrusionUI : AbstractSigletonUI<IntrusionUI>
     {
         // A side counts as shown only when its data was found, not merely when intrusion info has
         // it.
+        if (!rootPositionsSaved)
+        {
+            allyRootPosition = AllyRoot.transform.localPosition;
+            enemyRootPosition = EnemyRoot.transform.localPosition;
+            rootPositionsSaved = true;
+        }
+        AllyRoot.transform.localPosition = allyRootPosition;
+        EnemyRoot.transform.localPosition = enemyRootPosition;
+        AllyRoot.SetActive(false);
+        EnemyRoot.SetActive(false);
+
         var isAllyValid = false;
         if (Global.me.intrusionInfo.HasAlly())
         {

@@ -33,6 +33,7 @@ public class ItemGatherInfoItem : cUIScrollListBase
             // also hides the hero map counter.
             var isLocked = !Global.me.stagePlayInfo.IsStageOpened(stageId);
             lockImage.SetActive(isLocked);
+            UpdatePlayableCount(ref stage, ref isLocked);
 
             // 영웅맵
             if (isHeroMap)

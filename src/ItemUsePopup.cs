@@ -64,6 +64,7 @@ public class ItemUsePopup : PopupBase
         CommonUtil.SetExtendTexture(chipIcon, itemInfo.Data.Icon, itemInfo.Data.Icon_Alpha, false);
         // Use stays disabled until at least one chip is queued.
         useBtn.isEnabled = false;
+        usedItemCount = -1;
         UsedItemCount = 0;
         InitList();
     }

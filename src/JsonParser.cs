@@ -226,6 +226,8 @@ public class JsonParser
                                         value = Convert.ToBoolean(value);
                                     else if (currentMember.GetMemberType() == typeof(long))
                                         value = Convert.ToInt64(value);
+                                    else if (currentMember.GetMemberType() == typeof(float))
+                                        value = Convert.ToSingle(value);
                                     else if (value.GetType() == typeof(bool))
                                         value = Convert.ToInt32(value);
                                 }
@@ -314,10 +316,10 @@ public class JsonParser
                         break;
 
                     case JsonToken.Null:
-                        // A null token with no pending member makes this call return null and drop
-                        // the partly filled object. A null for a mapped member leaves that member
-                        // untouched.
-                        if (currentMember == null)
+                        // A null token with no pending member, other than the value of an unmapped
+                        // property, makes this call return null and drop the partly filled object.
+                        // A null for a mapped or unmapped member leaves the object untouched.
+                        if (currentMember == null && !string.IsNullOrEmpty(currentName))
                         {
                             return null;
                         }
@@ -480,7 +482,7 @@ public class JsonParser
                 string value = field.GetMemberValue(obj) as string;
                 if (value == null)
                     value = string.Empty;
-                sb.AppendFormat(depth, "\"{0}\":\"{1}\"", key, value);
+                sb.AppendFormat(depth, "\"{0}\":\"{1}\"", key, EscapeJsonString(value));
                 return;
             }
 
@@ -522,7 +524,7 @@ public class JsonParser
                                 sb.Append(",\n");
 
                             sb.Append(depth, '\"');
-                            sb.Append(array.GetValue(i));
+                            sb.Append(EscapeJsonString(array.GetValue(i) as string));
                             sb.Append('\"');
                         }
                     }
@@ -568,6 +570,32 @@ public class JsonParser
         {
             Debug.LogError(e.ToString(), LogFilter.SYSTEM);
         }
+    }
+
+    private static string EscapeJsonString(string s)
+    {
+        if (s == null)
+            return string.Empty;
+
+        StringBuilder esc = new StringBuilder(s.Length);
+        foreach (char c in s)
+        {
+            switch (c)
+            {
+                case '\"': esc.Append("\\\""); break;
+                case '\\': esc.Append("\\\\"); break;
+                case '\n': esc.Append("\\n"); break;
+                case '\r': esc.Append("\\r"); break;
+                case '\t': esc.Append("\\t"); break;
+                default:
+                    if (c < ' ')
+                        esc.Append("\\u").Append(((int)c).ToString("x4"));
+                    else
+                        esc.Append(c);
+                    break;
+            }
+        }
+        return esc.ToString();
     }
 
     /// <summary>

@@ -244,7 +244,7 @@ public class LevelEventListener : MonoBehaviour {
         List<AI> sList = LevelRoundData.Instance.GetMobAIList();
 
         if (sList == null)
-            return;
+            sList = new List<AI>();
 
         foreach (AI ai in sList)
         {

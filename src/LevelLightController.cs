@@ -118,6 +118,10 @@ public class LevelLightController
 		LevelLightPreset.Data data = preset.data[index];
 		foreach(GameObject go in data.visibleList)
 		{
+			if(go == null)
+			{
+				continue;
+			}
 			Light[] lights = go.GetComponentsInChildren<Light>();
 			foreach(Light light in lights)
 			{

@@ -1866,7 +1866,7 @@ public class LevelManager: MonoBehaviour
             for (int i = monsterAIList.Count, nIndex = 0; nIndex < i; ++nIndex)
             {
                 AI monsterAI = monsterAIList[nIndex];
-                if (monsterAI.CanBeTarget())
+                if (monsterAI != null && monsterAI.CanBeTarget())
                 {
                     // The range is compared in squared distance. With a range of 3, anything
                     // within 9 squared units is hit.

@@ -932,7 +932,7 @@ public class LevelManagerEvent : LevelManager
 			for (int i = 0; i < numHeroSlot; i++) {
 				if (isHeroSwitching) break;
 				
-				if (heroSlotAIList[i].IsNeedToTag()) {
+				if (heroSlotAIList[i] != null && heroSlotAIList[i].IsNeedToTag()) {
 					// 우리편 자동 Tag
 					if (CheckHeroDead(false, i, ref heroSlotAIList, ref heroDeadAIList, ref heroAwaiterAIList) == true) {
 						break;

@@ -763,9 +763,10 @@ public class LevelUIManager : MonoBehaviour
 		fadeRoot.SetActive(true);
 		
 		// With a zero duration no coroutine runs, so the completion message is sent directly. The
-		// alpha is left unchanged.
+		// alpha is set to 1 at once.
 		if(duration == 0.0f)
 		{
+			fade.alpha = 1.0f;
 			LevelManager.Instance.SendMessage("OnFadeOutComplete");
 		}
 		else
@@ -2195,7 +2196,7 @@ public class LevelUIManager : MonoBehaviour
 	
 	private void HidePausePanel()
 	{
-		if(PausePanel.gameObject.activeSelf)
+		if(PausePanel != null && PausePanel.gameObject.activeSelf)
 		{
 			Instance.PauseGame(false);
 		}
@@ -2337,15 +2338,15 @@ public class LevelUIManager : MonoBehaviour
 	
 	public bool IsResultEnable()
 	{
-		// This checks the component enabled flag, not whether the GameObject is active. Panels
+		// This checks whether the GameObject is active in the hierarchy. Panels
 		// never created count as not shown.
-		if( pvpResultPanel != null && pvpResultPanel.enabled ) return true;
-		if( eventArenaResultPanel != null && eventArenaResultPanel.enabled ) return true;
-		if( resultPanel != null && resultPanel.enabled ) return true;
-		if( bossResultPanel != null && bossResultPanel.enabled ) return true;
-		if( multiLevelResultPanel != null && multiLevelResultPanel.enabled ) return true;
-		if( allianceLevelResultPanel != null && allianceLevelResultPanel.enabled ) return true;
-		if( tournamentResultPanel != null && tournamentResultPanel.enabled ) return true;
+		if( pvpResultPanel != null && pvpResultPanel.gameObject.activeInHierarchy ) return true;
+		if( eventArenaResultPanel != null && eventArenaResultPanel.gameObject.activeInHierarchy ) return true;
+		if( resultPanel != null && resultPanel.gameObject.activeInHierarchy ) return true;
+		if( bossResultPanel != null && bossResultPanel.gameObject.activeInHierarchy ) return true;
+		if( multiLevelResultPanel != null && multiLevelResultPanel.gameObject.activeInHierarchy ) return true;
+		if( allianceLevelResultPanel != null && allianceLevelResultPanel.gameObject.activeInHierarchy ) return true;
+		if( tournamentResultPanel != null && tournamentResultPanel.gameObject.activeInHierarchy ) return true;
 		
 		return false;
 	}

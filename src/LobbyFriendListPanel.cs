@@ -99,6 +99,22 @@ public class LobbyFriendListPanel : MonoBehaviour {
 		return characterIdX.CompareTo(characterIdY);
 	}
 
+	private int CompareFriendLevel(FriendInfo x, FriendInfo y)
+	{
+		if (sortLevel_ascending)
+		{
+			if (x.lv > y.lv) return -1;
+			if (x.lv < y.lv) return 1;
+		}
+		else
+		{
+			if (x.lv < y.lv) return -1;
+			if (x.lv > y.lv) return 1;
+		}
+		
+		return x.heroId.CompareTo(y.heroId);
+	}
+
 	public void OnClickSortGradeButton()
 	{
 		// The sort runs before the flag flips, so the first click orders with the initial flag:
@@ -113,7 +129,7 @@ public class LobbyFriendListPanel : MonoBehaviour {
 	{
 		// The flag is read during this sort and toggled after it, so each click uses the opposite
 		// direction to the previous one.
-		friendList.Sort( (FriendInfo x, FriendInfo y) => { return CompareLevel(x.heroId, y.heroId);} );
+		friendList.Sort( (FriendInfo x, FriendInfo y) => { return CompareFriendLevel(x, y);} );
 		sortLevel_ascending = !sortLevel_ascending;
 		
 		dragPanel.Refresh();

@@ -46,6 +46,7 @@ public class LobbyItemTabButton : TabButton
 		// An empty slot (null or item id 0) shows the icon with no item data.
 		if(equipInfo == null || equipInfo.ItemId == 0)
 		{
+			itemData = null;
 			EquipmentInfo.SetIcon(itemIcon, labelItemName, null, equipRank, heroInfo);
 		}
 		else

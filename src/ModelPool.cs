@@ -123,6 +123,8 @@ public class ModelPool : MonoBehaviour
 	public GameObject Spawn(string resName, ref GameObject prefab)
 	{
 		prefab = this.GetPrefab(resName);
+		if (null == prefab)
+			return null;
 
 		GameObject obj = null;
 

@@ -749,7 +749,7 @@ namespace Monster
 						if (view.mDidAwake)
 							MonsterNetwork.LogWarning ("Had to lookup view that wasn't in viewList: " + view);
 						
-						mNetworkViewList.Add(viewId, view);
+						mNetworkViewList[viewId] = view;
 						return view;
 					}
 				}

@@ -164,7 +164,7 @@ namespace Monster
             {
                 // Requires an exact runtime type match; a derived type or a boxed value of a
                 // different numeric type fails.
-                if (obj.GetType() == typeof(T))
+                if (obj != null && obj.GetType() == typeof(T))
                 {
                     value = (T)obj;
                     return true;

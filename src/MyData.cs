@@ -1904,7 +1904,7 @@ public class MyData : MonoBehaviour, IPlayer
 			while (enumerator.MoveNext())
 			{
 				value = enumerator.Current.Value;
-				if (value.HeroId == heroId)
+				if (value != null && value.HeroId == heroId)
 				{
 					return value;
 				}

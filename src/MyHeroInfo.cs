@@ -389,7 +389,6 @@ public class MyHeroInfo
 	public void SetData(int heroId, int level, int awakenLevel, int maxlevel = -1)
 	{
 		HeroId = heroId;
-		Level = level;
 		AwakenGrade = awakenLevel;
 		if (maxlevel == -1)
 		{
@@ -406,6 +405,7 @@ public class MyHeroInfo
 		else
 			LevelMax = maxlevel;
 
+		Level = level;
 		HeroGroupId = HeroData.ComputeHeroGroupId(HeroId);
 	}
 
@@ -452,7 +452,7 @@ public class MyHeroInfo
 			EquipmentInfo changedEquip = changedEquipList[i];
 			EquipmentInfo prevEquip = equipments.Find(d => d.itemType == changedEquip.itemType);
 			if(prevEquip != null)
-				prevEquip = changedEquip;
+				equipments[equipments.IndexOf(prevEquip)] = changedEquip;
 			else
 				equipments.Add(changedEquip);
 		}
@@ -975,7 +975,7 @@ public class MyHeroInfo
 		for (int i = 0; i < n; ++i)
 		{
 			if (equipments[i].itemType == ITEM_TYPE.EquipSpecial && equipments[i].CanApplyEquipSpeciailSkill(HeroGroupId) == true)
-				return equipments[i].randomOption.randomSkills;
+				return equipments[i].randomOption != null ? equipments[i].randomOption.randomSkills : null;
 		}
 		return null;
 	}

@@ -387,11 +387,10 @@ public class MyMailInfo
 			if (mail2 == null)
 				return -1;
 
-			// If both mails are tutorial rewards this returns -1 either way, so their relative
-			// order is not fixed.
-			if (mail1.sendType == MAIL_SEND_TYPE.TUTORIAL_REWARD)
+			// If both mails are tutorial rewards they are ordered by the remaining rules.
+			if (mail1.sendType == MAIL_SEND_TYPE.TUTORIAL_REWARD && mail2.sendType != MAIL_SEND_TYPE.TUTORIAL_REWARD)
 				return -1;
-			if (mail2.sendType == MAIL_SEND_TYPE.TUTORIAL_REWARD)
+			if (mail2.sendType == MAIL_SEND_TYPE.TUTORIAL_REWARD && mail1.sendType != MAIL_SEND_TYPE.TUTORIAL_REWARD)
 				return 1;
 			
 			if (mail1.unlimitedStorage != mail2.unlimitedStorage)

@@ -553,7 +553,7 @@ public class RaidDataHelper
         return Global.constant.RaidPlayTime;
     }
     /// <summary>
-    /// In the hidden-stage case, the active hidden stage is dereferenced without a null check. A
+    /// In the hidden-stage case, null is returned when no hidden stage is active. A
     /// stage is cached per eventId, and a null from CreateWithRaidId is cached as well.
     /// </summary>
     public RaidData.Stage GetRaidStage()
@@ -563,6 +563,8 @@ public class RaidDataHelper
             case Type.HiddenStage:
                 MyHiddenStageData hiddenStageData = Global.me.hiddenStage.GetActive();
                 RaidData.Stage stage;
+                if (hiddenStageData == null)
+                    return null;
                 if (!this.hiddenStage.TryGetValue(hiddenStageData.eventId, out stage))
                 {
                     int raidId = this.GetCurrentRaidId();

@@ -502,6 +502,7 @@ public partial class PacketTransfer : MonoBehaviour
 
 			Debug.LogException(e);
 			result.text = "invalid-response";
+			NotifyResult(result.scene, "OnStartVillainSiegeMultiFail", result.text);
 		}
 	}
 
@@ -1003,7 +1004,7 @@ public partial class PacketTransfer : MonoBehaviour
 	{
 		if (!Plugins.common.hasGpsCoord)
 		{
-			NotifyResult(scene, "OnGetRealtimePVPServerList", "response-no-server");
+			NotifyResult(scene, "OnGetRealtimePVPServerListFail", "response-no-server");
 			return;
 		}
 
@@ -1131,6 +1132,7 @@ public partial class PacketTransfer : MonoBehaviour
 
 			Debug.LogException(e);
 			result.text = "invalid-response";
+			NotifyResult(result.scene, "OnStartRealtimeArenaFail", result.text);
 		}
 	}
 

@@ -146,6 +146,7 @@ public partial class PacketTransfer : MonoBehaviour
 
 	public void PreLoginOK( WWWResult result )
 	{
+		string rawText = result.text;
 		try
 		{
 			bool isNew = false;
@@ -179,10 +180,9 @@ public partial class PacketTransfer : MonoBehaviour
 					else if (name.Equals( "cID" ))
 					{
 						string pid0 = JsonUtil.GetValue( r, false );
-						// The value read here is the one that follows pid0 in the reader, not pid0
-						// itself. Its tail, from pid0.Length - 8 onward, becomes the second half
+						// The tail of pid0, from pid0.Length - 8 onward, becomes the second half
 						// of the packet key.
-						sessClient = JsonUtil.GetValue( r, false ).Substring( pid0.Length - 8 );
+						sessClient = pid0.Substring( pid0.Length - 8 );
 					}
 					else if (name.Equals( "optData" ))
 					{
@@ -228,7 +228,7 @@ public partial class PacketTransfer : MonoBehaviour
 		}
 		else if (result.text == "Login-limit-over")
 		{
-			LitJson.JsonReader r = new LitJson.JsonReader( result.text );
+			LitJson.JsonReader r = new LitJson.JsonReader( rawText );
 
 			int errmsg = 0;
 			while (r.Read())

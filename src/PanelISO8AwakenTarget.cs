@@ -372,6 +372,7 @@ public class PanelISO8AwakenTarget : MonoBehaviour, ISO8TargetReceiver
 		// Replaced before Init so the panel rebuilds around the awakened item and its new mix
 		// data.
 		TargetItemInfo = resultItem;
+		Global.me.TargetItemISN = resultItem.isn;
 		Init();
 		panelItemList.InitItemList();
 		panelItemList.UpdateItemCount();

@@ -223,7 +223,8 @@ public class PanelMultiLevelResult : MonoBehaviour
 
 	private void SetButtonEnable(bool enable)
 	{
-		// Enabling is further limited by whether multi entry is still allowed.
+		bool requested = enable;
+		// Retry and auto start enabling is further limited by whether multi entry is still allowed.
 		if (enable)
 			enable = Global.me.multiVillain.CanEnter();
 				
@@ -244,8 +245,8 @@ public class PanelMultiLevelResult : MonoBehaviour
 			return;
 		}
 		
-		newGameBtn.isEnabled = enable;
-		exitBtn.isEnabled = enable;
+		newGameBtn.isEnabled = requested;
+		exitBtn.isEnabled = requested;
 		retryGameBtn.isEnabled = enable;
 		
 		if (CanRetry())

@@ -53,7 +53,7 @@ public class ParameterDictionary : MonoBehaviour
 	public float GetFloat(string key)
 	{
 		if( Dic != null && Dic.ContainsKey(key) )
-			return float.Parse( Dic[key] );
+			return float.Parse( Dic[key], System.Globalization.CultureInfo.InvariantCulture );
 		
 		return 0f;
 	}

@@ -87,7 +87,7 @@ public class PartyMoveBase : State
 	}
 
 	/// <summary>
-	/// Offset (1, 0, -1), with x set to -1 for index 0, turned by the inverse of the hero's
+	/// Offset (1, 0, -1), with x set to -1 for index 0, turned by the hero's
 	/// rotation and added to its position.
 	/// </summary>
 	protected Vector3 GetPlayerRelativePosition()
@@ -100,7 +100,7 @@ public class PartyMoveBase : State
 			dstVector.x = -1;
 		}
 
-		dstVector = Quaternion.Inverse( activePlayer.transform.rotation ) * dstVector;
+		dstVector = activePlayer.transform.rotation * dstVector;
 
 		return dstVector + activePlayer.transform.position;
 	}

@@ -175,6 +175,7 @@ public class PatchDownloader : IDisposable
                 {
                     time += 1;
                     c = reader.ReadChar();
+                    exceptionCount = 0;
                 }
                 catch (Exception e)
                 {
@@ -188,10 +189,6 @@ public class PatchDownloader : IDisposable
                         data_.failed = true;
                         break;
                     }
-                }
-                finally
-                {
-                    exceptionCount = 0;
                 }
 
                 if (c == '\r')
@@ -230,10 +227,6 @@ public class PatchDownloader : IDisposable
                     Debug.LogError(e, LogFilter.SYSTEM);
                     data_.failed = true;
                     break;
-                }
-                finally
-                {
-                    exceptionCount = 0;
                 }
             }
             while (true);
@@ -330,6 +323,7 @@ public class PatchDownloader : IDisposable
                         readLength += bytes;
                         fs.Write(buffers, 0, bytes);
                         progress_ = (float)( (long)readLength + length) / (float)(contentLength + length);
+                        exceptionCount = 0;
                     }
                     else
                     {
@@ -361,10 +355,6 @@ public class PatchDownloader : IDisposable
                     Debug.LogError(e, LogFilter.SYSTEM);
                     data_.failed = true;
                     break;
-                }
-                finally
-                {
-                    exceptionCount = 0;
                 }
             }
 

@@ -205,6 +205,8 @@ public class PatchSystem : SingletonMono_DestoryType<PatchSystem> {
 
         sVersionInfo info = new sVersionInfo();
 
+        bool parseFailed = false;
+        try {
         while(reader.Read())
         {
             if(JsonUtil.IsPropertyName(reader, "ver"))
@@ -250,6 +252,18 @@ public class PatchSystem : SingletonMono_DestoryType<PatchSystem> {
             }
         }
         
+        }
+        catch(Exception e) {
+            Debug.LogException(e);
+            fileList_.Clear();
+            parseFailed = true;
+        }
+        if(parseFailed) {
+			string msg = Localization.Get("ERROR1") + ErrorUtil.ParsingErrorMessage(ExceptionErrorCode.PATCHLIST_PARSING);
+		    Global.popup.ShowOkCancel( msg, gameObject, "SendGetVersion", "LoadTitle");
+            yield break;
+        }
+
         if(fileList_.Count == 0) {
 			string msg = Localization.Get("ERROR1") + ErrorUtil.ParsingErrorMessage(ExceptionErrorCode.PATCHLIST_ZERO);
 		    Global.popup.ShowOkCancel( msg, gameObject, "SendGetVersion", "LoadTitle");
@@ -429,7 +443,13 @@ public class PatchSystem : SingletonMono_DestoryType<PatchSystem> {
             string fileName = dir + "/" + entry.Name;
             if(!IsInsideFolder(dir, fileName)) {
                 Debug.LogError("[PATCH] Unzip invalid entry : " + entry.Name, LogFilter.PATCH);
-                entry = zipStream.GetNextEntry();
+                try {
+                    entry = zipStream.GetNextEntry();
+                }
+                catch(Exception e) {
+                    Debug.LogError("[PATCH] Unzip Exception :" + e.ToString(), LogFilter.PATCH);
+                    break;
+                }
                 continue;
             }
             try {
@@ -480,7 +500,16 @@ public class PatchSystem : SingletonMono_DestoryType<PatchSystem> {
             streamWriter.Close();
             streamWriter = null;
             
-            entry = zipStream.GetNextEntry();
+            try {
+                entry = zipStream.GetNextEntry();
+            }
+            catch(Exception e) {
+                Debug.LogError("[PATCH] Unzip Exception :" + e.ToString(), LogFilter.PATCH);
+                if(IsDiskFull(e)) {
+                    isPatchFailed_ = true;
+                }
+                break;
+            }
             yield return null;
         }
 

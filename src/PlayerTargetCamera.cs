@@ -124,6 +124,16 @@ public class PlayerTargetCamera : MonoBehaviour {
 
 					mainPos = t.position;
 					mainRot = t.rotation;
+
+					this.cameraPreset.mainPos = mainPos;
+					this.cameraPreset.mainRot = mainRot;
+					this.cameraPreset.initialFov = this.camera.fieldOfView;
+
+					if(null != this.cameraPreset.zoomInCamera)
+					{
+						this.cameraPreset.zoomInPos = this.cameraPreset.zoomInCamera.transform.position;
+						this.cameraPreset.zoomInRot = this.cameraPreset.zoomInCamera.transform.rotation;
+					}
 				}
 				else
 				{
@@ -785,9 +795,10 @@ public class PlayerTargetCamera : MonoBehaviour {
 	private void OnControlsChanged()
 	{
 		if (this.cameraType != GAMECAMERA_TYPE.X360)
-			return;
-
-		if (Global.Tutorial.IsStage1() == true)
+		{
+			// Other camera types keep the preset set in Init.
+		}
+		else if (Global.Tutorial.IsStage1() == true)
 		{
 			this.cameraPreset = setting.VPadCamera;
 		}
@@ -825,7 +836,7 @@ public class PlayerTargetCamera : MonoBehaviour {
 			noUseSpring = this.cameraPreset.noUseSpring;
 		}
 
-		if(null != this.TargetObject)
+		if(null != this.TargetObject && this.cameraType == GAMECAMERA_TYPE.X360)
 		{
 			this.InstantMove();
 		}

@@ -273,7 +273,7 @@ public class PlayerTargetCameraAIBattle : PlayerTargetCamera
 		angle = angle>0? angle-90 : angle+90;
 		// Rotation starts past 20 degrees and, once started, continues until the angle falls under
 		// 5 degrees during a skill.
-		if(Mathf.Abs(angle)>20 || isRotate != 0)
+		if(Mathf.Abs(angle)>20 || (isRotate != 0 && !(Mathf.Abs(angle)<5f && targetAI.skillManager.IsUsingSkill())))
 		{
 			// Once a direction is locked, an angle on the wrong side is flipped by 180 so the
 			// camera keeps turning the same way.

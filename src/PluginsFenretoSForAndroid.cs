@@ -527,6 +527,8 @@ public class PluginsFenretoSForAndroid : PluginsFenretoS
 		callback.eventReceiver = listener;
 
 		android_jo.CallStatic("sendToWeChatWithUrl", (int)zone, imgData, dataLen);
+
+		Global.service.SNSFlow(SNS_FLOW.SHOWOFF);
 	}
 	
 	public override void LoginWithLocalInfo()

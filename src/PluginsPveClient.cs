@@ -234,7 +234,7 @@ public class PluginsPveClient
 
     public virtual ErrorType ForceP2PRelay( HostID remoteHostID, bool flag )
     {
-        return mClient.ForceP2PRelay(remoteHostID, true);
+        return mClient.ForceP2PRelay(remoteHostID, flag);
     }
 
     /// <summary>

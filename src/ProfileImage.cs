@@ -90,6 +90,8 @@ public class ProfileImage : MonoBehaviour {
 
     public void Die()
     {
+        displayOnlyNick = true;
+
         if (mTexture)
         {
             NGUITools.SetActive(mTexture.gameObject, false);
@@ -105,8 +107,7 @@ public class ProfileImage : MonoBehaviour {
     }
 
     /// <summary>
-    /// Both branches hide the texture and sprites whatever the value of show, so a tag that becomes
-    /// visible again does not bring them back.
+    /// With onlyNick set the texture and sprites stay hidden; otherwise they follow the value of show.
     /// </summary>
     void OnFollowTargetVisibleChanged(bool show)
     {
@@ -129,14 +130,14 @@ public class ProfileImage : MonoBehaviour {
         {
             if (mTexture)
             {
-                NGUITools.SetActive(mTexture.gameObject, false);
+                NGUITools.SetActive(mTexture.gameObject, show);
             }
 
             if (mSprite != null)
             {
                 for (int i = 0, count = mSprite.Length; i < count; ++i)
                 {
-                    mSprite[i].gameObject.SetActive(false);
+                    mSprite[i].gameObject.SetActive(show);
                 }
             }
 

@@ -508,7 +508,7 @@ public class Projectile : MonoBehaviour
 							}
 						}
 
-						hitObj.ResetNcEffectBehaviour();
+						destroyObj.ResetNcEffectBehaviour();
 
 						remainTime = 3.0f;
 					}

@@ -242,6 +242,7 @@ public class ProjectileManager : MonoBehaviour
         if (data.needTarget && target.Unable()) yield break;
 
         GameObject obj = Global.ObjectPool.SpawnProjectile(data, hitData, target);
+        if (obj == null) yield break;
         Transform tm = obj.transform;
 
         if (createTm != null && data.createPositionType == PROJECTILE_POSITION.Projectile)

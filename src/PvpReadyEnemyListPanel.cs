@@ -62,7 +62,7 @@ public class PvpReadyEnemyListPanel : MonoBehaviour
 
 	/// <summary>
 	/// Called with the reader just before the opponentList array. Each object that closes at depth
-	/// 0 or more is added to the list. The array's own end takes depth below zero and stops the
+	/// 0 or more is added to the list. The array's own end, reached at depth 0, stops the
 	/// loop.
 	/// </summary>
 	void ParseOpponentList(JsonReader reader)
@@ -72,6 +72,8 @@ public class PvpReadyEnemyListPanel : MonoBehaviour
 		int depth = 0;
 		while (reader.Read ()) 
 		{
+			if (reader.Token == JsonToken.ArrayEnd && depth == 0)
+				break;
 			if (reader.Token == JsonToken.ObjectStart) 
 			{
 				++depth;

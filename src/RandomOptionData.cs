@@ -52,9 +52,9 @@ public class RandomOptionData
             info.cooltime = reader.GetInt(nIndex);      ++nIndex;
             info.skillId = reader.GetInt(nIndex);        ++nIndex;
 
-            // Type 0 rows define skills. A SkillData is created only when the skill id is not
+            // Type 0 and 99999 rows define skills. A SkillData is created only when the skill id is not
             // already in the table.
-            if (info.type == 0 && !skillTable.ContainsKey(info.skillId))
+            if ((info.type == 0 || info.type == 99999) && !skillTable.ContainsKey(info.skillId))
             {
                 SkillData.LoadFromRandomOptionData(info, ref skillTable);
             }

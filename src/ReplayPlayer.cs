@@ -33,9 +33,8 @@ public class ReplayPlayer : PvePlayer
 					this.inventory.AddItem(item);
 				}
 			}
-			// This line runs for every slot and dereferences the deck hero without the null check
-			// used above.
-			deckHeroIdList.Add(player.GetCurrentDeckHero (i).HeroId);
+			// Added for every slot, 0 for an empty one, so deck slot indexes stay aligned with the source deck.
+			deckHeroIdList.Add(heroInfo != null ? heroInfo.HeroId : 0);
 		}
 
 		List<MyItem> comicsCards = player.GetEquipComicsCards();

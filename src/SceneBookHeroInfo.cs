@@ -327,6 +327,12 @@ public class SceneBookHeroInfo : SceneBase<SceneBookHeroInfo>
         statLabelList[i].SetText(Localization.Get("STAT_HP"));
         valueLabelList[i++].SetText(statusData.FinalHp.ToString());
 
+        for (int j = 0; j < i; ++j)
+        {
+            statLabelList[j].gameObject.SetActive(true);
+            valueLabelList[j].gameObject.SetActive(true);
+        }
+
         for (int len = statLabelList.Count; i < len; ++i)
         {
             statLabelList[i].gameObject.SetActive(false);

@@ -587,7 +587,7 @@ public class SceneEquipSpecial : SceneBase<SceneEquipSpecial>
 				Global.popup.ShowOk(msg);
 				return false;
 			}
-			else if ( item.Data.IsNonStackableType() == false && checkOn == true )
+			else if ( item.Data.IsNonStackableType() == false && checkOn == true && item.itemCount > 1 )
 			{
 				// For a stackable item with more than one unit, a popup asks how many to sell.
 				// Returning false cancels this click, and the delegate applies the selection with

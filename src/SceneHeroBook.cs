@@ -103,13 +103,14 @@ public class SceneHeroBook : SceneBase<SceneHeroBook>
 		// Each tab's scroll view is initialised only on first visit and refreshed after that.
 		if (!listScrollView[(int)curTab].init)
 		{
+			var listTab = curTab;
 			listScrollView[(int)curTab].Init(listHero[curTab].Count, (item, index) =>
 			{
 				int heroGroupId;
 				var content = item.GetContent<HeroBookListItem>();
-				if (index < listHero[curTab].Count)
+				if (index < listHero[listTab].Count)
 				{
-					heroGroupId = listHero[curTab][index];
+					heroGroupId = listHero[listTab][index];
 					if (!dicHero.ContainsKey(heroGroupId))
 					{
 						dicHero.Add(heroGroupId, GetHeroData(heroGroupId));

@@ -132,6 +132,7 @@ public class SceneHeroCostumeRoom : SceneBase<SceneHeroCostumeRoom>
     void RefreshAll()
     {
         StartLockInput();
+        changeSelectedHeroId = true;
 
         costumeDataHelper.ComposeData();
 

@@ -56,9 +56,11 @@ public class SceneHeroHotRank : SceneBase<SceneHeroHotRank>
     {
         base.Show(isBack, opt);
 
-		// Only on first show; coming back keeps the tab that was last open.
+		// First show opens Normal; coming back keeps the tab that was last open and refills it.
 		if (curTab == Tab.Max)
 			ChangePanel(Tab.Normal);
+		else
+			UpdateList();
     }
 
     public override void Hide(bool isBack)

@@ -89,7 +89,9 @@ public class SceneInventory : SceneBase<SceneInventory>
 
 	void UpdateUI()
 	{
-		ChangeTap(curTab);
+		INVENTORY_TAB tab = curTab;
+		curTab = INVENTORY_TAB.None;
+		ChangeTap(tab);
 		SetMyItemCountLabel();
 		UpdateExpandInventory();
 	}

@@ -747,7 +747,7 @@ public class SceneLobby : SceneBase<SceneLobby>
 
     void OnSelectHeroOk(RewardData selected, ItemSelectChosenType chosenType, int index)
     {
-        var termData = Global.me.termAbilityList.Find(ABILITY.TermHeroMap);
+        var termData = Global.me.termAbilityList.Contains(ABILITY.TermHeroMap) ? Global.me.termAbilityList.Find(ABILITY.TermHeroMap) : Global.me.termAbilityList.Find(ABILITY.TermTonyStark);
         if (null != termData)
         {
             Global.packetTransfer.GetTermServiceReward(gameObject, selected.value);

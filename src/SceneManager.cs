@@ -1041,6 +1041,8 @@ public class SceneManager : MonoBehaviour {
 		for (int i = 0; i < list.Count; ++i)
 		{
 			int index_ = listScenes.FindIndex(s => s == list[i]);
+			if (index_ == -1)
+				continue;
 
 			if (index == -1)
 				index = index_;
@@ -1060,7 +1062,7 @@ public class SceneManager : MonoBehaviour {
 		}
 
 		// Returns the listed scene nearest the bottom (priorityFront) or the top of the stack;
-		// scenes missing from the stack are skipped only while nothing has matched yet.
+		// scenes missing from the stack are skipped.
 		return index == -1 ? SCENE.None : listScenes[index];
 	}
 

@@ -63,8 +63,8 @@ public class ScenePvpReady:SceneBase<ScenePvpReady>
 		if (Global.isQuit)
 			return;
 		reserveStartArena = false;
-		// A team change only goes to the server when the screen closes, so several swaps cost one
-		// ChangeDeck request.
+		// A team change goes to the server when the screen closes or before realtime matching, so
+		// several swaps cost one ChangeDeck request.
 		if (isChangedTeam){
 			Global.packetTransfer.ChangeDeck(gameObject, Global.me.currentDeckNo);
 		}
@@ -206,6 +206,11 @@ public class ScenePvpReady:SceneBase<ScenePvpReady>
 		// Realtime matching stays on this screen in a panel; otherwise it moves to the match
 		// scene.
 		if (ServerInfo.IsRealtimePVPEnable) {
+			if (isChangedTeam) {
+				reserveStartArena = true;
+				Global.packetTransfer.ChangeDeck(gameObject, Global.me.currentDeckNo);
+				return;
+			}
 			realtimePVPMatchingPanel.Show();
 			return;
 		}

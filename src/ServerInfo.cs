@@ -5,6 +5,7 @@ using LitJson;
 using System.Text;
 using System.Reflection;
 using System;
+using System.Globalization;
 
 public enum MULTI_SERVER_INFO_TYPE {
 	PVE = 0,
@@ -840,7 +841,7 @@ public class ServerInfo
 		while (count-- > 1) {
 			version = version.Remove (version.LastIndexOf('.'), 1);
 		}
-		if (float.TryParse (version, out result)) {
+		if (float.TryParse (version, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result)) {
 			return result;
 		} 
 		

@@ -820,8 +820,11 @@ public class ShaderController : MonoBehaviour
 		{
 			SetLastShaderInfo(nextShaderSet.materialKey, nextShaderSet.shaderBy);
 			nextShaderSet.ApplyShader(this.renderers);
-			// A set is applied once and then dropped from the queue.
-			RemoveMaterialSet(nextShaderSet);
+			// Effect sets stay queued until their effect stops; other sets are applied once and then dropped.
+			if (nextShaderSet.shaderBy != ShaderBy.Effect)
+			{
+				RemoveMaterialSet(nextShaderSet);
+			}
 		}
 		else
 		{

@@ -601,9 +601,9 @@ public class ShieldLabConverterPanel : MonoBehaviour
                 MyItem item = listMaterialItem.Find((d) => { return (d.isn == itm.isn); });
                 if (null == item)
                 {
-                    // Each stack gives at least 1 and at most what it holds; the part it cannot
+                    // Each stack gives its even share, at most what it holds; the part it cannot
                     // give is added to mod for later stacks.
-                    int safeCnt = Mathf.Max( Mathf.Min(divideCount, itm.itemCount), 1);
+                    int safeCnt = Mathf.Min(divideCount, itm.itemCount);
                     mod += divideCount - safeCnt;
                     item = itm.Copy(true);
                     item.itemCount = safeCnt;

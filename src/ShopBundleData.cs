@@ -83,7 +83,7 @@ public class ShopBundleData
 		ShopBundleLocalData localData = new ShopBundleLocalData();
 		localData.list = Global.db.shopBundleList.ToArray();
 		string json = JsonParser.ToJsonString(localData);
-		// Written encrypted, while LoadPlayerPrefs parses the stored string directly as JSON.
+		// Written encrypted; LoadPlayerPrefs decrypts the stored string before parsing it as JSON.
 		PlayerPrefs.SetString("BUNDLE_SHOP_DATA", CryptUtil.AESEncrypt(json));
 	}
 
@@ -104,7 +104,7 @@ public class ShopBundleData
 		if(string.IsNullOrEmpty(json))
 			return;
 		
-		ShopBundleLocalData localData = JsonParser.Parse<ShopBundleLocalData>(json);
+		ShopBundleLocalData localData = JsonParser.Parse<ShopBundleLocalData>(CryptUtil.AESDecrypt(json));
 		if(localData == null || localData.list == null)
 		{
 			Debug.LogErrorPopup("REFUND_SHOP_DATA parsing error!");

@@ -92,6 +92,7 @@ public class ShopGoodsGridItem : UICustomGridItem
 		if (groupList != null) {
 			InitBundleUI (groupList);
 		} else {
+			goodsDataList = null;
 			InitUI (option);
 		}
 
@@ -108,6 +109,8 @@ public class ShopGoodsGridItem : UICustomGridItem
 	{		
 		title.text = goodsData.name;
 		rotationGoodsPanel.Hide ();
+		freeGiftPanel.gameObject.SetActive (false);
+		groupBuyingPanel.gameObject.SetActive (false);
 		basicGoodsPanel.Hide ();
 		limitedGoodsPanel.Hide ();
 		relayGoodsPanel.Hide ();
@@ -484,6 +487,8 @@ public class ShopGoodsGridItem : UICustomGridItem
 		
 		title.text = bundleData.name;
 		rotationGoodsPanel.Hide ();
+		freeGiftPanel.gameObject.SetActive (false);
+		groupBuyingPanel.gameObject.SetActive (false);
 		basicGoodsPanel.Hide ();
 		limitedGoodsPanel.Hide ();
 		relayGoodsPanel.Hide ();

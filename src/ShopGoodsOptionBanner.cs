@@ -91,6 +91,12 @@ public class ShopGoodsOptionBanner : MonoBehaviour
 		if (bannerList.Remove(obj)) {
 			obj.SetActive (false);
 			len = bannerList.Count;
+			if (idxCur >= len) {
+				idxCur = 0;
+			}
+			if (idxNext >= len) {
+				idxNext = 0;
+			}
 			if (len == 0) {
 				bannerList = null;
 			} else if (len == 1) {

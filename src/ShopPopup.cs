@@ -74,7 +74,7 @@ public class ShopPopup : AbstractPopupUI<ShopPopup>
 
 	private void Refresh()
 	{
-		List<ShopItemData> shopItemList = GetShopItemList();
+		List<ShopItemData> shopItemList = new List<ShopItemData>(GetShopItemList());
 		Dictionary<int, List<ShopItemData>> bundleMap = new Dictionary<int, List<ShopItemData>> ();
 
 		int len = shopItemList.Count;
@@ -85,12 +85,13 @@ public class ShopPopup : AbstractPopupUI<ShopPopup>
 				continue;
 			}
 
-			// Only the first item of each bundle is nulled out; later items stay in the list, so
-			// the list is not reduced to one entry per bundle.
+			// Later items of each bundle are nulled out; the first item stays in the list, so
+			// the list is reduced to one entry per bundle.
 			if (data.IsBundle) {
 				if (!bundleMap.ContainsKey (data.bundleID)) {
-					shopItemList [i] = null;
 					bundleMap.Add (data.bundleID, new List<ShopItemData>());
+				} else {
+					shopItemList [i] = null;
 				}
 				bundleMap [data.bundleID].Add (data);
 			} 

@@ -924,11 +924,10 @@ public class SkillData
 		List<AbilityGroupData> sortAbilityGroupData = new List<AbilityGroupData>();
 		for ( int i=0 ; i < 3 ; i++ )
 		{
-			// Stops at the first empty slot. A missing group is still added as null, and the
-			// comparer or the loop below would then call IsDebuff on it.
+			// Stops at the first empty slot. A missing group is skipped and not added.
 			if ( abilityGroupId[i] == 0 ) break;
 			AbilityGroupData abilityData = Global.db.GetAbilityGroupData(abilityGroupId[i]); 
-			if ( sortAbilityGroupData != null )
+			if ( abilityData != null )
 				sortAbilityGroupData.Add(abilityData);
 		}
 

@@ -512,7 +512,7 @@ public class SkillInfo
             return true;
         }
 
-        return true;
+        return false;
     }
     #endregion
 

@@ -308,7 +308,7 @@ public class SkillListGridItem : cUIScrollListBase
 	public void RestUpgrade()
 	{
 		this.skillUpgradeDesc.upgradeLevel = 0;
-		this.UpdateUI(this.originalSkillId, this.skillUpgradeDesc.upgradeLevel, false, false);
+		this.UpdateUI(this.originalSkillId, this.skillUpgradeDesc.upgradeLevel, this.isLeaderSkill, false);
 	}
 
 	public void OnClickShowUpgradePopup()

@@ -330,6 +330,10 @@ public class SkillSummon : MonoBehaviour
         {
             return;
         }
+        if (this.ownerAI == null)
+        {
+            this.ownerAI = _ownerAI;
+        }
         this.SetSummonData((int)buffData.Param1, buffData.Type);
         if (this.dicSummonDataList == null)
         {
@@ -359,7 +363,7 @@ public class SkillSummon : MonoBehaviour
                 {
                     continue;
                 }
-                // Spawns under this.ownerAI, which is set in PreLoad, not under _ownerAI.
+                // Spawns under this.ownerAI, which is set in PreLoad, or from _ownerAI when PreLoad has not set it.
                 AI ai = this.SummonMobWithSummonData(this.ownerAI, summonDataList[i], buffData.Param2, buffData.Param3);
 
                 // During replay each local summon gets a controller with a generated view id so

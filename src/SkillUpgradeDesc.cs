@@ -89,6 +89,6 @@ public class SkillUpgradeDesc
         }
         // Falls back to an unowned desc with required level 0 when the skill is not learned or has
         // no data.
-        return new SkillUpgradeDesc(learnedSkillId, false, 0, false, false);
+        return new SkillUpgradeDesc(learnedSkillId != 0 ? learnedSkillId : skillId, false, 0, false, false);
     }
 }

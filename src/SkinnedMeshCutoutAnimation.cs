@@ -71,8 +71,11 @@ public class SkinnedMeshCutoutAnimation : MonoBehaviour
                 continue;
             }
 
-            Material mat = meshRendererList[i].material;
-            mat.SetFloat("_Cutout", v);
+            Material[] mats = meshRendererList[i].materials;
+            for (int j = 0; j < mats.Length; j++)
+            {
+                mats[j].SetFloat("_Cutout", v);
+            }
         }
     }
 
@@ -105,20 +108,21 @@ public class SkinnedMeshCutoutAnimation : MonoBehaviour
         for ( int i = 0; i < listCount; ++i )
         {
 			SkinnedMeshRenderer cutRenderer = meshRendererList[i];
+			Material[] oldMats = cutRenderer.sharedMaterials;
 			// The .materials getter returns instanced copies; the shader is changed on these.
 			Material[]mats = cutRenderer.materials;
 			
-			// A second read of .materials is saved for restore, separate from the array being
-			// edited.
-			oldMaterialList.Add( cutRenderer.materials);
+			// The shared materials, read before instancing, are saved for restore, separate from
+			// the array being edited.
+			oldMaterialList.Add( oldMats );
 			int cutMaterialCount = mats.Length;
 			for (int j = 0; j < cutMaterialCount; j++)
 			{
 				Material m = mats[j];
+				// Read from this material before its shader is changed.
+				Texture diffuse = m.mainTexture;
 				m.shader = CutoutShader;
-				// Read inside the loop, so after the first material is changed the texture comes
-				// from the renderer's already-edited material.
-				m.SetTexture("_Diffuse", GetDiffuseTexture(cutRenderer));
+				m.SetTexture("_Diffuse", diffuse);
 				m.SetTexture("_Noise", noiseTexture);
 				m.SetColor("_FX_Color", cutOutColor);
 				m.SetFloat("_Noise_detail", noiseDetail);

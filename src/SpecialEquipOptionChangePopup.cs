@@ -24,12 +24,13 @@ public class SpecialEquipOptionChangePopup : PopupBase
 	private int cost;
 
 	/// <summary>
-	/// This overload never stores cost, so OnClickChange checks coins against the value left by an
-	/// earlier Show.
+	/// This overload stores cost, so OnClickChange checks coins against the value passed to this
+	/// Show.
 	/// </summary>
 	public void Show(EquipmentInfo oldEquip, EquipmentInfo curEquip, int cost, PopupBase.OnDelegate okDelegate)
 	{
 		this.okDelegate = okDelegate;
+		this.cost = cost;
 		base.Show();
 		if (oldEquip != null)
 		{

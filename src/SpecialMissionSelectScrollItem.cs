@@ -21,9 +21,9 @@ public class SpecialMissionSelectScrollItem : cUIScrollListBase
 		this.data = data;
 		this.stageData = stageData;
 		this.onClickBattleDelegate = onClickBattle;
-		// stageData is dereferenced here before the null check further down.
-		bool flag = Global.me.stagePlayInfo.IsStageOpened(stageData.stageId, null);
-		bool flag2 = Global.me.stagePlayInfo.IsStageClear(stageData.stageId);
+		// A null stageData counts as neither open nor clear.
+		bool flag = stageData != null && Global.me.stagePlayInfo.IsStageOpened(stageData.stageId, null);
+		bool flag2 = stageData != null && Global.me.stagePlayInfo.IsStageClear(stageData.stageId);
 		this.battleBtn.isEnabled = flag;
 		// Clear takes priority over open. A stage that is neither shows the locked sprite and its
 		// battle button is disabled.

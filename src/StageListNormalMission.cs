@@ -275,7 +275,10 @@ public class StageListNormalMission : MonoBehaviour
 						stageType = data.stageType;
 
 					if (data.stageType == STAGE_TYPE.SpecialMission)
+					{
+						specialMissionCurrentStageAct = data.stageAct;
 						SelectSubTab(data.stageAct);
+					}
 				}
 			}
 		}
@@ -353,7 +356,10 @@ public class StageListNormalMission : MonoBehaviour
 					if (data.stageType != stageType || data.chapter != chapter_)
 					{
 						if (data.stageType == STAGE_TYPE.SpecialMission)
+						{
+							specialMissionCurrentStageAct = data.stageAct;
 							SelectSubTab(data.stageAct);
+						}
 
 						UpdateList(data.stageType, data);
 					}
@@ -1070,7 +1076,7 @@ public class StageListNormalMission : MonoBehaviour
 			||specialHotTime_Attainment.activeSelf != isAttainment)
         {
 			OnChangedSpecialMissionState();
-			specialHotTime_Attainment.SetActive(!isHotTime);
+			specialHotTime_Attainment.SetActive(isAttainment);
 			specialHotTime_Btn.SetActive(isAttainmentMax);
 			specialHotTime_Ing.SetActive(isHotTime);
 		}

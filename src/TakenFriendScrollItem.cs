@@ -135,7 +135,7 @@ public class TakenFriendScrollItem : cUIScrollListBase
 		{
 			UpdateTackenOn();
 		}
-		else
+		else if (user != null)
 		{
 			UpdateTakenTimeLabel();
 			this.Invoke("UpdateTakenTime", 1.0f);

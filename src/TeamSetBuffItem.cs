@@ -79,7 +79,7 @@ public class TeamSetBuffItem : cUIScrollListBase
 
 					// The check appears only for an owned hero that passes the raid test and, when
 					// given, the join condition.
-					bool enabled = desc != null && desc.Own && check_raid;
+					bool enabled = desc != null && desc.Own && (!raid || check_raid);
 
 					// 조건 적용중인지
 					if (enabled && joinCondition != null)

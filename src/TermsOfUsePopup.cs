@@ -148,6 +148,7 @@ public class TermsOfUsePopup : AbstractPopupUI<TermsOfUsePopup>
 		if (result != null && Plugins.FenretoS.ParseResultPushAllowState (result.text)) {
 			// Set only after the server confirms the push state.
 			PlayerPrefs.SetInt ("PUSH_INIT", 1); //초기화 플래그
+			Global.progress.Hide ();
 			OnClose();
 		}
 		else {

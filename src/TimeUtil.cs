@@ -47,6 +47,7 @@ public static class TimeUtil
 			if( preTick_ > newTick ) {
 				overTick_ += int.MaxValue;
 			}
+			preTick_ = newTick;
 			return newTick- startTick_+overTick_;
 		}
 	}

@@ -199,7 +199,7 @@ public class TimerData : System.ICloneable
 
 	public bool ElapseWeeklyReset()
 	{
-		long tick = TimeUtil.realtimeSinceStartupTick;
+		long tick = realtimeSinceStartupTick;
 		long elapsed = tick - timeStampTick;
 		if (elapsed >= remainTick) {
 			elapsed -= remainTick;

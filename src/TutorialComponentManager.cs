@@ -58,7 +58,7 @@ public class TutorialComponentManager : MonoBehaviour {
 		eventTable[step].gameObject.SetActive(false);
 
 		// 현재 스텝이 튜토리얼 스텝이었으면 즉시 실행한다.
-		if(currentStep == step) {
+		if(currentStep == step && evt != etcEvent) {
 			Invoke("StepStart", 0.1f);
 		}
 	}

@@ -571,10 +571,12 @@ public class TutorialLevelUI : MonoBehaviour
     {
         int cnt = 0;
 
-        // One list per button type; repeated calls for the same type append the same GameObjects
-        // again.
+        // One list per button type; a repeated call for a type whose list is still filled does
+        // nothing.
         if (!tutorialActionButton.ContainsKey(type))
             tutorialActionButton.Add(type, new List<GameObject>());
+        else if (0 < tutorialActionButton[type].Count)
+            return;
 
         switch (type)
         {
@@ -603,11 +605,11 @@ public class TutorialLevelUI : MonoBehaviour
         cnt = tutorialActionButton.Count;
         foreach (var item in tutorialActionButton)
         {
+            if (item.Key != type)
+                continue;
             for (int i = 0, len = item.Value.Count; i < len; ++i )
             {
-                // Every list in the dictionary is walked, not only the one just filled, so calling
-                // this again for a second type adds another TutorialButtonClick to the earlier
-                // buttons too, each tagged with the newest type.
+                // Only the list just filled is walked, so earlier types keep their own hooks.
                 item.Value[i].AddComponent<TutorialButtonClick>().type = type;
             }
         }

@@ -186,7 +186,7 @@ public class TutorialTooltipUI : MonoBehaviour
         // later checks win.
         if (pos.x - w * 0.5f < -refW * 0.5f) { pos.x = -refW * 0.5f + w * 0.5f; isReset = true; }
         if (pos.x + w * 0.5f > refW * 0.5f) { pos.x = refW * 0.5f - w * 0.5f; isReset = true; }
-        if (pos.y + h * 0.5f > refH * 0.5f) { pos.y = refH * 0.5f; isReset = true; }
+        if (pos.y + h * 0.5f > refH * 0.5f) { pos.y = refH * 0.5f - h * 0.5f; isReset = true; }
         if (pos.y - h * 0.5f < -refH * 0.5f) { pos.y = -refH * 0.5f + h * 0.5f; isReset = true; }
         if (isReset) textLabel.transform.parent.localPosition = pos;
     }

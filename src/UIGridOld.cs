@@ -283,7 +283,7 @@ public class UIGridOld : MonoBehaviour
                 {
                     float depth = orginal.localPosition.z;
                     orginal.localPosition = (arrangement == Arrangement.Horizontal) ?
-                        new Vector3(pos, -cellHeight * y, depth) :
+                        new Vector3((maxPerLine > 0) ? cellWidth * x : pos, -cellHeight * y, depth) :
                         new Vector3(cellWidth * x, pos, depth);
 
                     // With maxPerLine 0 every item moves the main axis. Otherwise only a full line
@@ -425,9 +425,12 @@ public class UIGridOld : MonoBehaviour
         firstIndex_ = lastIndex_ = 0;
 
         // Hides everything so the next visibility pass shows only the range after the sort.
-        foreach (Transform t in childrenList_)
+        if (inactiveInvisible)
         {
-            t.gameObject.SetActive(false);
+            foreach (Transform t in childrenList_)
+            {
+                t.gameObject.SetActive(false);
+            }
         }
 
         childrenList_.Sort(comparison);
@@ -578,8 +581,8 @@ public class UIGridOld : MonoBehaviour
 
             if (diff > 0)
             {
-                // Horizontal reads the initial panel x, not the clip x.
-                return (panelInitialPos_.x / -diff);
+                // Horizontal reads the clip x.
+                return (clampedCenter.x / -diff);
             }
         }
 

@@ -197,12 +197,13 @@ public class UIListItemItemUse : MonoBehaviour
 					HeroLevel++;
 					t = 0;
 					// Reaching max level stops the animation with an empty gauge; the remaining
-					// destExp is still written back below.
+					// destExp is still written back.
 					if (heroInfoClone.Level == heroInfoClone.LevelMax)
 					{
 						ExpGauge = 0;
+						heroInfoClone.Exp = destExp;
 						isAnimating = false;
-						break;
+						yield break;
 					}
 				}
 				yield return 0;

@@ -43,8 +43,7 @@ public class GroupBuyingRefundData
 		refundDatas.refundlist = Global.db.groupBuyingRefundList_.ToArray();
 
 		var json = JsonParser.ToJsonString(refundDatas);
-		// Stored AES-encrypted under REFUND_SHOP_DATA; LoadPlayerPrefs parses the stored string as
-		// read.
+		// Stored AES-encrypted under REFUND_SHOP_DATA; LoadPlayerPrefs decrypts it before parsing.
 		PlayerPrefs.SetString("REFUND_SHOP_DATA", CryptUtil.AESEncrypt(json));
 	}
 
@@ -58,7 +57,7 @@ public class GroupBuyingRefundData
 			return;
 
 		// A parse failure logs an error and leaves the current in-memory list untouched.
-		var refundData = JsonParser.Parse<GroupBuyingRefundLocalData>(json);
+		var refundData = JsonParser.Parse<GroupBuyingRefundLocalData>(CryptUtil.AESDecrypt(json));
 		if (refundData == null || refundData.refundlist == null)
 		{
 			Debug.LogErrorPopup("REFUND_SHOP_DATA parsing error!");

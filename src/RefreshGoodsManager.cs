@@ -79,7 +79,7 @@ public class RefreshGoods
 
 		try
 		{
-			LitJson.JsonReader reader = new LitJson.JsonReader(json);
+			LitJson.JsonReader reader = new LitJson.JsonReader(CryptUtil.AESDecrypt(json));
 			// Scans every property token and parses only the "refreshGoods" array.
 			while (reader.Read())
 			{

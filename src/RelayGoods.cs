@@ -32,8 +32,7 @@ public class RelayGoods
 			RelayGoodsLocalData data = new RelayGoodsLocalData();
 			data.relayGoods = Global.db.relayGoodsList.ToArray();
 			string json = JsonParser.ToJsonString(data);
-			// Stored encrypted, but LoadPlayerPrefs reads the same key and parses it as plain
-			// JSON.
+			// Stored encrypted; LoadPlayerPrefs decrypts it before parsing.
 			PlayerPrefs.SetString("RELAY_SHOP_DATA",CryptUtil.AESEncrypt(json));
 		}
 	}
@@ -46,7 +45,7 @@ public class RelayGoods
 		
 		try
 		{
-			JsonReader reader = new JsonReader(json);
+			JsonReader reader = new JsonReader(CryptUtil.AESDecrypt(json));
 			while (reader.Read()) 
 			{
 				if(reader.Token != JsonToken.PropertyName)

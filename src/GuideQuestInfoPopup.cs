@@ -128,9 +128,8 @@ public class GuideQuestInfoPopup : MonoBehaviour
 					}
 					rewardItemIcons[i].Init(rewardList[i], false);
 
-					// The tooltip is set per icon, so it ends up with the last shown reward's
-					// text.
-					tooltipReward1.SetText(rewardList[i].guide_desc);
+					// The only tooltip is the first reward's.
+					if (i == 0) tooltipReward1.SetText(rewardList[i].guide_desc);
 				}
 				else
 				{

@@ -290,8 +290,9 @@ public class HeroInfoSkill : MonoBehaviour {
             SkillUpgradeDesc desc = list[i];
             if(desc.isLeaderSkill || desc.isTierSkill) continue;
 
-            // Each row goes back to the skill id the hero has learned, with no queued levels.
-            desc.skillId = heroInfo.GetLearnSkillId(desc.skillId);
+            // Each row goes back to the skill id the hero has learned (an unlearned one keeps its id), with no queued levels.
+            int learnedSkillId = heroInfo.GetLearnSkillId(desc.skillId);
+            if (learnedSkillId != 0) desc.skillId = learnedSkillId;
             desc.upgradeLevel = 0;
         }
     }

@@ -210,7 +210,7 @@ public class PlayerTargetCameraPVP : PlayerTargetCamera
 		float angle = CommonUtil.SignedAngle(pivot, lookTarget);
 		// Turns the signed angle into its offset from perpendicular, so 110 becomes 20.
 		angle = angle>0? angle-90 : angle+90;
-		if(Mathf.Abs(angle)>20 || isRotate != 0)
+		if(Mathf.Abs(angle)>20 || (isRotate != 0 && !(Mathf.Abs(angle)<5f && targetAI.skillManager.IsUsingSkill())))
 		{
 			// Once a direction is locked, an angle on the wrong side is flipped by 180 so turning
 			// keeps one direction.

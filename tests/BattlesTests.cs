@@ -293,8 +293,9 @@ public class BattlesTests
         rooms.Start(0);
         try
         {
-            // The fever gauge is 40 short of full (MULTI_BEST_REWARD_MAX), as earlier wins left it.
-            using (Game game = ModesTests.ToLobby(p => p.SiegeFever = 80))
+            // The fever gauge is 40 short of full (MULTI_BEST_REWARD_MAX), as earlier wins left it; the player's day holds two
+            // co-op entries (the server's limit: no table holds one).
+            using (Game game = ModesTests.ToLobby(p => (p.SiegeFever, p.SiegeMultiLimit) = (80, 2)))
             {
                 PvpBattlesTests.LayRoom(game, rooms);
                 ModesTests.GrowHero(game);
@@ -383,9 +384,12 @@ public class BattlesTests
                 Assert.Equal((gold + 500, gold + 500, maps + 1, maps + 1), (player.Gold, Global.me.Coin, Global.me.inventory.GetItemCount(1060004),
                     player.Items.Where(i => i.Id == 1060004).Sum(i => i.Qty)));
 
-                // Both grown heroes used: no retry is offered. A new game leaves for the co-op ready screen as well. Signed in again,
-                // the screen refuses both: the slot's hero stays.
-                game.StepUntil(() => result.newGameBtn.isEnabled);
+                // Both grown heroes used, and the day's last co-op entry: no retry is offered, but once the rewards are revealed
+                // the player may leave. A new game leaves for the co-op ready screen as well. Signed in again, the screen refuses
+                // both: the slot's hero stays.
+                Assert.Equal((false, "0/2"), (Global.me.multiVillain.CanEnter(), Global.me.multiVillain.GetRemainEnterCountString()));
+                game.StepUntil(() => result.itemIcons[0].labelCount.text == "500");
+                Assert.Equal((true, true, false), (result.newGameBtn.isEnabled, result.exitBtn.isEnabled, result.retryGameBtn.isEnabled));
                 Assert.Equal((false, "1,2", "1,2"), (result.btnGroups[0].activeSelf, string.Join(",", player.VillainSiegeMultiUsed.Order()),
                     string.Join(",", Global.me.stagePlayInfo.GetChaoticModeUsedHeroList(true).Order())));
                 result.OnClickNewGame();

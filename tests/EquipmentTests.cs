@@ -229,21 +229,7 @@ public class EquipmentTests
         // the two hero maps of group 1 held are its materials.
         using (Game game = Game.ToLobby(p => { p.Machines[(int)SHIELD_LAB.CONVERTER] = 1; p.Antimatter = 50; p.ClearedStages.Add(10202); }))
         {
-            // The panel's two material slots and its one-convert button, as the scene holds them.
-            Game.OnScene<SceneShieldLab>(s =>
-            {
-                Game.Fill(s.rotateModel, "objMachines", 4);
-                ShieldLabConverterPanel c = s.panelConverter;
-                Game.Fill(c, "listMaterialSlot", 2);
-                c.convertButtons = new[] { new ShieldLabConverterPanel.ConvertButton
-                {
-                    btnConvert = Game.Part<UIButton>(c), lbConvert = Game.Part<UILabel>(c), lbPrice = Game.Part<UILabel>(c), alarm = Game.Part(c, "alarm"), convertCount = 1,
-                } };
-            });
-            SceneLobby.Instance.OnClickShieldLab();
-            SceneShieldLab lab = game.Shown<SceneShieldLab>();
-            lab.OnShowPanelConverter();
-            ShieldLabConverterPanel panel = lab.panelConverter;
+            ShieldLabConverterPanel panel = OpenConverter(game, 2);
             ConverterBiometricsSlot maps = panel.scrollViewMyBiometrics.mList.Select(i => i.GetContent<ConverterBiometricsSlot>()).Single(c => c.ItemId == 1060001);
             maps.OnClick();
             maps.OnClick();
@@ -256,5 +242,52 @@ public class EquipmentTests
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             Assert.Equal((1, 40), (player.Converts, player.Antimatter));
         }
+    }
+
+    [Fact]
+    public void TheConverterTakesOnlyTwoMapsOfThreeSelectedStacks()
+    {
+        // The player's hero maps: one each of groups 1, 2 and 3 (HERO_LIST.csv's heroMapId), all three selected for one
+        // convert, which takes two of them (the day's pick gives a map of group 4).
+        int[] ids = { 1060001, 1060102, 1060103 };
+        using (Game game = Game.ToLobby(p =>
+        {
+            (p.Machines[(int)SHIELD_LAB.CONVERTER], p.Antimatter) = (1, 50);
+            p.Items.RemoveAll(i => i.Type == 106);
+            foreach (int id in ids)
+                p.AddItem(id, 1, 106);
+            p.ClearedStages.Add(10202);
+        }))
+        {
+            ShieldLabConverterPanel panel = OpenConverter(game, 3);
+            foreach (ConverterBiometricsSlot maps in panel.scrollViewMyBiometrics.mList.Select(i => i.GetContent<ConverterBiometricsSlot>()).Where(c => ids.Contains(c.ItemId)))
+                maps.OnClick();
+            Assert.True(panel.convertButtons[0].btnConvert.isEnabled);
+
+            panel.OnClickConvert1();
+            game.StepUntil(() => Global.me.shieldLabInfo.convertCount == 1);
+            GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
+            Assert.Equal((1, 1, 40, 40), (ids.Sum(Global.me.inventory.GetItemCount), player.Items.Where(i => ids.Contains(i.Id)).Sum(i => i.Qty),
+                Global.me.shieldLabInfo.Antimatter, player.Antimatter));
+        }
+    }
+
+    /// <summary>Opens the shield lab's converter, its material slots and its one-convert button laid as the scene holds them.</summary>
+    static ShieldLabConverterPanel OpenConverter(Game game, int slots)
+    {
+        Game.OnScene<SceneShieldLab>(s =>
+        {
+            Game.Fill(s.rotateModel, "objMachines", 4);
+            ShieldLabConverterPanel c = s.panelConverter;
+            Game.Fill(c, "listMaterialSlot", slots);
+            c.convertButtons = new[] { new ShieldLabConverterPanel.ConvertButton
+            {
+                btnConvert = Game.Part<UIButton>(c), lbConvert = Game.Part<UILabel>(c), lbPrice = Game.Part<UILabel>(c), alarm = Game.Part(c, "alarm"), convertCount = 1,
+            } };
+        });
+        SceneLobby.Instance.OnClickShieldLab();
+        SceneShieldLab lab = game.Shown<SceneShieldLab>();
+        lab.OnShowPanelConverter();
+        return lab.panelConverter;
     }
 }

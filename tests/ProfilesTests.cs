@@ -141,4 +141,21 @@ public class ProfilesTests
             Assert.Equal((REWARD_TYPE.TROPHY, 150), (mail.FirstAttachedRewardType, mail.FirstAttachedRewardQty));
         }
     }
+
+    [Fact]
+    public void TheArenaListsRewardPanelShowsNoRankWithoutALastSeason()
+    {
+        // A player who played no season that ended: the player's data holds no last rank and no players of it.
+        using (Game game = Game.ToLobby())
+        {
+            ScenePvPEnemyList arena = game.Open<ScenePvPEnemyList>(SCENE.PvPEnemyList);
+            ArenaRewardPanel panel = Game.Part<ArenaRewardPanel>(arena);
+            Game.Part<UIGrid>(panel);
+            MyPVP pvp = Global.me.myPVP;
+            (panel.prevRank, panel.prevUsrCnt, panel.prevPoint) = (pvp.prevWeekRank, pvp.prevWeekUserCount, pvp.prevWeekPoint);
+            game.Step(5);
+            Assert.Equal(("Last week: rank - (top -%)", "0 points"), (panel.labelPrevRank.text, panel.labelPrevPoint.text));
+            Assert.False(panel.rewardItem.gameObject.activeSelf);
+        }
+    }
 }

@@ -199,7 +199,14 @@ public class PvpBattlesTests
                 // The player's lead hero has grown a level since.
                 game.Server.PlayerOf(Global.me.userId).HeroById(1000101).Lv = 2;
                 Global.me.myHeroes.First(h => h.HeroId == 1000101).SetData(1000101, 2, 0);
-                SocialTests.ArenaReady(game, realtime: true).OnClickStart();
+                ScenePvpReady ready = SocialTests.ArenaReady(game, realtime: true);
+                // On the ready screen, which stays open while matching, the third hero's card dropped on the second slot:
+                // the search waits for the server to hold the new team.
+                int[] team = { Global.me.GetCurrentDeckHeroId(0), Global.me.GetCurrentDeckHeroId(2), Global.me.GetCurrentDeckHeroId(1) };
+                ready.deckHeroes[1].SendMessage("ChangeDeck", team[1]);
+                ready.OnClickStart();
+                game.StepUntil(() => Monster.MonsterNetwork.isConnected, 900);
+                Assert.Equal(team, game.Server.PlayerOf(Global.me.userId).Decks.Take(3));
                 Matched<LevelManagerPvP2>(game, rival, 1, 3);
                 Assert.Equal((3, 3), (LevelManager.Instance.GetHeroSlotAIList().Count(a => a != null), LevelManager.Instance.GetEnemySlotAIList().Count(a => a != null)));
 

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -141,6 +142,69 @@ public class StartTests
         finally
         {
             chat.Stop();
+        }
+    }
+
+    /// <summary>
+    /// A player past the lobby's first guides, holding the Tony Stark term service (not the hero map one): the story stage's
+    /// start guide and its first play to its clear, then in the lobby the service's newbie card and its hero pick, taken: the
+    /// pick's maps given, here and on the server, which records the day's reward; then the day's next popup, the weekly reward.
+    /// </summary>
+    [Fact]
+    public void TheTonyStarkTermServicesHeroPickAfterTheStoryStageGivesItsMaps()
+    {
+        using (Game game = Game.ToLobby(player =>
+        {
+            (player.Tutorial, player.DailyAttainment) = ((long)(TUTORIAL_MAINSTEP.CLEAR_STAGE_1 | TUTORIAL_MAINSTEP.CLEAR_STAGE_2 | TUTORIAL_MAINSTEP.MAKE_NICK_NAME), 6);
+            player.TermServices.Add(((int)ABILITY.TermTonyStark, 3001, 0));
+        }, () =>
+        {
+            Battle.Lay();
+            Battle.LayTutorial();
+            Game.OnScene<SceneLevel>(level => LevelUIManager.Instance.StartCoroutine(PlayStory()));
+            LayGuide();
+        }))
+        {
+            GameServer.Player server = game.Server.PlayerOf(Global.me.userId);
+            foreach (int step in new[] { 2004, 2005, 2006 })
+            {
+                game.StepUntil(() => Global.Tutorial.ui != null && Global.Tutorial.UI.CurrentStep == step);
+                game.Step(10);
+                ItemsTests.Click(game, Global.Tutorial.UI.nextTouchButton);
+            }
+            game.StepUntil(() => LevelManager.Instance is LevelManagerTutorial tutorial && tutorial.isControlEnabled(), 1200);
+            LevelResultPanel result = Battle.LayResultPanel();
+            game.StepUntil(() => Global.me.stagePlayInfo.IsStageClear(Global.constant.TutorialStoryStage), 3000);
+            result.OnClickExit();
+
+            game.StepUntil(() =>
+            {
+                foreach (PopupBase popup in Object.FindObjectsOfType<PopupBase>())
+                    if ((popup is AttendRewardPreview || popup is NewsPopup) && popup.gameObject.activeInHierarchy) popup.OnClickCancel();
+                return Global.IsPrefabShow<NewbieBenefit>();
+            }, 900);
+            Assert.Equal(string.Format(Localization.Get("POPUP_PREVIEW_GOODS"), Localization.Get("GOODS_" + Global.constant.TonyStarkGoodsID)),
+                Global.GetPrefab<NewbieBenefit>().desc.text);
+            // The picker's hero cells and stat rows, as its prefab holds them.
+            SelectHeroGradePopup picker = Global.GetPrefab<SelectHeroGradePopup>();
+            picker.prefabRanker1.GetComponent<SelectHeroListItem>();
+            Game.Fill(picker.preview, "previewDatas", 1);
+            Game.Fill(picker, "statLabelList", 5);
+            Game.Fill(picker, "valueLabelList", 5);
+            Global.GetPrefab<NewbieBenefit>().OnClickCancel();
+            game.StepUntil(() => picker.grid.GetComponentsInChildren<SelectHeroListItem>().Length == 1);
+            int maps = Global.me.inventory.GetItemCount(1060004);
+            picker.grid.GetComponentsInChildren<SelectHeroListItem>()[0].SendMessage("OnClick");
+            picker.OnClickSelect();
+            Global.popup.OnClickOk();
+            game.StepUntil(() => ItemRewardPopup.IsExist() && ItemRewardPopup.instance.gameObject.activeSelf);
+            Assert.Equal((maps + 5, maps + 5), (Global.me.inventory.GetItemCount(1060004), server.Items.Where(i => i.Id == 1060004).Sum(i => i.Qty)));
+            Assert.Equal(GameServer.WebServer.NextMidnight, server.TermServices[0].RewardTime);
+            // Its reward closed, the day's next popup: the weekly reward.
+            Game.Lists(ItemRewardListPopup.instance);   // its list's cells, as its prefab holds them
+            ItemRewardPopup.instance.OnClickClose();
+            game.StepUntil(() => Global.me.DailyStageAttainment == 0);
+            Assert.Equal((0, Localization.Get("POPUP_STAGE_WEEKLY_BONUS_TITLE")), (server.DailyAttainment, ItemRewardListPopup.instance.title.text));
         }
     }
 

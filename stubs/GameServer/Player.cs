@@ -163,6 +163,8 @@ namespace GameServer
         // gauge; the continues of the boss raid battle under way.
         public readonly List<(int Stage, long Time)> StagePlays = new List<(int, long)>(), HeroMapCharges = new List<(int, long)>();
         public int SiegeFever, RaidContinues;
+        public int SiegeMultiLimit;   // the co-op siege's entries a day (mulvil_limitcount; 0: no limit, as no table holds one)
+        public readonly List<long> SiegeMultiPlays = new List<long>();   // the co-op siege's plays (each finish), when
         long nextIsn = 1000;
 
         public Player(long uid, string cid)

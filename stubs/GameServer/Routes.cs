@@ -340,8 +340,10 @@ namespace GameServer
                     }
                 }
                 List<Item> items = won.Select(w => Grant(p, w.Pick.Int(2), w.Pick.Int(3), w.Pick.Int(4))).ToList();
+                p.SiegeMultiPlays.Add(Now);   // a play of the day's co-op siege, answered with the player's day's entries
                 var answer = new JsonObject
                 {
+                    ["mulvil_dailyplaycount"] = p.SiegeMultiPlays.Count(t => t >= NextMidnight - 86400), ["mulvil_limitcount"] = p.SiegeMultiLimit,
                     ["dayOfWeek"] = p.DayOfWeek, ["unreadMailCount"] = p.Mails.Count, ["shieldExp"] = p.ShieldExp, ["shieldLevel"] = p.ShieldLevel,
                     ["updateItemList"] = Player.ItemList(items), ["rank"] = q.Int("rank"), ["feverPoint"] = p.SiegeFever, ["ugi"] = p.Ugi(),
                     ["villainSiegeMultiUsedHeroList"] = SiegeUsed(p, true),

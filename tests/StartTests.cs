@@ -96,35 +96,20 @@ public class StartTests
                     Global.sceneMgr.topMenu.OnClickBack();
                 }
 
-                // The story stage's start: the guide's touches go to the stage list, its first stage (10101) and its start, which
-                // records the guide and marks the newbie card to show.
-                foreach (int step in new[] { 2004, 2005, 2006 })
-                {
-                    game.StepUntil(() => Global.Tutorial.ui != null && Global.Tutorial.UI.CurrentStep == step);
-                    Assert.True(Global.Tutorial.IsCurrent(TUTORIAL_MAINSTEP.START_STAGE_NORMAL));
-                    game.Step(10);   // the screen up a moment (its Start run) before the player's touch
-                    ItemsTests.Click(game, Global.Tutorial.UI.nextTouchButton);
-                }
+                // The story stage's start, which records the guide and marks the newbie card to show.
+                StartStoryStage(game);
                 game.StepUntil(() => !Global.Tutorial.IsPlaying());
                 done |= (long)TUTORIAL_MAINSTEP.START_STAGE_NORMAL;
                 Assert.Equal((done, done, true), (server.Tutorial, Global.me.TutorialMainStep, Global.me.isShowTermEventPopup));
 
                 // Its first play, a tutorial battle (PlayStory), to its clear; left from its result.
-                game.StepUntil(() => LevelManager.Instance is LevelManagerTutorial tutorial && tutorial.isControlEnabled(), 1200);
-                LevelResultPanel result = Battle.LayResultPanel();
-                game.StepUntil(() => Global.me.stagePlayInfo.IsStageClear(Global.constant.TutorialStoryStage), 3000);
+                LevelResultPanel result = ClearStoryStage(game);
                 Assert.Contains(Global.constant.TutorialStoryStage, server.ClearedStages);
                 result.OnClickExit();
 
                 // Back in the lobby, past the day's attendance and the news: the newbie card of the term hero map service, once;
                 // its hero pick declined, the weekly reward, here and on the server.
-                game.StepUntil(() =>
-                {
-                    foreach (PopupBase popup in Object.FindObjectsOfType<PopupBase>())
-                        if ((popup is AttendRewardPreview || popup is NewsPopup) && popup.gameObject.activeInHierarchy) popup.OnClickCancel();
-                    return Global.IsPrefabShow<NewbieBenefit>();
-                }, 900);
-                NewbieBenefit card = Global.GetPrefab<NewbieBenefit>();
+                NewbieBenefit card = ToNewbieCard(game);
                 Assert.Equal(string.Format(Localization.Get("POPUP_PREVIEW_GOODS"), Localization.Get("GOODS_" + Global.constant.TermHeroMapGoodsId)), card.desc.text);
                 Assert.False(Global.me.isShowTermEventPopup);
                 card.OnClickCancel();
@@ -166,32 +151,17 @@ public class StartTests
         }))
         {
             GameServer.Player server = game.Server.PlayerOf(Global.me.userId);
-            foreach (int step in new[] { 2004, 2005, 2006 })
-            {
-                game.StepUntil(() => Global.Tutorial.ui != null && Global.Tutorial.UI.CurrentStep == step);
-                game.Step(10);
-                ItemsTests.Click(game, Global.Tutorial.UI.nextTouchButton);
-            }
-            game.StepUntil(() => LevelManager.Instance is LevelManagerTutorial tutorial && tutorial.isControlEnabled(), 1200);
-            LevelResultPanel result = Battle.LayResultPanel();
-            game.StepUntil(() => Global.me.stagePlayInfo.IsStageClear(Global.constant.TutorialStoryStage), 3000);
-            result.OnClickExit();
-
-            game.StepUntil(() =>
-            {
-                foreach (PopupBase popup in Object.FindObjectsOfType<PopupBase>())
-                    if ((popup is AttendRewardPreview || popup is NewsPopup) && popup.gameObject.activeInHierarchy) popup.OnClickCancel();
-                return Global.IsPrefabShow<NewbieBenefit>();
-            }, 900);
-            Assert.Equal(string.Format(Localization.Get("POPUP_PREVIEW_GOODS"), Localization.Get("GOODS_" + Global.constant.TonyStarkGoodsID)),
-                Global.GetPrefab<NewbieBenefit>().desc.text);
+            StartStoryStage(game);
+            ClearStoryStage(game).OnClickExit();
+            NewbieBenefit card = ToNewbieCard(game);
+            Assert.Equal(string.Format(Localization.Get("POPUP_PREVIEW_GOODS"), Localization.Get("GOODS_" + Global.constant.TonyStarkGoodsID)), card.desc.text);
             // The picker's hero cells and stat rows, as its prefab holds them.
             SelectHeroGradePopup picker = Global.GetPrefab<SelectHeroGradePopup>();
             picker.prefabRanker1.GetComponent<SelectHeroListItem>();
             Game.Fill(picker.preview, "previewDatas", 1);
             Game.Fill(picker, "statLabelList", 5);
             Game.Fill(picker, "valueLabelList", 5);
-            Global.GetPrefab<NewbieBenefit>().OnClickCancel();
+            card.OnClickCancel();
             game.StepUntil(() => picker.grid.GetComponentsInChildren<SelectHeroListItem>().Length == 1);
             int maps = Global.me.inventory.GetItemCount(1060004);
             picker.grid.GetComponentsInChildren<SelectHeroListItem>()[0].SendMessage("OnClick");
@@ -206,6 +176,39 @@ public class StartTests
             game.StepUntil(() => Global.me.DailyStageAttainment == 0);
             Assert.Equal((0, Localization.Get("POPUP_STAGE_WEEKLY_BONUS_TITLE")), (server.DailyAttainment, ItemRewardListPopup.instance.title.text));
         }
+    }
+
+    /// <summary>The story stage's start guide: its touches go to the stage list, its first stage (10101) and its start.</summary>
+    static void StartStoryStage(Game game)
+    {
+        foreach (int step in new[] { 2004, 2005, 2006 })
+        {
+            game.StepUntil(() => Global.Tutorial.ui != null && Global.Tutorial.UI.CurrentStep == step);
+            Assert.True(Global.Tutorial.IsCurrent(TUTORIAL_MAINSTEP.START_STAGE_NORMAL));
+            game.Step(10);   // the screen up a moment (its Start run) before the player's touch
+            ItemsTests.Click(game, Global.Tutorial.UI.nextTouchButton);
+        }
+    }
+
+    /// <summary>The story stage's first play, a tutorial battle (PlayStory), to its clear; its result panel.</summary>
+    static LevelResultPanel ClearStoryStage(Game game)
+    {
+        game.StepUntil(() => LevelManager.Instance is LevelManagerTutorial tutorial && tutorial.isControlEnabled(), 1200);
+        LevelResultPanel result = Battle.LayResultPanel();
+        game.StepUntil(() => Global.me.stagePlayInfo.IsStageClear(Global.constant.TutorialStoryStage), 3000);
+        return result;
+    }
+
+    /// <summary>Back in the lobby, past the day's attendance and the news, to the newbie card.</summary>
+    static NewbieBenefit ToNewbieCard(Game game)
+    {
+        game.StepUntil(() =>
+        {
+            foreach (PopupBase popup in Object.FindObjectsOfType<PopupBase>())
+                if ((popup is AttendRewardPreview || popup is NewsPopup) && popup.gameObject.activeInHierarchy) popup.OnClickCancel();
+            return Global.IsPrefabShow<NewbieBenefit>();
+        }, 900);
+        return Global.GetPrefab<NewbieBenefit>();
     }
 
     /// <summary>

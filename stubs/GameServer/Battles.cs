@@ -68,13 +68,16 @@ namespace GameServer
             }
         }
 
+        /// <summary>Whether a time is since today's midnight.</summary>
+        static bool IsToday(long time) => time >= NextMidnight - 86400;
+
         /// <summary>The entries of a stage (plays, charges) since today's midnight.</summary>
-        static int Today(List<(int Stage, long Time)> entries, int stage) => entries.Count(e => e.Stage == stage && e.Time >= NextMidnight - 86400);
+        static int Today(List<(int Stage, long Time)> entries, int stage) => entries.Count(e => e.Stage == stage && IsToday(e.Time));
 
         static JsonArray SiegeUsed(Player p, bool multi = false) => Array((multi ? p.VillainSiegeMultiUsed : p.VillainSiegeUsed).Select(g => (JsonNode)g));
 
         /// <summary>Today's villain siege of each chapter fought ("vsph"): its clears, and the boss HP its last finish left.</summary>
-        static JsonArray SiegeDay(Player p) => Array(p.SiegeFinishes.Where(f => f.Time >= NextMidnight - 86400).GroupBy(f => f.Chapter)
+        static JsonArray SiegeDay(Player p) => Array(p.SiegeFinishes.Where(f => IsToday(f.Time)).GroupBy(f => f.Chapter)
             .Select(c => (JsonNode)new JsonObject { ["chapID"] = c.Key, ["tc"] = c.Count(f => f.Won), ["bhv"] = c.Last().BossHp, ["bhp"] = c.Last().BossHpPercent }));
 
         /// <summary>

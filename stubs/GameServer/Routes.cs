@@ -343,7 +343,7 @@ namespace GameServer
                 p.SiegeMultiPlays.Add(Now);   // a play of the day's co-op siege, answered with the player's day's entries
                 var answer = new JsonObject
                 {
-                    ["mulvil_dailyplaycount"] = p.SiegeMultiPlays.Count(t => t >= NextMidnight - 86400), ["mulvil_limitcount"] = p.SiegeMultiLimit,
+                    ["mulvil_dailyplaycount"] = p.SiegeMultiPlays.Count(IsToday), ["mulvil_limitcount"] = p.SiegeMultiLimit,
                     ["dayOfWeek"] = p.DayOfWeek, ["unreadMailCount"] = p.Mails.Count, ["shieldExp"] = p.ShieldExp, ["shieldLevel"] = p.ShieldLevel,
                     ["updateItemList"] = Player.ItemList(items), ["rank"] = q.Int("rank"), ["feverPoint"] = p.SiegeFever, ["ugi"] = p.Ugi(),
                     ["villainSiegeMultiUsedHeroList"] = SiegeUsed(p, true),

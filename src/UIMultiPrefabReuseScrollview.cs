@@ -352,16 +352,30 @@ public class UIMultiPrefabReuseScrollView : UIScrollView {
 	}	
 	
 	/// <summary>
-	/// Positions are recomputed from index onward. itemCount and the bounds templates are not
-	/// updated here.
+	/// Positions are recomputed from index onward and itemCount grows by one. The bounds templates
+	/// are not updated here.
 	/// </summary>
 	public void InsertCell(int prefabIndex, int index) {
 		
 		UIMultiPrefabReuseCellData cellData = new UIMultiPrefabReuseCellData();
 		cellData.prefabIndex = prefabIndex;
 		cellDataList.Insert(index, cellData);
+		itemCount++;
 		
 		UpdateCellPosition(index, cellDataList.Count);
+		
+		// Live cells at or after the inserted entry move down by one index.
+		for (int k = 0; k < cellList.Count; ++k) {
+			var liveCell = cellList[k];
+			if (liveCell.index >= index) {
+				liveCell.index = liveCell.index + 1;
+				liveCell.name = string.Format("index : {0}", liveCell.index);
+				liveCell.transform.localPosition = cellDataList[liveCell.index].center;
+			}
+		}
+		
+		// Forces the visible range to be rebuilt so the inserted entry gets a cell.
+		preTail = -1;
 		
 		OnUpdatePosition();
 	}

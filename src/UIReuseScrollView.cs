@@ -417,10 +417,9 @@ public class UIReuseScrollView : UIScrollView
             else
             {
 
-                // The row count here is rounded up. With 3 columns, index 4 gives row 2, so the
-                // move goes past that item's own row.
-                int thisrow = index / maxCol + ((index % maxCol) == 0 ? 0 : 1);
-                moveValue = Mathf.Clamp(ScaledCellHeight * (thisrow), 0, Mathf.Max(0, ScaledCellHeight * needrow - panel.baseClipRegion.w));
+                // This is the item's own row. With 3 columns, index 4 gives row 1.
+                int thisrow = index / maxCol;
+                moveValue = Mathf.Clamp(ScaledCellHeight * (thisrow), 0, Mathf.Max(0, ScaledCellHeight * needrow - panel.baseClipRegion.w)) + mFirstPosition.y - mTrans.localPosition.y;
 
             }
 
@@ -445,8 +444,8 @@ public class UIReuseScrollView : UIScrollView
             else
             {
 
-                int thisrow = index / maxRow + ((index % maxRow) == 0 ? 0 : 1);
-                moveValue = Mathf.Clamp(ScaledCellWidth * (-thisrow), Mathf.Min(0, -ScaledCellWidth * needcol + panel.baseClipRegion.z), 0);
+                int thisrow = index / maxRow;
+                moveValue = Mathf.Clamp(ScaledCellWidth * (-thisrow), Mathf.Min(0, -ScaledCellWidth * needcol + panel.baseClipRegion.z), 0) + mFirstPosition.x - mTrans.localPosition.x;
 
             }
 

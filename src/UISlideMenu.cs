@@ -127,6 +127,7 @@ public class UISlideMenu : MonoBehaviour
                 // Snaps to the closed end with no animation, so the panel is out of the way before
                 // the press is handled.
                 tweenPostion.ResetToBeginning();
+                tweenPostion.enabled = false;
             }
             return true;
         }
@@ -191,7 +192,7 @@ public class UISlideMenu : MonoBehaviour
     void Update()
     {
         // Only the press frame counts, and only when it hits an NGUI collider.
-        if (isOpen && camera_.IsCollisionEnabled() && Input.GetMouseButtonDown(0) &&
+        if (isOpen && camera_ != null && camera_.IsCollisionEnabled() && Input.GetMouseButtonDown(0) &&
             UICamera.Raycast(Input.mousePosition))
         {
             if (!notCloseButtons.Contains(UICamera.hoveredObject))

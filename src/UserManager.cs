@@ -182,7 +182,7 @@ public class UserManager : MonoBehaviour
         int count = myPlayerList.Count;
         for (int i = 0; i < count; i++)
         {
-            if (myPlayerList[i].HeroId == heroId)
+            if (myPlayerList[i] != null && myPlayerList[i].HeroId == heroId)
             {
                 return i + 1;
             }
@@ -207,7 +207,7 @@ public class UserManager : MonoBehaviour
             {
                 while (jsonReader.Read())
                 {
-                    if (!JsonUtil.IsArrayEndToken(jsonReader))
+                    if (!JsonUtil.IsArrayEndToken(jsonReader) && !JsonUtil.IsValueNull(jsonReader))
                     {
                         if (JsonUtil.IsObjectStartToken(jsonReader))
                         {
@@ -330,7 +330,7 @@ public class UserManager : MonoBehaviour
                 {
                     while (jsonReader.Read())
                     {
-                        if (JsonUtil.IsArrayEndToken(jsonReader))
+                        if (JsonUtil.IsArrayEndToken(jsonReader) || JsonUtil.IsValueNull(jsonReader))
                         {
                             break;
                         }
@@ -587,7 +587,7 @@ public class UserManager : MonoBehaviour
         StringBuilder stringBuilder = new StringBuilder();
         for (int i = 0; i < realFriendList.Count; i++)
         {
-            if (!realFriendList[i].isRequested)
+            if (!realFriendList[i].isRequested && Global.me.isConnected)
             {
                 realFriendList[i].isRequested = true;
                 if (stringBuilder.Length != 0)

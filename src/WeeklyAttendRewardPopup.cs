@@ -126,9 +126,9 @@ public class WeeklyAttendRewardPopup : PopupBase
 		// slot 갯수보다 더 많을 경우 메시지 팝업으로 보여준다.
 		if (slotCount < attendanceCount)
 		{
-			// Indexes the list by attendance count, so the list must hold more entries than that
-			// count when it exceeds the slot count.
-			var reward = attendList[attendanceCount];
+			// Indexes the list by the one-based attendance count, so the list must hold at least
+			// that many entries when it exceeds the slot count.
+			var reward = attendList[attendanceCount - 1];
 			var param = new RewardData((int)reward.rewardType, reward.rewardCount, reward.rewardValue);
 			ItemRewardPopup.Show(Localization.Get("MAIL_7"), param);
 			// Closing that reward popup also closes this one.

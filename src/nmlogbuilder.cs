@@ -1560,14 +1560,14 @@ public class NMLogBuilder
 	}
 	
 	/// <summary>
-	/// Uses the default float-to-string conversion with no format specified.
+	/// Uses the invariant-culture float-to-string conversion with no format specified.
 	/// </summary>
 	public NMLogBuilder AddFloat (string key, float value)
 	{
 		if (map.ContainsKey (key)) {
 			map.Remove (key);
 		}
-		map.Add (key, "N." + value);
+		map.Add (key, "N." + value.ToString (System.Globalization.CultureInfo.InvariantCulture));
 		return this;
 	}
 
@@ -1576,7 +1576,7 @@ public class NMLogBuilder
 		if (map.ContainsKey (key)) {
 			map.Remove (key);
 		}
-		map.Add (key, "N." + value);
+		map.Add (key, "N." + value.ToString (System.Globalization.CultureInfo.InvariantCulture));
 		return this;
 	}
 

@@ -343,17 +343,18 @@ public class ChatChannelChangePopup : AbstractSigletonUI<ChatChannelChangePopup>
 
 	public void OnClickOk()
 	{
-		// The channel number is checked after stripping NGUI symbols, but int.Parse reads the raw
-		// input, so non-digit input throws here.
+		// The channel number is read after stripping NGUI symbols, and non-numeric input is
+		// treated like empty input.
 		string str = NGUIText.StripSymbols(input.value);
-		if ( string.IsNullOrEmpty( str ) == false)
+		int channel;
+		if ( string.IsNullOrEmpty( str ) == false && int.TryParse( str, out channel ))
 		{
 			// Computed before ChatLanguageCode is overwritten; once the code is set, this
 			// comparison would no longer see a change.
 			bool isLanguageChanged = currentChatLangaugeCode != selectedLanguageCode;
 			Global.chatClient.OnRetryConnect();
 			ServerInfo.ChatLanguageCode = selectedLanguageCode;
-			Global.chatClient.SendJoinChannel( int.Parse(input.value), false, isLanguageChanged);
+			Global.chatClient.SendJoinChannel( channel, false, isLanguageChanged);
 			OnClose();
 		}
 		else

@@ -139,10 +139,11 @@ public class ChatInputEx : MonoBehaviour
         if (Global.chatClient != null)
         {
             string str = NGUIText.StripSymbols(channelInput.value);
-            if (!string.IsNullOrEmpty(str))
+            int channel;
+            if (!string.IsNullOrEmpty(str) && int.TryParse(str, out channel))
             {
                 Global.chatClient.OnRetryConnect();
-                Global.chatClient.SendJoinChannel(int.Parse(channelInput.value), false, false);
+                Global.chatClient.SendJoinChannel(channel, false, false);
                 channelInput.value = string.Empty;
                 channelInput.isSelected = false;
             }

@@ -147,5 +147,35 @@ public class ChatTests
     public void APlayerSaysALineInItsLobbyChannel() { APlayerSaysALineInTheChatPopup(false); }
 
     [Fact]
+    public void APlayerMovesToTheChannelItTypesInTheChatPopup()
+    {
+        var server = new ChatService();
+        server.Start(0);
+        try
+        {
+            using (Game game = Game.ToLobby(null, null, server))
+            {
+                Until(game, () => Global.chatClient.GetConnectionStatus() == ChatClient.STATE.JoinChannel && Global.chatClient.CurChannelIndex == 1);
+                ChatPopup popup = ChatPopup.instance;
+                Global.sceneMgr.topMenu.OnClickChat();
+                game.Step();
+
+                // The channel button (with one chat language at most, the input itself takes the number); a word is no channel and changes nothing.
+                popup.OnClickChannel();
+                popup.chatInput.channelInput.value = "two";
+                popup.chatInput.OnSubmitChannel();
+                popup.chatInput.channelInput.value = "2";
+                popup.chatInput.OnSubmitChannel();
+                Until(game, () => Global.chatClient.CurChannelIndex == 2);
+                Assert.Equal("", popup.chatInput.channelInput.value);
+            }
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
     public void AnAllianceMemberSaysALineInTheAllianceChannel() { APlayerSaysALineInTheChatPopup(true); }
 }

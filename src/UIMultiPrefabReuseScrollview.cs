@@ -119,11 +119,18 @@ public class UIMultiPrefabReuseScrollView : UIScrollView {
 		}
 		cell = pool.Pop();
 		cell.gameObject.SetActive(true);	
-		cell.index = index;
-		cell.name = string.Format("index : {0}", index);
-		cell.transform.localPosition = data.center;
+		SetCellIndex(cell, index);
 
 		return cell;
+	}
+	
+	/// <summary>
+	/// Binds a live cell to the entry at index; its name and position follow the entry.
+	/// </summary>
+	void SetCellIndex(UIMultiPrefabReuseCell cell, int index) {
+		cell.index = index;
+		cell.name = string.Format("index : {0}", index);
+		cell.transform.localPosition = cellDataList[index].center;
 	}
 	
 	public void RecycleCell(UIMultiPrefabReuseCell cell) {
@@ -368,9 +375,7 @@ public class UIMultiPrefabReuseScrollView : UIScrollView {
 		for (int k = 0; k < cellList.Count; ++k) {
 			var liveCell = cellList[k];
 			if (liveCell.index >= index) {
-				liveCell.index = liveCell.index + 1;
-				liveCell.name = string.Format("index : {0}", liveCell.index);
-				liveCell.transform.localPosition = cellDataList[liveCell.index].center;
+				SetCellIndex(liveCell, liveCell.index + 1);
 			}
 		}
 		
@@ -435,11 +440,7 @@ public class UIMultiPrefabReuseScrollView : UIScrollView {
 		// update index
 		for (int index = 0; index < cellList.Count; ++index) {
 			var cell1 = cellList[index];
-			cell1.index = cell1.index - 1;
-			cell1.name = string.Format("index : {0}", cell1.index);
-			
-			var cellData1 = cellDataList[cell1.index];
-			cell1.transform.localPosition = cellData1.center;
+			SetCellIndex(cell1, cell1.index - 1);
 		}
 		
 		// The stored range follows the shifted indices so the next update compares against the

@@ -85,6 +85,14 @@ public class LobbyFriendListPanel : MonoBehaviour {
 		int lvX = heroInfoX == null ? 0 : heroInfoX.Level;
 		int lvY = heroInfoY == null ? 0 : heroInfoY.Level;
 		
+		return CompareByLevel(lvX, lvY, characterIdX, characterIdY);
+	}
+
+	/// <summary>
+	/// Orders by level in the level sort's direction; equal levels fall back to hero id.
+	/// </summary>
+	private int CompareByLevel(int lvX, int lvY, int characterIdX, int characterIdY)
+	{
 		if (sortLevel_ascending)
 		{
 			if (lvX > lvY) return -1;
@@ -97,22 +105,6 @@ public class LobbyFriendListPanel : MonoBehaviour {
 		}
 		
 		return characterIdX.CompareTo(characterIdY);
-	}
-
-	private int CompareFriendLevel(FriendInfo x, FriendInfo y)
-	{
-		if (sortLevel_ascending)
-		{
-			if (x.lv > y.lv) return -1;
-			if (x.lv < y.lv) return 1;
-		}
-		else
-		{
-			if (x.lv < y.lv) return -1;
-			if (x.lv > y.lv) return 1;
-		}
-		
-		return x.heroId.CompareTo(y.heroId);
 	}
 
 	public void OnClickSortGradeButton()
@@ -129,7 +121,7 @@ public class LobbyFriendListPanel : MonoBehaviour {
 	{
 		// The flag is read during this sort and toggled after it, so each click uses the opposite
 		// direction to the previous one.
-		friendList.Sort( (FriendInfo x, FriendInfo y) => { return CompareFriendLevel(x, y);} );
+		friendList.Sort( (FriendInfo x, FriendInfo y) => { return CompareByLevel(x.lv, y.lv, x.heroId, y.heroId);} );
 		sortLevel_ascending = !sortLevel_ascending;
 		
 		dragPanel.Refresh();

@@ -601,7 +601,7 @@ public class UserManager : MonoBehaviour
                 }
             }
         }
-        if (stringBuilder.Length > 0 && Global.me.isConnected)
+        if (stringBuilder.Length > 0)
         {
             Global.packetTransfer.ListSNSBuddy(base.gameObject, CryptUtil.Base64Encode(stringBuilder.ToString()), 0);
         }

@@ -86,68 +86,8 @@ public class ChatTests
         }).ToArray();
     }
 
-    static void APlayerSaysALineInTheChatPopup(bool alliance)
-    {
-        var server = new ChatService();
-        server.Start(0);
-        try
-        {
-            using (Game game = Game.ToLobby(null, null, server))
-            {
-                Func<List<ChatData>> lines = () => Global.chatClient.ChatDataList;
-                Until(game, () => Global.chatClient.GetConnectionStatus() == ChatClient.STATE.JoinChannel);
-                if (alliance)
-                {
-                    SocialTests.CreateAlliance(game, "Knights");
-                    Until(game, () => Global.chatClientAlliance.GetConnectionStatus() == ChatClientAlliance.STATE.JoinChannel);
-                    lines = () => Global.chatClientAlliance.ChatDataList;
-                }
-
-                // Another player (of the game server stand-in) in the same channel.
-                GameServer.Player player = game.Server.PlayerOf(200002);
-                var other = new OtherPlayer(server.Port, player.Uid, player.Nick, alliance ? Global.me.myAlliance.myAllianceId : 0);
-                Until(game, () => { other.FrameMove(); return other.Joined; });
-
-                // The popup's tabs (lobby, alliance, multi) and the channel each of its lists shows, as its prefab holds them.
-                ChatPopup popup = ChatPopup.instance;
-                Game.Fill(popup, "toggles", 3);
-                (popup.chatList.chatType, popup.allianceChatList.chatType, popup.multiChatList.chatType) =
-                    (CHAT_SERVER_TYPE.LOBBY, CHAT_SERVER_TYPE.ALLIANCE, CHAT_SERVER_TYPE.MULTI);
-                foreach (ChatList list in new[] { popup.chatList, popup.allianceChatList, popup.multiChatList })
-                    list.scrollview.prefabs = Cells(list);
-                Global.sceneMgr.topMenu.OnClickChat();
-                game.Step();
-                if (alliance) popup.OnClickAlliance();
-                popup.chatInput.GetComponent<UIInput>().value = "hello all";
-                popup.chatInput.OnSubmit();
-
-                Until(game, () => { other.FrameMove(); return lines().Any(d => d.type == CHAT_TYPE.COMMON) && other.Heard.Count > 0; });
-                ChatData line = lines().Single(d => d.type == CHAT_TYPE.COMMON);
-                Assert.Equal(("hello all", Global.me.userId, game.Server.PlayerOf(Global.me.userId).Nick), (line.msg, line.userId, line.nick));
-                Assert.Equal("", popup.chatInput.GetComponent<UIInput>().value);
-                if (alliance) Assert.Equal(("Knights", Global.me.myAlliance.myAllianceId), (line.allianceName, line.allianceId));
-                // The other player hears the same line, from the sender.
-                JsonElement heard = JsonDocument.Parse(other.Heard.Single()).RootElement;
-                Assert.Equal(("hello all", Global.me.userId, line.nick),
-                    (Encoding.UTF8.GetString(Convert.FromBase64String(heard.GetProperty("msg").GetString())), heard.GetProperty("uID").GetInt64(), heard.GetProperty("nick").GetString()));
-                // The popup's list of the tab shows it.
-                ChatList shown = alliance ? popup.allianceChatList : popup.chatList;
-                game.StepUntil(() => shown.GetComponentsInChildren<ChatItemDefault>().Length == 1);
-                ChatItemDefault row = shown.GetComponentsInChildren<ChatItemDefault>()[0];
-                Assert.Equal(("hello all", string.Format(Localization.Get("CHAT_ME"), line.nick)), (row.content.text, row.nick.text));
-            }
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
-    [Fact]
-    public void APlayerSaysALineInItsLobbyChannel() { APlayerSaysALineInTheChatPopup(false); }
-
-    [Fact]
-    public void APlayerMovesToTheChannelItTypesInTheChatPopup()
+    /// <summary>Runs the body in the lobby, on a chat server stand-in that the lobby's chat client has joined channel 1 of.</summary>
+    static void InTheLobbysChannel(Action<Game, ChatService> body)
     {
         var server = new ChatService();
         server.Start(0);
@@ -156,18 +96,7 @@ public class ChatTests
             using (Game game = Game.ToLobby(null, null, server))
             {
                 Until(game, () => Global.chatClient.GetConnectionStatus() == ChatClient.STATE.JoinChannel && Global.chatClient.CurChannelIndex == 1);
-                ChatPopup popup = ChatPopup.instance;
-                Global.sceneMgr.topMenu.OnClickChat();
-                game.Step();
-
-                // The channel button (with one chat language at most, the input itself takes the number); a word is no channel and changes nothing.
-                popup.OnClickChannel();
-                popup.chatInput.channelInput.value = "two";
-                popup.chatInput.OnSubmitChannel();
-                popup.chatInput.channelInput.value = "2";
-                popup.chatInput.OnSubmitChannel();
-                Until(game, () => Global.chatClient.CurChannelIndex == 2);
-                Assert.Equal("", popup.chatInput.channelInput.value);
+                body(game, server);
             }
         }
         finally
@@ -176,6 +105,77 @@ public class ChatTests
         }
     }
 
+    static void APlayerSaysALineInTheChatPopup(bool alliance)
+    {
+        InTheLobbysChannel((game, server) =>
+        {
+            Func<List<ChatData>> lines = () => Global.chatClient.ChatDataList;
+            if (alliance)
+            {
+                SocialTests.CreateAlliance(game, "Knights");
+                Until(game, () => Global.chatClientAlliance.GetConnectionStatus() == ChatClientAlliance.STATE.JoinChannel);
+                lines = () => Global.chatClientAlliance.ChatDataList;
+            }
+
+            // Another player (of the game server stand-in) in the same channel.
+            GameServer.Player player = game.Server.PlayerOf(200002);
+            var other = new OtherPlayer(server.Port, player.Uid, player.Nick, alliance ? Global.me.myAlliance.myAllianceId : 0);
+            Until(game, () => { other.FrameMove(); return other.Joined; });
+
+            // The popup's tabs (lobby, alliance, multi) and the channel each of its lists shows, as its prefab holds them.
+            ChatPopup popup = ChatPopup.instance;
+            Game.Fill(popup, "toggles", 3);
+            (popup.chatList.chatType, popup.allianceChatList.chatType, popup.multiChatList.chatType) =
+                (CHAT_SERVER_TYPE.LOBBY, CHAT_SERVER_TYPE.ALLIANCE, CHAT_SERVER_TYPE.MULTI);
+            foreach (ChatList list in new[] { popup.chatList, popup.allianceChatList, popup.multiChatList })
+                list.scrollview.prefabs = Cells(list);
+            Global.sceneMgr.topMenu.OnClickChat();
+            game.Step();
+            if (alliance) popup.OnClickAlliance();
+            popup.chatInput.GetComponent<UIInput>().value = "hello all";
+            popup.chatInput.OnSubmit();
+
+            Until(game, () => { other.FrameMove(); return lines().Any(d => d.type == CHAT_TYPE.COMMON) && other.Heard.Count > 0; });
+            ChatData line = lines().Single(d => d.type == CHAT_TYPE.COMMON);
+            Assert.Equal(("hello all", Global.me.userId, game.Server.PlayerOf(Global.me.userId).Nick), (line.msg, line.userId, line.nick));
+            Assert.Equal("", popup.chatInput.GetComponent<UIInput>().value);
+            if (alliance) Assert.Equal(("Knights", Global.me.myAlliance.myAllianceId), (line.allianceName, line.allianceId));
+            // The other player hears the same line, from the sender.
+            JsonElement heard = JsonDocument.Parse(other.Heard.Single()).RootElement;
+            Assert.Equal(("hello all", Global.me.userId, line.nick),
+                (Encoding.UTF8.GetString(Convert.FromBase64String(heard.GetProperty("msg").GetString())), heard.GetProperty("uID").GetInt64(), heard.GetProperty("nick").GetString()));
+            // The popup's list of the tab shows it.
+            ChatList shown = alliance ? popup.allianceChatList : popup.chatList;
+            game.StepUntil(() => shown.GetComponentsInChildren<ChatItemDefault>().Length == 1);
+            ChatItemDefault row = shown.GetComponentsInChildren<ChatItemDefault>()[0];
+            Assert.Equal(("hello all", string.Format(Localization.Get("CHAT_ME"), line.nick)), (row.content.text, row.nick.text));
+        });
+    }
+
+    [Fact]
+    public void APlayerSaysALineInItsLobbyChannel() { APlayerSaysALineInTheChatPopup(false); }
+
     [Fact]
     public void AnAllianceMemberSaysALineInTheAllianceChannel() { APlayerSaysALineInTheChatPopup(true); }
+
+    [Fact]
+    public void APlayerMovesToTheChannelItTypesInTheChatPopup()
+    {
+        InTheLobbysChannel((game, server) =>
+        {
+            ChatPopup popup = ChatPopup.instance;
+            Global.sceneMgr.topMenu.OnClickChat();
+            game.Step();
+
+            // The channel button (with one chat language at most, the input itself takes the number); a word is no channel and changes nothing.
+            popup.OnClickChannel();
+            popup.chatInput.channelInput.value = "two";
+            popup.chatInput.OnSubmitChannel();
+            Assert.Equal("two", popup.chatInput.channelInput.value);
+            popup.chatInput.channelInput.value = "2";
+            popup.chatInput.OnSubmitChannel();
+            Until(game, () => Global.chatClient.CurChannelIndex == 2);
+            Assert.Equal("", popup.chatInput.channelInput.value);
+        });
+    }
 }

@@ -322,10 +322,10 @@ public class HeroBookListItem : cUIScrollListBase
     {
         // 다른 아이템으로 리스트 변환 끝났을때, 강제로 포지션 원점으로 돌려줌.
 
-        var obj = gameObject.GetComponentInChildren<UIButtonOffset>();
-        if (obj != null)
+        var buttonOffset = gameObject.GetComponentInChildren<UIButtonOffset>();
+        if (buttonOffset != null)
         {
-            obj.ResetTweenTarget();
+            buttonOffset.ResetTweenTarget();
         }
     }  
 }

@@ -26,19 +26,19 @@ public class ISO8Popup : MonoBehaviour
 	{
 		this.gameObject.SetActive(true);
 		this.equipPopup.Hide();
-		MyItem item = Global.me.inventory.GetItem(equippedIsn);
-		MyItem item2 = Global.me.inventory.GetItem(Global.me.TargetItemISN);
-		if (item == null || item2 == null)
+		MyItem equippedItem = Global.me.inventory.GetItem(equippedIsn);
+		MyItem targetItem = Global.me.inventory.GetItem(Global.me.TargetItemISN);
+		if (equippedItem == null || targetItem == null)
 		{
 			Debug.LogErrorPopup("NullException equippedIsn : " + equippedIsn + ", targetitemisn : " + Global.me.TargetItemISN, null);
 			return;
 		}
-		if (item.Data == null || item2.Data == null)
+		if (equippedItem.Data == null || targetItem.Data == null)
 		{
-			Debug.LogErrorPopup("NullException equippeditem : " + ((item.Data != null) ? item.Data.itemID.ToString() : "null") + ", targetitemitem : " + ((item2.Data != null) ? item2.Data.itemID.ToString() : "null"), null);
+			Debug.LogErrorPopup("NullException equippeditem : " + ((equippedItem.Data != null) ? equippedItem.Data.itemID.ToString() : "null") + ", targetitemitem : " + ((targetItem.Data != null) ? targetItem.Data.itemID.ToString() : "null"), null);
 			return;
 		}
-		this.warningPopup.Show(deckNo, slotIndex, item, item2, this);
+		this.warningPopup.Show(deckNo, slotIndex, equippedItem, targetItem, this);
 	}
 
 	/// <summary>

@@ -624,7 +624,7 @@ public class ItemData
 			if (len > 0)
 				skillError.Remove(0, len);
 
-			bool flag = false;
+			bool hasNonPercentAbility = false;
 			ItemData data = it.Value;
 			if (data.itemType == ITEM_TYPE.Uniform)
 			{
@@ -632,13 +632,13 @@ public class ItemData
 				{
 					if (v.IsPercent() == false)
 					{
-						flag = true;
+						hasNonPercentAbility = true;
 						skillError.Append("").Append(v.Id).Append("\n");
 					}
 				}
 			}
 
-			if (flag)
+			if (hasNonPercentAbility)
 			{
 				sb.Append(++errorCount).Append(" : ").Append("data.itemID =").Append(data.itemID);
 				sb.Append("errors = [").Append("\n");

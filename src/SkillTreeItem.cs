@@ -26,10 +26,10 @@ public class SkillTreeItem : MonoBehaviour
 		this.lvLabel.text = stringBuilder.Append(string.Format(Localization.Get("COMMON_LV"), skillTreeData.shieldLevel)).ToString();
 		// A second skill selects the two-button layout; otherwise the single-button case is used
 		// and the other is hidden.
-		bool flag = skillTreeData.skillId2 != 0;
-		this.case1.gameObject.SetActive(!flag);
-		this.case2.gameObject.SetActive(flag);
-		if (flag)
+		bool hasSecondSkill = skillTreeData.skillId2 != 0;
+		this.case1.gameObject.SetActive(!hasSecondSkill);
+		this.case2.gameObject.SetActive(hasSecondSkill);
+		if (hasSecondSkill)
 		{
 			this.case2.Init(scene, ref skillTreeData);
 		}

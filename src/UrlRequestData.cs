@@ -38,8 +38,8 @@ public class UrlRequestData
 	/// </summary>
 	public static UrlRequestData Load(string requestName_, string dataBase64_)
 	{
-		int num = 1;
-		if (!int.TryParse(requestName_, out num))
+		int typeNumber = 1;
+		if (!int.TryParse(requestName_, out typeNumber))
 		{
 			Debug.LogError(LogFilter.MULTI, "URL Request Name's invalid ({0})", new object[]
 			{
@@ -47,8 +47,8 @@ public class UrlRequestData
 			});
 			return null;
 		}
-		URL_REQUEST_TYPE url_REQUEST_TYPE = (URL_REQUEST_TYPE)num;
-		if (url_REQUEST_TYPE == URL_REQUEST_TYPE.VILLAIN_SIEGE_MULTI_INVITE)
+		URL_REQUEST_TYPE requestType = (URL_REQUEST_TYPE)typeNumber;
+		if (requestType == URL_REQUEST_TYPE.VILLAIN_SIEGE_MULTI_INVITE)
 		{
 			VillainSiegeInviteUrlRequest villainSiegeInviteUrlRequest = VillainSiegeInviteUrlRequest.Load(dataBase64_);
 			if (villainSiegeInviteUrlRequest == null)
@@ -67,7 +67,7 @@ public class UrlRequestData
 				dataObject = villainSiegeInviteUrlRequest
 			};
 		}
-		else if (url_REQUEST_TYPE != URL_REQUEST_TYPE.GOTO_SHOP)
+		else if (requestType != URL_REQUEST_TYPE.GOTO_SHOP)
 		{
 			Debug.LogError(LogFilter.MULTI, "URL Request Name's Unknown ({0})", new object[]
 			{

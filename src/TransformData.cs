@@ -13,19 +13,19 @@ public class TransformData
 	public static void LoadCSV(string path, ref Dictionary<int, TransformData> table)
 	{
 		CSVReadValue stream = new CSVReadValue();
-		CSVLoader cSVLoader = new CSVLoader();
-		if (!cSVLoader.Load(ref stream, path))
+		CSVLoader loader = new CSVLoader();
+		if (!loader.Load(ref stream, path))
 		{
 			return;
 		}
 		while (!stream.IsEOF())
 		{
 			TransformData transformData = new TransformData();
-			int num = 0;
-			int @int = stream.GetInt(num);
-			transformData.heroId = stream.GetInt(++num);
-			transformData.startSkillId = stream.GetInt(++num);
-			table.Add(@int, transformData);
+			int index = 0;
+			int key = stream.GetInt(index);
+			transformData.heroId = stream.GetInt(++index);
+			transformData.startSkillId = stream.GetInt(++index);
+			table.Add(key, transformData);
 			stream.MoveNext();
 		}
 	}
@@ -40,28 +40,28 @@ public class TransformData
 		{
 			return null;
 		}
-		int num = heroData.skillIds.Length;
-		for (int i = 0; i < num; i++)
+		int skillCount = heroData.skillIds.Length;
+		for (int i = 0; i < skillCount; i++)
 		{
-			int num2 = heroData.skillIds[i];
+			int skillId = heroData.skillIds[i];
 			// A zero skill id ends the list, so any skills after it are never checked.
-			if (num2 == 0)
+			if (skillId == 0)
 			{
 				break;
 			}
-			SkillData skillData = Global.db.GetSkillData(num2, false, false);
+			SkillData skillData = Global.db.GetSkillData(skillId, false, false);
 			if (!(skillData == null))
 			{
 				// Only the first three ability groups are checked, and a zero id ends the scan
 				// early.
 				for (int j = 0; j < 3; j++)
 				{
-					int num3 = skillData.abilityGroupId[j];
-					if (num3 == 0)
+					int abilityGroupId = skillData.abilityGroupId[j];
+					if (abilityGroupId == 0)
 					{
 						break;
 					}
-					AbilityGroupData abilityGroupData = Global.db.GetAbilityGroupData(num3);
+					AbilityGroupData abilityGroupData = Global.db.GetAbilityGroupData(abilityGroupId);
 					if (abilityGroupData != null && abilityGroupData.abilityId == ABILITY.Transform)
 					{
 						// The first ability parameter is used as the key into the transformation

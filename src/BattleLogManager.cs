@@ -108,7 +108,7 @@ public static class BattleLogManager
 
 	public static void Status()
 	{
-		StringBuilder sb2 = new StringBuilder();
+		StringBuilder statusLine = new StringBuilder();
 		for (int py = 0 ; py < 3 ; py++)
 		{
 			AI ai = null;
@@ -120,10 +120,10 @@ public static class BattleLogManager
 			if (null == ai)
 				continue;
 
-			if (sb2.Length != 0)
-				sb2.Append("/");
+			if (statusLine.Length != 0)
+				statusLine.Append("/");
 
-			sb2.Append(string.Format(
+			statusLine.Append(string.Format(
 				"{0},{1:X},{2:X},{3:X},{4:X},{5:X},{6:X},{7:X},{8:#0.00},{9:#0.00},{10:#0.00},{11:#0.00},{12:#0.00},{13:#0.00}",
 				py, ai.characterId, ai.status.level, ai.GetHP(),
 				ai.status.GetAtkPhysic(), ai.status.GetDefPhysic(), ai.status.GetAtkEnergy(), ai.status.GetDefEnergy(),
@@ -131,7 +131,7 @@ public static class BattleLogManager
 			));
 		}
 
-		SetLog(TagKeyword.T, sb2.ToString());
+		SetLog(TagKeyword.T, statusLine.ToString());
 	}
 
 	public static void AddBuff(int id, int pid, int skill)

@@ -336,12 +336,12 @@ public class HitBuffInfo : BuffData
         // Param1은 반사 비율
         // Param3은 맥스치 비율 ( 맥스치 넘는 피해는 반사하지 않음 )
         // 최소 1은 받음
-        int v1 = (int)(sourceDamage * Param1);
+        int reflectDamage = (int)(sourceDamage * Param1);
 
         if (Param3 > 0)
-            v1 = Mathf.Min((int)(attackValue * Param3), v1);
+            reflectDamage = Mathf.Min((int)(attackValue * Param3), reflectDamage);
 
-        return Mathf.Max(1, v1);
+        return Mathf.Max(1, reflectDamage);
     }
 
     public bool IsCaster(AI ai)

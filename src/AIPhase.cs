@@ -213,10 +213,10 @@ public class AIPhase
     private void SelectPattern()
     {
         int totalRate = 0;
-        int num = patterns.Count;
+        int patternCount = patterns.Count;
         AIPattern newPattern = null;
         bool isReset = true;
-        for (int i = 0; i < num; ++i )
+        for (int i = 0; i < patternCount; ++i )
         {
             if (patterns[i].IsFinished)
             {
@@ -240,7 +240,7 @@ public class AIPhase
             {
                 // totalRate is summed again during this reset, so the draw below weighs every
                 // pattern.
-                for (int i = 0; i < num; ++i)
+                for (int i = 0; i < patternCount; ++i)
                 {
                     patterns[i].IsFinished = false;
                     totalRate += patterns[i].percent;
@@ -249,7 +249,7 @@ public class AIPhase
             
             //더이상 수행할 패턴이 없으면 랜덤으로 
             int resultRate = UnityEngine.Random.Range(0, totalRate);
-            for (int i = 0; i < num; ++i)
+            for (int i = 0; i < patternCount; ++i)
             {
                 AIPattern item = patterns[i];
                 if (item.IsFinished)

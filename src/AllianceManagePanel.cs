@@ -172,16 +172,16 @@ public class AllianceManagePanel : MonoBehaviour
 		alliance.memberList.Sort(
 			(lhs,rhs) =>
 			{
-				int num = lhs.allianceGrade.CompareTo(rhs.allianceGrade)*-1;
-				if(num==0)
+				int comparison = lhs.allianceGrade.CompareTo(rhs.allianceGrade)*-1;
+				if(comparison==0)
 				{
-					num = lhs.LoginTime.CompareTo(rhs.LoginTime);
-					if(num==0)
+					comparison = lhs.LoginTime.CompareTo(rhs.LoginTime);
+					if(comparison==0)
 					{
-						num = lhs.ShieldLevel.CompareTo(rhs.ShieldLevel);
+						comparison = lhs.ShieldLevel.CompareTo(rhs.ShieldLevel);
 					}
 				}
-				return -num;
+				return -comparison;
 			});
 
 		memberScrollView.Init (alliance.memberList.Count, 

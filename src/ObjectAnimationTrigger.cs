@@ -108,10 +108,10 @@ public class ObjectAnimationTrigger : ParameterDictionary {
 		GameObject obj = anim.gameObject;
 		CommonUtil.DisableShadow(obj);
 		MeshRenderer[] renderers = obj.GetComponentsInChildren<MeshRenderer>(true);
-		int num = renderers.Length;
+		int rendererCount = renderers.Length;
 		
 		// 불빛 과다노출 제어
-		for (int i = 0; i < num; i++) {
+		for (int i = 0; i < rendererCount; i++) {
 			MeshRenderer renderer = renderers[i];
 			if (renderer == null || renderer.material == null) {
 				continue;	
@@ -125,7 +125,7 @@ public class ObjectAnimationTrigger : ParameterDictionary {
 		
 		float delta = 0f;
 		while (delta < 1f) {
-			for (int i = 0; i < num; i++) {
+			for (int i = 0; i < rendererCount; i++) {
 				MeshRenderer renderer = renderers[i];
 				if (renderer == null || renderer.material == null) {
 					continue;	

@@ -34,32 +34,32 @@ public class SpecialEquipOptionChangePopup : PopupBase
 		base.Show();
 		if (oldEquip != null)
 		{
-			ItemData itemData = Global.db.GetItemData(oldEquip.ItemId);
-			if (itemData != null)
+			ItemData oldItemData = Global.db.GetItemData(oldEquip.ItemId);
+			if (oldItemData != null)
 			{
-				this.oldEquipIcon.Init(itemData.Icon, itemData.Icon_Alpha, itemData.grade, 0, 0, false, false, true);
-				this.oldEquipName.text = itemData.Name;
-				this.oldEquipAbility.text = itemData.GetSpecialEquipAbilityDesc(oldEquip, null, -1);
+				this.oldEquipIcon.Init(oldItemData.Icon, oldItemData.Icon_Alpha, oldItemData.grade, 0, 0, false, false, true);
+				this.oldEquipName.text = oldItemData.Name;
+				this.oldEquipAbility.text = oldItemData.GetSpecialEquipAbilityDesc(oldEquip, null, -1);
 				// Ability text length varies, so its scroll view returns to the top on every show.
-				UIDragScrollView component = this.oldEquipAbility.GetComponent<UIDragScrollView>();
-				if (component != null)
+				UIDragScrollView oldDragScrollView = this.oldEquipAbility.GetComponent<UIDragScrollView>();
+				if (oldDragScrollView != null)
 				{
-					component.scrollView.ResetPosition(true);
+					oldDragScrollView.scrollView.ResetPosition(true);
 				}
 			}
 		}
 		if (curEquip != null)
 		{
-			ItemData itemData2 = Global.db.GetItemData(curEquip.ItemId);
-			if (itemData2 != null)
+			ItemData curItemData = Global.db.GetItemData(curEquip.ItemId);
+			if (curItemData != null)
 			{
-				this.curEquipIcon.Init(itemData2.Icon, itemData2.Icon_Alpha, itemData2.grade, 0, 0, false, false, true);
-				this.curEquipName.text = itemData2.Name;
-				this.curEquipAbility.text = itemData2.GetSpecialEquipAbilityDesc(curEquip, null, -1);
-				UIDragScrollView component2 = this.curEquipAbility.GetComponent<UIDragScrollView>();
-				if (component2 != null)
+				this.curEquipIcon.Init(curItemData.Icon, curItemData.Icon_Alpha, curItemData.grade, 0, 0, false, false, true);
+				this.curEquipName.text = curItemData.Name;
+				this.curEquipAbility.text = curItemData.GetSpecialEquipAbilityDesc(curEquip, null, -1);
+				UIDragScrollView curDragScrollView = this.curEquipAbility.GetComponent<UIDragScrollView>();
+				if (curDragScrollView != null)
 				{
-					component2.scrollView.ResetPosition(true);
+					curDragScrollView.scrollView.ResetPosition(true);
 				}
 			}
 		}
@@ -77,31 +77,31 @@ public class SpecialEquipOptionChangePopup : PopupBase
 		base.Show();
 		if (oldItem != null)
 		{
-			ItemData data = oldItem.Data;
-			if (data != null)
+			ItemData oldItemData = oldItem.Data;
+			if (oldItemData != null)
 			{
-				this.oldEquipIcon.Init(data.Icon, data.Icon_Alpha, data.grade, 0, 0, false, false, true);
-				this.oldEquipName.text = data.Name;
-				this.oldEquipAbility.text = data.GetSpecialEquipAbilityDesc(null, oldItem, -1);
-				UIDragScrollView component = this.oldEquipAbility.GetComponent<UIDragScrollView>();
-				if (component != null)
+				this.oldEquipIcon.Init(oldItemData.Icon, oldItemData.Icon_Alpha, oldItemData.grade, 0, 0, false, false, true);
+				this.oldEquipName.text = oldItemData.Name;
+				this.oldEquipAbility.text = oldItemData.GetSpecialEquipAbilityDesc(null, oldItem, -1);
+				UIDragScrollView oldDragScrollView = this.oldEquipAbility.GetComponent<UIDragScrollView>();
+				if (oldDragScrollView != null)
 				{
-					component.scrollView.ResetPosition(true);
+					oldDragScrollView.scrollView.ResetPosition(true);
 				}
 			}
 		}
 		if (curItem != null)
 		{
-			ItemData data2 = curItem.Data;
-			if (data2 != null)
+			ItemData curItemData = curItem.Data;
+			if (curItemData != null)
 			{
-				this.curEquipIcon.Init(data2.Icon, data2.Icon_Alpha, data2.grade, 0, 0, false, false, true);
-				this.curEquipName.text = data2.Name;
-				this.curEquipAbility.text = data2.GetSpecialEquipAbilityDesc(null, curItem, -1);
-				UIDragScrollView component2 = this.curEquipAbility.GetComponent<UIDragScrollView>();
-				if (component2 != null)
+				this.curEquipIcon.Init(curItemData.Icon, curItemData.Icon_Alpha, curItemData.grade, 0, 0, false, false, true);
+				this.curEquipName.text = curItemData.Name;
+				this.curEquipAbility.text = curItemData.GetSpecialEquipAbilityDesc(null, curItem, -1);
+				UIDragScrollView curDragScrollView = this.curEquipAbility.GetComponent<UIDragScrollView>();
+				if (curDragScrollView != null)
 				{
-					component2.scrollView.ResetPosition(true);
+					curDragScrollView.scrollView.ResetPosition(true);
 				}
 			}
 		}

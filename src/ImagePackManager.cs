@@ -60,10 +60,10 @@ public class ImagePackManager
 		{
 			return key;
 		}
-		string text;
+		string textureFile;
 		if (data.stageType == STAGE_TYPE.SpecialMission)
 		{
-			text = $"Special{data.chapter:D2}";
+			textureFile = $"Special{data.chapter:D2}";
 		}
 		else if (data.stageType == STAGE_TYPE.VillainSiege)
 		{
@@ -72,9 +72,9 @@ public class ImagePackManager
 			// "VillainSiege17_2".
 			if (string.IsNullOrEmpty(data.image) || data.image.Length <= 1)
 			{
-				int num = Mathf.Clamp(data.step, 1, 4);
-				int num2 = 1;
-				int[] array = new int[]
+				int step = Mathf.Clamp(data.step, 1, 4);
+				int variant = 1;
+				int[] imageNumbers = new int[]
 				{
 					21,
 					17,
@@ -85,41 +85,41 @@ public class ImagePackManager
 				{
 					if (Global.db.GetChaoticStep(Global.me.day, i) == data.step)
 					{
-						num2++;
+						variant++;
 					}
 				}
-				num2 = Mathf.Clamp(num2, 1, 3);
-				text = $"VillainSiege{array[num - 1]}_{num2}";
+				variant = Mathf.Clamp(variant, 1, 3);
+				textureFile = $"VillainSiege{imageNumbers[step - 1]}_{variant}";
 			}
 			else
 			{
-				text = data.image;
+				textureFile = data.image;
 			}
 		}
 		else if (data.stageType == STAGE_TYPE.EventStage)
 		{
-			text = $"Event{data.chapter:D2}{data.step:D2}";
+			textureFile = $"Event{data.chapter:D2}{data.step:D2}";
 		}
 		else if (data.isBonus)
 		{
-			text = $"Chapter{data.step:D2}{1:D2}_Bonus";
+			textureFile = $"Chapter{data.step:D2}{1:D2}_Bonus";
 		}
 		else
 		{
 			// Daily chapters are offset by 30 and tutorial chapters by 80; e.g. daily chapter 3
 			// step 5 gives "Chapter3305".
-			int num3 = data.chapter;
+			int chapter = data.chapter;
 			if (data.stageType == STAGE_TYPE.DailyMission)
 			{
-				num3 += 30;
+				chapter += 30;
 			}
 			else if (data.stageType == STAGE_TYPE.Tutorial)
 			{
-				num3 += 80;
+				chapter += 80;
 			}
-			text = $"Chapter{num3:D2}{data.step:D2}";
+			textureFile = $"Chapter{chapter:D2}{data.step:D2}";
 		}
-		return text;
+		return textureFile;
 	}
 
 	public void SetTexture(UITexture tex, DimensionShiftingMissionData data, bool grayScale = false)
@@ -187,17 +187,17 @@ public class ImagePackManager
 		}
 		while (!csvvalue.IsEOF())
 		{
-			int num = 0;
-			string value = csvvalue.GetValue(num, false);
+			int index = 0;
+			string key = csvvalue.GetValue(index, false);
 			ImagePackManager.ImageData imageData = new ImagePackManager.ImageData();
-			imageData.file = csvvalue.GetValue(++num, false);
-			imageData.alpha = csvvalue.GetValue(++num, false);
-			imageData.path = csvvalue.GetValue(++num, false);
-			imageData.rt.x = csvvalue.GetFloat(++num);
-			imageData.rt.y = csvvalue.GetFloat(++num);
-			imageData.rt.width = csvvalue.GetFloat(++num);
-			imageData.rt.height = csvvalue.GetFloat(++num);
-			this.table.Add(value, imageData);
+			imageData.file = csvvalue.GetValue(++index, false);
+			imageData.alpha = csvvalue.GetValue(++index, false);
+			imageData.path = csvvalue.GetValue(++index, false);
+			imageData.rt.x = csvvalue.GetFloat(++index);
+			imageData.rt.y = csvvalue.GetFloat(++index);
+			imageData.rt.width = csvvalue.GetFloat(++index);
+			imageData.rt.height = csvvalue.GetFloat(++index);
+			this.table.Add(key, imageData);
 			csvvalue.MoveNext();
 		}
 	}

@@ -47,8 +47,8 @@ public class HeroLevelUpPopup : PopupBase
 		List<HeroLevelUpInfo> levelUpList = null;
 		// Pairs entries by index, so after must hold at least as many heroes as before, in the
 		// same order.
-		int num = before.Count;
-		for (int i = 0; i < num; ++i)
+		int heroCount = before.Count;
+		for (int i = 0; i < heroCount; ++i)
 		{
 			if (before[i].Level < after[i].Level)
 			{
@@ -80,8 +80,8 @@ public class HeroLevelUpPopup : PopupBase
 		levelUpInfoList.Clear();
 		HidePanelList();
 
-		int num = levelUpHeroList.Count;
-		for (int i = 0; i < num; ++i)
+		int count = levelUpHeroList.Count;
+		for (int i = 0; i < count; ++i)
 		{
 			// Heroes whose level rose without unlocking anything are dropped, so the popup closes
 			// if none remain.
@@ -95,16 +95,16 @@ public class HeroLevelUpPopup : PopupBase
 			return;
 		}
 
-		num = levelUpInfoList.Count;
+		count = levelUpInfoList.Count;
 
 		// 4명 이상인 경우, 스크롤뷰를 통해서 표시한다.
-		if (num > 3)
+		if (count > 3)
 		{
 			// Sorted by current level ascending; only the scroll view path is sorted.
 			levelUpInfoList.Sort((HeroLevelUpInfo lhs, HeroLevelUpInfo rhs) => { return lhs.heroInfo.Level.CompareTo(rhs.heroInfo.Level); });
 			scrollView.gameObject.SetActive(true);
 			scrollView.RemoveAll();
-			scrollView.Init(num, delegate(UIListItem item, int index) {
+			scrollView.Init(count, delegate(UIListItem item, int index) {
 				HeroLevelUpPanel panel = item.GetContent<HeroLevelUpPanel>();
 				if (panel != null && levelUpInfoList.Valid(index))
 					panel.SetData(levelUpInfoList[index], 0, scrollView);
@@ -115,8 +115,8 @@ public class HeroLevelUpPopup : PopupBase
 		{
 			// Up to three heroes use the fixed panels laid out by GetPosX; panels must hold at
 			// least three entries.
-			for (int i = 0; i < num; ++i)
-				panels[i].SetData(levelUpInfoList[i], GetPosX(i, num), null);
+			for (int i = 0; i < count; ++i)
+				panels[i].SetData(levelUpInfoList[i], GetPosX(i, count), null);
 		}
 
 		base.Show();
@@ -192,8 +192,8 @@ public class HeroLevelUpPopup : PopupBase
 	/// </summary>
 	void HidePanelList()
 	{
-		int num = panels.Length;
-		for (int i = 0; i < num; ++i)
+		int panelCount = panels.Length;
+		for (int i = 0; i < panelCount; ++i)
 			panels[i].gameObject.SetActive(false);
 
 		scrollView.gameObject.SetActive(false);
@@ -202,15 +202,15 @@ public class HeroLevelUpPopup : PopupBase
 	/// <summary>
 	/// Two panels sit at -xpos2 and +xpos2; three sit at -xpos3, 0 and +xpos3; one sits at 0.
 	/// </summary>
-	float GetPosX(int idx, int num)
+	float GetPosX(int idx, int panelCount)
 	{
-		if (num == 1 || (num == 3 && idx == 1))
+		if (panelCount == 1 || (panelCount == 3 && idx == 1))
 			return 0;
 
 		if (idx == 0)
-			return num == 3 ? -xpos3 : -xpos2;
+			return panelCount == 3 ? -xpos3 : -xpos2;
 
-		return num == 3 ? xpos3 : xpos2;
+		return panelCount == 3 ? xpos3 : xpos2;
 	}
 
 	[System.Diagnostics.Conditional("UNITY_EDITOR")] 

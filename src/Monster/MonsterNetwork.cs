@@ -770,11 +770,11 @@ namespace Monster
             {
                 str.Append(player.nick).Append(" : ClientPing = ").Append(GetRichText(player.pingMs / 1000.0f, color, bold)).Append("\n");
             }
-            int num = netPeer.GetNumOfOtherNetPlayers();
-            if (num > 0)
+            int otherPlayerCount = netPeer.GetNumOfOtherNetPlayers();
+            if (otherPlayerCount > 0)
             {
                 str.Append("PEERS >> ").Append(" \n");
-                for (int i = 0; i < num; ++i)
+                for (int i = 0; i < otherPlayerCount; ++i)
                 {
                     NetworkPlayer other_player = netPeer.GetOtherNetPlayerAtIndex(i);
                     if (null != other_player && other_player.pingMs > 0)
@@ -906,10 +906,10 @@ namespace Monster
 
                 str.Append("serverPing=").Append(serverRTT);
 
-                int num = netPeer.GetNumOfOtherNetPlayers();
-                if (num > 0)
+                int otherPlayerCount = netPeer.GetNumOfOtherNetPlayers();
+                if (otherPlayerCount > 0)
                 {
-                    for (int i = 0; i < num; ++i)
+                    for (int i = 0; i < otherPlayerCount; ++i)
                     {
                         NetworkPlayer other_player = netPeer.GetOtherNetPlayerAtIndex(i);
                         if (null != other_player)

@@ -1508,8 +1508,8 @@ public class MyShieldLabInfo
 			return false;
 		}
 
-		int count = 0;
-		int count2 = 0;
+		int heroMapCount = 0;
+		int awakenMaterialCount = 0;
 		for (int i = 0, size = items.Count; i < size; ++i)
 		{
 			MyItem item = items[i];
@@ -1521,16 +1521,16 @@ public class MyShieldLabInfo
 			// Each material kind is counted separately; 1 of each is not enough.
 			if (item.itemType == ITEM_TYPE.MaterialHeroMap && IsNewTier(item) == false)
 			{
-				count += item.itemCount;
-				if (MATERIAL_COUNT_FOR_CONVERT <= count)
+				heroMapCount += item.itemCount;
+				if (MATERIAL_COUNT_FOR_CONVERT <= heroMapCount)
 				{
 					return true;
 				}
 			}
 			else if (item.itemType == ITEM_TYPE.MaterialAwaken && IsChaosNornstone(item) == false)
 			{
-				count2 += item.itemCount;
-				if (MATERIAL_COUNT_FOR_CONVERT <= count2)
+				awakenMaterialCount += item.itemCount;
+				if (MATERIAL_COUNT_FOR_CONVERT <= awakenMaterialCount)
 				{
 					return true;
 				}

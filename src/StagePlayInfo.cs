@@ -344,13 +344,13 @@ public class StagePlayInfo
 
 	public bool IsChapterClear(int chapter, STAGE_TYPE type)
 	{
-		List<StageData> list = new List<StageData>();
-		Global.db.GetStageList(chapter, type, ref list, false);
+		List<StageData> stageList = new List<StageData>();
+		Global.db.GetStageList(chapter, type, ref stageList, false);
 		int i = 0;
-		int count = list.Count;
+		int count = stageList.Count;
 		while (i < count)
 		{
-			if (!this.IsStageClear(list[i].stageId))
+			if (!this.IsStageClear(stageList[i].stageId))
 			{
 				return false;
 			}
@@ -443,23 +443,23 @@ public class StagePlayInfo
 
 	public int GetChapterClearCount(int chapter, STAGE_TYPE stageType)
 	{
-		bool flag = false;
-		int num = 0;
+		bool found = false;
+		int clearCount = 0;
 		foreach (StagePlayInfo.StageClearInfo stageClearInfo in this.stageClearInfoList.Values)
 		{
 			if (stageClearInfo.Data != null && stageClearInfo.Data.chapter == chapter && stageClearInfo.Data.stageType == stageType)
 			{
-				flag = true;
-				num += stageClearInfo.cnt;
+				found = true;
+				clearCount += stageClearInfo.cnt;
 			}
 		}
 		// -1 when no record matches the chapter and type. 0 means records exist but none were
 		// cleared.
-		if (!flag)
+		if (!found)
 		{
 			return -1;
 		}
-		return num;
+		return clearCount;
 	}
 
 	public bool IsPlayedStage(int stageId)
@@ -474,47 +474,47 @@ public class StagePlayInfo
 
 	public int GetSumOfChapterRank(int chapter, STAGE_TYPE type)
 	{
-		List<StageData> list = new List<StageData>();
-		Global.db.GetStageList(chapter, type, ref list, false);
-		int num = 0;
-		for (int i = 0; i < list.Count; i++)
+		List<StageData> stageList = new List<StageData>();
+		Global.db.GetStageList(chapter, type, ref stageList, false);
+		int rankSum = 0;
+		for (int i = 0; i < stageList.Count; i++)
 		{
-			int stageRank = this.GetStageRank(list[i].stageId);
+			int stageRank = this.GetStageRank(stageList[i].stageId);
 			if (stageRank != -1)
 			{
-				num += stageRank;
+				rankSum += stageRank;
 			}
 		}
-		return num;
+		return rankSum;
 	}
 
 	public int GetSumOfRank()
 	{
-		List<StageData> list = new List<StageData>();
-		Global.db.GetStageList(ref list);
-		int num = 0;
-		for (int i = 0; i < list.Count; i++)
+		List<StageData> stageList = new List<StageData>();
+		Global.db.GetStageList(ref stageList);
+		int rankSum = 0;
+		for (int i = 0; i < stageList.Count; i++)
 		{
-			StageData stageData = list[i];
+			StageData stageData = stageList[i];
 			// Only normal and elite stages count toward the star total that gates bonus stages.
 			if (stageData.stageType == STAGE_TYPE.Normal || stageData.stageType == STAGE_TYPE.Elite_NotUsed)
 			{
 				int stageRank = this.GetStageRank(stageData.stageId);
 				if (stageRank != -1)
 				{
-					num += stageRank;
+					rankSum += stageRank;
 				}
 			}
 		}
-		return num;
+		return rankSum;
 	}
 
 	public int GetTotalChapterRank(int chapter, STAGE_TYPE type)
 	{
-		List<StageData> list = new List<StageData>();
-		Global.db.GetStageList(chapter, type, ref list, false);
+		List<StageData> stageList = new List<StageData>();
+		Global.db.GetStageList(chapter, type, ref stageList, false);
 		// Assumes three stars per stage. For example, 10 stages give 30.
-		return list.Count * 3;
+		return stageList.Count * 3;
 	}
 
 	public int GetSumOfChapterRank(int stageId)
@@ -572,11 +572,11 @@ public class StagePlayInfo
 		{
 			return this.IsTodayOpened(chapter);
 		}
-		List<StageData> list = new List<StageData>();
-		Global.db.GetStageList(chapter, type, ref list, false);
-		for (int i = 0; i < list.Count; i++)
+		List<StageData> stageList = new List<StageData>();
+		Global.db.GetStageList(chapter, type, ref stageList, false);
+		for (int i = 0; i < stageList.Count; i++)
 		{
-			if (this.IsStageOpened(list[i].stageId, null))
+			if (this.IsStageOpened(stageList[i].stageId, null))
 			{
 				return true;
 			}
@@ -769,16 +769,16 @@ public class StagePlayInfo
 		else if (stageData.stageType == STAGE_TYPE.EventStage)
 		{
 			ServerEvent enterEventStage = Global.me.serverEventManager.EnterEventStage;
-			int num = 0;
-			int num2 = 0;
+			int ticketCount = 0;
+			int maxTicketCount = 0;
 			if (enterEventStage != null)
 			{
-				num = Global.me.inventory.GetItemCount(enterEventStage.EventTicketItemId);
-				num2 = enterEventStage.MaxEventTicketCount;
+				ticketCount = Global.me.inventory.GetItemCount(enterEventStage.EventTicketItemId);
+				maxTicketCount = enterEventStage.MaxEventTicketCount;
 			}
 			// Entry is blocked once the held tickets reach the event maximum. A max of 0 or less
 			// disables the check.
-			if (num2 > 0 && num >= num2)
+			if (maxTicketCount > 0 && ticketCount >= maxTicketCount)
 			{
 				if (showPopup)
 				{
@@ -846,7 +846,7 @@ public class StagePlayInfo
 
 	public void LoadRenewDataJson(JsonReader reader)
 	{
-		int num = 0;
+		int depth = 0;
 		// Play counts are cleared before parsing, so any stage absent from the renew payload reads
 		// as zero plays today afterwards.
 		this.todayStagePlayCountList.Clear();
@@ -854,7 +854,7 @@ public class StagePlayInfo
 		{
 			if (reader.Token == JsonToken.ObjectStart)
 			{
-				num++;
+				depth++;
 				continue;
 			}
 			else if (reader.Token == JsonToken.ObjectEnd)
@@ -863,7 +863,7 @@ public class StagePlayInfo
 				// loop stops when the outermost object closes. Matched ObjectEnd tokens fall
 				// through to the property check below with the reader's current token, so only
 				// PropertyName tokens reach the name lookup.
-				if (--num <= 0)
+				if (--depth <= 0)
 				{
 					break;
 				}
@@ -947,8 +947,7 @@ public class StagePlayInfo
 	/// </summary>
 	public void OnDayChanged()
 	{
-		int stage_WEEKLY_ENTRANCE_LIMIT = Global.constant.STAGE_WEEKLY_ENTRANCE_LIMIT;
-		this.WeeklyDungeonTicketCount = stage_WEEKLY_ENTRANCE_LIMIT;
+		this.WeeklyDungeonTicketCount = Global.constant.STAGE_WEEKLY_ENTRANCE_LIMIT;
 		this.todayVillainSiegeInfoList.Clear();
 		this.villainSiegeModeUsedHeroList.Clear();
 		this.villainSiegeMultiModeUsedHeroList.Clear();
@@ -980,17 +979,17 @@ public class StagePlayInfo
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.Append("ChaoticMode Used Hero List").Append("\n");
 		stringBuilder.Append("Multi = {");
-		List<int> chaoticModeUsedHeroList = this.GetChaoticModeUsedHeroList(true);
-		for (int i = 0; i < chaoticModeUsedHeroList.Count; i++)
+		List<int> multiUsedHeroList = this.GetChaoticModeUsedHeroList(true);
+		for (int i = 0; i < multiUsedHeroList.Count; i++)
 		{
-			stringBuilder.Append(i + 1).Append(" : ").Append(chaoticModeUsedHeroList[i]).Append("\n");
+			stringBuilder.Append(i + 1).Append(" : ").Append(multiUsedHeroList[i]).Append("\n");
 		}
 		stringBuilder.Append("}");
 		stringBuilder.Append("Single = {");
-		List<int> chaoticModeUsedHeroList2 = this.GetChaoticModeUsedHeroList(false);
-		for (int j = 0; j < chaoticModeUsedHeroList2.Count; j++)
+		List<int> singleUsedHeroList = this.GetChaoticModeUsedHeroList(false);
+		for (int j = 0; j < singleUsedHeroList.Count; j++)
 		{
-			stringBuilder.Append(j + 1).Append(" : ").Append(chaoticModeUsedHeroList2[j]).Append("\n");
+			stringBuilder.Append(j + 1).Append(" : ").Append(singleUsedHeroList[j]).Append("\n");
 		}
 		stringBuilder.Append("}");
 	}
@@ -1001,15 +1000,15 @@ public class StagePlayInfo
 	/// </summary>
 	public int GetLastStageChapter(STAGE_TYPE type)
 	{
-		int num = 1;
-		int num2;
-		int num3;
-		Global.db.GetStageChapterRange(type, out num2, out num3);
-		if (num2 == -1 || num3 == -1)
+		int lastChapter = 1;
+		int minChapter;
+		int maxChapter;
+		Global.db.GetStageChapterRange(type, out minChapter, out maxChapter);
+		if (minChapter == -1 || maxChapter == -1)
 		{
-			return num;
+			return lastChapter;
 		}
-		for (int i = num2; i <= num3; i++)
+		for (int i = minChapter; i <= maxChapter; i++)
 		{
 			StageChapterData stageChapterData = Global.db.GetStageChapterData(type, i);
 			if (stageChapterData != null)
@@ -1019,16 +1018,16 @@ public class StagePlayInfo
 				{
 					if (chapter == Global.me.dayOfWeek)
 					{
-						num = stageChapterData.chapter;
+						lastChapter = stageChapterData.chapter;
 					}
 				}
 				else if (Global.me.stagePlayInfo.IsChapterOpened(chapter, stageChapterData.type))
 				{
-					num = chapter;
+					lastChapter = chapter;
 				}
 			}
 		}
-		return num;
+		return lastChapter;
 	}
 
 	public void SetTodayStageRemainHeroMapCount(int stageId, int count)

@@ -124,7 +124,7 @@ public class UserManager : MonoBehaviour
 
     public int CountDeckHeroClassType(HERO_CLASS heroClass)
     {
-        int num = 0;
+        int heroCount = 0;
         List<MyHeroInfo> list = myPlayerList;
         int count = list.Count;
         for (int i = 0; i < count; i++)
@@ -132,10 +132,10 @@ public class UserManager : MonoBehaviour
             MyHeroInfo myHeroInfo = list[i];
             if (myHeroInfo != null && myHeroInfo.Data.classType == heroClass)
             {
-                num++;
+                heroCount++;
             }
         }
-        return num;
+        return heroCount;
     }
 
     /// <summary>
@@ -316,7 +316,7 @@ public class UserManager : MonoBehaviour
         if (!string.IsNullOrEmpty(text))
         {
             // Times in this reply are based on the server's "now" field, not on WWWUtil.recentNow.
-            long valueLong = JsonUtil.GetValueLong(text, "now");
+            long now = JsonUtil.GetValueLong(text, "now");
             JsonReader jsonReader = new JsonReader(text);
             UserData userData = null;
             string cID = string.Empty;
@@ -350,8 +350,8 @@ public class UserManager : MonoBehaviour
                         }
                         else if (JsonUtil.IsPropertyToken(jsonReader))
                         {
-                            string text2 = userData.LoadJson(jsonReader, valueLong);
-                            if (text2.Equals("cID"))
+                            string propertyName = userData.LoadJson(jsonReader, now);
+                            if (propertyName.Equals("cID"))
                             {
                                 cID = JsonUtil.GetValue(jsonReader, false);
                             }
@@ -516,15 +516,15 @@ public class UserManager : MonoBehaviour
 
     public int GetGameFriendCount()
     {
-        int num = 0;
+        int friendCount = 0;
         for (int i = 0; i < listUsers.Count; i++)
         {
             if (listUsers[i].IsGameFriend)
             {
-                num++;
+                friendCount++;
             }
         }
-        return num;
+        return friendCount;
     }
 
     /// <summary>
@@ -532,11 +532,11 @@ public class UserManager : MonoBehaviour
     /// </summary>
     public bool IsOverTimer(int timerId)
     {
-        TimerData value = new TimerData();
+        TimerData timerData = new TimerData();
         bool result = true;
-        if (timerTable.TryGetValue(timerId, out value))
+        if (timerTable.TryGetValue(timerId, out timerData))
         {
-            result = value.CheckRemainTime();
+            result = timerData.CheckRemainTime();
         }
         return result;
     }
@@ -583,7 +583,7 @@ public class UserManager : MonoBehaviour
     public void GetSNSUserList(GetUserListDelegate _getUserListDelegate)
     {
         getSNSUserListDelegate = _getUserListDelegate;
-        int num = 0;
+        int requestCount = 0;
         StringBuilder stringBuilder = new StringBuilder();
         for (int i = 0; i < realFriendList.Count; i++)
         {
@@ -595,7 +595,7 @@ public class UserManager : MonoBehaviour
                     stringBuilder.Append(",");
                 }
                 stringBuilder.Append(realFriendList[i].playerID);
-                if (++num >= 100)
+                if (++requestCount >= 100)
                 {
                     break;
                 }
@@ -621,33 +621,33 @@ public class UserManager : MonoBehaviour
         _userListDownload = true;
         if (!realFriend)
         {
-            List<UserData> list = new List<UserData>();
+            List<UserData> users = new List<UserData>();
             int count = listUsers.Count;
             for (int i = 0; i < count; i++)
             {
                 if (listUsers[i].state == getState && listUsers[i].valideData)
                 {
-                    list.Add(listUsers[i]);
+                    users.Add(listUsers[i]);
                 }
             }
             if (getUserListDelegate != null)
             {
-                getUserListDelegate(list);
+                getUserListDelegate(users);
             }
             return;
         }
-        List<UserData> list2 = new List<UserData>();
-        int count2 = listUsers.Count;
-        for (int i = 0; i < count2; i++)
+        List<UserData> realFriends = new List<UserData>();
+        int userCount = listUsers.Count;
+        for (int i = 0; i < userCount; i++)
         {
             if (listUsers[i].IsRealFriend && listUsers[i].valideData && !listUsers[i].IsGameFriend)
             {
-                list2.Add(listUsers[i]);
+                realFriends.Add(listUsers[i]);
             }
         }
         if (getSNSUserListDelegate != null)
         {
-            getSNSUserListDelegate(list2);
+            getSNSUserListDelegate(realFriends);
         }
     }
 

@@ -71,14 +71,14 @@ public class ShareSNSPopup : AbstractPopupUI<ShareSNSPopup>
 	/// </summary>
 	private UIButton FindAllianceButton(GameObject go)
 	{
-		UIButton[] componentsInChildren = go.GetComponentsInChildren<UIButton>(true);
-		if (componentsInChildren != null)
+		UIButton[] buttons = go.GetComponentsInChildren<UIButton>(true);
+		if (buttons != null)
 		{
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < buttons.Length; i++)
 			{
-				if (componentsInChildren[i].name.Contains("Alliance"))
+				if (buttons[i].name.Contains("Alliance"))
 				{
-					return componentsInChildren[i];
+					return buttons[i];
 				}
 			}
 		}
@@ -270,15 +270,15 @@ public class ShareSNSPopup : AbstractPopupUI<ShareSNSPopup>
 		// text note. KakaoTalk is the fallback.
 		if (Plugins.common.IsAppInstalled(SNS_APP_TYPE.KakaoStory))
 		{
-			string text = ShareSNSPopup.GetShowOffMessage(SNS_APP_TYPE.KakaoStory, this.mResultType, Global.me.nick, this.mMyHeroInfo);
+			string message = ShareSNSPopup.GetShowOffMessage(SNS_APP_TYPE.KakaoStory, this.mResultType, Global.me.nick, this.mMyHeroInfo);
 			Texture2D currentSceneScreenshot = Global.sceneMgr.GetCurrentSceneScreenshot();
 			if (currentSceneScreenshot != null)
 			{
-				Plugins.kakao.PostPhoto(base.gameObject, text, currentSceneScreenshot.EncodeToPNG());
+				Plugins.kakao.PostPhoto(base.gameObject, message, currentSceneScreenshot.EncodeToPNG());
 			}
 			else
 			{
-				Plugins.kakao.PostNote(base.gameObject, text);
+				Plugins.kakao.PostNote(base.gameObject, message);
 			}
 		}
 		else if (Plugins.common.IsAppInstalled(SNS_APP_TYPE.KakaoTalk))
@@ -330,34 +330,34 @@ public class ShareSNSPopup : AbstractPopupUI<ShareSNSPopup>
 	/// </summary>
 	public static string GetShowOffMessage(SNS_APP_TYPE appType, SceneHeroResult.RESULT resultType, string nick, MyHeroInfo heroInfo)
 	{
-		string text = string.Empty;
+		string message = string.Empty;
 		if (resultType == SceneHeroResult.RESULT.Awaken)
 		{
-			text = string.Format(Localization.Get("SHOWOFF_MSG_AWAKEN"), heroInfo.Name, heroInfo.AwakenGrade);
+			message = string.Format(Localization.Get("SHOWOFF_MSG_AWAKEN"), heroInfo.Name, heroInfo.AwakenGrade);
 		}
 		else if (resultType == SceneHeroResult.RESULT.Beyond)
 		{
-			text = string.Format(Localization.Get("SHOWOFF_MSG_BEYOND"), heroInfo.Name, heroInfo.LevelMax);
+			message = string.Format(Localization.Get("SHOWOFF_MSG_BEYOND"), heroInfo.Name, heroInfo.LevelMax);
 		}
 		else if (resultType == SceneHeroResult.RESULT.Evolution)
 		{
-			text = string.Format(Localization.Get("SHOWOFF_MSG_EVOLVE"), heroInfo.Name, heroInfo.Grade);
+			message = string.Format(Localization.Get("SHOWOFF_MSG_EVOLVE"), heroInfo.Name, heroInfo.Grade);
 		}
 		else if (resultType == SceneHeroResult.RESULT.GotHero || resultType == SceneHeroResult.RESULT.Gacha)
 		{
-			text = string.Format(Localization.Get("SHOWOFF_MSG_GOT_HERO"), heroInfo.Name);
+			message = string.Format(Localization.Get("SHOWOFF_MSG_GOT_HERO"), heroInfo.Name);
 		}
 		else if (resultType == SceneHeroResult.RESULT.TierEvolution)
 		{
-			text = string.Format(Localization.Get("SHOWOFF_MSG_TIER_UP"), heroInfo.Name);
+			message = string.Format(Localization.Get("SHOWOFF_MSG_TIER_UP"), heroInfo.Name);
 		}
 		if (appType != SNS_APP_TYPE.KakaoTalk)
 		{
-			text += "\n\n";
-			text += ServerInfo.InviteURL;
+			message += "\n\n";
+			message += ServerInfo.InviteURL;
 		}
 		// Turns the literal two-character "\n" sequences in localized strings into real newlines.
-		return text.Replace("\\n", "\n");
+		return message.Replace("\\n", "\n");
 	}
 	public void OnClickTencentSession()
 	{
@@ -375,7 +375,7 @@ public class ShareSNSPopup : AbstractPopupUI<ShareSNSPopup>
 		{
 			return;
 		}
-		byte[] array = currentSceneScreenshot.EncodeToPNG();
+		byte[] pngBytes = currentSceneScreenshot.EncodeToPNG();
 		if (Global.service.IsQQConnected())
 		{
 			try
@@ -384,7 +384,7 @@ public class ShareSNSPopup : AbstractPopupUI<ShareSNSPopup>
 				// The file is named from the local time down to the second, for example
 				// 20240305091502.png. A second share within the same second overwrites the earlier
 				// file.
-				string text = ImageCacheLoader.GetCacheDirectory() + string.Format("{0}{1:00}{2:00}{3:00}{4:00}{5:00}.png", new object[]
+				string filePath = ImageCacheLoader.GetCacheDirectory() + string.Format("{0}{1:00}{2:00}{3:00}{4:00}{5:00}.png", new object[]
 				{
 					now.Year,
 					now.Month,
@@ -397,12 +397,12 @@ public class ShareSNSPopup : AbstractPopupUI<ShareSNSPopup>
 				{
 					Directory.CreateDirectory(ImageCacheLoader.GetCacheDirectory());
 				}
-				if (File.Exists(text))
+				if (File.Exists(filePath))
 				{
-					File.Delete(text);
+					File.Delete(filePath);
 				}
-				File.WriteAllBytes(text, array);
-				Plugins.FenretoS.SendToQQWithPhoto(zone, text, base.gameObject);
+				File.WriteAllBytes(filePath, pngBytes);
+				Plugins.FenretoS.SendToQQWithPhoto(zone, filePath, base.gameObject);
 			}
 			catch (Exception)
 			{
@@ -410,9 +410,9 @@ public class ShareSNSPopup : AbstractPopupUI<ShareSNSPopup>
 		}
 		else
 		{
-			Plugins.FenretoS.SendToWeChatWithPhoto(zone, array, array.Length, base.gameObject);
+			Plugins.FenretoS.SendToWeChatWithPhoto(zone, pngBytes, pngBytes.Length, base.gameObject);
 		}
-		array = null;
+		pngBytes = null;
 		currentSceneScreenshot = null;
 		// Both the QQ and WeChat paths log as QQ.
 		Global.nmlog.SnsShowOff(SNS_APP_TYPE.QQ);
@@ -424,12 +424,12 @@ public class ShareSNSPopup : AbstractPopupUI<ShareSNSPopup>
 	/// </summary>
 	private void OnShareNotify()
 	{
-		int num = (int)this.share_type_;
+		int buttonId = (int)this.share_type_;
 		if (!Global.service.IsQQConnected())
 		{
-			num += 100;
+			buttonId += 100;
 		}
-		switch (num)
+		switch (buttonId)
 		{
 		case 0:
 			this.btnQQ.isEnabled = false;

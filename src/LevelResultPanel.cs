@@ -1183,18 +1183,18 @@ public class LevelResultPanel : MonoBehaviour {
 	/// nothing is left. Example: 5 items with 2 excluded leave 3. Excluding 5 or more removes the
 	/// key.
 	/// </summary>
-	private void ExcludeRewardItem( ref Hashtable tmp, RewardData excludeData )
+	private void ExcludeRewardItem( ref Hashtable itemCounts, RewardData excludeData )
 	{
 		if( excludeData == null ) {
 			return;
 		}
 
-		if( tmp.ContainsKey( excludeData.value ) ) {
-			int count = (int)tmp[ excludeData.value ] - excludeData.qty;
+		if( itemCounts.ContainsKey( excludeData.value ) ) {
+			int count = (int)itemCounts[ excludeData.value ] - excludeData.qty;
 			if( count <= 0 ) {
-				tmp.Remove( excludeData.value );
+				itemCounts.Remove( excludeData.value );
 			} else {
-				tmp[ excludeData.value ] = count;
+				itemCounts[ excludeData.value ] = count;
 			}
 		}
 	}
@@ -1209,7 +1209,7 @@ public class LevelResultPanel : MonoBehaviour {
 
 		GameObject prefab = AssetBundleLoader.Load<GameObject>( "ui/LevelResultRewardItem.prefab" );
 
-		Hashtable tmp = new Hashtable();
+		Hashtable itemCounts = new Hashtable();
 
 		// On loss, the tally is built from the local pickup table. Instance items and id 0 are
 		// left out.
@@ -1222,10 +1222,10 @@ public class LevelResultPanel : MonoBehaviour {
 					continue;
 				}
 
-				if( tmp.ContainsKey( dropInfo.itemId ) ) {
-					tmp[ dropInfo.itemId ] = (int)tmp[ dropInfo.itemId ] + (int)dropInfo.itemCount;
+				if( itemCounts.ContainsKey( dropInfo.itemId ) ) {
+					itemCounts[ dropInfo.itemId ] = (int)itemCounts[ dropInfo.itemId ] + dropInfo.itemCount;
 				} else {
-					tmp.Add( dropInfo.itemId, (int)dropInfo.itemCount );
+					itemCounts.Add( dropInfo.itemId, dropInfo.itemCount );
 				}
 			}
 		} else {
@@ -1240,10 +1240,10 @@ public class LevelResultPanel : MonoBehaviour {
 						continue;
 					}
 
-					if( tmp.ContainsKey( item.itemId ) ) {
-						tmp[ item.itemId ] = (int)tmp[ item.itemId ] + item.itemCount;
+					if( itemCounts.ContainsKey( item.itemId ) ) {
+						itemCounts[ item.itemId ] = (int)itemCounts[ item.itemId ] + item.itemCount;
 					} else {
-						tmp.Add( item.itemId, item.itemCount );
+						itemCounts.Add( item.itemId, item.itemCount );
 					}
 				}
 
@@ -1252,20 +1252,20 @@ public class LevelResultPanel : MonoBehaviour {
 				LevelResultIntrusionReward intrusionReward = gameObject.GetComponent<LevelResultIntrusionReward>();
 				if( intrusionReward != null && LevelPlayData.ItemDrop != null )
 				{
-					ExcludeRewardItem( ref tmp, LevelPlayData.ItemDrop.intrusionAllyReward );
-					ExcludeRewardItem( ref tmp, LevelPlayData.ItemDrop.intrusionEnemyReward );
+					ExcludeRewardItem( ref itemCounts, LevelPlayData.ItemDrop.intrusionAllyReward );
+					ExcludeRewardItem( ref itemCounts, LevelPlayData.ItemDrop.intrusionEnemyReward );
 					intrusionReward.SetReward( LevelPlayData.ItemDrop );
 				}
 
-				ExcludeRewardItem( ref tmp, finishStageResult.firstClearReward );
-				ExcludeRewardItem( ref tmp, finishStageResult.stageUserLevelClearReward );
+				ExcludeRewardItem( ref itemCounts, finishStageResult.firstClearReward );
+				ExcludeRewardItem( ref itemCounts, finishStageResult.stageUserLevelClearReward );
 
 				if( finishStageResult.dimensionRiftExtraRewardList != null )
 				{
 					int dimensionRiftExtraRewardCount = finishStageResult.dimensionRiftExtraRewardList.Count;
 					for(int i = 0; i < dimensionRiftExtraRewardCount; i++ )
 					{
-						ExcludeRewardItem( ref tmp, finishStageResult.dimensionRiftExtraRewardList[i] );
+						ExcludeRewardItem( ref itemCounts, finishStageResult.dimensionRiftExtraRewardList[i] );
 					}
 				}
 			}
@@ -1280,12 +1280,12 @@ public class LevelResultPanel : MonoBehaviour {
 		// At most 10 tallied items are placed, 120 units apart. On loss the row is centred.
 		// Example: 4 items start at -(4*120)/2+60 = -180, which gives -180, -60, 60 and 180. On a
 		// win the row starts at 0.
-		int count2 = Mathf.Min( tmp.Count, 10 );
+		int slotCount = Mathf.Min( itemCounts.Count, 10 );
 		float addPos = 120;
 
-		float startPos = fail ? ( -( count2 * addPos ) * 0.5f + 60 ) : 0;
+		float startPos = fail ? ( -( slotCount * addPos ) * 0.5f + 60 ) : 0;
 
-		foreach( DictionaryEntry entry in tmp ) {
+		foreach( DictionaryEntry entry in itemCounts ) {
 			int itemId = (int)entry.Key;
 			int count = (int)entry.Value;
 
@@ -1293,8 +1293,8 @@ public class LevelResultPanel : MonoBehaviour {
 				continue;
 			}
 
-			count2--;
-			if( count2 <= 0 ) {
+			slotCount--;
+			if( slotCount <= 0 ) {
 				break;
 			}
 
@@ -1356,7 +1356,7 @@ public class LevelResultPanel : MonoBehaviour {
 			{
 				// Only a win can queue a direct upgrade popup. It is checked for the tallied items
 				// and for each reward kept out of the tally.
-				IDictionaryEnumerator it = tmp.GetEnumerator();
+				IDictionaryEnumerator it = itemCounts.GetEnumerator();
 				while( it.MoveNext() )
 				{
 					int itemId = (int)it.Key;

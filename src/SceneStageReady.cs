@@ -665,20 +665,20 @@ public class SceneStageReady : SceneBase<SceneStageReady>
 				{					
 					// When no clear ticket is in the inventory, the value is not read and
 					// clearTicket stays null for the log call.
-					MyItem clearTicket2 = Global.me.inventory.GetItem(ITEM_TYPE.ConsumableClearTicket);
-					if (clearTicket2 != null)
+					MyItem heldClearTicket = Global.me.inventory.GetItem(ITEM_TYPE.ConsumableClearTicket);
+					if (heldClearTicket != null)
 					{
 						int remainAmount = JsonUtil.GetValueInt(reader);
-						clearTicket = clearTicket2.Copy();
+						clearTicket = heldClearTicket.Copy();
 						// The ticket count before the reply minus the remaining amount gives the
 						// number spent; for example 10 held and 7 remaining logs a copy with
 						// itemCount 3. The live item is then set to 7 and removed once it reaches
 						// 0.
-						clearTicket.itemCount = clearTicket2.itemCount - remainAmount;
-						clearTicket2.itemCount = remainAmount;
-						if (clearTicket2.itemCount <= 0)
+						clearTicket.itemCount = heldClearTicket.itemCount - remainAmount;
+						heldClearTicket.itemCount = remainAmount;
+						if (heldClearTicket.itemCount <= 0)
 						{
-							Global.me.inventory.RemoveItem(clearTicket2.isn);
+							Global.me.inventory.RemoveItem(heldClearTicket.isn);
 						}
 					}
 				}

@@ -36,7 +36,7 @@ public class BossHPBar : HUDBuffIcon
 		// gives a slider value of 0.75.
 		if(prevHP != linkedAI.GetHP())
 		{
-			float value = (float)((float)linkedAI.GetHP() / (float)linkedAI.status.MaxHp);
+			float value = (float)linkedAI.GetHP() / (float)linkedAI.status.MaxHp;
 			
 			label.text = linkedAI.GetHP() + "/" + linkedAI.status.MaxHp;
 			prefab.slider.value = value;

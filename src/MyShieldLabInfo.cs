@@ -1134,12 +1134,12 @@ public class MyShieldLabInfo
 	{
 		// Only the Biometrics daily limit is checked, e.g. limit 3 with 1 done leaves 2 and raises
 		// the alarm.
-		bool b = 0 < GetConvertData(SHIELDCONVERTER_TYPE.Biometrics).convertCount - convertCount;
+		bool showAlarm = 0 < GetConvertData(SHIELDCONVERTER_TYPE.Biometrics).convertCount - convertCount;
 		if (checkMaterial)
 		{
-			b = b && IsExistConvertMaterial();
+			showAlarm = showAlarm && IsExistConvertMaterial();
 		}
-		return b;
+		return showAlarm;
 	}
 
 	public bool IsShowAlarmInMission()

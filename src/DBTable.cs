@@ -702,24 +702,24 @@ public class DBTable : MonoBehaviour
 				shopTable_.Clear();				
 				// Rotation goods go in first, so on a duplicate key the rotation entry wins and
 				// the default entry is logged and dropped.
-				Dictionary<int, ShopItemData>.Enumerator it3 = rotateShopTable_.GetEnumerator();
-				while(it3.MoveNext())
+				Dictionary<int, ShopItemData>.Enumerator it = rotateShopTable_.GetEnumerator();
+				while(it.MoveNext())
 				{
-					if (shopTable_.ContainsKey(it3.Current.Key)) {
-						Debug.LogError("This item already exists on the shop table : " + it3.Current.Key, LogFilter.SYSTEM);
+					if (shopTable_.ContainsKey(it.Current.Key)) {
+						Debug.LogError("This item already exists on the shop table : " + it.Current.Key, LogFilter.SYSTEM);
 						continue;
 					}
-					shopTable_.Add(it3.Current.Key , it3.Current.Value);
+					shopTable_.Add(it.Current.Key , it.Current.Value);
 				}
 
-				it3 = defaultShopTable_.GetEnumerator();
-				while(it3.MoveNext())
+				it = defaultShopTable_.GetEnumerator();
+				while(it.MoveNext())
 				{
-					if (shopTable_.ContainsKey(it3.Current.Key)) {
-						Debug.LogError("This item already exists on the shop table : " + it3.Current.Key, LogFilter.SYSTEM);
+					if (shopTable_.ContainsKey(it.Current.Key)) {
+						Debug.LogError("This item already exists on the shop table : " + it.Current.Key, LogFilter.SYSTEM);
 						continue;
 					}
-					shopTable_.Add(it3.Current.Key , it3.Current.Value);
+					shopTable_.Add(it.Current.Key , it.Current.Value);
 				}
 				// The flag is cleared here, so the merge happens once per update.
 				updatedShop = false;
@@ -3034,8 +3034,7 @@ public class DBTable : MonoBehaviour
 	//csv파일간 데이터 contraint 
 	public int CheckDataValidation()
 	{
-		int result = 0;
-		return result;
+		return 0;
 	}
 	
 	public MissionData GetMissionData(int id)
@@ -4155,12 +4154,12 @@ public class DBTable : MonoBehaviour
 	
 	public EquipSpecialEnhanceData GetEquipSpecialEnhanceData(ITEM_TYPE ItemType, int grade)
 	{
-		var result = EquipSpecialEnhanceTable.Values.GetEnumerator();
-		while(result.MoveNext())
+		var enumerator = EquipSpecialEnhanceTable.Values.GetEnumerator();
+		while(enumerator.MoveNext())
 		{
-			if( result.Current.itemType == ItemType && result.Current.grade == grade )
+			if( enumerator.Current.itemType == ItemType && enumerator.Current.grade == grade )
 			{
-				return result.Current;
+				return enumerator.Current;
 			}
 		}
 		
@@ -4181,12 +4180,12 @@ public class DBTable : MonoBehaviour
 			grade = 1;
 		}
 
-		var result = EquipSpecialEnhanceTable.Values.GetEnumerator();
-		while(result.MoveNext())
+		var enumerator = EquipSpecialEnhanceTable.Values.GetEnumerator();
+		while(enumerator.MoveNext())
 		{
-			if( result.Current.itemType == ItemType && result.Current.grade == grade + 1 )
+			if( enumerator.Current.itemType == ItemType && enumerator.Current.grade == grade + 1 )
 			{
-				return result.Current;
+				return enumerator.Current;
 			}
 		}
 		

@@ -120,7 +120,7 @@ public class StagePlayInfo
 
 	public void LoadBonusClearRewardByShieldLevelJson(JsonReader reader)
 	{
-		int value = 0;
+		int stageId = 0;
 		if (this.bonusClearRewardStageIdByShieldLevel == null)
 		{
 			this.bonusClearRewardStageIdByShieldLevel = new List<int>();
@@ -141,14 +141,14 @@ public class StagePlayInfo
 				string propertyName = JsonUtil.GetPropertyName(reader);
 				if (propertyName.Equals("stageId"))
 				{
-					value = JsonUtil.GetValueInt(reader);
+					stageId = JsonUtil.GetValueInt(reader);
 				}
 				break;
 			}
 			// Each closing object appends the last stageId read. An object without "stageId"
-			// repeats the previous value, or 0 for the first object.
+			// repeats the previous stageId, or 0 for the first object.
 			case JsonToken.ObjectEnd:
-				this.bonusClearRewardStageIdByShieldLevel.Add(value);
+				this.bonusClearRewardStageIdByShieldLevel.Add(stageId);
 				break;
 			}
 		}

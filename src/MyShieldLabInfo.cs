@@ -571,8 +571,8 @@ public class MyShieldLabInfo
 			{
 				// Each entry in the "mi" array is applied at its object end; an entry with no "id"
 				// keeps the previous entry's values, and NONE is skipped.
-				SHIELD_LAB key = SHIELD_LAB.NONE;
-				int value = 0;
+				SHIELD_LAB machineType = SHIELD_LAB.NONE;
+				int machineLevel = 0;
 
 				while (reader.Read())
 				{
@@ -583,20 +583,20 @@ public class MyShieldLabInfo
 
 					if (JsonUtil.IsObjectEndToken(reader))
 					{
-						if (key != SHIELD_LAB.NONE)
+						if (machineType != SHIELD_LAB.NONE)
 						{
-							SetMachineLevel(key, value);
+							SetMachineLevel(machineType, machineLevel);
 						}
 					}
 					else if (JsonUtil.IsPropertyToken(reader))
 					{
 						if (JsonUtil.IsPropertyName(reader, "id"))
 						{
-							key = (SHIELD_LAB)JsonUtil.GetValueInt(reader);
+							machineType = (SHIELD_LAB)JsonUtil.GetValueInt(reader);
 						}
 						else if (JsonUtil.IsPropertyName(reader, "lv"))
 						{
-							value = JsonUtil.GetValueInt(reader);
+							machineLevel = JsonUtil.GetValueInt(reader);
 						}
 					}
 				}

@@ -273,8 +273,7 @@ public class AbilityGroupData
 
         if (Localization.Exists(descID))
         {
-            string text = Localization.Get(descID);
-            return FormatString(text);
+            return FormatString(Localization.Get(descID));
         }
         else
         {

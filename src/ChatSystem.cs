@@ -84,17 +84,17 @@ public static class ChatSystem
 		{
 			return null;
 		}
-		string text = string.Empty;
+		string allianceName = string.Empty;
 		if (alliance && !string.IsNullOrEmpty(data.allianceName))
 		{
-			text = data.allianceName;
+			allianceName = data.allianceName;
 		}
 		// The format string comes from localization key CHAT_MSG_<type>. Arguments are {0} nick,
 		// {1} alliance, {2} raw msg, {3} item, {4} grade, {5} awaken.
-		string text2 = string.Format(ChatSystem.GetChatString(data.type), new object[]
+		string linkText = string.Format(ChatSystem.GetChatString(data.type), new object[]
 		{
 			data.nick,
-			text,
+			allianceName,
 			data.msg,
 			chatCharacterData.GetItemName(data.type),
 			chatCharacterData.grade,
@@ -102,9 +102,9 @@ public static class ChatSystem
 		});
 		if (!alliance)
 		{
-			text2 = text2.Replace("[#allianceName:]", string.Empty);
+			linkText = linkText.Replace("[#allianceName:]", string.Empty);
 		}
-		return text2;
+		return linkText;
 	}
 
 	public static string GetHeroLinkChat(CHAT_TYPE type, int heroId, int itemId, int shopItemId)
@@ -134,14 +134,14 @@ public static class ChatSystem
 		HeroData heroData = Global.db.GetHeroData(heroId);
 		if (heroData != null)
 		{
-			ChatCharacterData chatCharacterData2 = new ChatCharacterData();
-			chatCharacterData2.heroId = heroData.heroId;
-			chatCharacterData2.level = 1;
-			chatCharacterData2.grade = heroData.grade;
-			chatCharacterData2.awaken = 0;
-			chatCharacterData2.itemcode = itemId;
-			chatCharacterData2.shopItemId = shopItemId;
-			return ChatCharacterData.Encode(chatCharacterData2);
+			ChatCharacterData chatCharacterData = new ChatCharacterData();
+			chatCharacterData.heroId = heroData.heroId;
+			chatCharacterData.level = 1;
+			chatCharacterData.grade = heroData.grade;
+			chatCharacterData.awaken = 0;
+			chatCharacterData.itemcode = itemId;
+			chatCharacterData.shopItemId = shopItemId;
+			return ChatCharacterData.Encode(chatCharacterData);
 		}
 		Debug.LogError("GetHeroLinkChat null!", LogFilter.SYSTEM);
 		return null;
@@ -177,38 +177,38 @@ public static class ChatSystem
 			{
 				while (enumerator.MoveNext())
 				{
-					string current = enumerator.Current;
+					string banWord = enumerator.Current;
 
                     int start = 0;
-                    int num;
+                    int index;
                     do
                     {
                         if (start > msg.Length)
                         {
                             break;
                         }
-                        num = msg.IndexOf(current, start, StringComparison.OrdinalIgnoreCase);
-                        if (num < 0)
+                        index = msg.IndexOf(banWord, start, StringComparison.OrdinalIgnoreCase);
+                        if (index < 0)
                         {
                             break;
                         }
-                        // Searching again from num+1 lets overlapping candidates be checked. The
+                        // Searching again from index+1 lets overlapping candidates be checked. The
                         // replacement has the same length, so indexes stay valid.
-                        start = num + 1;
-                        int num2 = num - 1;
-                        int num3 = num + current.Length;
-                        if (num2 >= 0 && !msg[num2].Equals(' '))
+                        start = index + 1;
+                        int prevIndex = index - 1;
+                        int endIndex = index + banWord.Length;
+                        if (prevIndex >= 0 && !msg[prevIndex].Equals(' '))
                         {
                             continue;
                         }
-                        if (num3 < msg.Length && !msg[num3].Equals(' '))
+                        if (endIndex < msg.Length && !msg[endIndex].Equals(' '))
                         {
                             continue;
                         }
-                        string replaceWord = ChatSystem.GetReplaceWord(msg.Substring(num, current.Length));
-                        msg = msg.Remove(num, current.Length);
-                        msg = msg.Insert(num, replaceWord);
-                    } while (num >= 0);
+                        string replaceWord = ChatSystem.GetReplaceWord(msg.Substring(index, banWord.Length));
+                        msg = msg.Remove(index, banWord.Length);
+                        msg = msg.Insert(index, replaceWord);
+                    } while (index >= 0);
 				}
 			}
 		}
@@ -217,13 +217,13 @@ public static class ChatSystem
 
 	private static string GetReplaceWord(string banWord)
 	{
-		string text = string.Empty;
-		int num = banWord.Length;
-		while (num-- > 0)
+		string masked = string.Empty;
+		int remaining = banWord.Length;
+		while (remaining-- > 0)
 		{
-			text += "*";
+			masked += "*";
 		}
-		return text;
+		return masked;
 	}
 	
 	public static List<ChatData> GetChatDataList(CHAT_SERVER_TYPE serverType)

@@ -71,18 +71,18 @@ public class MyShop
 				{
 					list = new List<PurchaseLimit>();
 				}
-				bool flag = false;
-				int num = list.Count;
-				for (int i = 0; i < num; i++)
+				bool found = false;
+				int count = list.Count;
+				for (int i = 0; i < count; i++)
 				{
 					if (list[i].goodsId == purchaseLimit.goodsId)
 					{
 						list[i].count = purchaseLimit.count;
-						flag = true;
+						found = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!found)
 				{
 					list.Add(purchaseLimit);
 				}
@@ -112,8 +112,8 @@ public class MyShop
 	{
 		if (purchaseLimitList != null)
 		{
-			int num = purchaseLimitList.Count;
-			for (int i = 0; i < num; i++)
+			int count = purchaseLimitList.Count;
+			for (int i = 0; i < count; i++)
 			{
 				if (purchaseLimitList[i].goodsId == goodsId)
 				{
@@ -128,8 +128,8 @@ public class MyShop
 	{
 		if (purchaseDailyLimitList != null)
 		{
-			int num = purchaseDailyLimitList.Count;
-			for (int i = 0; i < num; i++)
+			int count = purchaseDailyLimitList.Count;
+			for (int i = 0; i < count; i++)
 			{
 				if (purchaseDailyLimitList[i].goodsId == goodsId)
 				{
@@ -329,7 +329,7 @@ public class MyShop
 	}
 
 	/// <summary>
-	/// Reads an array of {groupID, step}. num and num2 are not reset between objects, so a missing
+	/// Reads an array of {groupID, step}. groupId and step are not reset between objects, so a missing
 	/// field inherits the previous object's value. Where a group id repeats, only the first object
 	/// is kept.
 	/// </summary>
@@ -339,8 +339,8 @@ public class MyShop
 		{
 			purchasedRelayGoods.Clear();
 		}
-		int num = 0;
-		int num2 = 0;
+		int groupId = 0;
+		int step = 0;
 		while (reader.Read())
 		{
 			switch (reader.Token)
@@ -350,19 +350,19 @@ public class MyShop
 				{
 					purchasedRelayGoods = new Dictionary<int, int>();
 				}
-				if (!purchasedRelayGoods.ContainsKey(num))
+				if (!purchasedRelayGoods.ContainsKey(groupId))
 				{
-					purchasedRelayGoods.Add(num, num2);
+					purchasedRelayGoods.Add(groupId, step);
 				}
 				break;
 			case LitJson.JsonToken.PropertyName:
 				switch (JsonUtil.GetPropertyName(reader))
 				{
 				case "groupID":
-					num = JsonUtil.GetValueInt(reader);
+					groupId = JsonUtil.GetValueInt(reader);
 					break;
 				case "step":
-					num2 = JsonUtil.GetValueInt(reader);
+					step = JsonUtil.GetValueInt(reader);
 					break;
 				}
 				break;

@@ -915,8 +915,8 @@ public class SceneHeroCostumeRoom : SceneBase<SceneHeroCostumeRoom>
                 HeroData defaultCostumeHero = Global.db.GetHeroDataByGroupIdAndCostumeId(lastBuyCostume.HeroGroupId, 0);
                 if (defaultCostumeHero != null)
                 {
-                    string str1 = string.Format(Localization.Get("COSTUME_BUY_NO_DEFAULT_HERO"), defaultCostumeHero.Name, defaultCostumeHero.Name);
-                    Global.popup.ShowOkCancel(str1, gameObject, "BuyOkClick");
+                    string message = string.Format(Localization.Get("COSTUME_BUY_NO_DEFAULT_HERO"), defaultCostumeHero.Name, defaultCostumeHero.Name);
+                    Global.popup.ShowOkCancel(message, gameObject, "BuyOkClick");
                 }
             }
             break;
@@ -937,28 +937,28 @@ public class SceneHeroCostumeRoom : SceneBase<SceneHeroCostumeRoom>
 
     public void SetSpriteByPriceType(UISprite spr, PRICE_TYPE type)
     {
-        string spriteName1 = string.Empty;
+        string spriteName = string.Empty;
 
         switch (type)
         {
         case PRICE_TYPE.GOLD:
-            spriteName1 = "lobby_2";
+            spriteName = "lobby_2";
             break;
         case PRICE_TYPE.CASH:
-            spriteName1 = "lobby_3";
+            spriteName = "lobby_3";
             break;
         case PRICE_TYPE.FRIENDSHIPPOINT:
-            spriteName1 = "lobby_4";
+            spriteName = "lobby_4";
             break;
         case PRICE_TYPE.TROPHY:
-            spriteName1 = "coin_pvp01";
+            spriteName = "coin_pvp01";
             break;
         case PRICE_TYPE.CHAOTIC:
-            spriteName1 = "coin_chaotic01";
+            spriteName = "coin_chaotic01";
             break;
         }
 
-        CommonUtil.SetSprite(spr, spriteName1);
+        CommonUtil.SetSprite(spr, spriteName);
     }    
 
     void SetSelectedCostumeIndex(int index)
@@ -1086,8 +1086,8 @@ public class SceneHeroCostumeRoom : SceneBase<SceneHeroCostumeRoom>
                 HeroData baseHero = Global.db.GetHeroDataByGroupIdAndCostumeId(heroData.HeroGroupId, 0);
                 if (baseHero != null)
                 {
-                    string str1 = string.Format(Localization.Get("COSTUME_EQUIP_NO_DEFAULT_HERO"), baseHero.Name);
-                    Global.popup.ShowOkCancel(str1, Localization.Get("BTN_OBTAIN_PLACE"), Localization.Get("BTN_CLOSE"), gameObject, "OnPopupBtn_HeroOptainPlace");
+                    string message = string.Format(Localization.Get("COSTUME_EQUIP_NO_DEFAULT_HERO"), baseHero.Name);
+                    Global.popup.ShowOkCancel(message, Localization.Get("BTN_OBTAIN_PLACE"), Localization.Get("BTN_CLOSE"), gameObject, "OnPopupBtn_HeroOptainPlace");
                 }
                 return;
             }

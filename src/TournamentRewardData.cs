@@ -19,16 +19,16 @@ public class TournamentRewardData
 			}
 			// A single rank uses the "rank N" text; a range is shown by its upper bound rankMax
 			// only.
-			bool flag = rankType == TOURNAMENT_REWARD_RANK_TYPE.Win;
+			bool isWin = rankType == TOURNAMENT_REWARD_RANK_TYPE.Win;
 			if (rankMin == rankMax)
 			{
 				if (rankMin == 1)
 				{
-					return Localization.Get((!flag) ? "TOURNAMENT124" : "TOURNAMENT121");
+					return Localization.Get((!isWin) ? "TOURNAMENT124" : "TOURNAMENT121");
 				}
-				return string.Format(Localization.Get((!flag) ? "TOURNAMENT125" : "TOURNAMENT122"), rankMin);
+				return string.Format(Localization.Get((!isWin) ? "TOURNAMENT125" : "TOURNAMENT122"), rankMin);
 			}
-			return string.Format(Localization.Get((!flag) ? "TOURNAMENT126" : "TOURNAMENT123"), rankMax);
+			return string.Format(Localization.Get((!isWin) ? "TOURNAMENT126" : "TOURNAMENT123"), rankMax);
 		}
 	}
 
@@ -47,26 +47,26 @@ public class TournamentRewardData
 		while (!stream.IsEOF())
 		{
 			TournamentRewardData tournamentRewardData = new TournamentRewardData();
-			int num = 0;
-			tournamentRewardData.groupId = stream.GetInt(num);
-			tournamentRewardData.id = stream.GetInt(++num);
-			tournamentRewardData.rankType = (TOURNAMENT_REWARD_RANK_TYPE)stream.GetInt(++num);
-			tournamentRewardData.rankMin = stream.GetInt(++num);
-			tournamentRewardData.rankMax = stream.GetInt(++num);
+			int column = 0;
+			tournamentRewardData.groupId = stream.GetInt(column);
+			tournamentRewardData.id = stream.GetInt(++column);
+			tournamentRewardData.rankType = (TOURNAMENT_REWARD_RANK_TYPE)stream.GetInt(++column);
+			tournamentRewardData.rankMin = stream.GetInt(++column);
+			tournamentRewardData.rankMax = stream.GetInt(++column);
 			for (int i = 0; i < 3; i++)
 			{
-				int @int = stream.GetInt(++num);
-				if (@int == 0)
+				int rewardType = stream.GetInt(++column);
+				if (rewardType == 0)
 				{
 					// An empty slot (type 0) still takes three columns, so the value and qty
 					// columns are skipped to keep later slots aligned.
-					num += 2;
+					column += 2;
 					continue;
 				}
 				RewardData rewardData = new RewardData();
-				rewardData.type = (REWARD_TYPE)@int;
-				rewardData.value = stream.GetInt(++num);
-				rewardData.qty = stream.GetInt(++num);
+				rewardData.type = (REWARD_TYPE)rewardType;
+				rewardData.value = stream.GetInt(++column);
+				rewardData.qty = stream.GetInt(++column);
 				tournamentRewardData.rewards.Add(rewardData);
 			}
 			// Rewards are added in slot order and then reversed, so the last filled slot ends up

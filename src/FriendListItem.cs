@@ -53,17 +53,17 @@ public class FriendListItem : MonoBehaviour
 			UISprite[] componentsInChildren = this.starList.GetComponentsInChildren<UISprite>(true);
 			// Stars are ordered by name, so the child names must sort in display order.
 			Array.Sort<UISprite>(componentsInChildren, (UISprite lhs, UISprite rhs) => lhs.name.CompareTo(rhs.name));
-			int num = componentsInChildren.Length;
-			for (int i = 0; i < num; i++)
+			int starCount = componentsInChildren.Length;
+			for (int i = 0; i < starCount; i++)
 			{
 				this.imgGrade.Add(componentsInChildren[i]);
 			}
-			if (num > 0)
+			if (starCount > 0)
 			{
 				this.startX = this.imgGrade[0].gameObject.transform.localPosition.x;
 				// widthX spans from the first star to the right edge of the last, taking each star
 				// as 25 units wide.
-				float x = this.imgGrade[num - 1].gameObject.transform.localPosition.x + 25f;
+				float x = this.imgGrade[starCount - 1].gameObject.transform.localPosition.x + space;
 				this.widthX = x - this.startX;
 			}
 		}
@@ -96,16 +96,16 @@ public class FriendListItem : MonoBehaviour
 	{
 		// The shown stars are centred in the full star row, e.g. width 125 with 3 stars starts at
 		// startX + 25.
-		float num = this.widthX - (float)grade * 25f;
-		float num2 = this.startX + num * 0.5f;
+		float emptyWidth = this.widthX - (float)grade * space;
+		float starX = this.startX + emptyWidth * 0.5f;
 		float y = this.imgGrade[0].gameObject.transform.localPosition.y;
 		// grade must not exceed the number of star sprites found, or the list index goes out of
 		// range.
 		for (int i = 1; i <= grade; i++)
 		{
-			this.imgGrade[i - 1].gameObject.transform.localPosition = new Vector3(num2, y, -3f);
+			this.imgGrade[i - 1].gameObject.transform.localPosition = new Vector3(starX, y, -3f);
 			this.imgGrade[i - 1].gameObject.SetActive(true);
-			num2 += 25f;
+			starX += space;
 		}
 	}
 }

@@ -119,23 +119,23 @@ public class HUDManagerMultipleAIBattle : HUDManager
     }
     public override void UpdateLevel(int characterId, int level, bool isEnemy = false)
     {
-        ClickTag obj = GetClickTag(characterId, isEnemy);
-        if (obj != null)
+        ClickTag clickTag = GetClickTag(characterId, isEnemy);
+        if (clickTag != null)
         {
-            obj.SetLevel(level);
+            clickTag.SetLevel(level);
         }
     }
     public override void UpdateHP(int characterId, int hp, int maxHP, bool isEnemy)
     {
-        ClickTag obj = GetClickTag(characterId, isEnemy);
-        if (obj != null)
+        ClickTag clickTag = GetClickTag(characterId, isEnemy);
+        if (clickTag != null)
         {
-            obj.SetHP(hp, maxHP);
+            clickTag.SetHP(hp, maxHP);
 
             // A hero at zero HP has its buff icons cleared.
             if (hp == 0)
             {
-                obj.RemoveBuffAllIcons();
+                clickTag.RemoveBuffAllIcons();
             }
         }
 
@@ -204,11 +204,11 @@ public class HUDManagerMultipleAIBattle : HUDManager
         /* level, HP*/
         if (LevelPlayData.IsPVP1vs1)
         {
-            ClickTag obj = isEnemy ? enemyTeamSlots[targetSlot] : playerTeamSlots[targetSlot];
-            if (obj != null)
+            ClickTag clickTag = isEnemy ? enemyTeamSlots[targetSlot] : playerTeamSlots[targetSlot];
+            if (clickTag != null)
             {
-                obj.Init(tagAI.GetHeroInfo(), tagAI, false);
-                InitBuffIcons(obj.buffIcon, tagAI);
+                clickTag.Init(tagAI.GetHeroInfo(), tagAI, false);
+                InitBuffIcons(clickTag.buffIcon, tagAI);
             }
             UpdateHP(tagAI.characterId, tagAI.GetHP(), tagAI.status.MaxHp, isEnemy);
         }
@@ -219,10 +219,10 @@ public class HUDManagerMultipleAIBattle : HUDManager
         if (buff == null || target == null)
             return null;
 
-        ClickTag obj = GetClickTag(target.characterId, target.IsEnemy());
-        if (obj != null)
+        ClickTag clickTag = GetClickTag(target.characterId, target.IsEnemy());
+        if (clickTag != null)
         {
-            return obj.buffIcon;
+            return clickTag.buffIcon;
         }
         return null;
     }

@@ -29,12 +29,12 @@ public class ISO8SetInfo : MonoBehaviour
 			}
 		}
 		// During the ISO8 tutorial set id 2 is shown regardless of the hero's own set.
-		int num = (!Global.Tutorial.IsCurrent(TUTORIAL_MAINSTEP.ISO8)) ? heroInfo.ISOSetId : 2;
-		if (!Global.db.iso8SetTable.ContainsKey(num))
+		int setId = (!Global.Tutorial.IsCurrent(TUTORIAL_MAINSTEP.ISO8)) ? heroInfo.ISOSetId : 2;
+		if (!Global.db.iso8SetTable.ContainsKey(setId))
 		{
 			return;
 		}
-		ISO8Set iso8Set = Global.db.iso8SetTable[num];
+		ISO8Set iso8Set = Global.db.iso8SetTable[setId];
 		ISO8SetBuff iso8SetBuff = heroInfo.GetISO8SetBuff(Global.me.inventory);
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.Append(Localization.Get("HERO_INFO_ISO8SET_EFFECT"));
@@ -42,10 +42,10 @@ public class ISO8SetInfo : MonoBehaviour
 		stringBuilder.Append(iso8Set.Name);
 		stringBuilder.Append("[-]");
 		this.setEffect.text = stringBuilder.ToString();
-		bool flag = null != iso8SetBuff;
+		bool isActive = null != iso8SetBuff;
 		// With no active buff, the first buff of the set's buff group is shown instead, so the
 		// tooltip still describes the effect, flagged inactive.
-		if (!flag)
+		if (!isActive)
 		{
 			if (Global.db.iso8SetBuffTable.ContainsKey(iso8Set.buffGroupID))
 			{
@@ -61,7 +61,7 @@ public class ISO8SetInfo : MonoBehaviour
 		{
 			if (iso8SetBuff != null)
 			{
-				this.setTooltip.SetData(iso8SetBuff.GetDesc(heroInfo.HeroGroupId, flag), string.Empty, null);
+				this.setTooltip.SetData(iso8SetBuff.GetDesc(heroInfo.HeroGroupId, isActive), string.Empty, null);
 			}
 			else
 			{

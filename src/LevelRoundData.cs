@@ -342,9 +342,9 @@ public class LevelRoundData : MonoBehaviour
 	public void DisableTrigger(int trigger)
 	{
 		disabledTriggers.Add(trigger);
-		GameObject obj = GameObject.Find("Trigger" + trigger);
-		if (obj != null)
-			obj.SetActive(false);
+		GameObject triggerObject = GameObject.Find("Trigger" + trigger);
+		if (triggerObject != null)
+			triggerObject.SetActive(false);
 	}
 
 	/// <summary>
@@ -630,8 +630,8 @@ public class LevelRoundData : MonoBehaviour
 	public GameObject GetRegenPoint(int point)
 	{
 		string name = "RegenPoint" + point;
-		GameObject obj = GameObject.Find(name);
-		return obj != null ? obj : new GameObject(name);
+		GameObject regenPoint = GameObject.Find(name);
+		return regenPoint != null ? regenPoint : new GameObject(name);
 	}
 
 	/// <summary>

@@ -271,13 +271,13 @@ public class AIData
     {
         if (regenData != null && regenData.enableAIPhase != null)
         {
-            int num = regenData.enableAIPhase.Length;
-            if (num == 0)
+            int phaseCount = regenData.enableAIPhase.Length;
+            if (phaseCount == 0)
             {
                 return true;
             }
             index++;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < phaseCount; i++)
             {
                 if (regenData.enableAIPhase[i] == index)
                 {

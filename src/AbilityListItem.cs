@@ -18,14 +18,14 @@ public class AbilityListItem : MonoBehaviour
 		gameObject.SetActive(true);
 		// The change arrow and the highlight color apply only when both param and paramRight are
 		// present.
-		bool flag = !string.IsNullOrEmpty(param) && !string.IsNullOrEmpty(paramRight);
+		bool hasChange = !string.IsNullOrEmpty(param) && !string.IsNullOrEmpty(paramRight);
 		if (spriteNew != null)
 		{
 			spriteNew.gameObject.SetActive(isNew);
 		}
 		if (spriteChange != null)
 		{
-			spriteChange.gameObject.SetActive(flag);
+			spriteChange.gameObject.SetActive(hasChange);
 		}
 		if (isBase)
 		{
@@ -35,10 +35,10 @@ public class AbilityListItem : MonoBehaviour
 		{
 			this.SetLabelText(this.labelName, string.Format("{0}{1}[-]", CommonColor.abilityRandom, name));
 		}
-		string arg = CommonColor.abilityValue;
-		string arg2 = (!flag) ? CommonColor.abilityValue : CommonColor.abilityNewValue;
-		this.SetLabelText(this.labelValue, string.Format("{0}{1}[-]", arg, param));
-		this.SetLabelText(this.labelResultValue, string.Format("{0}{1}[-]", arg2, paramRight));
+		string valueColor = CommonColor.abilityValue;
+		string resultColor = (!hasChange) ? CommonColor.abilityValue : CommonColor.abilityNewValue;
+		this.SetLabelText(this.labelValue, string.Format("{0}{1}[-]", valueColor, param));
+		this.SetLabelText(this.labelResultValue, string.Format("{0}{1}[-]", resultColor, paramRight));
 		this.SetLabelText(this.labelNew, Localization.Get("LB_EQUIPUPGRADE_OPTION_NEW"));
 	}
 

@@ -150,30 +150,30 @@ public class MyShop
 		BetterDictionary<int, ShopItemData>.Enumerator enumerator = Global.db.shopTable.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			ShopItemData value = enumerator.Current.Value;
+			ShopItemData shopItem = enumerator.Current.Value;
 			if (category == SHOP_CATEGORY.RECOMMEND)
 			{
-				if (value.suggest == 0 && value.showCategory != category && !value.isRecommendCategoryOnlyGoods)
+				if (shopItem.suggest == 0 && shopItem.showCategory != category && !shopItem.isRecommendCategoryOnlyGoods)
 				{
 					continue;
 				}
 			}
 			else
 			{
-				if (value.showCategory != category)
+				if (shopItem.showCategory != category)
 				{
 					continue;
 				}
-				if (category == SHOP_CATEGORY.REFRESH_PACKAGE && !value.isActiveRefreshGoods)
+				if (category == SHOP_CATEGORY.REFRESH_PACKAGE && !shopItem.isActiveRefreshGoods)
 				{
 					continue;
 				}
-				if (value.isRecommendCategoryOnlyGoods)
+				if (shopItem.isRecommendCategoryOnlyGoods)
 				{
 					continue;
 				}
 			}
-			if (HasNew(value))
+			if (HasNew(shopItem))
 			{
 				return true;
 			}
@@ -190,22 +190,22 @@ public class MyShop
 		BetterDictionary<int, ShopItemData>.Enumerator enumerator = Global.db.shopTable.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			ShopItemData value = enumerator.Current.Value;
+			ShopItemData shopItem = enumerator.Current.Value;
 			for (int i = 0; i < categorylist.Length; i++)
 			{
-				if (categorylist[i] != value.showCategory)
+				if (categorylist[i] != shopItem.showCategory)
 				{
 					continue;
 				}
-				if (categorylist[i] == SHOP_CATEGORY.REFRESH_PACKAGE && !value.isActiveRefreshGoods)
+				if (categorylist[i] == SHOP_CATEGORY.REFRESH_PACKAGE && !shopItem.isActiveRefreshGoods)
 				{
 					continue;
 				}
-				if (categorylist[i] != SHOP_CATEGORY.RECOMMEND && value.isRecommendCategoryOnlyGoods)
+				if (categorylist[i] != SHOP_CATEGORY.RECOMMEND && shopItem.isRecommendCategoryOnlyGoods)
 				{
 					continue;
 				}
-				if (HasNew(value))
+				if (HasNew(shopItem))
 				{
 					return true;
 				}
@@ -219,18 +219,18 @@ public class MyShop
 		BetterDictionary<int, ShopItemData>.Enumerator enumerator = Global.db.shopTable.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			ShopItemData value = enumerator.Current.Value;
-			if (category == value.showCategory)
+			ShopItemData shopItem = enumerator.Current.Value;
+			if (category == shopItem.showCategory)
 			{
-				if (category == SHOP_CATEGORY.REFRESH_PACKAGE && !value.isActiveRefreshGoods)
+				if (category == SHOP_CATEGORY.REFRESH_PACKAGE && !shopItem.isActiveRefreshGoods)
 				{
 					continue;
 				}
-				if (category != SHOP_CATEGORY.RECOMMEND && value.isRecommendCategoryOnlyGoods)
+				if (category != SHOP_CATEGORY.RECOMMEND && shopItem.isRecommendCategoryOnlyGoods)
 				{
 					continue;
 				}
-				if (HasNew(value))
+				if (HasNew(shopItem))
 				{
 					return true;
 				}

@@ -710,11 +710,11 @@ public class PlayerTargetCamera : MonoBehaviour {
 	public void HideBG(bool enable, string rgb = "000000")
 	{
 		// Expects at least six hex digits as RRGGBB; a shorter string or non-hex text throws.
-		int val1 = int.Parse(rgb.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
-		int val2 = int.Parse(rgb.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-		int val3 = int.Parse(rgb.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
+		int red = int.Parse(rgb.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
+		int green = int.Parse(rgb.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+		int blue = int.Parse(rgb.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
 		
-		camera.backgroundColor = new Color(val1 / 255f, val2 / 255f, val3 / 255f);
+		camera.backgroundColor = new Color(red / 255f, green / 255f, blue / 255f);
 
 		if(false == enable)
 		{
@@ -846,7 +846,7 @@ public class PlayerTargetCamera : MonoBehaviour {
 
 	private void LateUpdateForFinishCamera(float deltaTime)
 	{
-		GameObject obj = null;
+		GameObject subject = null;
 
 		// In a raid a failed result frames the boss, and otherwise the hero; outside raids a loss
 		// frames the enemy. With no object the camera stays where it is.
@@ -857,37 +857,37 @@ public class PlayerTargetCamera : MonoBehaviour {
 				var boss = LevelManager.Instance.GetBossAI();
 				if(boss != null)
 				{
-					obj = boss.GetRootGameObject();
+					subject = boss.GetRootGameObject();
 				}
 			}
 			else
 			{
-				obj = LevelManager.Instance.GetActiveHeroObject();
+				subject = LevelManager.Instance.GetActiveHeroObject();
 			}
 		}
 		else
 		{
 			if(LevelPlayData.levelResult != LEVEL_RESULT.Loss)
 			{
-				obj = LevelManager.Instance.GetActiveHeroObject();
+				subject = LevelManager.Instance.GetActiveHeroObject();
 			}
 			else
 			{
-				obj = LevelManager.Instance.GetActiveEnemyObject();
+				subject = LevelManager.Instance.GetActiveEnemyObject();
 			}
 		}
 
-		if(obj == null)
+		if(subject == null)
 			return;
 
-		Vector3 targetpos = obj.transform.position;
+		Vector3 targetpos = subject.transform.position;
 		targetpos.y += Global.constant.BattleWorldFinishCamTargetHeight;
 
 		Transform camtr = setting.mainCamera.transform;
 		// Places the camera in front of the subject, then aims it at a point off to the subject's
 		// side for an angled view.
-		camtr.position = targetpos + obj.transform.forward * Global.constant.BattleWorldFinishCamLength;
-		Vector3 sidepoint = targetpos + obj.transform.rotation * Vector3.left * Global.constant.BattleWorldFinishCamSide;
+		camtr.position = targetpos + subject.transform.forward * Global.constant.BattleWorldFinishCamLength;
+		Vector3 sidepoint = targetpos + subject.transform.rotation * Vector3.left * Global.constant.BattleWorldFinishCamSide;
 		camtr.rotation = QuaternionWrapper.LookRotation((sidepoint - camtr.position), Vector3.up);
 	}
 

@@ -89,36 +89,36 @@ public class RandomOptionData
                 {
                     if (data != null)
                     {
-                        List<RandomOptionData> list2 = list.FindAll((RandomOptionData d) => { return d.type == data.type; } );
-                        if (list2 == null)
+                        List<RandomOptionData> matches = list.FindAll((RandomOptionData d) => { return d.type == data.type; } );
+                        if (matches == null)
                         {
                             ++errorCount;
                             sb.Append("    테이블에 null 존재하지 않는데 존재. data.id : ").Append(data.id).Append("\n");
                         }
-                        else if (list2.Count != 1 && data.type != 99999)
+                        else if (matches.Count != 1 && data.type != 99999)
                         {
                             ++errorCount;
                             sb.Append("    스킬이 아닌 데이터가 중복. data.id : ").Append(data.id).Append("\n");
-                            for (int j = 0, length = list2.Count; j < length; ++j)
+                            for (int j = 0, length = matches.Count; j < length; ++j)
                             {
-                                sb.Append("        data.id : ").Append(list2[j].id).Append("\n");
+                                sb.Append("        data.id : ").Append(matches[j].id).Append("\n");
                             }
                         }
-                        else if (list2.Count != 1 && data.type == 99999)
+                        else if (matches.Count != 1 && data.type == 99999)
                         {
-                            list2 = list2.FindAll((RandomOptionData d) => { return d.skillId == data.skillId; });
-                            if (list2 == null)
+                            matches = matches.FindAll((RandomOptionData d) => { return d.skillId == data.skillId; });
+                            if (matches == null)
                             {
                                 ++errorCount;
                                 sb.Append("    테이블에 null 존재하지 않는데 존재. data.id : ").Append(data.id).Append("\n");
                             }
-                            else if (list2.Count != 1)
+                            else if (matches.Count != 1)
                             {
                                 ++errorCount;
                                 sb.Append("    스킬 데이터가 중복. data.id : ").Append(data.id).Append("\n");
-                                for (int j = 0, length = list2.Count; j < length; ++j)
+                                for (int j = 0, length = matches.Count; j < length; ++j)
                                 {
-                                    sb.Append("        data.id : ").Append(list2[j].id).Append("\n");
+                                    sb.Append("        data.id : ").Append(matches[j].id).Append("\n");
                                 }
                             }
                         }

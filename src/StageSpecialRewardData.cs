@@ -23,24 +23,24 @@ public class StageSpecialRewardData
 		while (!cSVReadValue.IsEOF())
 		{
 			StageSpecialRewardData stageSpecialRewardData = new StageSpecialRewardData();
-			int num = 0;
-			stageSpecialRewardData.id = cSVReadValue.GetInt(num);
-			stageSpecialRewardData.stageType = (STAGE_TYPE)cSVReadValue.GetInt(++num);
-			REWARD_TYPE rEWARD_TYPE = (REWARD_TYPE)cSVReadValue.GetInt(++num);
+			int column = 0;
+			stageSpecialRewardData.id = cSVReadValue.GetInt(column);
+			stageSpecialRewardData.stageType = (STAGE_TYPE)cSVReadValue.GetInt(++column);
+			REWARD_TYPE rewardType = (REWARD_TYPE)cSVReadValue.GetInt(++column);
 			// A row with no reward still has value and qty columns; skipping two keeps
 			// randomPickId read from the same column, and reward stays null.
-			if (rEWARD_TYPE == REWARD_TYPE.NONE)
+			if (rewardType == REWARD_TYPE.NONE)
 			{
-				num += 2;
+				column += 2;
 			}
 			else
 			{
 				stageSpecialRewardData.reward = new RewardData();
-				stageSpecialRewardData.reward.type = rEWARD_TYPE;
-				stageSpecialRewardData.reward.value = cSVReadValue.GetInt(++num);
-				stageSpecialRewardData.reward.qty = cSVReadValue.GetInt(++num);
+				stageSpecialRewardData.reward.type = rewardType;
+				stageSpecialRewardData.reward.value = cSVReadValue.GetInt(++column);
+				stageSpecialRewardData.reward.qty = cSVReadValue.GetInt(++column);
 			}
-			stageSpecialRewardData.randomPickId = cSVReadValue.GetInt(++num);
+			stageSpecialRewardData.randomPickId = cSVReadValue.GetInt(++column);
 			table.Add(stageSpecialRewardData);
 			cSVReadValue.MoveNext();
 		}

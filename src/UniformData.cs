@@ -28,13 +28,13 @@ public class UniformData
 		}
 		while (!stream.IsEOF())
 		{
-			int num = 0;
+			int column = 0;
 			UniformData uniformData = new UniformData();
-			int @int = stream.GetInt(num);
-			uniformData.viewState = (UniformData.VIEW_STATE)stream.GetInt(++num);
-			uniformData.image = stream.GetValue(++num, true);
-			uniformData.imagebg = stream.GetValue(++num, true);
-			table.Add(@int, uniformData);
+			int costumeId = stream.GetInt(column);
+			uniformData.viewState = (UniformData.VIEW_STATE)stream.GetInt(++column);
+			uniformData.image = stream.GetValue(++column, true);
+			uniformData.imagebg = stream.GetValue(++column, true);
+			table.Add(costumeId, uniformData);
 			stream.MoveNext();
 		}
 	}

@@ -16,39 +16,39 @@ public struct TeamSetBuffSortItem
 			this.orderScore = setBuff.id;
 			return;
 		}
-		int num = 0;
-		int num2 = 0;
-		int num3 = setBuff.values.Length;
-		bool flag = true;
+		int knownCount = 0;
+		int ownedCount = 0;
+		int heroCount = setBuff.values.Length;
+		bool usable = true;
 		UsedHeroGroupIdList usedHeroList = Global.me.raidDataHelper.GetUsedHeroList();
-		for (int i = 0; i < num3; i++)
+		for (int i = 0; i < heroCount; i++)
 		{
 			HeroData heroDataByGroupId = Global.db.GetHeroDataByGroupId(setBuff.values[i]);
 			if (heroDataByGroupId != null)
 			{
-				num++;
+				knownCount++;
 				HeroList.Desc heroDesc = Global.heroList.GetHeroDesc(heroDataByGroupId.HeroGroupId, false);
 				if (isRaid)
 				{
 					// In a raid, a hero counts only if it can join the raid and has not already
 					// been used.
-					flag = (heroDesc != null && heroDesc.JoinRaid && !usedHeroList.IsUsedHero(heroDataByGroupId.groupId));
+					usable = (heroDesc != null && heroDesc.JoinRaid && !usedHeroList.IsUsedHero(heroDataByGroupId.groupId));
 				}
-				if (heroDesc != null && heroDesc.Own && flag)
+				if (heroDesc != null && heroDesc.Own && usable)
 				{
-					num2++;
+					ownedCount++;
 				}
 			}
 		}
 		// Team change is possible when every known hero in the set counts. Unknown group ids are
 		// ignored, so a set with no known heroes also qualifies.
-		this.isTeamChangeEnable = (num == num2);
+		this.isTeamChangeEnable = (knownCount == ownedCount);
 		// Worked example: id 7 with 3 known heroes and 2 owned gives -7 - 2000 - 30000 = -32007.
 		// Enabled sets subtract another 100000. The id term stays inside its band while the id is
 		// below 1000.
 		this.orderScore = -setBuff.id;
-		this.orderScore -= 1000 * num2;
-		this.orderScore -= 10000 * num;
+		this.orderScore -= 1000 * ownedCount;
+		this.orderScore -= 10000 * knownCount;
 		if (this.isTeamChangeEnable)
 		{
 			this.orderScore -= 100000;

@@ -12,21 +12,21 @@ public class StageSpecialRewardData
 
 	public static void LoadCSV(string path, ref List<StageSpecialRewardData> table)
 	{
-		CSVReadValue cSVReadValue = new CSVReadValue();
-		CSVLoader cSVLoader = new CSVLoader();
-		if (!cSVLoader.Load(ref cSVReadValue, path))
+		CSVReadValue stream = new CSVReadValue();
+		CSVLoader loader = new CSVLoader();
+		if (!loader.Load(ref stream, path))
 		{
 			return;
 		}
 		// Rows are appended in file order and duplicate ids are kept; a failed load leaves the
 		// table untouched.
-		while (!cSVReadValue.IsEOF())
+		while (!stream.IsEOF())
 		{
 			StageSpecialRewardData stageSpecialRewardData = new StageSpecialRewardData();
 			int column = 0;
-			stageSpecialRewardData.id = cSVReadValue.GetInt(column);
-			stageSpecialRewardData.stageType = (STAGE_TYPE)cSVReadValue.GetInt(++column);
-			REWARD_TYPE rewardType = (REWARD_TYPE)cSVReadValue.GetInt(++column);
+			stageSpecialRewardData.id = stream.GetInt(column);
+			stageSpecialRewardData.stageType = (STAGE_TYPE)stream.GetInt(++column);
+			REWARD_TYPE rewardType = (REWARD_TYPE)stream.GetInt(++column);
 			// A row with no reward still has value and qty columns; skipping two keeps
 			// randomPickId read from the same column, and reward stays null.
 			if (rewardType == REWARD_TYPE.NONE)
@@ -37,12 +37,12 @@ public class StageSpecialRewardData
 			{
 				stageSpecialRewardData.reward = new RewardData();
 				stageSpecialRewardData.reward.type = rewardType;
-				stageSpecialRewardData.reward.value = cSVReadValue.GetInt(++column);
-				stageSpecialRewardData.reward.qty = cSVReadValue.GetInt(++column);
+				stageSpecialRewardData.reward.value = stream.GetInt(++column);
+				stageSpecialRewardData.reward.qty = stream.GetInt(++column);
 			}
-			stageSpecialRewardData.randomPickId = cSVReadValue.GetInt(++column);
+			stageSpecialRewardData.randomPickId = stream.GetInt(++column);
 			table.Add(stageSpecialRewardData);
-			cSVReadValue.MoveNext();
+			stream.MoveNext();
 		}
 	}
 }

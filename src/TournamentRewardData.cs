@@ -39,8 +39,8 @@ public class TournamentRewardData
 	public static void LoadCSV(string path, ref List<TournamentRewardData> list)
 	{
 		CSVReadValue stream = new CSVReadValue();
-		CSVLoader cSVLoader = new CSVLoader();
-		if (!cSVLoader.Load(ref stream, path))
+		CSVLoader loader = new CSVLoader();
+		if (!loader.Load(ref stream, path))
 		{
 			return;
 		}

@@ -21,8 +21,8 @@ public class UniformData
 	public static void LoadCSV(string path, ref Dictionary<int, UniformData> table)
 	{
 		CSVReadValue stream = new CSVReadValue();
-		CSVLoader cSVLoader = new CSVLoader();
-		if (!cSVLoader.Load(ref stream, path))
+		CSVLoader loader = new CSVLoader();
+		if (!loader.Load(ref stream, path))
 		{
 			return;
 		}

@@ -19,7 +19,7 @@ public class RaidData
     /// Kept as an int because the server sends isEnableRaid as a number. Only exactly 1 counts as
     /// enabled, so 2 or -1 read as disabled.
     /// </summary>
-    private int enableRaid = (int)1;
+    private int enableRaid = 1;
     #endregion Variables
 
     #region StaticUtility
@@ -48,7 +48,7 @@ public class RaidData
     {
         get
         {
-            return (enableRaid == (int)1);
+            return (enableRaid == 1);
         }
         set
         {

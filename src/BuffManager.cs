@@ -1223,16 +1223,16 @@ public class BuffManager : MonoBehaviour
             immuneList.Add(ability);
     }
 
-    private void RemoveImmuneList(string str)
+    private void RemoveImmuneList(string abilityIds)
     {
         if (immuneList == null)
             return;
 
         // Parses the comma-joined Param1 floats from GetBuffParam1String; this needs whole
         // numbers, since a value such as "3.5" would make int.Parse throw.
-        var ss = str.Split(CommonUtil.split_comma, System.StringSplitOptions.RemoveEmptyEntries);
-        for (int i = 0, length = ss.Length; i < length; ++i)
-            immuneList.Remove((ABILITY)int.Parse(ss[i]));
+        var ids = abilityIds.Split(CommonUtil.split_comma, System.StringSplitOptions.RemoveEmptyEntries);
+        for (int i = 0, length = ids.Length; i < length; ++i)
+            immuneList.Remove((ABILITY)int.Parse(ids[i]));
     }
 
     private IEnumerator HealAbsoluteHP()

@@ -232,9 +232,9 @@ public class PluginsPveClient
         return 0;
     }
 
-    public virtual ErrorType ForceP2PRelay( HostID remoteHostID, bool flag )
+    public virtual ErrorType ForceP2PRelay( HostID remoteHostID, bool enable )
     {
-        return mClient.ForceP2PRelay(remoteHostID, flag);
+        return mClient.ForceP2PRelay(remoteHostID, enable);
     }
 
     /// <summary>

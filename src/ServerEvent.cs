@@ -171,16 +171,16 @@ public class ServerEvent
                         // extVal is a list of goodsId:alpha[:limitBuyCount] entries separated by
                         // commas. For example, "101:1:3" means goods 101 has alpha 1 and a limit
                         // of 3.
-                        string[] tempStrs = extVal.Split(CommonUtil.split_comma, StringSplitOptions.RemoveEmptyEntries);
-                        foreach (string str in tempStrs)
+                        string[] entries = extVal.Split(CommonUtil.split_comma, StringSplitOptions.RemoveEmptyEntries);
+                        foreach (string entry in entries)
                         {
-                            string[] strs = str.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
-                            if (strs.Length >= 2)
+                            string[] fields = entry.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
+                            if (fields.Length >= 2)
                             {
                                 OnePlusData data = new OnePlusData();
-                                int goodsId = NgConvert.ToInt(strs[0]);
-                                data.alpha = NgConvert.ToInt(strs[1]);
-                                data.limitBuyCount = strs.Length > 2 ? NgConvert.ToInt(strs[2]) : 0;
+                                int goodsId = NgConvert.ToInt(fields[0]);
+                                data.alpha = NgConvert.ToInt(fields[1]);
+                                data.limitBuyCount = fields.Length > 2 ? NgConvert.ToInt(fields[2]) : 0;
                                 // Entries with a non-positive id or alpha are dropped. A duplicate
                                 // goods id keeps the first entry and raises an error popup.
                                 if (goodsId > 0 && data.alpha > 0)
@@ -208,16 +208,16 @@ public class ServerEvent
                     dicOnePlusAlphaValue.Clear();
                     if (!string.IsNullOrEmpty(extVal))
                     {
-                        string[] tempStrs = extVal.Split(CommonUtil.split_comma, StringSplitOptions.RemoveEmptyEntries);
-                        foreach (string str in tempStrs)
+                        string[] entries = extVal.Split(CommonUtil.split_comma, StringSplitOptions.RemoveEmptyEntries);
+                        foreach (string entry in entries)
                         {
-                            string[] strs = str.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
-                            if (strs.Length >= 2)
+                            string[] fields = entry.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
+                            if (fields.Length >= 2)
                             {
                                 OnePlusData data = new OnePlusData();
-                                int goodsId = NgConvert.ToInt(strs[0]);
-                                data.alpha = NgConvert.ToInt(strs[1]);
-                                data.limitBuyCount = strs.Length > 2 ? NgConvert.ToInt(strs[2]) : 0;
+                                int goodsId = NgConvert.ToInt(fields[0]);
+                                data.alpha = NgConvert.ToInt(fields[1]);
+                                data.limitBuyCount = fields.Length > 2 ? NgConvert.ToInt(fields[2]) : 0;
                                 if (goodsId > 0 && data.alpha > 0)
                                 {
                                     if (dicOnePlusAlphaValue.ContainsKey(goodsId))
@@ -236,16 +236,16 @@ public class ServerEvent
                 {
                     if (!string.IsNullOrEmpty(extVal))
                     {
-                        string[] tempStrs = extVal.Split(CommonUtil.split_comma, StringSplitOptions.RemoveEmptyEntries);
-                        foreach (string str in tempStrs)
+                        string[] entries = extVal.Split(CommonUtil.split_comma, StringSplitOptions.RemoveEmptyEntries);
+                        foreach (string entry in entries)
                         {
-                            string[] strs = str.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
-                            if (strs.Length >= 2)
+                            string[] fields = entry.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
+                            if (fields.Length >= 2)
                             {
                                 // Each ticketId:maxCount pair overwrites the one before, so the
                                 // last valid pair wins.
-                                eventTicketItemId_ = NgConvert.ToInt(strs[0]);
-                                maxEventTicketCount_ = NgConvert.ToInt(strs[1]);
+                                eventTicketItemId_ = NgConvert.ToInt(fields[0]);
+                                maxEventTicketCount_ = NgConvert.ToInt(fields[1]);
                             }
                         }
                     }
@@ -456,34 +456,34 @@ public class ServerEvent
     {
         // Each comma-separated entry is range:type:chapter:idMin:idMax, and missing trailing
         // fields stay 0. The entries add to the list, so calling this twice keeps the old rules.
-        string[] tempStrs = text.Split(CommonUtil.split_comma, StringSplitOptions.RemoveEmptyEntries);
-        foreach (string str in tempStrs)
+        string[] entries = text.Split(CommonUtil.split_comma, StringSplitOptions.RemoveEmptyEntries);
+        foreach (string entry in entries)
         {
-            string[] strs = str.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
-            if (strs != null)
+            string[] fields = entry.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
+            if (fields != null)
             {
                 ServerEventStage eventStage = new ServerEventStage();
-                int length = strs.Length;
+                int length = fields.Length;
 
                 if (length > 0)
                 {
-                    eventStage.stageRange = NgConvert.ToInt(strs[0]);
+                    eventStage.stageRange = NgConvert.ToInt(fields[0]);
                 }
                 if (length > 1)
                 {
-                    eventStage.stageType = (STAGE_TYPE)NgConvert.ToInt(strs[1]);
+                    eventStage.stageType = (STAGE_TYPE)NgConvert.ToInt(fields[1]);
                 }
                 if (length > 2)
                 {
-                    eventStage.stageChapter = NgConvert.ToInt(strs[2]);
+                    eventStage.stageChapter = NgConvert.ToInt(fields[2]);
                 }
                 if (length > 3)
                 {
-                    eventStage.stageIDMin = NgConvert.ToInt(strs[3]);
+                    eventStage.stageIDMin = NgConvert.ToInt(fields[3]);
                 }
                 if (length > 4)
                 {
-                    eventStage.stageIDMax = NgConvert.ToInt(strs[4]);
+                    eventStage.stageIDMax = NgConvert.ToInt(fields[4]);
                 }
 
                 eventStageList.Add(eventStage);

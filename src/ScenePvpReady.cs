@@ -44,9 +44,9 @@ public class ScenePvpReady:SceneBase<ScenePvpReady>
 		AddScene(SCENE.PvpReady);
 
 		changeTeamAlarm.SetActive(false);
-		UILabel[] ls = changeTeamAlarm.GetComponentsInChildren<UILabel>(true);
-		if(ls != null && ls.Length > 0){
-			labelChangeTeamAlarm = ls[0];
+		UILabel[] labels = changeTeamAlarm.GetComponentsInChildren<UILabel>(true);
+		if(labels != null && labels.Length > 0){
+			labelChangeTeamAlarm = labels[0];
 		}
 	}
 

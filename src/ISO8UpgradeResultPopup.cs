@@ -88,9 +88,9 @@ public class ISO8UpgradeResultPopup : PopupBase
 		if (iso8EnchantLevelData != null)
 		{
 			// Example: enchantExp 30 of 120 needed shows "25%".
-			float num = (float)itemInfo.enchantExp / (float)iso8EnchantLevelData.exp;
-			int num2 = (int)Mathf.Floor(num * 100f);
-			this.labelPercent.text = $"{num2}%";
+			float ratio = (float)itemInfo.enchantExp / (float)iso8EnchantLevelData.exp;
+			int percent = (int)Mathf.Floor(ratio * 100f);
+			this.labelPercent.text = $"{percent}%";
 			this.coroutine = base.StartCoroutine(this.ShowExpRoutine());
 		}
 		if (this.itemIcon)
@@ -149,11 +149,11 @@ public class ISO8UpgradeResultPopup : PopupBase
 	{
 		if (this.curEnchantLv < this.destEnchantLv)
 		{
-			int num = (int)Mathf.Lerp(this.expOrigin, this.expMax, t);
-			float num2 = (float)num / this.expMax;
-			this.progressExp.value = num2;
-			int num3 = (int)Mathf.Floor(num2 * 100f);
-			this.labelPercent.text = $"{num3}%";
+			int exp = (int)Mathf.Lerp(this.expOrigin, this.expMax, t);
+			float ratio = (float)exp / this.expMax;
+			this.progressExp.value = ratio;
+			int percent = (int)Mathf.Floor(ratio * 100f);
+			this.labelPercent.text = $"{percent}%";
 			if (this.progressExp.value >= 1f || t >= 1f)
 			{
 				// Toggling off then on restarts the particle effects.
@@ -186,18 +186,18 @@ public class ISO8UpgradeResultPopup : PopupBase
 		}
 		else
 		{
-			int num4 = (int)Mathf.Lerp(this.expOrigin, this.expDest, t);
-			float num5 = (float)num4 / this.expMax;
-			this.progressExp.value = num5;
-			int num6 = (int)Mathf.Floor(num5 * 100f);
-			this.labelPercent.text = $"{num6}%";
-			if ((float)num4 >= this.expDest || t >= 1f)
+			int exp = (int)Mathf.Lerp(this.expOrigin, this.expDest, t);
+			float ratio = (float)exp / this.expMax;
+			this.progressExp.value = ratio;
+			int percent = (int)Mathf.Floor(ratio * 100f);
+			this.labelPercent.text = $"{percent}%";
+			if ((float)exp >= this.expDest || t >= 1f)
 			{
 				// Snaps to the exact final ratio, since the lerped value is truncated to an int.
-				float num7 = this.expDest / this.expMax;
-				this.progressExp.value = num7;
-				num6 = (int)Mathf.Floor(num7 * 100f);
-				this.labelPercent.text = $"{num6}%";
+				float finalRatio = this.expDest / this.expMax;
+				this.progressExp.value = finalRatio;
+				percent = (int)Mathf.Floor(finalRatio * 100f);
+				this.labelPercent.text = $"{percent}%";
 				this.closeButton.isEnabled = true;
 				this.progressParticle.SetActive(false);
 				if (this.audioCountLoop)

@@ -48,8 +48,8 @@ public class FlowLabel : MonoBehaviour
 		// again on the next call.
 		if (this.mPanelWidth == 0f)
 		{
-			UIPanel uIPanel = NGUITools.FindInParents<UIPanel>(base.transform);
-			this.mPanelWidth = uIPanel.width;
+			UIPanel panel = NGUITools.FindInParents<UIPanel>(base.transform);
+			this.mPanelWidth = panel.width;
 		}
 		this.mRepeatCount = 0;
 	}
@@ -131,38 +131,38 @@ public class FlowLabel : MonoBehaviour
 	}
 	private void SetTextAsNormalStyle()
 	{
-		string[] array = new string[]
+		string[] colors = new string[]
 		{
 			"[FF793E]",
 			"[FF920B]"
 		};
-		int num = 0;
-		StringBuilder[] array2 = new StringBuilder[]
+		int colorIndex = 0;
+		StringBuilder[] builders = new StringBuilder[]
 		{
 			new StringBuilder(),
 			new StringBuilder()
 		};
 		for (int i = 0; i < this.textList.Count; i++)
 		{
-			array2[0].Append(" ");
-			array2[0].Append(array[num++ % 2]);
-			array2[0].Append(this.textList[i]);
-			array2[0].Append("[-]");
-			array2[0].Append(" ");
+			builders[0].Append(" ");
+			builders[0].Append(colors[colorIndex++ % 2]);
+			builders[0].Append(this.textList[i]);
+			builders[0].Append("[-]");
+			builders[0].Append(" ");
 		}
-		// num keeps counting from the first loop, so with an odd item count the second copy starts
+		// colorIndex keeps counting from the first loop, so with an odd item count the second copy starts
 		// on the other colour and the seam between copies still alternates.
 		for (int j = 0; j < this.textList.Count; j++)
 		{
-			array2[1].Append(" ");
-			array2[1].Append(array[num++ % 2]);
-			array2[1].Append(this.textList[j]);
-			array2[1].Append("[-]");
-			array2[1].Append(" ");
+			builders[1].Append(" ");
+			builders[1].Append(colors[colorIndex++ % 2]);
+			builders[1].Append(this.textList[j]);
+			builders[1].Append("[-]");
+			builders[1].Append(" ");
 		}
 		for (int k = 0; k < this.label.Length; k++)
 		{
-			this.label[k].text = array2[k].ToString();
+			this.label[k].text = builders[k].ToString();
 			this.label[k].gameObject.SetActive(true);
 		}
 		this.mLabelWidth = (float)this.label[0].width;

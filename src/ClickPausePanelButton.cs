@@ -44,9 +44,9 @@ public class ClickPausePanelButton : MonoBehaviour {
             }
 			break;
 		case 3: //exit button
-            string key1 = "GAME2";
-            if (Global.me.hiddenStage.IsFind)   key1 = "HIDDENSTAGE_18";
-            else if (LevelPlayData.GameMode == GAMEMODE.Normal)   key1 = "GAME1";
+            string exitKey = "GAME2";
+            if (Global.me.hiddenStage.IsFind)   exitKey = "HIDDENSTAGE_18";
+            else if (LevelPlayData.GameMode == GAMEMODE.Normal)   exitKey = "GAME1";
 
             if (LevelPlayData.IsRaid() == true)
             {
@@ -54,7 +54,7 @@ public class ClickPausePanelButton : MonoBehaviour {
             }
             else
             {
-                Global.popup.ShowOkCancel(Localization.Get(key1), gameObject, "ClickExit");
+                Global.popup.ShowOkCancel(Localization.Get(exitKey), gameObject, "ClickExit");
             }
 			break;
 		case 4 : //config 

@@ -22,16 +22,16 @@ public class SpecialMissionSelectScrollItem : cUIScrollListBase
 		this.stageData = stageData;
 		this.onClickBattleDelegate = onClickBattle;
 		// A null stageData counts as neither open nor clear.
-		bool flag = stageData != null && Global.me.stagePlayInfo.IsStageOpened(stageData.stageId, null);
-		bool flag2 = stageData != null && Global.me.stagePlayInfo.IsStageClear(stageData.stageId);
-		this.battleBtn.isEnabled = flag;
+		bool opened = stageData != null && Global.me.stagePlayInfo.IsStageOpened(stageData.stageId, null);
+		bool cleared = stageData != null && Global.me.stagePlayInfo.IsStageClear(stageData.stageId);
+		this.battleBtn.isEnabled = opened;
 		// Clear takes priority over open. A stage that is neither shows the locked sprite and its
 		// battle button is disabled.
-		if (flag2)
+		if (cleared)
 		{
 			CommonUtil.SetSprite(this.stageStatus, "chaotic_05", 0);
 		}
-		else if (flag)
+		else if (opened)
 		{
 			CommonUtil.SetSprite(this.stageStatus, "chaotic_10", 0);
 		}

@@ -166,17 +166,17 @@ public class UserMenu : AbstractSigletonUI_NonDestory<UserMenu>
 		// The background grows by btnHeightGap per visible row. The arrow and the box are clamped
 		// so they stay on screen.
 		bg.height = this.btnHeightGap * list.Count;
-		int num = this.dir.height / 2 + 20;
-		this.dir.transform.SetLocalPosition(this.pos.x, Mathf.Clamp(this.pos.y, (float)(this.minY + num), (float)(this.maxY - num)));
-		num = this.bg.height / 2;
-		this.bg.transform.SetLocalPosition(this.pos.x + 36f, Mathf.Clamp(this.pos.y, (float)(this.minY + num), (float)(this.maxY - num)));
+		int halfHeight = this.dir.height / 2 + 20;
+		this.dir.transform.SetLocalPosition(this.pos.x, Mathf.Clamp(this.pos.y, (float)(this.minY + halfHeight), (float)(this.maxY - halfHeight)));
+		halfHeight = this.bg.height / 2;
+		this.bg.transform.SetLocalPosition(this.pos.x + 36f, Mathf.Clamp(this.pos.y, (float)(this.minY + halfHeight), (float)(this.maxY - halfHeight)));
 		// Rows are centred around 0. Example: 4 rows with a gap of 100 are placed at 150, 50, -50
 		// and -150.
-		int num2 = (list.Count - 1) * this.btnHeightGap / 2;
+		int topY = (list.Count - 1) * this.btnHeightGap / 2;
 		for (int i = 0; i < list.Count; i++)
 		{
 			list[i].SetActive(true);
-			list[i].transform.SetLocalPositionY((float)(num2 - this.btnHeightGap * i));
+			list[i].transform.SetLocalPositionY((float)(topY - this.btnHeightGap * i));
 		}
 
 	}
@@ -188,14 +188,14 @@ public class UserMenu : AbstractSigletonUI_NonDestory<UserMenu>
 	void SearchUIDOk(string text)
 	{
         JsonReader reader = new JsonReader(text);
-        long num = JsonUtil.GetValueLong(text, "now");
+        long now = JsonUtil.GetValueLong(text, "now");
         user = new UserData();
         while (reader.Read()) {
             if (JsonUtil.IsValueNull(reader)) {
                 break;
             }
             if (JsonUtil.IsPropertyToken(reader)) {
-                user.LoadJson(reader, num);
+                user.LoadJson(reader, now);
             }
         }
 		Global.userMgr.AddFriend(ref this.user);
@@ -227,17 +227,17 @@ public class UserMenu : AbstractSigletonUI_NonDestory<UserMenu>
 	
 	public void ReqBuddyOk(string text)
 	{
-		long num = JsonUtil.GetValueLong(text, "buddy");
+		long buddyId = JsonUtil.GetValueLong(text, "buddy");
 		// The server echoes the uid. A mismatch only gets logged.
-		if (num == this.user.userId)
+		if (buddyId == this.user.userId)
 		{
 			this.user.state = USER_STATE.REQUEST;
-			Global.nmlog.FriendRequest(num);
+			Global.nmlog.FriendRequest(buddyId);
 			btnRequest.isEnabled = false;
 		}
 		else
 		{
-			Debug.LogError("not eqqual uid (" + num + " " + this.user.userId + ")", LogFilter.SYSTEM);
+			Debug.LogError("not eqqual uid (" + buddyId + " " + this.user.userId + ")", LogFilter.SYSTEM);
 		}
 	}
 	

@@ -93,9 +93,9 @@ public class SkillListGridItem : cUIScrollListBase
 		}
 		// Level 0 still probes the next id, so the increase button appears only when at least one
 		// further level exists.
-		int num = (skillUpgradeDesc.upgradeLevel <= 0) ? 1 : skillUpgradeDesc.upgradeLevel;
-		SkillData skillData2 = Global.db.GetSkillData(skillUpgradeDesc.skillId + num, false, true);
-		if (skillUpgradeDesc.own && skillData2 != null && !this.isLeaderSkill && skillData.levelUpEnable)
+		int probeLevel = (skillUpgradeDesc.upgradeLevel <= 0) ? 1 : skillUpgradeDesc.upgradeLevel;
+		SkillData probedSkillData = Global.db.GetSkillData(skillUpgradeDesc.skillId + probeLevel, false, true);
+		if (skillUpgradeDesc.own && probedSkillData != null && !this.isLeaderSkill && skillData.levelUpEnable)
 		{
 			if (this.increaseBtn != null)
 			{
@@ -125,8 +125,8 @@ public class SkillListGridItem : cUIScrollListBase
 				else
 				{
 					int skillLearnGrade = this.GetSkillLearnGrade(heroInfo, skillData.skillId);
-					HeroData heroData2 = Global.db.FindHeroDataByEnd(heroInfo.HeroGroupId, heroInfo.Data.costumeId, TIER.NONE);
-					if (skillData.skillId == heroData2.tier2SkillId)
+					HeroData heroData = Global.db.FindHeroDataByEnd(heroInfo.HeroGroupId, heroInfo.Data.costumeId, TIER.NONE);
+					if (skillData.skillId == heroData.tier2SkillId)
 					{
 						this.skillUpgradeNeedLevel.text = Localization.Get("TIER_UP_SKILL_REQUIRE");
 					}
@@ -168,13 +168,13 @@ public class SkillListGridItem : cUIScrollListBase
 		}
 		else
 		{
-			SkillData skillData2 = Global.db.GetSkillData(currentSkillId + level, false, true);
-			if (skillData2 == null || skillData2.levelUpRequiredLevel > heroInfo.Level)
+			SkillData skillData = Global.db.GetSkillData(currentSkillId + level, false, true);
+			if (skillData == null || skillData.levelUpRequiredLevel > heroInfo.Level)
 			{
 				return false;
 			}
-			int levelUpGold = skillData2.levelUpGold;
-			this.iconLevel.text = string.Format(Localization.Get("COMMON_LV"), skillData2.skillLevel);
+			int levelUpGold = skillData.levelUpGold;
+			this.iconLevel.text = string.Format(Localization.Get("COMMON_LV"), skillData.skillLevel);
 			this.iconLevel.color = NGUIMath.HexToColor(16646655u);
 			if (this.costPanel != null)
 			{
@@ -182,7 +182,7 @@ public class SkillListGridItem : cUIScrollListBase
 				this.costPanel.SetActive(!this.disablePanel.activeSelf && levelUpGold > 0);
 			}
 			this.upgradeCost.text = CommonUtil.GetRequiredCoin(levelUpGold, false);
-			this.SetTooltipText(skillData2, isLeaderSkill);
+			this.SetTooltipText(skillData, isLeaderSkill);
 			if (updateCost && this.onCostChanged != null)
 			{
 				this.onCostChanged();
@@ -267,8 +267,8 @@ public class SkillListGridItem : cUIScrollListBase
 			{
 				return heroMaxGradeFromGroupId;
 			}
-			int num = heroData.skillIds.Length;
-			for (int j = 0; j < num; j++)
+			int skillCount = heroData.skillIds.Length;
+			for (int j = 0; j < skillCount; j++)
 			{
 				if (heroData.skillIds[j] == skillId)
 				{
@@ -410,7 +410,7 @@ public class SkillListGridItem : cUIScrollListBase
 		{
 			return 0;
 		}
-		int num = 0;
+		int total = 0;
 		SkillData skillData = Global.db.GetSkillData(this.originalSkillId, false, true);
 		for (int i = 1; i <= this.skillUpgradeDesc.upgradeLevel; i++)
 		{
@@ -421,10 +421,10 @@ public class SkillListGridItem : cUIScrollListBase
 			skillData = Global.db.GetSkillData(this.originalSkillId + i, false, true);
 			if (skillData != null && skillData.levelUpRequiredLevel <= this.heroInfo.Level)
 			{
-				num += skillData.levelUpGold;
+				total += skillData.levelUpGold;
 			}
 		}
-		return num;
+		return total;
 	}
 
 	public string GetUpgradeSkillInfo()

@@ -242,11 +242,11 @@ public class SkillSummon : MonoBehaviour
             Stack<AI> stack = enumerator.Current.Value;
             if (stack != null)
             {
-                foreach (AI current2 in stack)
+                foreach (AI pooledAI in stack)
                 {
-                    if (!(current2 == null))
+                    if (!(pooledAI == null))
                     {
-                        LevelLoader.DestroyAI(current2);
+                        LevelLoader.DestroyAI(pooledAI);
                     }
                 }
             }
@@ -352,7 +352,7 @@ public class SkillSummon : MonoBehaviour
         {
             this.summonAIList = new List<SkillSummon.Summoner>();
         }
-        int num = 0;
+        int spawnedCount = 0;
         for (int i = 0; i < summonDataList.Count; i++)
         {
             if (summonDataList[i] != null)
@@ -376,10 +376,10 @@ public class SkillSummon : MonoBehaviour
                     replayController.Attach(Global.replay.GenerateSummonViewID(), ai);
                 }
 
-                num++;
+                spawnedCount++;
             }
         }
-        if (num > 0)
+        if (spawnedCount > 0)
         {
             this.isTargetAble = true;
         }
@@ -563,12 +563,12 @@ public class SkillSummon : MonoBehaviour
             ai.GotoStateCustomAttack();
         }
         GameObject rootGameObject = ai.GetRootGameObject();
-        GameObject rootGameObject2 = this.ownerAI.GetRootGameObject();
-        if (rootGameObject != null && rootGameObject2 != null)
+        GameObject ownerRootObject = this.ownerAI.GetRootGameObject();
+        if (rootGameObject != null && ownerRootObject != null)
         {
             // Starts at the owner's position, then snaps to the navmesh at the offset.
-            rootGameObject.transform.localPosition = rootGameObject2.transform.position;
-            LevelManager.Instance.SetPositionOnNavmesh(data.offsetX, data.offsetZ, rootGameObject2, rootGameObject);
+            rootGameObject.transform.localPosition = ownerRootObject.transform.position;
+            LevelManager.Instance.SetPositionOnNavmesh(data.offsetX, data.offsetZ, ownerRootObject, rootGameObject);
         }
         // Assumes both a spawned and a pooled mob have a root object; a null root throws here.
         ai.GetRootGameObject().SetActive(true);
@@ -582,16 +582,16 @@ public class SkillSummon : MonoBehaviour
         {
             return;
         }
-        bool flag = false;
+        bool disappearing = false;
         if (!mobAI.IsDead())
         {
-            flag = mobAI.GotoDisAppearanceState();
+            disappearing = mobAI.GotoDisAppearanceState();
             if (mobAI.aniCtrl != null)
             {
                 mobAI.aniCtrl.Play(SummonData.GetDisAppearAniName(), false);
             }
         }
-        if (!flag)
+        if (!disappearing)
         {
             mobAI.SetInActiveForPlay();
         }

@@ -69,29 +69,29 @@ public class NewsData
 	}
 
 	/// <summary>
-	/// The columns are read in a fixed order, so the CSV layout must match the sequence of ++num.
+	/// The columns are read in a fixed order, so the CSV layout must match the sequence of ++column.
 	/// If loading fails, the list is left unchanged.
 	/// </summary>
 	public static void LoadCSV(string path, ref List<NewsData> list)
 	{
 		CSVReadValue rv = new CSVReadValue();
-		CSVLoader cSVLoader = new CSVLoader();
-		if (!cSVLoader.Load(ref rv, path))
+		CSVLoader loader = new CSVLoader();
+		if (!loader.Load(ref rv, path))
 		{
 			return;
 		}
 		while (!rv.IsEOF())
 		{
 			NewsData newsData = new NewsData();
-			int num = 0;
-			newsData.newsId = rv.GetInt(num);
-			newsData.step = rv.GetInt(++num);
-			newsData.image = rv.GetValue(++num);
-			newsData.titleId = rv.GetInt(++num);
-			newsData.descId = rv.GetInt(++num);
-			newsData.type = (TYPE)rv.GetInt(++num);
-			newsData.gotoScene = (SCENE)rv.GetInt(++num);
-			newsData.gotoSceneOption = rv.GetValue(++num);
+			int column = 0;
+			newsData.newsId = rv.GetInt(column);
+			newsData.step = rv.GetInt(++column);
+			newsData.image = rv.GetValue(++column);
+			newsData.titleId = rv.GetInt(++column);
+			newsData.descId = rv.GetInt(++column);
+			newsData.type = (TYPE)rv.GetInt(++column);
+			newsData.gotoScene = (SCENE)rv.GetInt(++column);
+			newsData.gotoSceneOption = rv.GetValue(++column);
 			list.Add(newsData);
 			rv.MoveNext();
 		}

@@ -30,15 +30,15 @@ public class PanelISO8AwakenTarget : MonoBehaviour, ISO8TargetReceiver
 	{
 		get
 		{
-			var num = 0;
+			var count = 0;
 			foreach (var script in listItemIcon)
 			{
 				if (script.isSetting)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 

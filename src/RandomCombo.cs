@@ -119,8 +119,8 @@ public class RandomCombo
         {
             if (conditon == CONDITIONTYPE.RangeUp)
             {
-                float num = self.DistanceToTarget();
-                if (0f <= num && num >= conditionValue)
+                float distance = self.DistanceToTarget();
+                if (0f <= distance && distance >= conditionValue)
                 {
                     usableSkillRange = GetComboSkillRange(self);
                     return true;
@@ -128,8 +128,8 @@ public class RandomCombo
             }
             else if (conditon == CONDITIONTYPE.RangeDown)
             {
-                float num = self.DistanceToTarget();
-                if (0f <= num && num <= conditionValue)
+                float distance = self.DistanceToTarget();
+                if (0f <= distance && distance <= conditionValue)
                 {
                     usableSkillRange = GetComboSkillRange(self);
                     return true;

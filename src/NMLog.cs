@@ -401,12 +401,12 @@ public class NMLog
 	}
 
 	/// <summary>
-	/// Shared body for ShopBuy and DimensionShopBuy. Exactly one of data1 and data2 is expected:
-	/// data1 is checked first, and data2 is used only when data1 is null. If both are null,
+	/// Shared body for ShopBuy and DimensionShopBuy. Exactly one of shopItem and dimensionShopItem is expected:
+	/// shopItem is checked first, and dimensionShopItem is used only when shopItem is null. If both are null,
 	/// priceReward stays null, and the reward branches below throw unless ability is positive or
 	/// there are random picks; that exception is caught and nothing is sent.
 	/// </summary>
-	private void ShopBuy_Internal(int logId, int logDetailId, ShopItemData data1, List<MyItem> usedItemList, DimensionShopItemData data2, List<RandomPickResult> randomPickList, int ability, bool freeNowYN)
+	private void ShopBuy_Internal(int logId, int logDetailId, ShopItemData shopItem, List<MyItem> usedItemList, DimensionShopItemData dimensionShopItem, List<RandomPickResult> randomPickList, int ability, bool freeNowYN)
 	{
 		if (EnableLog == false) return;
 		try
@@ -416,19 +416,19 @@ public class NMLog
             int goodsId = 0;
             RewardData priceReward = null;
 
-            if (data1 != null)
+            if (shopItem != null)
             {
-                priceType = data1.priceType;
-                priceAmount = data1.curPrice;
-                goodsId = data1.id;
-                priceReward = data1.goods;
+                priceType = shopItem.priceType;
+                priceAmount = shopItem.curPrice;
+                goodsId = shopItem.id;
+                priceReward = shopItem.goods;
             }
-            else if (data2 != null)
+            else if (dimensionShopItem != null)
             {
-                priceType = data2.priceType;
-                priceAmount = data2.priceValue;
-                goodsId = data2.goodsId;
-                priceReward = data2.goods;
+                priceType = dimensionShopItem.priceType;
+                priceAmount = dimensionShopItem.priceValue;
+                goodsId = dimensionShopItem.goodsId;
+                priceReward = dimensionShopItem.goods;
             }
 
 			var builder = new NMLogBuilder()
@@ -567,10 +567,10 @@ public class NMLog
 	public void ShopBuy(ShopItemData data, List<MyItem> usedItemList, List<RandomPickResult> randomPickList, int ability, bool freeNowYN)
 	{
         bool blockYN = false;
-        var obj = Global.sceneMgr.GetScene(SCENE.Shop);
-        if (obj != null)
+        var shopScene = Global.sceneMgr.GetScene(SCENE.Shop);
+        if (shopScene != null)
         {
-            SceneShop uiShop = obj.GetComponent<SceneShop>();
+            SceneShop uiShop = shopScene.GetComponent<SceneShop>();
             if (uiShop != null)
             {
                 switch (uiShop.currentShopType)
@@ -2764,15 +2764,15 @@ public class NMLog
 
             builder.AddUseCoin(Global.me.CoinLoss);
             builder.AddMyCoin();
-            StringBuilder tempLogString1 = new StringBuilder();
+            StringBuilder materialIsns = new StringBuilder();
             // Material ISNs are joined with commas, e.g. "11,12,13". A null list throws and
             // nothing is sent.
             for (int __count = materialList.Count, __index = 0; __index < __count; __index++)
             {
-                if (__index > 0) tempLogString1.Append(",");
-                tempLogString1.Append(materialList[__index]);
+                if (__index > 0) materialIsns.Append(",");
+                materialIsns.Append(materialList[__index]);
             }
-            builder.AddMaterialItems(tempLogString1.ToString());
+            builder.AddMaterialItems(materialIsns.ToString());
 
             mCachedLog = builder.Build();
             Plugins.FenretoS.SendLog((int)LOG_ID.LOG_ID_ISO, (int)LOG_ID_ISO.LOG_ID_CHANGEOPTIONSPECIALEQUIP, GetPcSeq(), mCachedLog);

@@ -329,8 +329,7 @@ static void ArabicReverseLine(StringBuilder input) {
 static bool SkipArabicReverse(char c) {
     var reg = new Regex("[a-zA-Z]");
 
-    bool b = char.IsDigit(c) || reg.IsMatch(c.ToString()) || (c == '[') || (c == ']') || (c == '{') || (c == '-') || (c == '}');
-    return b;
+    return char.IsDigit(c) || reg.IsMatch(c.ToString()) || (c == '[') || (c == ']') || (c == '{') || (c == '-') || (c == '}');
 }
 
 /// <summary>

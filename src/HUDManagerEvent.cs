@@ -81,17 +81,17 @@ public class HUDManagerEvent : HUDManager
     /// </summary>
     public void SetHeroSlotToGrey(bool isEnemy, AI dead)
     {
-        ClickTag obj = GetClickTag(isEnemy, dead.characterId);
-        if (obj == null)
+        ClickTag clickTag = GetClickTag(isEnemy, dead.characterId);
+        if (clickTag == null)
             return;
 
-        obj.Init(obj.heroInfo, dead, true);
+        clickTag.Init(clickTag.heroInfo, dead, true);
 
         if (isEnemy)
         {
             // targetSlot only has meaning for enemy slots, so the check applies only there. If
             // every enemy is dead, the target is left unchanged.
-            if (obj.index == targetSlot)
+            if (clickTag.index == targetSlot)
             {
                 int max = LevelManager.Instance.numHeroSlot;
                 for (int i = 0; i < max; ++i)
@@ -127,34 +127,34 @@ public class HUDManagerEvent : HUDManager
         int max = playerAwaiter.Count;
         for (int i = 0; i < max; ++i)
         {
-            PVPAwaiter obj = playerAwaiter[i];
+            PVPAwaiter awaiter = playerAwaiter[i];
 
             // Awaiters are filled from index 0, so the first empty entry ends the scan instead of
             // being skipped.
-            if (obj == null || obj.heroInfo == null)
+            if (awaiter == null || awaiter.heroInfo == null)
                 break;
             
-            var dead = mgr.heroDeadAIList.Find(d => d.characterId == obj.heroInfo.HeroId);
+            var dead = mgr.heroDeadAIList.Find(d => d.characterId == awaiter.heroInfo.HeroId);
             if (dead != null)
             {
-                obj.SetDie();
+                awaiter.SetDie();
             }
         }
 
         max = enemyAwaiter.Count;
         for (int i = 0; i < max; ++i)
         {
-            PVPAwaiter obj = enemyAwaiter[i];
+            PVPAwaiter awaiter = enemyAwaiter[i];
 
-            if (obj == null || obj.heroInfo == null)
+            if (awaiter == null || awaiter.heroInfo == null)
                 break;
 
-            var deadEnemy = mgr.enemyDeadAIList.Find(d => d.characterId == obj.heroInfo.HeroId);
+            var deadEnemy = mgr.enemyDeadAIList.Find(d => d.characterId == awaiter.heroInfo.HeroId);
             if (deadEnemy != null)
             {
                 // Only a slot that newly changed to dead queues the notice, so repeated calls do
                 // not queue the same enemy twice.
-                if (obj.SetDie() == true)
+                if (awaiter.SetDie() == true)
                 {
                     if (killedList.Find(d => d.characterId == deadEnemy.characterId) == null)
                         killedList.Add(deadEnemy);
@@ -189,19 +189,19 @@ public class HUDManagerEvent : HUDManager
 
     public override void UpdateLevel(int characterId, int level, bool isEnemy = false)
     {
-        ClickTag obj = GetClickTag(isEnemy, characterId);
-        if (obj != null)
+        ClickTag clickTag = GetClickTag(isEnemy, characterId);
+        if (clickTag != null)
         {
-            obj.SetLevel(level);
+            clickTag.SetLevel(level);
         }
     }
 
     public override void UpdateHP(int characterId, int hp, int maxHP, bool isEnemy)
     {
-        ClickTag obj = GetClickTag(isEnemy, characterId);
-        if (obj != null)
+        ClickTag clickTag = GetClickTag(isEnemy, characterId);
+        if (clickTag != null)
         {
-            obj.SetHP(hp, maxHP);
+            clickTag.SetHP(hp, maxHP);
         }
     }
 
@@ -216,15 +216,15 @@ public class HUDManagerEvent : HUDManager
     {
         // Slot must be within the array bounds. A null entry is skipped quietly, but a bad index
         // throws.
-        ClickTag obj = isEnemy ? enemySlots[slot] : heroSlots[slot];
+        ClickTag clickTag = isEnemy ? enemySlots[slot] : heroSlots[slot];
 
-        if (obj != null)
+        if (clickTag != null)
         {
-            obj.Init(ai.GetHeroInfo(), ai, ai.IsDead());
+            clickTag.Init(ai.GetHeroInfo(), ai, ai.IsDead());
 
-            if (obj.buffIcon != null)
+            if (clickTag.buffIcon != null)
             {
-                obj.buffIcon.RemoveAllIcons();
+                clickTag.buffIcon.RemoveAllIcons();
                 ai.skillManager.ShowSkillIcon(true);
 
                 // Active buffs are replayed onto the icon strip only for a hero brought in by a
@@ -235,13 +235,13 @@ public class HUDManagerEvent : HUDManager
                     if (buffs != null)
                     {
                         for (int i = 0, max = buffs.Count; i < max; ++i)
-                            obj.buffIcon.Show(buffs[i], ai);
+                            clickTag.buffIcon.Show(buffs[i], ai);
                     }
                 }
             }
             
             if (runCooltime)
-                obj.StartCool(ai.GetHP(), ai.status.MaxHp);
+                clickTag.StartCool(ai.GetHP(), ai.status.MaxHp);
         }
     }
 
@@ -270,10 +270,10 @@ public class HUDManagerEvent : HUDManager
     
     private HUDBuffIcon GetBuffIcon(bool isEnemy, int characterId)
     {
-        ClickTag obj = GetClickTag(isEnemy, characterId);
-        if (obj != null)
+        ClickTag clickTag = GetClickTag(isEnemy, characterId);
+        if (clickTag != null)
         {
-            return obj.buffIcon;
+            return clickTag.buffIcon;
         }
 
         return null;

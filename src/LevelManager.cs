@@ -124,8 +124,8 @@ public class LevelManager: MonoBehaviour
         {
             if (this.hitForceCurvesData_ == null)
             {
-                var obj = AssetBundleLoader.Load<GameObject>("monster/curves/hitForceCurves.prefab");
-                var curvesData = Instantiate(obj, Vector3.zero, Quaternion.identity) as GameObject;
+                var curvesPrefab = AssetBundleLoader.Load<GameObject>("monster/curves/hitForceCurves.prefab");
+                var curvesData = Instantiate(curvesPrefab, Vector3.zero, Quaternion.identity) as GameObject;
                 this.hitForceCurvesData_ = curvesData.GetComponent<CurvesData>();
                 this.hitForceCurvesData.SetupCurvesData();
             }
@@ -765,10 +765,10 @@ public class LevelManager: MonoBehaviour
             AI monsterAI = monsterAIList[index];
             if (monsterAI != null)
             {
-                AIComponent component = monsterAI.CustomAIComponent;
-                if (component != null)
+                AIComponent aiComponent = monsterAI.CustomAIComponent;
+                if (aiComponent != null)
                 {
-                    component.PhraseEnd();
+                    aiComponent.PhraseEnd();
                 }
                 monsterAI.GotoIdleState();
             }
@@ -1131,14 +1131,14 @@ public class LevelManager: MonoBehaviour
         // the bare offset (0, 0, 1.5) is returned.
         Vector3 pos = new Vector3(0.0f, 0.0f, 1.5f);
 
-        GameObject obj = this.StartPoint;
-        if (null == obj)
+        GameObject startPoint = this.StartPoint;
+        if (null == startPoint)
         {
             return pos;
         }
 
-        pos = obj.transform.rotation * pos;
-        return obj.transform.position + pos;
+        pos = startPoint.transform.rotation * pos;
+        return startPoint.transform.position + pos;
     }
 
     /**
@@ -1146,14 +1146,14 @@ public class LevelManager: MonoBehaviour
      */
     public GameObject GetMovePoint()
     {
-        GameObject obj = this.EndPoint;
+        GameObject movePoint = this.EndPoint;
         // Only Normal mode outside raids falls back to the master boss regen point when the level
         // has no end door.
-        if (obj == null && LevelPlayData.GameMode == GAMEMODE.Normal && LevelPlayData.StageType != STAGE_TYPE.Raid)
+        if (movePoint == null && LevelPlayData.GameMode == GAMEMODE.Normal && LevelPlayData.StageType != STAGE_TYPE.Raid)
         {
-            obj = LevelRoundData.Instance.MasterBossRegenPoint;
+            movePoint = LevelRoundData.Instance.MasterBossRegenPoint;
         }
-        return obj;
+        return movePoint;
     }
 
     /**
@@ -1166,10 +1166,10 @@ public class LevelManager: MonoBehaviour
         {
             for (int i = gateNos.Count, index = 0; index < i; index++)
             {
-                GameObject obj = GameObject.Find("Gate" + gateNos[index]);
-                if (obj != null)
+                GameObject gate = GameObject.Find("Gate" + gateNos[index]);
+                if (gate != null)
                 {
-                    dicRet.Add(gateNos[index], obj);
+                    dicRet.Add(gateNos[index], gate);
                 }
             }
         }
@@ -1202,10 +1202,10 @@ public class LevelManager: MonoBehaviour
         {
             for (int i = switchNos.Count, nIndex = 0; nIndex < i; nIndex++)
             {
-                GameObject obj = GameObject.Find("Switch" + switchNos[nIndex]);
-                if (obj != null)
+                GameObject switchObject = GameObject.Find("Switch" + switchNos[nIndex]);
+                if (switchObject != null)
                 {
-                    dicRet.Add(switchNos[nIndex], obj);
+                    dicRet.Add(switchNos[nIndex], switchObject);
                 }
             }
         }
@@ -1257,9 +1257,9 @@ public class LevelManager: MonoBehaviour
                 Debug.LogError("[E] CreateCamera : prefab doesn't exist (" + path + ")", LogFilter.SYSTEM);
             }
 
-            GameObject obj = Instantiate(asset) as GameObject;
-            obj.transform.parent = this.UnitGroup.transform;
-            obj.transform.position = obj.transform.position + this.GetStartPointPosition();
+            GameObject cameraObject = Instantiate(asset) as GameObject;
+            cameraObject.transform.parent = this.UnitGroup.transform;
+            cameraObject.transform.position = cameraObject.transform.position + this.GetStartPointPosition();
 
             Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.CAMERA_ATTACHED, null, null));
         }

@@ -101,9 +101,9 @@ public class ChatClientAlliance : MonoBehaviour
 		if (chatDataList.Count > 0)
 		{
 			chatDataList.Clear();
-			CustomEventObj obj = new CustomEventObj(CUSTOM_EVENT.CHAT_CLEAR);
-			obj.arguments["type"] = CHAT_SERVER_TYPE.ALLIANCE;
-			Global.Event.dispatchEvent(obj);
+			CustomEventObj clearEvent = new CustomEventObj(CUSTOM_EVENT.CHAT_CLEAR);
+			clearEvent.arguments["type"] = CHAT_SERVER_TYPE.ALLIANCE;
+			Global.Event.dispatchEvent(clearEvent);
 		}
 	}
 

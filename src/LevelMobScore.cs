@@ -18,8 +18,8 @@ public class LevelMobScore
 	{
 		scoreTable.Clear();
 		killList.Clear();
-		foreach (Dictionary<string, string> obj in LevelItemDrop.ReadObjects(reader))
-			scoreTable[LevelItemDrop.GetInt(obj, "idx")] = LevelItemDrop.GetInt(obj, "score");
+		foreach (Dictionary<string, string> row in LevelItemDrop.ReadObjects(reader))
+			scoreTable[LevelItemDrop.GetInt(row, "idx")] = LevelItemDrop.GetInt(row, "score");
 	}
 
 	/// <summary>

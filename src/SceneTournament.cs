@@ -41,8 +41,8 @@ public class SceneTournament : SceneBase<SceneTournament>
 	{return string.Format("TOURNAMENT_COMPLETED_{0}_{1}", Global.tournament.weekOrder, (int)round);}
 	public bool GetCompletedFlag(TOURNAMENT_ROUND round)
 	{return PlayerPrefs.GetInt(GetCompledKey(round), 1) != 0;}
-	public void SetCompletedFlag(TOURNAMENT_ROUND round, bool flag)
-	{PlayerPrefs.SetInt(GetCompledKey(round), flag? 1 : 0);}
+	public void SetCompletedFlag(TOURNAMENT_ROUND round, bool completed)
+	{PlayerPrefs.SetInt(GetCompledKey(round), completed? 1 : 0);}
 	
 	
 	public override void Show(bool isBack, object opt)

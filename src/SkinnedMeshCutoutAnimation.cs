@@ -80,10 +80,10 @@ public class SkinnedMeshCutoutAnimation : MonoBehaviour
     }
 
 
-    private void CollectRenderers( GameObject obj )
+    private void CollectRenderers( GameObject root )
     {
         this.meshRendererList = new List<SkinnedMeshRenderer>();
-        SkinnedMeshRenderer[] meshes = obj.GetComponentsInChildren<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer[] meshes = root.GetComponentsInChildren<SkinnedMeshRenderer>();
 
         for ( int i = 0; i < meshes.Length; ++i )
         {
@@ -94,8 +94,7 @@ public class SkinnedMeshCutoutAnimation : MonoBehaviour
     //diffuse map를 텍스쳐값으로 가져온다.
     private Texture GetDiffuseTexture(Renderer renderer)
     {
-        Texture Diffuse = renderer.material.mainTexture;
-        return Diffuse;
+        return renderer.material.mainTexture;
     }
 
     //메쉬컴포넌트에 컷아웃 마테리얼을 적용

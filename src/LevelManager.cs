@@ -910,7 +910,7 @@ public class LevelManager: MonoBehaviour
                 // The gate is recorded before its coroutine starts, so the next frame's check sees
                 // it even while the open delay is still running.
                 listOpenGate.Add(gateNos[nIndex]);
-                StartCoroutine(OpenGate((int)gateNos[nIndex]));
+                StartCoroutine(OpenGate(gateNos[nIndex]));
             }
         }
     }
@@ -941,7 +941,7 @@ public class LevelManager: MonoBehaviour
                 // The same open-once rule applies to switches. The switch also uses the gate delay
                 // constant.
                 listOpenSwitch.Add(switchNos[nIndex]);
-                StartCoroutine(OpenSwitch((int)switchNos[nIndex]));
+                StartCoroutine(OpenSwitch(switchNos[nIndex]));
             }
         }
     }

@@ -469,7 +469,7 @@ public class LevelPlayData
     {
         get
         {
-            return (int)UnityEngine.Mathf.RoundToInt(elapsedTime);
+            return UnityEngine.Mathf.RoundToInt(elapsedTime);
         }
     }
 

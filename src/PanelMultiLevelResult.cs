@@ -123,7 +123,7 @@ public class PanelMultiLevelResult : MonoBehaviour
 
 		if(mIsSuccess)
 		{
-			float remainTime = (float)LevelManager.Instance.RemainTime;
+			float remainTime = LevelManager.Instance.RemainTime;
 			if (remainTime < 0)
 			{
 				remainTime = 0;

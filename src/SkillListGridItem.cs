@@ -473,10 +473,10 @@ public class SkillListGridItem : cUIScrollListBase
 		{
 			// Recycled scroll rows turn off their particle so it does not show on hidden or reused
 			// rows.
-			ParticleSystem componentInChildren = base.gameObject.GetComponentInChildren<ParticleSystem>();
-			if (componentInChildren != null)
+			ParticleSystem particle = base.gameObject.GetComponentInChildren<ParticleSystem>();
+			if (particle != null)
 			{
-				componentInChildren.gameObject.SetActive(false);
+				particle.gameObject.SetActive(false);
 			}
 		}
 	}
@@ -485,10 +485,10 @@ public class SkillListGridItem : cUIScrollListBase
 	{
 		if (isIndexChanged)
 		{
-			ParticleSystem componentInChildren = base.gameObject.GetComponentInChildren<ParticleSystem>();
-			if (componentInChildren != null)
+			ParticleSystem particle = base.gameObject.GetComponentInChildren<ParticleSystem>();
+			if (particle != null)
 			{
-				componentInChildren.gameObject.SetActive(false);
+				particle.gameObject.SetActive(false);
 			}
 		}
 	}

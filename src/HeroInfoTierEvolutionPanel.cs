@@ -78,8 +78,7 @@ public class HeroInfoTierEvolutionPanel : MonoBehaviour
                             lblInfo.text = string.Format("{0}/{1}", myItemCount, mData.qty);
                             // Red when owned is below required. For example, "2/3" is red and
                             // "3/3" is green.
-                            var info = (mData.qty > myItemCount) ? Color.red : Color.green;
-                            lblInfo.color = info;
+                            lblInfo.color = (mData.qty > myItemCount) ? Color.red : Color.green;
                         }
                         continue;
                     }
@@ -219,7 +218,7 @@ public class HeroInfoTierEvolutionPanel : MonoBehaviour
             int newSkillId = nextHeroData.skillIds[i];
             if (newSkillId == 0)
                 break;
-            bool flg = false;
+            bool found = false;
             for (int j = 0; j < newSkillLen; ++j)
             {
                 // Indexes the current skills by the next grade's length, so curHeroData.skillIds
@@ -229,11 +228,11 @@ public class HeroInfoTierEvolutionPanel : MonoBehaviour
                     break;
                 if (skillId == newSkillId)
                 {
-                    flg = true;
+                    found = true;
                     break;
                 }
             }
-            if (!flg)
+            if (!found)
             {
                 newSkillData = Global.db.GetSkillData(newSkillId);
                 break;

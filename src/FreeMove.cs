@@ -128,7 +128,7 @@ public class FreeMove : State
         Vector3 direction = Vector3.zero;
         bMove = false;
         // Read and clear the auto-goto-door flag so it lasts a single frame. It is only written
-        // back at 174 when this frame actually walks to the next point.
+        // back further down when this frame actually walks to the next point.
         bool isAutoGotoDoor = this.isAutoGotoDoor;
         this.isAutoGotoDoor = false;
 
@@ -221,7 +221,7 @@ public class FreeMove : State
 
     private void UpdateClickMove()
     {
-        // Same one-frame handling as in UpdateVPadMove. The flag is restored at 303 only when
+        // Same one-frame handling as in UpdateVPadMove. The flag is restored further down only when
         // auto-walking continues.
         bool isAutoGotoDoor = this.isAutoGotoDoor;
         this.isAutoGotoDoor = false;

@@ -491,9 +491,9 @@ public class HeroList:MonoBehaviour
 		public bool iso = true;
 		public bool JoinRaid;
 		
-		public Desc (bool o, int startGrade)
+		public Desc (bool own, int startGrade)
 		{
-			Own = o;
+			Own = own;
 			this.startGrade = startGrade;
 		}
 

@@ -1254,21 +1254,21 @@ public class LobbyCharacterView : MonoBehaviour
 
 
 
-    void RemoveAllEffects(GameObject obj)
+    void RemoveAllEffects(GameObject root)
     {
-        var ncEffects = obj.GetComponentsInChildren<NcEffectBehaviour>(true);
+        var ncEffects = root.GetComponentsInChildren<NcEffectBehaviour>(true);
         foreach (var each in ncEffects)
         {
             Destroy(each);
         }
 
-        var prtSys = obj.GetComponentsInChildren<ParticleSystem>(true);
+        var prtSys = root.GetComponentsInChildren<ParticleSystem>(true);
         foreach (var each in prtSys)
         {
             Destroy(each);
         }
 
-        var prtEmt = obj.GetComponentsInChildren<ParticleEmitter>(true);
+        var prtEmt = root.GetComponentsInChildren<ParticleEmitter>(true);
         foreach (var each in prtEmt)
         {
             Destroy(each);

@@ -81,7 +81,7 @@ public class HeroLevelUpPanel : cUIScrollListBase
 		int oldLevel = levelUpInfo.oldLevel;
 		int curLevel = levelUpInfo.heroInfo.Level;
 
-		for (int i = 0, num = levelUpInfo.heroInfo.mySkillList.Count; i < num; ++i)
+		for (int i = 0, count = levelUpInfo.heroInfo.mySkillList.Count; i < count; ++i)
 		{
 			int skillId = levelUpInfo.heroInfo.mySkillList[i];
 			// A zero id ends the skill list; later slots are not checked.
@@ -104,7 +104,7 @@ public class HeroLevelUpPanel : cUIScrollListBase
 			}
 		}
 		
-		for (int i = 0, num = levelUpInfo.heroInfo.equipments.Count; i < num; ++i)
+		for (int i = 0, count = levelUpInfo.heroInfo.equipments.Count; i < count; ++i)
 		{
 			EquipmentInfo equipInfo = levelUpInfo.heroInfo.equipments[i];
 			if (equipInfo == null)
@@ -171,7 +171,7 @@ public class HeroLevelUpPanel : cUIScrollListBase
 		int oldLevel = levelUpInfo.oldLevel;
 		int curLevel = levelUpInfo.heroInfo.Level;
 
-		for (int i = 0, num = levelUpInfo.heroInfo.mySkillList.Count; i < num; ++i)
+		for (int i = 0, count = levelUpInfo.heroInfo.mySkillList.Count; i < count; ++i)
 		{
 			int skillId = levelUpInfo.heroInfo.mySkillList[i];
 			if (skillId == 0)
@@ -203,7 +203,7 @@ public class HeroLevelUpPanel : cUIScrollListBase
 		int oldLevel = levelUpInfo.oldLevel;
 		int curLevel = levelUpInfo.heroInfo.Level;
 
-		for (int i = 0, num = levelUpInfo.heroInfo.equipments.Count; i < num; ++i)
+		for (int i = 0, count = levelUpInfo.heroInfo.equipments.Count; i < count; ++i)
 		{
 			EquipmentInfo equipInfo = levelUpInfo.heroInfo.equipments[i];
 			if (equipInfo == null)

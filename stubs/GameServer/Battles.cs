@@ -19,7 +19,7 @@ namespace GameServer
 
         static JsonObject SpecialMissions(Player p) => new JsonObject
         {
-            ["acts"] = Array(SpecialMissionActs.Values.Distinct().Select(act => (JsonNode)new JsonObject
+            ["acts"] = Array(SpecialMissionActs.Values.Distinct().Select(act => new JsonObject
             {
                 ["act"] = act, ["ap"] = p.SpecialMissionAp.GetValueOrDefault(act), ["lastHotTime"] = p.SpecialMissionHotTime.GetValueOrDefault(act),
             })),
@@ -51,7 +51,7 @@ namespace GameServer
             .Select((d, i) => (i + 1, d.Item1, d.Item2)).ToList();
 
         static JsonArray DropsJson(List<(int Idx, int Item, int Count)> drops, bool gold) => Array(drops.Where(d => (d.Item == 0) == gold)
-            .Select(d => (JsonNode)new JsonObject { ["idx"] = d.Idx, ["itemID"] = d.Item, ["count"] = d.Count }));
+            .Select(d => new JsonObject { ["idx"] = d.Idx, ["itemID"] = d.Item, ["count"] = d.Count }));
 
         /// <summary>
         /// Adds battle exp as the game does (MyHeroInfo.AddExp): past its level's exp (Hero.ExpMax) the hero levels up; at its
@@ -78,13 +78,13 @@ namespace GameServer
 
         /// <summary>Today's villain siege of each chapter fought ("vsph"): its clears, and the boss HP its last finish left.</summary>
         static JsonArray SiegeDay(Player p) => Array(p.SiegeFinishes.Where(f => IsToday(f.Time)).GroupBy(f => f.Chapter)
-            .Select(c => (JsonNode)new JsonObject { ["chapID"] = c.Key, ["tc"] = c.Count(f => f.Won), ["bhv"] = c.Last().BossHp, ["bhp"] = c.Last().BossHpPercent }));
+            .Select(c => new JsonObject { ["chapID"] = c.Key, ["tc"] = c.Count(f => f.Won), ["bhv"] = c.Last().BossHp, ["bhp"] = c.Last().BossHpPercent }));
 
         /// <summary>
         /// The villain siege's recommended heroes of each chapter: a hero group for each of the chapter's BOSS_REWARD_REC.csv rows
         /// (the reward the hero brings, in their order), the visible groups of HERO_LIST.csv in turn from the chapter's own on.
         /// </summary>
-        static JsonArray SiegeRecommended() => Array(Tables.Rows("BOSS_REWARD_REC").GroupBy(r => r.Int(0)).Select(c => (JsonNode)new JsonObject
+        static JsonArray SiegeRecommended() => Array(Tables.Rows("BOSS_REWARD_REC").GroupBy(r => r.Int(0)).Select(c => new JsonObject
         {
             ["chapter"] = c.Key, ["recommendList"] = Array(c.Select((r, i) => (JsonNode)SiegeRecommendedHero(c.Key, i))),
         }));
@@ -152,7 +152,7 @@ namespace GameServer
                     desc["stagePlayCountList"] = new JsonObject
                     {
                         ["todayStagePlayCountList"] = Array(q.Player.StagePlays.Select(s => s.Stage).Distinct().Where(s => Today(q.Player.StagePlays, s) > 0)
-                            .Select(s => (JsonNode)new JsonObject { ["id"] = s, ["pc"] = Today(q.Player.StagePlays, s) })),
+                            .Select(s => new JsonObject { ["id"] = s, ["pc"] = Today(q.Player.StagePlays, s) })),
                         ["vsph"] = SiegeDay(q.Player), ["villainSiegeUsedHeroList"] = SiegeUsed(q.Player), ["villainSiegeMultiUsedHeroList"] = SiegeUsed(q.Player, true),
                     };
                 return answer;

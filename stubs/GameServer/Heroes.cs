@@ -33,8 +33,8 @@ namespace GameServer
             ["shieldLab"] = new JsonObject
             {
                 ["pa"] = p.AntimatterMade, ["napt"] = NextAntimatter(p), ["cc"] = 0,
-                ["mi"] = Array(p.Machines.Select(m => (JsonNode)new JsonObject { ["id"] = m.Key, ["lv"] = m.Value })),
-                ["dispatch"] = Array(p.Dispatches.Select(d => (JsonNode)DispatchJson(d.Key, d.Value))),
+                ["mi"] = Array(p.Machines.Select(m => new JsonObject { ["id"] = m.Key, ["lv"] = m.Value })),
+                ["dispatch"] = Array(p.Dispatches.Select(d => DispatchJson(d.Key, d.Value))),
             },
             ["antimatter"] = p.Antimatter,
         };
@@ -305,7 +305,7 @@ namespace GameServer
                     p.Dispatches[id] = (d.Heroes, d.Start, d.End, 1);
                     results.Add(new JsonObject
                     {
-                        ["missionID"] = id, ["clearResult"] = 1, ["im"] = false, ["Hero"] = Array(heroes.Select(h => (JsonNode)h.Json())),
+                        ["missionID"] = id, ["clearResult"] = 1, ["im"] = false, ["Hero"] = Array(heroes.Select(h => h.Json())),
                     });
                 }
                 return new JsonObject
@@ -331,7 +331,7 @@ namespace GameServer
                 // answer the game's reading of the sign-in did not take them in).
                 JsonNode answer = login(q);
                 if (answer is JsonObject o && lastPlayer != null)
-                    o.Insert(0, "costumeInfo", Array(lastPlayer.Costumes.Select(c => (JsonNode)new JsonObject { ["cosID"] = c.Key, ["gid"] = c.Value })));
+                    o.Insert(0, "costumeInfo", Array(lastPlayer.Costumes.Select(c => new JsonObject { ["cosID"] = c.Key, ["gid"] = c.Value })));
                 return answer;
             });
             Route("CostumeEquip", q =>

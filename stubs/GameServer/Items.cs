@@ -138,16 +138,16 @@ namespace GameServer
                     o.Insert(0, "attendanceRewardGroupID", AttendGroup);
                     o["stagePlayInfo"] ??= new JsonObject
                     {
-                        ["stageClearInfo"] = Array(p.ClearedStages.Select(id => (JsonNode)new JsonObject { ["id"] = id, ["cc"] = 1, ["br"] = 3 })),
+                        ["stageClearInfo"] = Array(p.ClearedStages.Select(id => new JsonObject { ["id"] = id, ["cc"] = 1, ["br"] = 3 })),
                     };
                     o.Insert(o.IndexOf("inventory") + 1, "comicsCardList", Array(p.CardSlots.Select(isn => (JsonNode)isn)));   // after the inventory it refers to
-                    o.Insert(0, "achievementList", new JsonObject { ["progressList"] = Array(p.Missions.Select(m => (JsonNode)MissionJson(m.Key, m.Value))) });   // ahead of the stage records
+                    o.Insert(0, "achievementList", new JsonObject { ["progressList"] = Array(p.Missions.Select(m => MissionJson(m.Key, m.Value))) });   // ahead of the stage records
                     // The goods list, when the one the game keeps is of another version (first: the game's reading of the sign-in
                     // doesn't reach the end).
                     if (q.Text("shopVersion") != GoodsVersion)
                     {
                         o["shopVersion"] = GoodsVersion;
-                        o.Insert(0, "goodsList", Array(ShopList().Select(g => (JsonNode)GoodsJson(g))));
+                        o.Insert(0, "goodsList", Array(ShopList().Select(g => GoodsJson(g))));
                     }
                 }
                 return answer;
@@ -187,7 +187,7 @@ namespace GameServer
 
             Route("GetGoodsList", q => new JsonObject
             {
-                ["goodsVersion"] = GoodsVersion, ["goodsList"] = Array(ShopList().Select(g => (JsonNode)GoodsJson(g))),
+                ["goodsVersion"] = GoodsVersion, ["goodsList"] = Array(ShopList().Select(g => GoodsJson(g))),
                 // The bundles (bundle type 1: a screen of their own).
                 ["bundle"] = new JsonArray(new JsonObject { ["bID"] = 1, ["bi"] = "bundle_1", ["bt"] = 1, ["gID1"] = 211, ["gID2"] = 212 }),
             });
@@ -217,14 +217,14 @@ namespace GameServer
                 List<Item> items = owned != null ? new() { Grant(p, 100, drawn.Int(12), drawn.Int(14)) } : rows.Select(r => Grant(p, r.Type, r.Value, r.Qty)).ToList();
                 var answer = new JsonObject
                 {
-                    ["attachList"] = new JsonArray(rows.Select(r => (JsonNode)Reward(r.Type, r.Value, r.Qty)).ToArray()), ["updateItemList"] = Player.ItemList(items),
+                    ["attachList"] = new JsonArray(rows.Select(r => Reward(r.Type, r.Value, r.Qty)).ToArray()), ["updateItemList"] = Player.ItemList(items),
                     ["boughtGoodsID"] = g.Id, ["maxis"] = p.MaxItems, ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
                 };
                 if (owned != null) (answer["duplicateHeroGroupID"], answer["heroMapCount"]) = (owned.Gid, drawn.Int(14));
                 Hero[] heroes = rows.Where(r => r.Type == 101).Select(r => p.HeroById(r.Value)).Where(h => h != null).ToArray();
-                if (heroes.Length > 0) (answer["newHeroList"], answer["newHeroInfo"]) = (Array(heroes.Select(h => (JsonNode)h.Json())), heroes[0].Json());
+                if (heroes.Length > 0) (answer["newHeroList"], answer["newHeroInfo"]) = (Array(heroes.Select(h => h.Json())), heroes[0].Json());
                 if (rows.Any(r => r.Type == 105))
-                    answer["newCostume"] = Array(rows.Where(r => r.Type == 105).Select(r => (JsonNode)new JsonObject { ["cosID"] = r.Value, ["equipYN"] = false }));
+                    answer["newCostume"] = Array(rows.Where(r => r.Type == 105).Select(r => new JsonObject { ["cosID"] = r.Value, ["equipYN"] = false }));
                 return answer;
             });
             // The purchase payload the store gets; the store stand-in refuses every purchase.

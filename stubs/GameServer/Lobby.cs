@@ -74,9 +74,9 @@ namespace GameServer
             p.Heroes.AddRange(heroes);
             return new JsonObject
             {
-                ["mailNoList"] = Array(mails.Where(m => !p.Mails.Contains(m)).Select(m => (JsonNode)new JsonObject { ["no"] = m.No })),
+                ["mailNoList"] = Array(mails.Where(m => !p.Mails.Contains(m)).Select(m => new JsonObject { ["no"] = m.No })),
                 ["attachList"] = Array(rewards), ["updateItemList"] = Player.ItemList(items),
-                ["newHeroList"] = Array(heroes.Select(h => (JsonNode)h.Json())), ["unreadMailCount"] = p.Mails.Count,
+                ["newHeroList"] = Array(heroes.Select(h => h.Json())), ["unreadMailCount"] = p.Mails.Count,
                 ["friendshipPoint"] = p.FriendshipPoint, ["arenaTrophy"] = p.Trophy, ["chaoticStone"] = p.ChaoticStone, ["ugi"] = p.Ugi(),
             };
         }
@@ -131,7 +131,7 @@ namespace GameServer
                 {
                     JsonObject mail = MailJson(m);
                     mail["earningBuddyPoint"] = q.Player.BuddyPointsEarned;
-                    return (JsonNode)mail;
+                    return mail;
                 })),
             });
             Route("MailReceiveItem", q => Receive(q.Player, q.Player.Mails.Where(m => m.No == q.Long("no")).ToList(), q.Int("selectID")));

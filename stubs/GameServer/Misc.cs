@@ -38,7 +38,7 @@ namespace GameServer
                     o.Insert(0, "wdag", p.DailyAttainment);
                     o.Insert(0, "rhdcc", p.RepHeroChanges);
                     o.Insert(0, "firstFailRewardYN", p.FirstFailRewarded);
-                    o.Insert(0, "termServiceList", Array(p.TermServices.Select(t => (JsonNode)new JsonObject
+                    o.Insert(0, "termServiceList", Array(p.TermServices.Select(t => new JsonObject
                     {
                         ["abilityID"] = t.Ability, ["param"] = t.Param, ["expireTime"] = Now + 30 * 86400, ["rewardTime"] = t.RewardTime,
                     })));
@@ -65,7 +65,7 @@ namespace GameServer
                 List<Item> items = rewards.Select(r => Grant(p, r.Int(2), r.Int(3), r.Int(4))).ToList();
                 return new JsonObject
                 {
-                    ["attachedItemList"] = Array(rewards.Select(r => (JsonNode)Reward(r.Int(2), r.Int(3), r.Int(4)))), ["wdag"] = p.DailyAttainment,
+                    ["attachedItemList"] = Array(rewards.Select(r => Reward(r.Int(2), r.Int(3), r.Int(4)))), ["wdag"] = p.DailyAttainment,
                     ["updateItemList"] = Player.ItemList(items), ["unreadMailCount"] = p.Mails.Count, ["ugi"] = p.Ugi(),
                 };
             });
@@ -95,7 +95,7 @@ namespace GameServer
             });
             Route("GetNotice", q => new JsonObject
             {
-                ["desc"] = new JsonObject { ["notice"] = Array(DrawHeroNotices.Select(n => (JsonNode)new JsonObject
+                ["desc"] = new JsonObject { ["notice"] = Array(DrawHeroNotices.Select(n => new JsonObject
                 {
                     ["no"] = n.No, ["notiType"] = 3, ["platform"] = 1, ["st"] = 0, ["et"] = Now + 86400,
                     ["title"] = Convert.ToBase64String(Encoding.UTF8.GetBytes("Hero event")), ["msg"] = "",

@@ -44,7 +44,7 @@ namespace GameServer
             JsonObject o = Fields();
             IEnumerable<Item> worn = Special != null ? Equipment.Append(Special) : Equipment;
             if (worn.Any())
-                o["equipments"] = new JsonArray(worn.Select(e => (JsonNode)EquipJson(e)).ToArray());
+                o["equipments"] = new JsonArray(worn.Select(e => EquipJson(e)).ToArray());
             return o;
         }
 
@@ -60,7 +60,7 @@ namespace GameServer
             ["id"] = Id, ["gid"] = Gid, ["lv"] = Lv, ["exp"] = Exp, ["aLv"] = Awaken, ["mLv"] = LvMax,
             ["skill"] = new JsonArray(Skills.Select(s => (JsonNode)s).ToArray()), ["curIsoDeckNo"] = IsoDeck,
             ["addIsoDeckCount"] = IsoDeckAdded,
-            ["isoDeckList"] = new JsonArray(Enumerable.Range(0, 3).Select(d => (JsonNode)new JsonObject
+            ["isoDeckList"] = new JsonArray(Enumerable.Range(0, 3).Select(d => new JsonObject
             {
                 ["no"] = d + 1, ["setID"] = IsoSet[d], ["slots"] = string.Join(",", Iso[d]),
             }).ToArray()),
@@ -209,9 +209,9 @@ namespace GameServer
 
         public string NickBase64 => Convert.ToBase64String(Encoding.UTF8.GetBytes(Nick));
 
-        public JsonArray HeroList() => new JsonArray(Heroes.Select(h => (JsonNode)h.Json()).ToArray());
-        public JsonArray ItemList() => new JsonArray(Items.Select(i => (JsonNode)i.Json()).ToArray());
-        public static JsonArray ItemList(IEnumerable<Item> items) => new JsonArray(items.Where(i => i != null).Select(i => (JsonNode)i.Json()).ToArray());
+        public JsonArray HeroList() => new JsonArray(Heroes.Select(h => h.Json()).ToArray());
+        public JsonArray ItemList() => new JsonArray(Items.Select(i => i.Json()).ToArray());
+        public static JsonArray ItemList(IEnumerable<Item> items) => new JsonArray(items.Where(i => i != null).Select(i => i.Json()).ToArray());
         public JsonArray DeckList() => new JsonArray(Decks.Select(d => (JsonNode)d).ToArray());
 
         /// <summary>The currencies as the game's common "ugi" object carries them.</summary>

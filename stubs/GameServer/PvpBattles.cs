@@ -45,8 +45,8 @@ namespace GameServer
             {
                 JsonNode answer = warStart(q);
                 answer["stageID"] = allianceWarStage;
-                answer["data"] = Array(Tables.StageMobs(allianceWarStage).Distinct().Select(mob => (JsonNode)new JsonObject { ["idx"] = mob, ["score"] = WarMobScore(mob) }));
-                answer["rewards"] = Array(WarRewardSteps.Select(r => (JsonNode)new JsonObject
+                answer["data"] = Array(Tables.StageMobs(allianceWarStage).Distinct().Select(mob => new JsonObject { ["idx"] = mob, ["score"] = WarMobScore(mob) }));
+                answer["rewards"] = Array(WarRewardSteps.Select(r => new JsonObject
                 {
                     ["scoreMin"] = r.Min, ["scoreMax"] = r.Max, ["type"] = r.Type, ["value"] = r.Value, ["qty"] = r.Qty,
                 }));
@@ -61,7 +61,7 @@ namespace GameServer
                 var won = WarRewardSteps.Where(r => r.Max <= score).ToList();
                 List<Item> items = won.Select(r => Grant(p, r.Type, r.Value, r.Qty)).ToList();
                 JsonNode answer = warFinish(q);
-                answer["rewardList"] = Array(won.Select(r => (JsonNode)Reward(r.Type, r.Value, r.Qty)));
+                answer["rewardList"] = Array(won.Select(r => Reward(r.Type, r.Value, r.Qty)));
                 (answer["updateItemList"], answer["ugi"]) = (Player.ItemList(items), p.Ugi());
                 return answer;
             });

@@ -64,7 +64,7 @@ namespace GameServer
                 {
                     ["tsco"] = total,
                     ["tbl"] = Array(uses.GroupBy(u => u.ToJsonString()).OrderByDescending(u => u.Count()).ThenBy(u => u.Key)
-                        .Select((u, rank) => (JsonNode)new JsonObject { ["rank"] = rank, ["hgi"] = u.First().DeepClone(), ["sco"] = u.Count() })),
+                        .Select((u, rank) => new JsonObject { ["rank"] = rank, ["hgi"] = u.First().DeepClone(), ["sco"] = u.Count() })),
                 };
                 JsonObject Raids(Func<(int Stage, int[] Heroes, int[] Assists), IEnumerable<JsonNode>> uses) => new JsonObject(raids.Select(r =>
                     KeyValuePair.Create(r.Key.ToString(), (JsonNode)Board(r.SelectMany(uses), r.Count()))));
@@ -133,7 +133,7 @@ namespace GameServer
             return new JsonObject
             {
                 ["updateItemList"] = Player.ItemList(items), ["repHeroId"] = p.RepHero,
-                ["hero"] = Array(heroes.Select(h => { JsonObject o = h.Json(); o["isBestCond"] = false; return (JsonNode)o; })),
+                ["hero"] = Array(heroes.Select(h => { JsonObject o = h.Json(); o["isBestCond"] = false; return o; })),
             };
         }
 
@@ -159,7 +159,7 @@ namespace GameServer
                     ["stageID"] = p.StageId, ["gameKey"] = p.GameKey, ["nextMidnight"] = NextMidnight,
                     ["coin"] = DropsJson(drops, true), ["item"] = DropsJson(drops, false), ["ugi"] = p.Ugi(),
                     ["expList"] = Array(Enumerable.Range(0, 3).Where(slot => DeckHero(p, slot) != null).Select(slot =>
-                        (JsonNode)new JsonObject { ["slot"] = slot + 1, ["exp"] = StageExp(p.StageId, DeckHero(p, slot)), ["bestCond"] = false })),
+                        new JsonObject { ["slot"] = slot + 1, ["exp"] = StageExp(p.StageId, DeckHero(p, slot)), ["bestCond"] = false })),
                 };
             });
             Route("FinishStages", q => FinishStage(q, q.Int("finished") == 1));
@@ -173,7 +173,7 @@ namespace GameServer
                 return new JsonObject
                 {
                     ["gameKey"] = p.GameKey,
-                    ["users"] = Array(new[] { p.Uid, q.Long("opponentUID") ?? 0 }.Select(uid => (JsonNode)new JsonObject
+                    ["users"] = Array(new[] { p.Uid, q.Long("opponentUID") ?? 0 }.Select(uid => new JsonObject
                     {
                         ["uID"] = uid, ["opponentArenaPoint"] = p.ArenaPoint, ["winPoint"] = 20, ["losePoint"] = 10,
                     })),
@@ -258,8 +258,8 @@ namespace GameServer
                 {
                     ["dayOfWeek"] = p.DayOfWeek, ["unreadMailCount"] = p.Mails.Count, ["shieldExp"] = p.ShieldExp, ["shieldLevel"] = p.ShieldLevel,
                     ["chaoticStone"] = p.ChaoticStone, ["updateItemList"] = Player.ItemList(items), ["villainSiegeUsedHeroList"] = SiegeUsed(p),
-                    ["attachedItemList"] = Array(rewards.Select(r => (JsonNode)Reward(r.Int(2), r.Int(3), r.Int(4)))), ["ugi"] = p.Ugi(),
-                    ["recReward"] = new JsonObject { ["attachedItemList"] = Array(recRewards.Select(r => (JsonNode)Reward(r.Int(2), r.Int(3), r.Int(4)))) },
+                    ["attachedItemList"] = Array(rewards.Select(r => Reward(r.Int(2), r.Int(3), r.Int(4)))), ["ugi"] = p.Ugi(),
+                    ["recReward"] = new JsonObject { ["attachedItemList"] = Array(recRewards.Select(r => Reward(r.Int(2), r.Int(3), r.Int(4)))) },
                 };
             });
             Route("UseVillainSiegeHeroReset", q =>
@@ -316,7 +316,7 @@ namespace GameServer
                 List<Item> items = rewards.Select(id => Grant(p, 100, id, 1)).ToList();
                 return new JsonObject
                 {
-                    ["Hero"] = new JsonArray(), ["updateItemList"] = Player.ItemList(items), ["rewardList"] = Array(rewards.Select(id => (JsonNode)Reward(100, id, 1))),
+                    ["Hero"] = new JsonArray(), ["updateItemList"] = Player.ItemList(items), ["rewardList"] = Array(rewards.Select(id => Reward(100, id, 1))),
                     ["sLv"] = p.ShieldLevel, ["sExp"] = p.ShieldExp, ["unreadMailCount"] = p.Mails.Count,
                 };
             });
@@ -351,7 +351,7 @@ namespace GameServer
                     {
                         JsonObject reward = Reward(w.Pick.Int(2), w.Pick.Int(3), w.Pick.Int(4));
                         reward["orderID"] = w.Order;
-                        return (JsonNode)reward;
+                        return reward;
                     })),
                 };
                 if (q.Int("finishType") == 1 && q.Long("autoRunClearTicketISN") is long ticket) UseAutoRunTicket(p, ticket, answer);

@@ -46,7 +46,7 @@ namespace GameServer
         {
             ["guID"] = a.Id, ["gname"] = B64(a.Name), ["glv"] = a.Level, ["gExp"] = a.Exp, ["gpt"] = 0, ["country"] = a.Country,
             ["autoJoinYN"] = a.AutoJoin, ["owner"] = a.Owner, ["ownNick"] = PlayerOf(a.Owner).NickBase64, ["notice"] = B64(a.Notice),
-            ["cMemCnt"] = a.Members.Count, ["mems"] = Array(a.Members.Select(m => (JsonNode)Member(m.Key, m.Value))), ["gwPt"] = WarScore(a),
+            ["cMemCnt"] = a.Members.Count, ["mems"] = Array(a.Members.Select(m => Member(m.Key, m.Value))), ["gwPt"] = WarScore(a),
         };
 
         Alliance AllianceOf(Request q, string key = "guID") => alliances.TryGetValue(q.Long(key) ?? 0, out Alliance a) ? a : null;
@@ -88,7 +88,7 @@ namespace GameServer
             Route("GetSuggestionGuildList", q =>
             {
                 string lang = q.Text("lang");
-                JsonArray List() => Array(alliances.Values.Where(a => lang.Length == 0 || a.Country == lang).Select(a => (JsonNode)AllianceJson(a)));
+                JsonArray List() => Array(alliances.Values.Where(a => lang.Length == 0 || a.Country == lang).Select(a => AllianceJson(a)));
                 return new JsonObject { ["sgl"] = List(), ["sgs"] = List() };
             });
             Route("JoinGuild", q =>
@@ -119,7 +119,7 @@ namespace GameServer
             });
             Route("GetGuildJoinReqList", q => new JsonObject
             {
-                ["reqUserList"] = Array((AllianceOf(q)?.Requests ?? new List<long>()).Select(uid => (JsonNode)Member(uid, Ordinary))),
+                ["reqUserList"] = Array((AllianceOf(q)?.Requests ?? new List<long>()).Select(uid => Member(uid, Ordinary))),
             });
             Route("DecideGuildJoinReq", q =>
             {
@@ -199,10 +199,10 @@ namespace GameServer
             });
             Route("ListReqBuddy", q => new JsonObject
             {
-                ["reqBuddy"] = Array(q.Player.FriendRequests.Select(uid => (JsonNode)User(uid))),
+                ["reqBuddy"] = Array(q.Player.FriendRequests.Select(uid => User(uid))),
                 // The other players, neither friends nor asked by this one (as many as GAME_CONFIG.csv's FRIEND_RECOMMAND_LIST_MAX).
                 ["suggestion"] = Array(players.Keys.Where(uid => uid != q.Player.Uid && !q.Player.Friends.Contains(uid)
-                    && !players[uid].FriendRequests.Contains(q.Player.Uid)).Take(Tables.Config("FRIEND_RECOMMAND_LIST_MAX")).Select(uid => (JsonNode)User(uid))),
+                    && !players[uid].FriendRequests.Contains(q.Player.Uid)).Take(Tables.Config("FRIEND_RECOMMAND_LIST_MAX")).Select(uid => User(uid))),
             });
             Route("ViewBuddyInfo", q =>
             {
@@ -307,7 +307,7 @@ namespace GameServer
                     ["rankerList"] = Array(ranked.Select((o, i) =>
                     {
                         Hero leader = o.HeroById(o.Decks[0]);
-                        return (JsonNode)new JsonObject
+                        return new JsonObject
                         {
                             ["nick"] = o.Nick, ["eventArenaPoint"] = o.EventArenaPoint, ["rank"] = i + 1,
                             ["leaderHeroID"] = leader?.Id ?? 0, ["leaderHeroLv"] = leader?.Lv ?? 0, ["aLv"] = leader?.Awaken ?? 0,

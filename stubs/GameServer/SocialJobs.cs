@@ -73,7 +73,7 @@ namespace GameServer
                 {
                     ["factionPoint"] = CampRanking(c).Sum(uid => factionPoints.GetValueOrDefault(uid).Point), ["userCnt"] = CampRanking(c).Count,
                 }),
-                ["facRankList"] = Camps(c => Array(CampRanking(c).Select((uid, i) => (JsonNode)new JsonObject
+                ["facRankList"] = Camps(c => Array(CampRanking(c).Select((uid, i) => new JsonObject
                 {
                     ["rank"] = i + 1, ["score"] = factionPoints.GetValueOrDefault(uid).Point, ["nick"] = PlayerOf(uid).NickBase64,
                     ["alliance"] = B64(alliances.GetValueOrDefault(PlayerOf(uid).AllianceId)?.Name), ["hID"] = PlayerOf(uid).RepHero,
@@ -108,7 +108,7 @@ namespace GameServer
         {
             JsonObject alliance = AllianceJson(r.a);
             alliance["gwRank"] = r.i + 1;
-            return (JsonNode)alliance;
+            return alliance;
         }));
 
         bool InTournament(Player p) => p.AllianceId != 0 && alliances.ContainsKey(p.AllianceId);
@@ -132,7 +132,7 @@ namespace GameServer
                     ["periodTime"] = Array(Enumerable.Range(0, 13).Select(i => (JsonNode)(Now + (i - TournamentPeriod) * 3600L - 1800))),
                     ["roundList"] = new JsonArray(new JsonObject
                     {
-                        ["round"] = 16, ["guildList"] = Array(list.Select((a, i) => (JsonNode)Guild(a, i))),
+                        ["round"] = 16, ["guildList"] = Array(list.Select((a, i) => Guild(a, i))),
                     }),
                 },
             };
@@ -152,11 +152,11 @@ namespace GameServer
         JsonObject TournamentDetail(Alliance a) => new JsonObject
         {
             ["guildID"] = a.Id,
-            ["resultList"] = Array(tournamentResults.Where(r => a.Members.ContainsKey(r.Attacker)).Select(r => (JsonNode)new JsonObject
+            ["resultList"] = Array(tournamentResults.Where(r => a.Members.ContainsKey(r.Attacker)).Select(r => new JsonObject
             {
                 ["attackUID"] = r.Attacker, ["defenseUID"] = r.Defender, ["time"] = r.Time, ["battleResult"] = r.State,
             })),
-            ["memberList"] = Array(a.Members.Select(m => (JsonNode)new JsonObject
+            ["memberList"] = Array(a.Members.Select(m => new JsonObject
             {
                 ["uID"] = m.Key, ["nick"] = PlayerOf(m.Key).NickBase64, ["mGrade"] = m.Value, ["accumPoint"] = TournamentPoints(m.Key),
             })),
@@ -172,7 +172,7 @@ namespace GameServer
             {
                 ["orderNo"] = hallOfFame.Count + 1, ["mvpUID"] = mvp, ["mvpPoint"] = TournamentPoints(mvp),
                 ["mvpUser"] = mvp == 0 ? "" : PlayerOf(mvp).NickBase64, ["mvpGuildName"] = B64(mvpAlliance?.Name), ["mvpGuildCountry"] = mvpAlliance?.Country ?? "",
-                ["rankList"] = Array(ranked.Select((a, i) => (JsonNode)new JsonObject
+                ["rankList"] = Array(ranked.Select((a, i) => new JsonObject
                 {
                     ["guildName"] = B64(a.Name), ["country"] = a.Country, ["guildID"] = a.Id, ["tournamentRank"] = i + 1,
                     ["totalUserPoint"] = a.Members.Keys.Sum(TournamentPoints),
@@ -312,7 +312,7 @@ namespace GameServer
             {
                 JsonObject answer = TournamentOperate(q.Player);
                 int seed = q.Int("seedNo");
-                answer["atGuildDetail"] = Array(alliances.Values.Take(16).Where((a, i) => i == seed || i == seed + 1).Select(a => (JsonNode)TournamentDetail(a)));
+                answer["atGuildDetail"] = Array(alliances.Values.Take(16).Where((a, i) => i == seed || i == seed + 1).Select(a => TournamentDetail(a)));
                 return answer;
             });
             Route("GetGuildTournamentOpponentInfo", q => new JsonObject

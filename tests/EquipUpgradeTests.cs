@@ -157,7 +157,7 @@ public class EquipUpgradeTests
             GameServer.Player player = game.Server.PlayerOf(Global.me.userId);
             EquipmentInfo head = Global.me.GetHeroByGroupId(1).GetEquipmentWithItemType(ITEM_TYPE.EquipHead);
             Assert.Equal((Weapon0 + 2, Weapon0 + 100, gold), (Weapon.ItemId, head.ItemId, Global.me.Coin));
-            Assert.Equal((Weapon0 + 2, Weapon0 + 100, gold), (Kept(player).Id, player.HeroByGroup(1).Equipment.Single(e => e.Type == 2).Id, player.Gold));
+            Assert.Equal((Weapon0 + 2, Weapon0 + 100, gold), (Kept(player).Id, player.HeroByGroup(1).Equipment.Single(e => e.Type == (int)ITEM_TYPE.EquipHead).Id, player.Gold));
         }
     }
 

@@ -12,7 +12,7 @@ public class EquipmentTests
     static Game WearingSpecial(System.Action<GameServer.Player> starting = null) => Game.ToLobby(p =>
     {
         p.Heroes[0].Lv = 30;
-        p.Heroes[0].Special = new GameServer.Item { Isn = p.NewIsn(), Id = 7000001, Qty = 1, Type = 7 };
+        p.Heroes[0].Special = new GameServer.Item { Isn = p.NewIsn(), Id = 7000001, Qty = 1, Type = (int)ITEM_TYPE.EquipSpecial };
         starting?.Invoke(p);
     });
 
@@ -32,7 +32,7 @@ public class EquipmentTests
     public void TheWornSpecialEquipmentIsEnhancedWithAHeldOneForGold()
     {
         // A second one held as the material: it brings the points and costs the gold of its ITEM_MIX_SPECIAL.csv row.
-        using (Game game = WearingSpecial(p => p.AddItem(7000001, 1, 7)))
+        using (Game game = WearingSpecial(p => p.AddItem(7000001, 1, (int)ITEM_TYPE.EquipSpecial)))
         {
             // The enhance panel's five material slots and their locks, as the scene holds them.
             Game.OnScene<SceneEquipSpecial>(s => { Game.Fill(s.equipEnhace, "listItemIcon", 5); Game.Fill(s.equipEnhace, "lockImageList", 5); });
@@ -57,7 +57,7 @@ public class EquipmentTests
     public void TheWornSpecialEquipmentOfTheTopGradeDrawsANewOptionForItsMaterial()
     {
         // Worn at the top grade (7000006), its option change row of ITEM_MIX_SPECIAL.csv takes one 7000001 and 300 gold.
-        using (Game game = WearingSpecial(p => { p.Heroes[0].Special.Id = 7000006; p.AddItem(7000001, 1, 7); }))
+        using (Game game = WearingSpecial(p => { p.Heroes[0].Special.Id = 7000006; p.AddItem(7000001, 1, (int)ITEM_TYPE.EquipSpecial); }))
         {
             Game.OnScene<SceneEquipSpecial>(s => { Game.Fill(s.equipEnhace, "listItemIcon", 5); Game.Fill(s.equipEnhace, "lockImageList", 5); });
             SceneEquipSpecial screen = OpenSpecial(game);
@@ -253,7 +253,7 @@ public class EquipmentTests
         using (Game game = Game.ToLobby(p =>
         {
             (p.Machines[(int)SHIELD_LAB.CONVERTER], p.Antimatter) = (1, 50);
-            p.Items.RemoveAll(i => i.Type == 106);
+            p.Items.RemoveAll(i => i.Type == (int)ITEM_TYPE.MaterialHeroMap);
             foreach (int id in ids)
                 p.AddItem(id, 1, 106);
             p.ClearedStages.Add(10202);

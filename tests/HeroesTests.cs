@@ -184,7 +184,7 @@ public class HeroesTests
     {
         // Eight potions of 100 exp (ITEM.csv useValue): levels 1, 2 and 3 take 100, 200 and 300 (HERO_STATUS.csv), so
         // the leader reaches level 4 with 200 exp; its level 4 row (HP 1300) shows, and grade 2's (HP 1500) beside it.
-        using (Game game = Game.ToLobby(p => p.AddItem(3020001, 3, 302)))
+        using (Game game = Game.ToLobby(p => p.AddItem(3020001, 3, (int)ITEM_TYPE.ConsumableExpPotion)))
         {
             SceneHeroInfo_Intergration screen = OpenLeaderInfo(game);
             MyHeroInfo hero = Global.me.GetCurrentDeckHero(0);
@@ -224,7 +224,7 @@ public class HeroesTests
     {
         // The third deck hero at grade 1 of group 3 with three of its hero maps, stage 1-2 (10202) open, which drops a fourth
         // (STAGE_INFO.csv): grade 2 asks one, grade 3 two, grade 4 three (HERO_LIST.csv).
-        using (Game game = Game.ToLobby(p => { p.AddItem(1060103, 3, 106); p.ClearedStages.Add(10101); }))
+        using (Game game = Game.ToLobby(p => { p.AddItem(1060103, 3, (int)ITEM_TYPE.MaterialHeroMap); p.ClearedStages.Add(10101); }))
         {
             // The stage won, its result offers the evolution the maps allow (LevelResultPanel.ShowHeroDirectUpgrade), taken there.
             Battle.Lay();
@@ -276,8 +276,8 @@ public class HeroesTests
         {
             GameServer.Hero third = p.Heroes[2];
             (third.Id, third.Gid, third.Awaken, third.LvMax, p.Decks[2]) = (1000406, 4, 5, 110, 1000406);
-            p.AddItem(1060004, 20, 106);
-            p.AddItem(1070001, 1, 107);
+            p.AddItem(1060004, 20, (int)ITEM_TYPE.MaterialHeroMap);
+            p.AddItem(1070001, 1, (int)ITEM_TYPE.MaterialAwaken);
         }))
         {
             SceneHeroInfo_Intergration screen = OpenLeaderInfo(game, 2);
@@ -429,7 +429,7 @@ public class HeroesTests
         // The leader's ISO-8 deck holds set 1 of ISO8_SET.csv (ITEM_TYPE 200 and 201); a piece of type 200 of grade 7 beside the
         // new player's pieces of grade 1. The list's kind tabs, the hero's slots, the equip popup's and the set tab's two piece
         // slots, as the scene holds them.
-        using (Game game = Game.ToLobby(p => { p.Heroes[0].IsoSet[0] = 1; p.AddItem(2000007, 1, 200); }))
+        using (Game game = Game.ToLobby(p => { p.Heroes[0].IsoSet[0] = 1; p.AddItem(2000007, 1, (int)ITEM_TYPE.ISO8_WEAPON); }))
         {
             Game.OnScene<SceneIso8>(s =>
             {
@@ -482,7 +482,7 @@ public class HeroesTests
     {
         // Two unequipped ISO-8 pieces of the grade awakening starts at, enchanted to the top; the awakening panel's one
         // material slot (ITEM_MIX.csv awakenqty), as its scene holds it.
-        using (Game game = Game.ToLobby(p => { for (int i = 0; i < 2; i++) p.Items.Add(new GameServer.Item { Isn = p.NewIsn(), Id = 2000006, Qty = 1, Type = 200, EnLv = 5 }); }))
+        using (Game game = Game.ToLobby(p => { for (int i = 0; i < 2; i++) p.Items.Add(new GameServer.Item { Isn = p.NewIsn(), Id = 2000006, Qty = 1, Type = (int)ITEM_TYPE.ISO8_WEAPON, EnLv = 5 }); }))
         {
             Game.OnScene<SceneIso8>(s => Game.Fill(s.panelEquipped, "slots", 8));
             Game.OnScene<SceneISO8Upgrade>(s => Game.Fill(s.awakenTarget.GetComponent<PanelISO8AwakenTarget>(), "listItemIcon", 1));
@@ -645,7 +645,7 @@ public class HeroesTests
     {
         // The leader at the level the special slot opens (SPECIAL_ITEM_EQUIP_LEVEL), a special equipment of ITEM.csv held;
         // the stat panel's five equipment slots, the special one's target scene set as the scene sets it.
-        using (Game game = Game.ToLobby(p => { p.Heroes[0].Lv = 30; p.AddItem(7000001, 1, 7); }))
+        using (Game game = Game.ToLobby(p => { p.Heroes[0].Lv = 30; p.AddItem(7000001, 1, (int)ITEM_TYPE.EquipSpecial); }))
         {
             Game.OnScene<SceneHeroInfo_Intergration>(s =>
             {
@@ -696,7 +696,7 @@ public class HeroesTests
     public void AnEvolutionTicketRaisesTheHeroToItsGradeAndAnAwakeningTicketAwakensIt()
     {
         // An evolution ticket to grade 2 and an awakening ticket to grade 1 (ITEM.csv useValue).
-        using (Game game = Game.ToLobby(p => { p.AddItem(3040002, 1, 304); p.AddItem(3050001, 1, 305); }))
+        using (Game game = Game.ToLobby(p => { p.AddItem(3040002, 1, (int)ITEM_TYPE.ConsumableEvoluteHero); p.AddItem(3050001, 1, (int)ITEM_TYPE.ConsumableAwakeHero); }))
         {
             SceneHeroInfo_Intergration screen = OpenLeaderInfo(game);
             int id = Global.me.GetCurrentDeckHeroId(0);
@@ -729,7 +729,7 @@ public class HeroesTests
         using (Game game = Game.ToLobby(p =>
         {
             AtTierOnesTop(p);
-            p.AddItem(3080001, 1, 308);
+            p.AddItem(3080001, 1, (int)ITEM_TYPE.ConsumableTierEvoluteHero);
         }))
         {
             SceneHeroInfo_Intergration screen = OpenLeaderInfo(game);

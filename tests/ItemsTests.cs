@@ -295,7 +295,7 @@ public class ItemsTests
     public void TwoCardsOfItsGradeUpgradeACardToTheNextGradeAndItKeepsItsQuality()
     {
         // The three cards of quality 2 (the server sends a card's quality as its enLv).
-        using (Game game = Game.ToLobby(p => p.Items.Where(i => i.Type == 400).ToList().ForEach(i => i.EnLv = 2)))
+        using (Game game = Game.ToLobby(p => p.Items.Where(i => i.Type == (int)ITEM_TYPE.ComicsCard).ToList().ForEach(i => i.EnLv = 2)))
         {
             // The card prefab a slot shows its card with, and the upgrade screen's material slots: as many as a grade 1 upgrade takes (CARD_PRICE.csv).
             Player.PlaceholderLoaded += (path, prefab) => { if (path == "ui/ComicsCard") prefab.GetComponent<ComicsCard>(); };
@@ -326,7 +326,7 @@ public class ItemsTests
     public void ACardGoesIntoAnEquipSlotComesOffForCashAndSellsForGold()
     {
         // The cards' random option: attack +30 (RANDOM_OPTION.csv group 2, ability 5).
-        using (Game game = Game.ToLobby(p => p.Items.Where(i => i.Type == 400).ToList().ForEach(i => i.Opt = "2-5-30")))
+        using (Game game = Game.ToLobby(p => p.Items.Where(i => i.Type == (int)ITEM_TYPE.ComicsCard).ToList().ForEach(i => i.Opt = "2-5-30")))
         {
             // The card prefab a slot shows its card with, and the equip panel's six slots.
             Player.PlaceholderLoaded += (path, prefab) => { if (path == "ui/ComicsCard") prefab.GetComponent<ComicsCard>(); };
@@ -449,7 +449,7 @@ public class ItemsTests
     public void ACardOfTheTopGradeConvertsItsQualityWithAnotherOfItsGrade()
     {
         // Two cards of grade 2, which has no upgrade (CARD_PRICE.csv): their detail offers the conversion.
-        using (Game game = Game.ToLobby(p => { for (int i = 0; i < 2; i++) p.Items.Add(new GameServer.Item { Isn = p.NewIsn(), Id = 4000002, Qty = 1, Type = 400 }); }))
+        using (Game game = Game.ToLobby(p => { for (int i = 0; i < 2; i++) p.Items.Add(new GameServer.Item { Isn = p.NewIsn(), Id = 4000002, Qty = 1, Type = (int)ITEM_TYPE.ComicsCard }); }))
         {
             Player.PlaceholderLoaded += (path, prefab) => { if (path == "ui/ComicsCard") prefab.GetComponent<ComicsCard>(); };
             SceneComicsCard cards = game.Open<SceneComicsCard>(SCENE.ComicsCard);
@@ -479,7 +479,7 @@ public class ItemsTests
     [Fact]
     public void TheMailBoxHandsOverAllItsMailAtOnce()
     {
-        using (Game game = Game.ToLobby(p => p.Mails.Add(new GameServer.Mail { No = 2, RewardType = 2, RewardQty = 50, Title = "Gift" })))
+        using (Game game = Game.ToLobby(p => p.Mails.Add(new GameServer.Mail { No = 2, RewardType = (int)REWARD_TYPE.CASH, RewardQty = 50, Title = "Gift" })))
         {
             SceneMailBox mailBox = game.Open<SceneMailBox>(SCENE.Mail);
             game.StepUntil(() => mailBox.scrollView.mList.Count == 2);

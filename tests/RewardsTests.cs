@@ -41,7 +41,7 @@ public class RewardsTests
     public void AChoiceMailGivesTheHeroPickedFromItsTicket()
     {
         // A mail of a hero ticket (ITEM.csv 3140001, whose pick group 1071 of RANDOM_PICK.csv offers hero 4 and hero 1).
-        using (Game game = Game.ToLobby(p => p.Mails.Add(new GameServer.Mail { No = 2, RewardType = 106, RewardValue = 3140001, RewardQty = 1, Title = "Pick" })))
+        using (Game game = Game.ToLobby(p => p.Mails.Add(new GameServer.Mail { No = 2, RewardType = (int)REWARD_TYPE.SELECT_HERO_ITEM, RewardValue = 3140001, RewardQty = 1, Title = "Pick" })))
         {
             // The picker's hero cells and preview slot, as its prefab holds them; the hero result screen's.
             SelectHeroGradePopup picker = Global.GetPrefab<SelectHeroGradePopup>();

@@ -313,7 +313,7 @@ public class SocialTests
     internal static SceneAlliance CreateAlliance(Game game, string name)
     {
         LayAlliance();
-        game.Server.PlayerOf(Global.me.userId).Mails.Add(new GameServer.Mail { No = 2, RewardType = 3, RewardQty = 500000, Title = "Funds" });
+        game.Server.PlayerOf(Global.me.userId).Mails.Add(new GameServer.Mail { No = 2, RewardType = (int)REWARD_TYPE.GOLD, RewardQty = 500000, Title = "Funds" });
         Global.packetTransfer.MailReceiveItem(null, 2);
         game.StepUntil(() => Global.me.Coin >= 500000);
 

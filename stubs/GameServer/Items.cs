@@ -84,10 +84,10 @@ namespace GameServer
                 var changed = new List<Item>();
                 foreach (string entry in q.Base64("items").Split(',', StringSplitOptions.RemoveEmptyEntries))
                 {
-                    long[] n = entry.Split('-').Select(x => long.TryParse(x, out long v) ? v : 0).ToArray();
-                    Item item = n.Length == 2 ? p.ItemByIsn(n[0]) : null;
+                    long[] numbers = entry.Split('-').Select(x => long.TryParse(x, out long v) ? v : 0).ToArray();
+                    Item item = numbers.Length == 2 ? p.ItemByIsn(numbers[0]) : null;
                     if (item == null || item.Wear) continue;
-                    int count = (int)Math.Min(n[1], item.Qty);
+                    int count = (int)Math.Min(numbers[1], item.Qty);
                     p.Gold += Tables.Row("ITEM", 0, item.Id).Int(5) * count;   // sellPrice
                     changed.Add(p.UseItem(item.Isn, count));
                 }

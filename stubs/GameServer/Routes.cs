@@ -119,11 +119,11 @@ namespace GameServer
             var heroes = new List<Hero>();
             foreach (string entry in q.Base64("items").Split(',', StringSplitOptions.RemoveEmptyEntries))
             {
-                long[] n = entry.Split('-').Select(x => long.TryParse(x, out long v) ? v : 0).ToArray();
-                if (n.Length < 2) continue;
-                Hero hero = p.HeroByGroup(potions ? (int)n[0] : q.Int("heroGroupID"));
-                int count = (int)n[n.Length - 1];
-                Item item = p.UseItem(n[n.Length - 2], count);
+                long[] numbers = entry.Split('-').Select(x => long.TryParse(x, out long v) ? v : 0).ToArray();
+                if (numbers.Length < 2) continue;
+                Hero hero = p.HeroByGroup(potions ? (int)numbers[0] : q.Int("heroGroupID"));
+                int count = (int)numbers[numbers.Length - 1];
+                Item item = p.UseItem(numbers[numbers.Length - 2], count);
                 items.Add(item);
                 if (hero == null || item == null) continue;
                 // A potion gives its ITEM.csv useValue, a hero map the hero's HERO_LIST.csv heroTierExp.

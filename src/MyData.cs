@@ -878,15 +878,15 @@ public class MyData : MonoBehaviour, IPlayer
 	{
 		int maxGrade = Global.constant.MaxGrade;
 		int count = myHeroes.Count;
-		int num = 0;
+		int maxGradeHeroCount = 0;
 		for (int i = 0; i < count; i++)
 		{
 			if (myHeroes[i].Grade >= maxGrade)
 			{
-				num++;
+				maxGradeHeroCount++;
 			}
 		}
-		if (num >= Global.constant.RaidUnlockHeroCount)
+		if (maxGradeHeroCount >= Global.constant.RaidUnlockHeroCount)
 		{
 			return true;
 		}
@@ -898,15 +898,15 @@ public class MyData : MonoBehaviour, IPlayer
 		int multiLimitLevel = Global.constant.MultiLimitLevel;
 		int multiLimitGrade = Global.constant.MultiLimitGrade;
 		int count = myHeroes.Count;
-		int num = 0;
+		int heroCount = 0;
 		for (int i = 0; i < count; i++)
 		{
 			if (myHeroes[i].Level >= multiLimitLevel && myHeroes[i].Grade >= multiLimitGrade)
 			{
-				num++;
+				heroCount++;
 			}
 		}
-		return num;
+		return heroCount;
 	}
 
 	public int GetAvailableHeroCountForVillainSiegeMulti()
@@ -914,15 +914,15 @@ public class MyData : MonoBehaviour, IPlayer
 		int multiLimitLevel = Global.constant.MultiLimitLevel;
 		int multiLimitGrade = Global.constant.MultiLimitGrade;
 		int count = myHeroes.Count;
-		int num = 0;
+		int availableCount = 0;
 		for (int i = 0; i < count; i++)
 		{
 			if (myHeroes[i].Level >= multiLimitLevel && myHeroes[i].Grade >= multiLimitGrade && !IsChaoticMultiUsedHero(myHeroes[i].HeroGroupId))
 			{
-				num++;
+				availableCount++;
 			}
 		}
-		return num;
+		return availableCount;
 	}
 
 	public MyHeroInfo GetFirstAvailableHeroInfoForVillainSiegeMulti()
@@ -1068,15 +1068,15 @@ public class MyData : MonoBehaviour, IPlayer
 
 	public int HeroCountFromMoreThanGrade(int grade)
 	{
-		int num = 0;
+		int heroCount = 0;
 		foreach (MyHeroInfo myHero in myHeroes)
 		{
 			if (myHero.Grade >= grade)
 			{
-				num++;
+				heroCount++;
 			}
 		}
-		return num;
+		return heroCount;
 	}
 
 	public void AddHero(MyHeroInfo hero)
@@ -1260,7 +1260,7 @@ public class MyData : MonoBehaviour, IPlayer
 				string propertyName = JsonUtil.GetPropertyName(jsonReader);
 				if (propertyName.Equals("item"))
 				{
-					long num = 0L;
+					long isn = 0L;
 					int qty = 0;
 					while (jsonReader.Read())
 					{
@@ -1272,15 +1272,15 @@ public class MyData : MonoBehaviour, IPlayer
 						// object with no "isn" therefore updates nothing.
 						if (jsonReader.Token == JsonToken.ObjectStart)
 						{
-							num = 0L;
+							isn = 0L;
 							qty = 0;
 						}
 						else if (jsonReader.Token == JsonToken.ObjectEnd)
 						{
-							if (num > 0)
+							if (isn > 0)
 							{
 								MyItem newData = null;
-								Global.me.inventory.UpdateItemCount(num, qty, out newData);
+								Global.me.inventory.UpdateItemCount(isn, qty, out newData);
 								if (newData != null)
 								{
 									list.Add(newData);
@@ -1291,7 +1291,7 @@ public class MyData : MonoBehaviour, IPlayer
 						{
 							if (JsonUtil.IsPropertyName(jsonReader, "isn"))
 							{
-								num = JsonUtil.GetValueLong(jsonReader);
+								isn = JsonUtil.GetValueLong(jsonReader);
 							}
 							else if (JsonUtil.IsPropertyName(jsonReader, "qty"))
 							{
@@ -1327,17 +1327,17 @@ public class MyData : MonoBehaviour, IPlayer
 			HeroData newHero = null;
 			// The parsed hero only carries the new values. The owned hero with the same group id
 			// is what actually gets changed.
-			MyHeroInfo myHeroInfo2 = Global.me.UpgradeHeroTier(myHeroInfo, out oldHero, out newHero);
-			if (myHeroInfo2 != null)
+			MyHeroInfo upgradedHero = Global.me.UpgradeHeroTier(myHeroInfo, out oldHero, out newHero);
+			if (upgradedHero != null)
 			{
 				if (Global.constant.ChatNoticeHeroTierUp == 1)
 				{
-					ChatSystem.SendHeroLinkChat(CHAT_TYPE.HERO_TIER_UP, myHeroInfo2.HeroId, 0, 0, CHAT_SERVER_TYPE.LOBBY);
+					ChatSystem.SendHeroLinkChat(CHAT_TYPE.HERO_TIER_UP, upgradedHero.HeroId, 0, 0, CHAT_SERVER_TYPE.LOBBY);
 				}
 				// The cost is worked out from the coin balance before and after the reply. For
 				// example, 5000 before and 3200 after gives a logged cost of 1800.
-				int num2 = coin - Global.me.Coin;
-				Global.nmlog.CharacterTierUp(oldHero, newHero, list, num2);
+				int cost = coin - Global.me.Coin;
+				Global.nmlog.CharacterTierUp(oldHero, newHero, list, cost);
 			}
 		}
 		catch (Exception ex)
@@ -1357,7 +1357,7 @@ public class MyData : MonoBehaviour, IPlayer
 		try
 		{
 			List<MyItem> list = new List<MyItem>();
-			long num = 0L;
+			long isn = 0L;
 			int qty = 0;
 			JsonReader jsonReader = new JsonReader(text);
 			while (jsonReader.Read())
@@ -1373,7 +1373,7 @@ public class MyData : MonoBehaviour, IPlayer
 				}
 				else if (propertyName.Equals("isn"))
 				{
-					num = JsonUtil.GetValueLong(jsonReader);
+					isn = JsonUtil.GetValueLong(jsonReader);
 				}
 				else if (propertyName.Equals("repHeroId"))
 				{
@@ -1385,7 +1385,7 @@ public class MyData : MonoBehaviour, IPlayer
 				}
 			}
 			MyItem newData = null;
-			Global.me.inventory.UpdateItemCount(num, qty, out newData);
+			Global.me.inventory.UpdateItemCount(isn, qty, out newData);
 			if (newData != null)
 			{
 				list.Add(newData);
@@ -1418,10 +1418,10 @@ public class MyData : MonoBehaviour, IPlayer
 		newHeroInfo = null;
 		try
 		{
-			long num = 0L;
+			long isn = 0L;
 			int qty = 0;
 			int maxLevel = 0;
-			int num2 = 0;
+			int heroId = 0;
 			string mySkills = string.Empty;
 			JsonReader jsonReader = new JsonReader(text);
 			while (jsonReader.Read())
@@ -1433,7 +1433,7 @@ public class MyData : MonoBehaviour, IPlayer
 				string propertyName = JsonUtil.GetPropertyName(jsonReader);
 				if (propertyName.Equals("isn"))
 				{
-					num = JsonUtil.GetValueLong(jsonReader);
+					isn = JsonUtil.GetValueLong(jsonReader);
 				}
 				else if (propertyName.Equals("qty"))
 				{
@@ -1441,7 +1441,7 @@ public class MyData : MonoBehaviour, IPlayer
 				}
 				else if (propertyName.Equals("id"))
 				{
-					num2 = JsonUtil.GetValueInt(jsonReader);
+					heroId = JsonUtil.GetValueInt(jsonReader);
 				}
 				else if (propertyName.Equals("mLv"))
 				{
@@ -1454,12 +1454,12 @@ public class MyData : MonoBehaviour, IPlayer
 			}
 			HeroData oldHero = null;
 			HeroData newHero = null;
-			newHeroInfo = Global.me.Evolution(num2, maxLevel, mySkills, out oldHero, out newHero);
+			newHeroInfo = Global.me.Evolution(heroId, maxLevel, mySkills, out oldHero, out newHero);
 			MyItem newData = null;
-			Global.me.inventory.UpdateItemCount(num, qty, out newData);
+			Global.me.inventory.UpdateItemCount(isn, qty, out newData);
 			// The item event is sent with the isn from the reply, while the item type comes from
 			// the updated item.
-			Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, "isn", num, "itemtype", newData.itemType));
+			Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, "isn", isn, "itemtype", newData.itemType));
 			if (newHeroInfo != null)
 			{
 				if (newHeroInfo.Grade >= Global.constant.GetBroadCastHeroGrade(CHAT_TYPE.EVOLVE))
@@ -1596,11 +1596,11 @@ public class MyData : MonoBehaviour, IPlayer
 		newHeroInfo = null;
 		try
 		{
-			int num = 0;
-			long num2 = 0L;
-			long num3 = 0L;
+			int heroId = 0;
+			long isn = 0L;
+			long secondIsn = 0L;
 			int qty = 0;
-			int qty2 = 0;
+			int secondQty = 0;
 			int awakenGrade = 0;
 			JsonReader jsonReader = new JsonReader(text);
 			while (jsonReader.Read())
@@ -1612,11 +1612,11 @@ public class MyData : MonoBehaviour, IPlayer
 				string propertyName = JsonUtil.GetPropertyName(jsonReader);
 				if (propertyName.Equals("id"))
 				{
-					num = JsonUtil.GetValueInt(jsonReader);
+					heroId = JsonUtil.GetValueInt(jsonReader);
 				}
 				else if (propertyName.Equals("mISN") || propertyName.Equals("isn"))
 				{
-					num2 = JsonUtil.GetValueLong(jsonReader);
+					isn = JsonUtil.GetValueLong(jsonReader);
 				}
 				else if (propertyName.Equals("mQty") || propertyName.Equals("qty"))
 				{
@@ -1624,11 +1624,11 @@ public class MyData : MonoBehaviour, IPlayer
 				}
 				else if (propertyName.Equals("aISN"))
 				{
-					num3 = JsonUtil.GetValueLong(jsonReader);
+					secondIsn = JsonUtil.GetValueLong(jsonReader);
 				}
 				else if (propertyName.Equals("aQty"))
 				{
-					qty2 = JsonUtil.GetValueInt(jsonReader);
+					secondQty = JsonUtil.GetValueInt(jsonReader);
 				}
 				else if (propertyName.Equals("aLv"))
 				{
@@ -1640,15 +1640,15 @@ public class MyData : MonoBehaviour, IPlayer
 			MyItem newData2 = null;
 			// Each material is updated only when its isn is positive, so a reply with one material
 			// leaves the other untouched.
-			if (num2 > 0)
+			if (isn > 0)
 			{
-				Global.me.inventory.UpdateItemCount(num2, qty, out newData);
-				Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, "isn", num2, "itemtype", newData.itemType));
+				Global.me.inventory.UpdateItemCount(isn, qty, out newData);
+				Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, "isn", isn, "itemtype", newData.itemType));
 			}
-			if (num3 > 0)
+			if (secondIsn > 0)
 			{
-				Global.me.inventory.UpdateItemCount(num3, qty2, out newData2);
-				Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, "isn", num3, "itemtype", newData2.itemType));
+				Global.me.inventory.UpdateItemCount(secondIsn, secondQty, out newData2);
+				Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, "isn", secondIsn, "itemtype", newData2.itemType));
 			}
 			if (newData != null)
 			{
@@ -1660,18 +1660,18 @@ public class MyData : MonoBehaviour, IPlayer
 			}
 			// The awaken grade before the change is kept so the log can record both the old and
 			// the new grade.
-			newHeroInfo = Global.me.GetHero(num);
-			int num4 = 0;
+			newHeroInfo = Global.me.GetHero(heroId);
+			int prevAwakenGrade = 0;
 			if (newHeroInfo != null)
 			{
-				num4 = newHeroInfo.AwakenGrade;
+				prevAwakenGrade = newHeroInfo.AwakenGrade;
 				newHeroInfo.AwakenGrade = awakenGrade;
 			}
 			if (newHeroInfo.AwakenGrade >= Global.constant.GetBroadCastHeroGrade(CHAT_TYPE.AWAKEN))
 			{
-				ChatSystem.SendHeroLinkChat(CHAT_TYPE.AWAKEN, num, 0, 0, CHAT_SERVER_TYPE.LOBBY);
+				ChatSystem.SendHeroLinkChat(CHAT_TYPE.AWAKEN, heroId, 0, 0, CHAT_SERVER_TYPE.LOBBY);
 			}
-			Global.nmlog.CharacterAwake(newHeroInfo.Data, num4, awakenGrade, list);
+			Global.nmlog.CharacterAwake(newHeroInfo.Data, prevAwakenGrade, awakenGrade, list);
 		}
 		catch (Exception ex)
 		{
@@ -1714,8 +1714,8 @@ public class MyData : MonoBehaviour, IPlayer
 				MyHeroInfo hero = GetHero(myHeroInfo.HeroId);
 				if (hero != null)
 				{
-					bool flag = addAll;
-					if (!flag)
+					bool addToLists = addAll;
+					if (!addToLists)
 					{
 						// During a stage, the level play data holds the level and exp. Those
 						// values are written onto the owned hero before it is copied into before,
@@ -1724,7 +1724,7 @@ public class MyData : MonoBehaviour, IPlayer
 						{
 							if (LevelPlayData.IsHeroModified(myHeroInfo))
 							{
-								flag = true;
+								addToLists = true;
 								LevelHero levelHero = LevelPlayData.GetLevelHero(myHeroInfo.HeroId);
 								if (levelHero != null)
 								{
@@ -1735,10 +1735,10 @@ public class MyData : MonoBehaviour, IPlayer
 						}
 						else
 						{
-							flag = (hero.Exp != myHeroInfo.Exp || hero.Level != myHeroInfo.Level);
+							addToLists = (hero.Exp != myHeroInfo.Exp || hero.Level != myHeroInfo.Level);
 						}
 					}
-					if (flag)
+					if (addToLists)
 					{
 						if (before == null)
 						{
@@ -1782,18 +1782,18 @@ public class MyData : MonoBehaviour, IPlayer
 	public int AddNewHeroJson(JsonReader reader, out int heroId)
 	{
 		MyHeroInfo myHeroInfo = new MyHeroInfo();
-		int num = 0;
+		int depth = 0;
 		heroId = 0;
 		while (reader.Read())
 		{
 			if (JsonUtil.IsObjectStartToken(reader))
 			{
-				num++;
+				depth++;
 			}
 			else if (JsonUtil.IsObjectEndToken(reader))
 			{
-				num--;
-				if (num == 0)
+				depth--;
+				if (depth == 0)
 				{
 					break;
 				}
@@ -1820,16 +1820,16 @@ public class MyData : MonoBehaviour, IPlayer
 	{
 		List<MyHeroInfo> list = new List<MyHeroInfo>();
 		MyHeroInfo myHeroInfo = null;
-		int num = 0;
+		int depth = 0;
 		while (reader.Read())
 		{
-			if (JsonUtil.IsArrayEndToken(reader) && num == 0)
+			if (JsonUtil.IsArrayEndToken(reader) && depth == 0)
 			{
 				break;
 			}
 			if (JsonUtil.IsObjectEndToken(reader))
 			{
-				num--;
+				depth--;
 				if (myHeroInfo.HeroId != 0)
 				{
 					AddHero(myHeroInfo);
@@ -1838,7 +1838,7 @@ public class MyData : MonoBehaviour, IPlayer
 			}
 			else if (JsonUtil.IsObjectStartToken(reader))
 			{
-				num++;
+				depth++;
 				myHeroInfo = new MyHeroInfo();
 			}
 			else if (JsonUtil.IsPropertyToken(reader))
@@ -1900,13 +1900,13 @@ public class MyData : MonoBehaviour, IPlayer
 	{
 		using (Dictionary<MyHeroInfo, MyHeroInfo>.Enumerator enumerator = dummyHeros.GetEnumerator())
 		{
-			MyHeroInfo value;
+			MyHeroInfo originHero;
 			while (enumerator.MoveNext())
 			{
-				value = enumerator.Current.Value;
-				if (value != null && value.HeroId == heroId)
+				originHero = enumerator.Current.Value;
+				if (originHero != null && originHero.HeroId == heroId)
 				{
-					return value;
+					return originHero;
 				}
 			}
 		}
@@ -1917,13 +1917,13 @@ public class MyData : MonoBehaviour, IPlayer
 	{
 		using (Dictionary<MyHeroInfo, MyHeroInfo>.Enumerator enumerator = dummyHeros.GetEnumerator())
 		{
-			MyHeroInfo key;
+			MyHeroInfo dummyHero;
 			while (enumerator.MoveNext())
 			{
-				key = enumerator.Current.Key;
-				if (key.HeroId == heroId)
+				dummyHero = enumerator.Current.Key;
+				if (dummyHero.HeroId == heroId)
 				{
-					return key;
+					return dummyHero;
 				}
 			}
 		}
@@ -1973,20 +1973,20 @@ public class MyData : MonoBehaviour, IPlayer
 		}
 		using (Dictionary<MyHeroInfo, MyHeroInfo>.Enumerator enumerator = dummyHeros.GetEnumerator())
 		{
-			MyHeroInfo key;
-			MyHeroInfo value;
+			MyHeroInfo dummyHero;
+			MyHeroInfo originHero;
 			while (enumerator.MoveNext())
 			{
-				key = enumerator.Current.Key;
-				value = enumerator.Current.Value;
-				myHeroes.Remove(key);
-				if (value != null)
+				dummyHero = enumerator.Current.Key;
+				originHero = enumerator.Current.Value;
+				myHeroes.Remove(dummyHero);
+				if (originHero != null)
 				{
-					myHeroes.Add(value);
+					myHeroes.Add(originHero);
 				}
 				else
 				{
-					Global.heroList.UpdateOwn(key.HeroGroupId, false);
+					Global.heroList.UpdateOwn(dummyHero.HeroGroupId, false);
 				}
 			}
 		}
@@ -2049,7 +2049,7 @@ public class MyData : MonoBehaviour, IPlayer
 		itemId = 0;
 		itemISN = 0L;
 		itemQty = 0;
-		int num = 0;
+		int newCount = 0;
 		JsonReader jsonReader = new JsonReader(text);
 		while (jsonReader.Read())
 		{
@@ -2068,7 +2068,7 @@ public class MyData : MonoBehaviour, IPlayer
 			}
 			else if (propertyName.Equals("itemQty"))
 			{
-				num = JsonUtil.GetValueInt(jsonReader);
+				newCount = JsonUtil.GetValueInt(jsonReader);
 			}
 		}
 		itemType = ITEM_TYPE.None;
@@ -2079,9 +2079,9 @@ public class MyData : MonoBehaviour, IPlayer
 			{
 				itemId = item.itemId;
 				itemType = item.itemType;
-				itemQty = item.itemCount - num;
+				itemQty = item.itemCount - newCount;
 			}
-			Global.me.inventory.UpdateItemCount(itemISN, num);
+			Global.me.inventory.UpdateItemCount(itemISN, newCount);
 		}
 		Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ITEM_CHANGED, "isn", itemISN, "itemtype", itemType));
 	}
@@ -2223,9 +2223,9 @@ public class MyData : MonoBehaviour, IPlayer
 		AddTestHero(2, 3, 1, UnityEngine.Random.Range(1, 30));
 		if (inventory.myItems.Count == 0)
 		{
-			long num = 0L;
-			int num2 = 0;
-			int num3 = 0;
+			long lastIsn = 0L;
+			int itemDataCount = 0;
+			int enchantLevel = 0;
 			List<ItemData> list = new List<ItemData>();
 			Global.db.GetItemDataList(ref list, ITEM_TYPE.IsoStart, ITEM_TYPE.IsoEnd);
 			for (int i = 0; i < list.Count; i++)
@@ -2236,18 +2236,18 @@ public class MyData : MonoBehaviour, IPlayer
 					myItem.itemCount = 1;
 					myItem.itemId = list[i].itemID;
 					myItem.itemType = list[i].itemType;
-					myItem.isn = num + 1;
-					num++;
+					myItem.isn = lastIsn + 1;
+					lastIsn++;
 					myItem.equipped = false;
-					myItem.EnchantLv = num3 + 1;
-					num3 = num3 + 1;
-					if (num3 == Global.constant.MaxEquipmentRank)
+					myItem.EnchantLv = enchantLevel + 1;
+					enchantLevel = enchantLevel + 1;
+					if (enchantLevel == Global.constant.MaxEquipmentRank)
 					{
-						num3 = 0;
+						enchantLevel = 0;
 					}
 					inventory.AddItem(myItem);
 				}
-				num2++;
+				itemDataCount++;
 			}
 		}
 		int i2 = 0;
@@ -2287,16 +2287,16 @@ public class MyData : MonoBehaviour, IPlayer
 	/// </summary>
 	public void RemoveMission(MISSION_CATEGORY cate)
 	{
-		int num = 0;
-		while (myMissions.Count > num)
+		int i = 0;
+		while (myMissions.Count > i)
 		{
-			if (myMissions[num].categoryId == cate)
+			if (myMissions[i].categoryId == cate)
 			{
-				myMissions.RemoveAt(num);
+				myMissions.RemoveAt(i);
 			}
 			else
 			{
-				num++;
+				i++;
 			}
 		}
 	}
@@ -2397,7 +2397,7 @@ public class MyData : MonoBehaviour, IPlayer
 	public void UpdateMission(JsonReader reader)
 	{
 		MyMission myMission = null;
-		bool flag = false;
+		bool anyUpdated = false;
 		while (reader.Read())
 		{
 			if (JsonUtil.IsValueNull(reader))
@@ -2416,7 +2416,7 @@ public class MyData : MonoBehaviour, IPlayer
 			{
 				if (UpdateMission(myMission))
 				{
-					flag = true;
+					anyUpdated = true;
 				}
 			}
 			else if (reader.Token == JsonToken.PropertyName)
@@ -2424,7 +2424,7 @@ public class MyData : MonoBehaviour, IPlayer
 				myMission.LoadJson(reader);
 			}
 		}
-		if (flag)
+		if (anyUpdated)
 		{
 			Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.NEW_MARK_CHANGED));
 		}
@@ -2490,19 +2490,19 @@ public class MyData : MonoBehaviour, IPlayer
 
 	public void ReportAchievements()
 	{
-		List<string> list = new List<string>();
-		List<int> list2 = new List<int>();
+		List<string> achievementIds = new List<string>();
+		List<int> percents = new List<int>();
 		int i = 0;
 		for (int count = myMissions.Count; i < count; i++)
 		{
 			MissionData missionData = myMissions[i].data;
 			if (missionData != null && !string.IsNullOrEmpty(missionData.gc_id) && myMissions[i].accumulationCount != 0)
 			{
-				list.Add(missionData.gc_id);
-				list2.Add(Mathf.RoundToInt((float)(myMissions[i].accumulationCount * 100) / (float)missionData.total));
+				achievementIds.Add(missionData.gc_id);
+				percents.Add(Mathf.RoundToInt((float)(myMissions[i].accumulationCount * 100) / (float)missionData.total));
 			}
 		}
-		Plugins.GameCenter.ReportAchievements(list.ToArray(), list2.ToArray());
+		Plugins.GameCenter.ReportAchievements(achievementIds.ToArray(), percents.ToArray());
 	}
 
 	private void SetRenewTimer(long currentTime)
@@ -2520,12 +2520,12 @@ public class MyData : MonoBehaviour, IPlayer
 		Global.sceneMgr.IsEnterTitle = true;
 		guideQuest.showAlarm = true;
 		JsonReader jsonReader = new JsonReader(result);
-		// The goods list is saved locally only after the parse finishes. num/num2/num3 collect the
+		// The goods list is saved locally only after the parse finishes. The vipGainExp* locals collect the
 		// VIP exp values, which are applied together at the end.
-		bool flag = false;
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
+		bool goodsListLoaded = false;
+		int vipGainExpCount = 0;
+		int vipGainExpMaxCount = 0;
+		int vipGainExpRate = 0;
 		while (jsonReader.Read())
 		{
 			if (jsonReader.Token != JsonToken.PropertyName)
@@ -2626,7 +2626,7 @@ public class MyData : MonoBehaviour, IPlayer
 				}
 				else if (propertyName.Equals("curVIPGainEXPCnt"))
 				{
-					num = JsonUtil.GetValueInt(jsonReader);
+					vipGainExpCount = JsonUtil.GetValueInt(jsonReader);
 				}
 				else if (propertyName.Equals("crhsg"))
 				{
@@ -2703,7 +2703,7 @@ public class MyData : MonoBehaviour, IPlayer
 				if (propertyName.Equals("goodsList"))
 				{
 					Global.db.LoadJsonShopData(jsonReader);
-					flag = true;
+					goodsListLoaded = true;
 				}
 				else if (propertyName.Equals("guID"))
 				{
@@ -2787,7 +2787,7 @@ public class MyData : MonoBehaviour, IPlayer
 				}
 				else if (propertyName.Equals("maxVIPGainEXPCnt"))
 				{
-					num2 = JsonUtil.GetValueInt(jsonReader);
+					vipGainExpMaxCount = JsonUtil.GetValueInt(jsonReader);
 				}
 				break;
 			case 'n':
@@ -2949,7 +2949,7 @@ public class MyData : MonoBehaviour, IPlayer
 				}
 				else if (propertyName.Equals("vipGainEXPRate"))
 				{
-					num3 = JsonUtil.GetValueInt(jsonReader);
+					vipGainExpRate = JsonUtil.GetValueInt(jsonReader);
 				}
 				break;
 			case 'w':
@@ -2962,11 +2962,11 @@ public class MyData : MonoBehaviour, IPlayer
 		}
 		// The VIP gain-exp values are applied after the loop because the three keys can arrive in
 		// any order.
-		Global.me.vipSystem.SetGainExpInfo(num, num2, num3);
+		Global.me.vipSystem.SetGainExpInfo(vipGainExpCount, vipGainExpMaxCount, vipGainExpRate);
 		SetRenewTimer(WWWUtil.recentNow);
 		// Restarts the one-second update so it begins fresh after login.
 		ResetTimeSchedule();
-		if (flag)
+		if (goodsListLoaded)
 		{
 			Global.db.SaveLocalShop();
 		}

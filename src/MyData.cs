@@ -3195,24 +3195,24 @@ public class MyData : MonoBehaviour, IPlayer
 		int currentDeckHeroId = GetCurrentDeckHeroId(0);
 		int currentDeckHeroId2 = GetCurrentDeckHeroId(1);
 		int currentDeckHeroId3 = GetCurrentDeckHeroId(2);
-		int num = -1;
+		int prevSlot = -1;
 		if (currentDeckHeroId == heroIdToJoin)
 		{
-			num = 0;
+			prevSlot = 0;
 		}
 		else if (currentDeckHeroId2 == heroIdToJoin)
 		{
-			num = 1;
+			prevSlot = 1;
 		}
 		else if (currentDeckHeroId3 == heroIdToJoin)
 		{
-			num = 2;
+			prevSlot = 2;
 		}
 		MyHeroInfo currentDeckHero = GetCurrentDeckHero(slot);
-		int num2 = 0;
+		int replacedHeroId = 0;
 		if (currentDeckHero != null)
 		{
-			num2 = currentDeckHero.HeroId;
+			replacedHeroId = currentDeckHero.HeroId;
 		}
 		switch (slot)
 		{
@@ -3228,18 +3228,18 @@ public class MyData : MonoBehaviour, IPlayer
 		}
 		// When the slot was empty and the hero came from another slot, that other slot becomes 0,
 		// which is a move rather than a swap.
-		if (num2 > 0 || num != -1)
+		if (replacedHeroId > 0 || prevSlot != -1)
 		{
-			switch (num)
+			switch (prevSlot)
 			{
 			case 0:
-				currentDeckHeroId = num2;
+				currentDeckHeroId = replacedHeroId;
 				break;
 			case 1:
-				currentDeckHeroId2 = num2;
+				currentDeckHeroId2 = replacedHeroId;
 				break;
 			case 2:
-				currentDeckHeroId3 = num2;
+				currentDeckHeroId3 = replacedHeroId;
 				break;
 			}
 		}
@@ -3271,12 +3271,12 @@ public class MyData : MonoBehaviour, IPlayer
 		myPVP.life = myPVP.lifeMax;
 		if (!Global.me.isDailyMissionEvent)
 		{
-			int num = dayOfWeek + step;
-			while (num > 7)
+			int newDayOfWeek = dayOfWeek + step;
+			while (newDayOfWeek > 7)
 			{
-				num -= 7;
+				newDayOfWeek -= 7;
 			}
-			dayOfWeek = num;
+			dayOfWeek = newDayOfWeek;
 		}
 		// A pending nextday from the server is used for the first day change; after that, day
 		// simply counts up.
@@ -3355,7 +3355,7 @@ public class MyData : MonoBehaviour, IPlayer
 	/// </summary>
 	public void ParseStats(JsonReader reader, bool isLogin = false)
 	{
-		int num = 0;
+		int position = 0;
 		while (reader.Read())
 		{
 			if (JsonUtil.IsArrayEndToken(reader))
@@ -3364,25 +3364,25 @@ public class MyData : MonoBehaviour, IPlayer
 			}
 			if (!JsonUtil.IsArrayStartToken(reader))
 			{
-				int num2 = 0;
-				int valueInt = JsonUtil.GetValueInt(reader);
-				if (leaderboard_values.Count <= num)
+				int storedValue = 0;
+				int score = JsonUtil.GetValueInt(reader);
+				if (leaderboard_values.Count <= position)
 				{
 					leaderboard_values.Add(0);
 				}
 				else
 				{
-					num2 = leaderboard_values[num];
+					storedValue = leaderboard_values[position];
 				}
-				if (num2 != valueInt)
+				if (storedValue != score)
 				{
 					if (!isLogin)
 					{
-						Plugins.GameCenter.ReportScore(num + 1, valueInt);
+						Plugins.GameCenter.ReportScore(position + 1, score);
 					}
-					leaderboard_values[num] = valueInt;
+					leaderboard_values[position] = score;
 				}
-				num++;
+				position++;
 			}
 		}
 	}
@@ -3392,10 +3392,10 @@ public class MyData : MonoBehaviour, IPlayer
 		int i = 0;
 		for (int count = leaderboard_values.Count; i < count; i++)
 		{
-			int num = leaderboard_values[i];
-			if (num != 0)
+			int score = leaderboard_values[i];
+			if (score != 0)
 			{
-				Plugins.GameCenter.ReportScore(i + 1, num);
+				Plugins.GameCenter.ReportScore(i + 1, score);
 			}
 		}
 	}
@@ -3420,7 +3420,7 @@ public class MyData : MonoBehaviour, IPlayer
 			if (propertyName.Equals("hero"))
 			{
 				MyHeroInfo myHeroInfo = null;
-				bool flag = false;
+				bool isBestCondition = false;
 				while (jsonReader.Read())
 				{
 					if (jsonReader.Token == JsonToken.ArrayEnd)
@@ -3447,7 +3447,7 @@ public class MyData : MonoBehaviour, IPlayer
 							}
 							Global.me.AddHero(myHeroInfo);
 						}
-						if (flag)
+						if (isBestCondition)
 						{
 							result.bestConditionBonusHero.Add(myHeroInfo.HeroGroupId);
 						}
@@ -3456,7 +3456,7 @@ public class MyData : MonoBehaviour, IPlayer
 					{
 						if (JsonUtil.IsPropertyName(jsonReader, "isBestCond"))
 						{
-							flag = JsonUtil.GetValueBoolean(jsonReader);
+							isBestCondition = JsonUtil.GetValueBoolean(jsonReader);
 						}
 						else
 						{
@@ -3477,8 +3477,8 @@ public class MyData : MonoBehaviour, IPlayer
 	/// </summary>
 	public bool IsClearTutorial(TUTORIAL_MAINSTEP mainStep)
 	{
-		long num = (long)mainStep;
-		return (TutorialMainStep & num) == num;
+		long mask = (long)mainStep;
+		return (TutorialMainStep & mask) == mask;
 	}
 
 	/// <summary>
@@ -3537,21 +3537,21 @@ public class MyData : MonoBehaviour, IPlayer
 	/// </summary>
 	public void OnBuyGoodsOk(BuyGoodsResult result, ShopItemData data_)
 	{
-		int num = 0;
-		bool flag = false;
+		int boughtGoodsId = 0;
+		bool bonusGoods = false;
 		bool freeBuyYN = (data_ != null) ? data_.isFreeNow : false;
-		List<RandomPickResult> list = new List<RandomPickResult>();
+		List<RandomPickResult> pickResults = new List<RandomPickResult>();
 		RandomPickResult randomPickResult = null;
 		int level = Global.me.vipSystem.Level;
-		int num2 = Global.me.vipSystem.currentConsumption;
-		int num3 = 0;
-		bool flag2 = false;
+		int prevConsumption = Global.me.vipSystem.currentConsumption;
+		int executorIndex = 0;
+		bool isSendMail = false;
 		int curVIPGainEXPCnt = 0;
 		int maxVIPGainEXPCnt = 0;
 		int vipGainEXPRate = 0;
-		List<NewTermService> list2 = new List<NewTermService>();
+		List<NewTermService> termServices = new List<NewTermService>();
 		NewTermService newTermService = new NewTermService();
-		List<MyItem> list3 = new List<MyItem>();
+		List<MyItem> updatedItems = new List<MyItem>();
 		List<int> prevHeroList = null;
 		// Hero ids owned before the purchase are read before the reply updates the hero list. They
 		// are used afterwards to move deck entries to the new hero ids.
@@ -3578,7 +3578,7 @@ public class MyData : MonoBehaviour, IPlayer
 							randomPickResult = new RandomPickResult();
 							randomPickResult.shopData = data_;
 							randomPickResult.reward = item;
-							list.Add(randomPickResult);
+							pickResults.Add(randomPickResult);
 						}
 					}
 					else if (propertyName.Equals("arenaTrophy"))
@@ -3593,15 +3593,15 @@ public class MyData : MonoBehaviour, IPlayer
 				case 'b':
 					if (propertyName.Equals("boughtGoodsID"))
 					{
-						num = JsonUtil.GetValueInt(jsonReader);
+						boughtGoodsId = JsonUtil.GetValueInt(jsonReader);
 						if (data_ == null)
 						{
-							data_ = Global.db.GetShopItemData(num);
+							data_ = Global.db.GetShopItemData(boughtGoodsId);
 						}
 					}
 					else if (propertyName.Equals("bonusGoodsYN"))
 					{
-						flag = JsonUtil.GetValueBoolean(jsonReader);
+						bonusGoods = JsonUtil.GetValueBoolean(jsonReader);
 					}
 					break;
 				case 'c':
@@ -3639,7 +3639,7 @@ public class MyData : MonoBehaviour, IPlayer
 				case 'i':
 					if (propertyName.Equals("isSendMail"))
 					{
-						flag2 = ((JsonUtil.GetValueInt(jsonReader) != 0) ? true : false);
+						isSendMail = ((JsonUtil.GetValueInt(jsonReader) != 0) ? true : false);
 					}
 					break;
 				case 'm':
@@ -3675,7 +3675,7 @@ public class MyData : MonoBehaviour, IPlayer
 					}
 					else if (propertyName.Equals("newTermService"))
 					{
-						NewTermService newTermService2 = null;
+						NewTermService listedTermService = null;
 						while (jsonReader.Read())
 						{
 							if (JsonUtil.IsArrayEndToken(jsonReader))
@@ -3684,15 +3684,15 @@ public class MyData : MonoBehaviour, IPlayer
 							}
 							if (JsonUtil.IsObjectStartToken(jsonReader))
 							{
-								newTermService2 = new NewTermService();
+								listedTermService = new NewTermService();
 							}
 							else if (JsonUtil.IsObjectEndToken(jsonReader))
 							{
-								if (newTermService2 != null)
+								if (listedTermService != null)
 								{
-									list2.Add(newTermService2);
+									termServices.Add(listedTermService);
 								}
-								newTermService2 = null;
+								listedTermService = null;
 							}
 							else
 							{
@@ -3702,19 +3702,19 @@ public class MyData : MonoBehaviour, IPlayer
 								}
 								if (JsonUtil.IsPropertyName(jsonReader, "newAbilityExpireTime"))
 								{
-									newTermService2.newAbilityExpireTime = JsonUtil.GetValueLong(jsonReader);
+									listedTermService.newAbilityExpireTime = JsonUtil.GetValueLong(jsonReader);
 								}
 								else if (JsonUtil.IsPropertyName(jsonReader, "newAbilityID"))
 								{
-									newTermService2.newAbilityID = (ABILITY)JsonUtil.GetValueInt(jsonReader);
+									listedTermService.newAbilityID = (ABILITY)JsonUtil.GetValueInt(jsonReader);
 								}
 								else if (JsonUtil.IsPropertyName(jsonReader, "newAbilityValue"))
 								{
-									newTermService2.newAbilityParam = JsonUtil.GetValueInt(jsonReader);
+									listedTermService.newAbilityParam = JsonUtil.GetValueInt(jsonReader);
 								}
 								else if (JsonUtil.IsPropertyName(jsonReader, "newAbilityRewardTime"))
 								{
-									newTermService2.newAbilityRewardTime = JsonUtil.GetValueLong(jsonReader);
+									listedTermService.newAbilityRewardTime = JsonUtil.GetValueLong(jsonReader);
 								}
 							}
 						}
@@ -3765,7 +3765,7 @@ public class MyData : MonoBehaviour, IPlayer
 					}
 					else if (propertyName.Equals("updateItemList"))
 					{
-						Global.me.inventory.AddJson(jsonReader, ref list3);
+						Global.me.inventory.AddJson(jsonReader, ref updatedItems);
 					}
 					break;
 				case 'v':
@@ -3792,7 +3792,7 @@ public class MyData : MonoBehaviour, IPlayer
 		string desc = string.Empty;
 		// A bonus with mail delivery takes priority over every other description. The later
 		// branches read data_ directly, so data_ must be set by now.
-		if (flag)
+		if (bonusGoods)
 		{
 			desc = Localization.Get("SHOP_BONUS_MAILBOX");
 		}
@@ -3804,20 +3804,20 @@ public class MyData : MonoBehaviour, IPlayer
 		{
 			desc = Localization.Get("SHOP_FREEGIFT_03");
 		}
-		else if (data_.isPackage && list.Count == 0)
+		else if (data_.isPackage && pickResults.Count == 0)
 		{
 			desc = Localization.Get("MISSION_MAILBOX2");
 		}
-		else if (list.Exists((RandomPickResult d) => d.reward.toMail))
+		else if (pickResults.Exists((RandomPickResult d) => d.reward.toMail))
 		{
 			desc = Localization.Get("MISSION_MAILBOX4");
 		}
 		// A single flat term service and any listed ones are shown and stored together.
 		if (newTermService.newAbilityID != ABILITY.NONE)
 		{
-			list2.Add(newTermService);
+			termServices.Add(newTermService);
 		}
-		if (flag2)
+		if (isSendMail)
 		{
 			Global.executor.Register(delegate
 			{
@@ -3825,10 +3825,10 @@ public class MyData : MonoBehaviour, IPlayer
 				{
 					Global.executor.Next(EXECUTOR_TIME.BUY_GOODS);
 				});
-			}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
-			Global.nmlog.ShopBuy(data_, CommonUtil.ExtractUsedItemList(list3), null, 0, freeBuyYN);
+			}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
+			Global.nmlog.ShopBuy(data_, CommonUtil.ExtractUsedItemList(updatedItems), null, 0, freeBuyYN);
 		}
-		else if (list2.Count > 0)
+		else if (termServices.Count > 0)
 		{
 			Global.executor.Register(delegate
 			{
@@ -3837,45 +3837,45 @@ public class MyData : MonoBehaviour, IPlayer
 				{
 					Global.executor.Next(EXECUTOR_TIME.BUY_GOODS);
 				});
-			}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
-			foreach (NewTermService item2 in list2)
+			}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
+			foreach (NewTermService termService in termServices)
 			{
-				Global.me.termAbilityList.Add(item2.newAbilityID, item2.newAbilityExpireTime, WWWUtil.recentNow, item2.newAbilityParam, item2.newAbilityRewardTime);
+				Global.me.termAbilityList.Add(termService.newAbilityID, termService.newAbilityExpireTime, WWWUtil.recentNow, termService.newAbilityParam, termService.newAbilityRewardTime);
 			}
 			Global.me.termAbilityList.Sort();
 			Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.TERM_ABILITY_CHANGED));
-			Global.nmlog.ShopBuy(data_, CommonUtil.ExtractUsedItemList(list3), null, (int)list2[0].newAbilityID, freeBuyYN);
+			Global.nmlog.ShopBuy(data_, CommonUtil.ExtractUsedItemList(updatedItems), null, (int)termServices[0].newAbilityID, freeBuyYN);
 		}
-		else if (list.Count > 0)
+		else if (pickResults.Count > 0)
 		{
 			// A single reward gets the hero result scene or a reward popup. A refund always uses
 			// the package popup.
-			if (list.Count == 1 && !data_.isRefund)
+			if (pickResults.Count == 1 && !data_.isRefund)
 			{
-				randomPickResult = list[0];
+				randomPickResult = pickResults[0];
 				if (randomPickResult.isEnableShowHero)
 				{
 					if (randomPickResult.reward.type == REWARD_TYPE.HERO)
 					{
-						int num4 = randomPickResult.reward.value;
-						LobbyPreviewManager.PreviewHeroId = num4;
+						int heroId = randomPickResult.reward.value;
+						LobbyPreviewManager.PreviewHeroId = heroId;
 						Global.sceneMgr.SwitchScene(SCENE.HeroResult, false);
 						SceneHeroResultArg arg = new SceneHeroResultArg();
 						arg.resultType = SceneHeroResult.RESULT.Gacha;
 						arg.heroMapCount = 0;
 						arg.shopItemData = randomPickResult.shopData;
-						HeroData heroData = Global.db.GetHeroData(num4);
+						HeroData heroData = Global.db.GetHeroData(heroId);
 						if (heroData != null)
 						{
 							if (heroData.grade >= Global.constant.GetBroadCastHeroGrade(CHAT_TYPE.SHOP))
 							{
-								ChatSystem.SendHeroLinkChatWithShopData(CHAT_TYPE.SHOP, num4, arg.shopItemData, CHAT_SERVER_TYPE.LOBBY);
+								ChatSystem.SendHeroLinkChatWithShopData(CHAT_TYPE.SHOP, heroId, arg.shopItemData, CHAT_SERVER_TYPE.LOBBY);
 							}
 							if (prevHeroList != null)
 							{
 								for (int i = 0; i < prevHeroList.Count; i++)
 								{
-									arg.curHeroId = num4;
+									arg.curHeroId = heroId;
 								}
 							}
 						}
@@ -3885,7 +3885,7 @@ public class MyData : MonoBehaviour, IPlayer
 							{
 								scene.SendMessage("Show", arg);
 							});
-						}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
+						}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
 					}
 					else if (randomPickResult.reward.type == REWARD_TYPE.SELECT_HERO_ITEM)
 					{
@@ -3910,7 +3910,7 @@ public class MyData : MonoBehaviour, IPlayer
 							{
 								scene.SendMessage("Show", arg);
 							});
-						}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
+						}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
 					}
 					else
 					{
@@ -3926,7 +3926,7 @@ public class MyData : MonoBehaviour, IPlayer
 							{
 								scene.SendMessage("Show", arg);
 							});
-						}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
+						}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
 					}
 				}
 				else
@@ -3938,24 +3938,24 @@ public class MyData : MonoBehaviour, IPlayer
 						{
 							Global.executor.Next(EXECUTOR_TIME.BUY_GOODS);
 						});
-					}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
+					}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
 				}
 			}
 			else if (data_.goods.isPackage || data_.isRefund)
 			{
-				List<RewardData> list4 = new List<RewardData>();
-				foreach (RandomPickResult item3 in list)
+				List<RewardData> rewards = new List<RewardData>();
+				foreach (RandomPickResult pickResult in pickResults)
 				{
-					list4.Add(item3.reward);
+					rewards.Add(pickResult.reward);
 				}
 				Global.executor.Register(delegate
 				{
-					PackageItemRewardPopup.Show(list4, desc, data_);
+					PackageItemRewardPopup.Show(rewards, desc, data_);
 					PackageItemRewardPopup.instance.SetOnCloseDelegate(delegate
 					{
 						Global.executor.Next(EXECUTOR_TIME.BUY_GOODS);
 					});
-				}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
+				}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
 			}
 			else
 			{
@@ -3964,36 +3964,36 @@ public class MyData : MonoBehaviour, IPlayer
 					MultiGachaItemPopup.Show(data_, delegate(BuyGoodsResult r, ShopItemData tempData)
 					{
 						OnBuyGoodsOk(r, tempData);
-					}, list, delegate
+					}, pickResults, delegate
 					{
 						Global.executor.Next(EXECUTOR_TIME.BUY_GOODS);
 					}, prevHeroList);
 					Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.MULTI_GACHA_DRAW_RESP));
-				}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
+				}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
 			}
 			// When a newly drawn hero belongs to a group the player already owned, the deck entry
 			// for the old id is replaced with the new id.
 			if (prevHeroList != null)
 			{
-				HeroData heroData3 = null;
-				HeroData heroData2 = null;
-				for (int j = 0; j < list.Count; j++)
+				HeroData drawnHeroData = null;
+				HeroData ownedHeroData = null;
+				for (int j = 0; j < pickResults.Count; j++)
 				{
-					if (list[j].reward.type != REWARD_TYPE.HERO)
+					if (pickResults[j].reward.type != REWARD_TYPE.HERO)
 					{
 						continue;
 					}
-					heroData3 = Global.db.GetHeroData(list[j].reward.value);
-					if (heroData3 == null)
+					drawnHeroData = Global.db.GetHeroData(pickResults[j].reward.value);
+					if (drawnHeroData == null)
 					{
 						continue;
 					}
 					for (int k = 0; k < prevHeroList.Count; k++)
 					{
-						heroData2 = Global.db.GetHeroData(prevHeroList[k]);
-						if (heroData2 != null && heroData2.groupId == heroData3.groupId)
+						ownedHeroData = Global.db.GetHeroData(prevHeroList[k]);
+						if (ownedHeroData != null && ownedHeroData.groupId == drawnHeroData.groupId)
 						{
-							ChangeHeroDeck(heroData2.heroId, heroData3.heroId);
+							ChangeHeroDeck(ownedHeroData.heroId, drawnHeroData.heroId);
 						}
 					}
 				}
@@ -4002,7 +4002,7 @@ public class MyData : MonoBehaviour, IPlayer
 					Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.TEAM_CHANGED));
 				}
 			}
-			Global.nmlog.ShopBuy(data_, CommonUtil.ExtractUsedItemList(list3), list, 0, freeBuyYN);
+			Global.nmlog.ShopBuy(data_, CommonUtil.ExtractUsedItemList(updatedItems), pickResults, 0, freeBuyYN);
 		}
 		else
 		{
@@ -4018,7 +4018,7 @@ public class MyData : MonoBehaviour, IPlayer
 					{
 						Global.executor.Next(EXECUTOR_TIME.BUY_GOODS);
 					});
-				}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
+				}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
 			}
 			else
 			{
@@ -4037,11 +4037,11 @@ public class MyData : MonoBehaviour, IPlayer
 					}
 					break;
 				}
-				bool flag3 = false;
+				bool nicknamePopupQueued = false;
 				if (reward.type == REWARD_TYPE.ITEM)
 				{
-					ItemData itemData2 = Global.db.GetItemData(reward.value);
-					if (itemData2 != null && itemData2.itemType == ITEM_TYPE.ConsumableNicknameChange)
+					ItemData rewardItemData = Global.db.GetItemData(reward.value);
+					if (rewardItemData != null && rewardItemData.itemType == ITEM_TYPE.ConsumableNicknameChange)
 					{
 						MyItem item = Global.me.inventory.GetItem(ITEM_TYPE.ConsumableNicknameChange);
 						if (item != null)
@@ -4052,31 +4052,31 @@ public class MyData : MonoBehaviour, IPlayer
 								{
 									Global.popup.ShowOk(Localization.Get("POPUP_NICK_CHANGE_CANCEL"), null, string.Empty, NGUIText.Alignment.Automatic);
 								}, item.isn);
-							}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
-							flag3 = true;
+							}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
+							nicknamePopupQueued = true;
 						}
 					}
 				}
-				if (!flag3)
+				if (!nicknamePopupQueued)
 				{
 					Global.executor.Register(delegate
 					{
 						ItemRewardPopup.ShowBuyResult(Localization.Get("LB_BUY"), reward, desc, null, data_);
-						if (Global.me.vipSystem.currentConsumption > num2)
+						if (Global.me.vipSystem.currentConsumption > prevConsumption)
 						{
-							ItemRewardPopup.SetVipInfo(num2, Global.me.vipSystem.currentConsumption);
+							ItemRewardPopup.SetVipInfo(prevConsumption, Global.me.vipSystem.currentConsumption);
 						}
 						ItemRewardPopup.instance.SetOnCloseDelegate(delegate
 						{
 							Global.executor.Next(EXECUTOR_TIME.BUY_GOODS);
 						});
-					}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
+					}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
 				}
 			}
 			// In-app purchases are not logged here.
 			if (data_.priceType != PRICE_TYPE.IAP)
 			{
-				Global.nmlog.ShopBuy(data_, CommonUtil.ExtractUsedItemList(list3), null, 0, freeBuyYN);
+				Global.nmlog.ShopBuy(data_, CommonUtil.ExtractUsedItemList(updatedItems), null, 0, freeBuyYN);
 			}
 		}
 		// The VIP level captured at the start is compared with the current one, and the level-up
@@ -4090,7 +4090,7 @@ public class MyData : MonoBehaviour, IPlayer
 				{
 					Global.executor.Next(EXECUTOR_TIME.BUY_GOODS);
 				});
-			}, EXECUTOR_TIME.BUY_GOODS, ++num3, EXECUTOR_TYPE.SEQ);
+			}, EXECUTOR_TIME.BUY_GOODS, ++executorIndex, EXECUTOR_TYPE.SEQ);
 		}
 		Global.executor.Exec(EXECUTOR_TIME.BUY_GOODS);
 		myShop.refreshGoodsManager.OnBuyedRefreshGoods(data_.id);

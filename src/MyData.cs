@@ -2808,8 +2808,8 @@ public class MyData : MonoBehaviour, IPlayer
 				}
 				else if (propertyName.Equals("nextWeeklyResetTime"))
 				{
-					long epochTime2 = JsonUtil.GetValueLong(jsonReader);
-					Global.timerManager.SetupWeeklyRankTimer(WWWUtil.recentNow, epochTime2);
+					long weeklyResetTime = JsonUtil.GetValueLong(jsonReader);
+					Global.timerManager.SetupWeeklyRankTimer(WWWUtil.recentNow, weeklyResetTime);
 				}
 				else if (propertyName.Equals("numDecksPurchased"))
 				{
@@ -4134,16 +4134,16 @@ public class MyData : MonoBehaviour, IPlayer
 	{
 		prevHeroList = new List<int>();
 		MyHeroInfo myHeroInfo = new MyHeroInfo();
-		int num = 0;
+		int depth = 0;
 		while (reader.Read())
 		{
-			if (JsonUtil.IsArrayEndToken(reader) && num == 0)
+			if (JsonUtil.IsArrayEndToken(reader) && depth == 0)
 			{
 				break;
 			}
 			if (JsonUtil.IsObjectEndToken(reader))
 			{
-				num--;
+				depth--;
 				if (myHeroInfo.HeroId == 0)
 				{
 					continue;
@@ -4160,7 +4160,7 @@ public class MyData : MonoBehaviour, IPlayer
 			}
 			else if (JsonUtil.IsObjectStartToken(reader))
 			{
-				num++;
+				depth++;
 			}
 			else if (JsonUtil.IsPropertyToken(reader))
 			{
@@ -4397,8 +4397,8 @@ public class MyData : MonoBehaviour, IPlayer
 		{
 			for (int i = 0; i < randomPickList.Count; i++)
 			{
-				int value = randomPickList[i].value;
-				HeroData heroData = Global.db.GetHeroData(value);
+				int heroId = randomPickList[i].value;
+				HeroData heroData = Global.db.GetHeroData(heroId);
 				if (heroData == null)
 				{
 					continue;
@@ -4442,7 +4442,7 @@ public class MyData : MonoBehaviour, IPlayer
 
 	private void EnterGuildPveLobbyOk_(string text)
 	{
-		List<AllianceInfo> list = new List<AllianceInfo>();
+		List<AllianceInfo> firstRankList = new List<AllianceInfo>();
 		AllianceInfo allianceInfo = new AllianceInfo();
 		JsonReader jsonReader = new JsonReader(text);
 		while (jsonReader.Read())
@@ -4479,22 +4479,22 @@ public class MyData : MonoBehaviour, IPlayer
 			else if (propertyName.Equals("gwRank"))
 			{
 				// Each ranking object is read whole by LoadJson as soon as it opens, so
-				// allianceInfo2 is already null when the array ends.
-				AllianceInfo allianceInfo2 = null;
+				// rankedAlliance is already null when the array ends.
+				AllianceInfo rankedAlliance = null;
 				while (jsonReader.Read())
 				{
 					if (jsonReader.Token == JsonToken.ObjectStart)
 					{
-						allianceInfo2 = new AllianceInfo();
-						allianceInfo2.LoadJson(jsonReader);
-						list.Add(allianceInfo2);
-						allianceInfo2 = null;
+						rankedAlliance = new AllianceInfo();
+						rankedAlliance.LoadJson(jsonReader);
+						firstRankList.Add(rankedAlliance);
+						rankedAlliance = null;
 					}
 					else if (jsonReader.Token == JsonToken.ArrayEnd)
 					{
-						if (allianceInfo2 != null)
+						if (rankedAlliance != null)
 						{
-							list.Add(allianceInfo2);
+							firstRankList.Add(rankedAlliance);
 						}
 						break;
 					}
@@ -4510,7 +4510,7 @@ public class MyData : MonoBehaviour, IPlayer
 				myAlliance.warCondition = JsonParser.Parse<AllianceWarWeeklyConditionData>(jsonReader);
 			}
 		}
-		myAlliance.warFirstRankList = list;
+		myAlliance.warFirstRankList = firstRankList;
 		myAlliance.SetMyAlliance(allianceInfo);
 		preAllianceWarInfoId = myAlliance.myAllianceId;
 		allianceWarInfoTimer.Setup(WWWUtil.recentNow, WWWUtil.recentNow + ALLINANCEWAR_INFO_TIMER);
@@ -4677,17 +4677,17 @@ public class MyData : MonoBehaviour, IPlayer
 
 	public int GetHeroCountWithGrade(int grade, COMPARE_FUNC func)
 	{
-		int num = 0;
-		List<MyHeroInfo> list = Global.me.myHeroes;
-		for (int i = 0; i < list.Count; i++)
+		int heroCount = 0;
+		List<MyHeroInfo> heroes = Global.me.myHeroes;
+		for (int i = 0; i < heroes.Count; i++)
 		{
-			MyHeroInfo myHeroInfo = list[i];
+			MyHeroInfo myHeroInfo = heroes[i];
 			if (myHeroInfo != null && CommonUtil.Compare(func, myHeroInfo.Grade, grade))
 			{
-				num++;
+				heroCount++;
 			}
 		}
-		return num;
+		return heroCount;
 	}
 
 	/// <summary>
@@ -4701,7 +4701,7 @@ public class MyData : MonoBehaviour, IPlayer
 		Global.me.attendance.newUserDayCount = 0;
 		Global.me.attendance.returnUserDayCount = 0;
 		ServerEvent serverEvent = null;
-		List<int> list = new List<int>();
+		List<int> updateEventNoList = new List<int>();
 		JsonReader jsonReader = new JsonReader(text);
 		while (jsonReader.Read())
 		{
@@ -4736,11 +4736,11 @@ public class MyData : MonoBehaviour, IPlayer
 			}
 			else if (propertyName.Equals("eventAttendance"))
 			{
-				// For each eventAttendance object, num and num2 carry over from the previous
+				// For each eventAttendance object, eventNo and dayCount carry over from the previous
 				// object when a field is missing. The weekly count is kept only when the event is
 				// a weekly attendance event.
-				int num = 0;
-				int num2 = 0;
+				int eventNo = 0;
+				int dayCount = 0;
 				while (jsonReader.Read())
 				{
 					if (JsonUtil.IsArrayEndToken(jsonReader))
@@ -4749,21 +4749,21 @@ public class MyData : MonoBehaviour, IPlayer
 					}
 					if (JsonUtil.IsObjectEndToken(jsonReader))
 					{
-						ServerEvent serverEvent2 = Global.me.serverEventManager.Find(num);
-						if (serverEvent2 != null && serverEvent2.eventType == EVENT_TYPE.WEEKLY_ATTENDANCE_REWARD)
+						ServerEvent attendanceEvent = Global.me.serverEventManager.Find(eventNo);
+						if (attendanceEvent != null && attendanceEvent.eventType == EVENT_TYPE.WEEKLY_ATTENDANCE_REWARD)
 						{
-							serverEvent = serverEvent2;
-							Global.me.attendance.weekDayCount = num2;
+							serverEvent = attendanceEvent;
+							Global.me.attendance.weekDayCount = dayCount;
 							continue;
 						}
 					}
 					if (JsonUtil.IsPropertyName(jsonReader, "eventNo"))
 					{
-						num = JsonUtil.GetValueInt(jsonReader);
+						eventNo = JsonUtil.GetValueInt(jsonReader);
 					}
 					else if (JsonUtil.IsPropertyName(jsonReader, "count"))
 					{
-						num2 = JsonUtil.GetValueInt(jsonReader);
+						dayCount = JsonUtil.GetValueInt(jsonReader);
 					}
 				}
 			}
@@ -4779,12 +4779,12 @@ public class MyData : MonoBehaviour, IPlayer
 					{
 						break;
 					}
-					list.Add(JsonUtil.GetValueInt(jsonReader));
+					updateEventNoList.Add(JsonUtil.GetValueInt(jsonReader));
 				}
 			}
 			else if (propertyName.Equals("ar"))
 			{
-				RewardData rewardData = null;
+				RewardData monthReward = null;
 				while (jsonReader.Read())
 				{
 					if (jsonReader.Token == JsonToken.ArrayEnd)
@@ -4794,18 +4794,18 @@ public class MyData : MonoBehaviour, IPlayer
 					switch (jsonReader.Token)
 					{
 					case JsonToken.ObjectStart:
-						rewardData = new RewardData();
+						monthReward = new RewardData();
 						break;
 					case JsonToken.ObjectEnd:
-						if (rewardData != null)
+						if (monthReward != null)
 						{
-							Global.me.attendance.monthRewards.Add(rewardData);
+							Global.me.attendance.monthRewards.Add(monthReward);
 						}
 						break;
 					case JsonToken.PropertyName:
-						if (rewardData != null)
+						if (monthReward != null)
 						{
-							rewardData.LoadJson(jsonReader);
+							monthReward.LoadJson(jsonReader);
 						}
 						break;
 					}
@@ -4813,7 +4813,7 @@ public class MyData : MonoBehaviour, IPlayer
 			}
 			else if (propertyName.Equals("ear"))
 			{
-				RewardData rewardData2 = null;
+				RewardData weekReward = null;
 				while (jsonReader.Read())
 				{
 					if (jsonReader.Token == JsonToken.ArrayEnd)
@@ -4823,18 +4823,18 @@ public class MyData : MonoBehaviour, IPlayer
 					switch (jsonReader.Token)
 					{
 					case JsonToken.ObjectStart:
-						rewardData2 = new RewardData();
+						weekReward = new RewardData();
 						break;
 					case JsonToken.ObjectEnd:
-						if (rewardData2 != null)
+						if (weekReward != null)
 						{
-							Global.me.attendance.weekRewards.Add(rewardData2);
+							Global.me.attendance.weekRewards.Add(weekReward);
 						}
 						break;
 					case JsonToken.PropertyName:
-						if (rewardData2 != null)
+						if (weekReward != null)
 						{
-							rewardData2.LoadJson(jsonReader);
+							weekReward.LoadJson(jsonReader);
 						}
 						break;
 					}
@@ -4846,7 +4846,7 @@ public class MyData : MonoBehaviour, IPlayer
 				Global.me.inventory.AddJson(jsonReader, ref changedItemList);
 			}
 		}
-		Global.me.attendance.SetEnableAttendInfo(serverEvent, list);
+		Global.me.attendance.SetEnableAttendInfo(serverEvent, updateEventNoList);
 		Global.Event.dispatchEvent(new CustomEventObj(CUSTOM_EVENT.ATTENDANCE_DATA_REFRESH));
 	}
 

@@ -383,11 +383,11 @@ public partial class AI : MonoBehaviour
 
     public void SetMove(Vector3 offset)
     {
-        float m = offset.magnitude;
+        float distance = offset.magnitude;
         // Speed is offset length per frame time, with frame time floored at 0.01 s. Example: 0.1
         // over 0.02 s gives 5; a zero offset passes -1, which leaves speed unchanged.
-        float s = m > 0 ? m / Mathf.Max(Time.deltaTime, 0.01f) : -1;
-        SetMove(offset, s);
+        float speed = distance > 0 ? distance / Mathf.Max(Time.deltaTime, 0.01f) : -1;
+        SetMove(offset, speed);
     }
 
     public void SetRemotePosition(Vector3 dest)
@@ -1144,8 +1144,8 @@ public partial class AI : MonoBehaviour
             }
             if (AiData.CanBeTarget(NTargetIgnoreGimmick))
             {
-                float value = (GetPosition() - AiData.GetPosition()).sqrMagnitude;
-                if (value > range && checkAllTarget)
+                float sqrDistance = (GetPosition() - AiData.GetPosition()).sqrMagnitude;
+                if (sqrDistance > range && checkAllTarget)
                 {
                     if (AiData.IsGimmick())
                     {
@@ -1234,26 +1234,26 @@ public partial class AI : MonoBehaviour
                     switch (level)
                     {
                         case 4:
-                            if (value > closestLevel4)
+                            if (sqrDistance > closestLevel4)
                             {
                                 closestAi.Init(AiData);
-                                closestLevel4 = value;
+                                closestLevel4 = sqrDistance;
                             }
 
                             break;
                         case 3:
-                            if (value > closestLevel3)
+                            if (sqrDistance > closestLevel3)
                             {
                                 closestAi.Init(AiData);
-                                closestLevel3 = value;
+                                closestLevel3 = sqrDistance;
                             }
 
                             break;
                         default:
-                            if (value > closestLevel2)
+                            if (sqrDistance > closestLevel2)
                             {
                                 closestAi.Init(AiData);
-                                closestLevel2 = value;
+                                closestLevel2 = sqrDistance;
                             }
 
                             break;
@@ -1264,42 +1264,42 @@ public partial class AI : MonoBehaviour
                     switch (level)
                     {
                         case 4:
-                            if (value < closestLevel4)
+                            if (sqrDistance < closestLevel4)
                             {
                                 closestAi.Init(AiData);
-                                closestLevel4 = value;
+                                closestLevel4 = sqrDistance;
                             }
 
                             break;
                         case 3:
-                            if (value < closestLevel3)
+                            if (sqrDistance < closestLevel3)
                             {
                                 closestAi.Init(AiData);
-                                closestLevel3 = value;
+                                closestLevel3 = sqrDistance;
                             }
 
                             break;
                         case 1:
-                            if (value < closestLevel1)
+                            if (sqrDistance < closestLevel1)
                             {
                                 closestAi.Init(AiData);
-                                closestLevel1 = value;
+                                closestLevel1 = sqrDistance;
                             }
 
                             break;
                         case 0:
-                            if (value < closestLevel0)
+                            if (sqrDistance < closestLevel0)
                             {
                                 closestAi.Init(AiData);
-                                closestLevel0 = value;
+                                closestLevel0 = sqrDistance;
                             }
 
                             break;
                         default:
-                            if (value < closestLevel2)
+                            if (sqrDistance < closestLevel2)
                             {
                                 closestAi.Init(AiData);
-                                closestLevel2 = value;
+                                closestLevel2 = sqrDistance;
                             }
 
                             break;

@@ -317,7 +317,7 @@ public class LevelManagerChaoticMulti : LevelManager
     {
         // RemainTime is taken from the shared end time rather than counted down by frame time, so
         // a frame hitch does not let peers drift apart.
-        RemainTime = (float)endTimer.remainSecond;
+        RemainTime = endTimer.remainSecond;
         LevelUIManager.Instance.SetTimer(endTimer.remainSecond);
     }
 

@@ -1222,16 +1222,16 @@ public partial class PacketTransfer : MonoBehaviour
 		RewardData reward = Global.me.eventArena.entranceCost_;
 		if (reward.type == REWARD_TYPE.ITEM)
 		{
-			MyItem my = Global.me.GetInvenotry().GetItem(reward.value, reward.qty);
-			if (my != null)
+			MyItem ticket = Global.me.GetInvenotry().GetItem(reward.value, reward.qty);
+			if (ticket != null)
 			{
-				myTicketISN = my.isn;
+				myTicketISN = ticket.isn;
 			}
 
-			my = enemyPvePlayer.GetInvenotry().GetItem(reward.value, reward.qty);
-			if (my != null)
+			ticket = enemyPvePlayer.GetInvenotry().GetItem(reward.value, reward.qty);
+			if (ticket != null)
 			{
-				opponentTicketISN = my.isn;
+				opponentTicketISN = ticket.isn;
 			}
 		}
 
@@ -1317,10 +1317,10 @@ public partial class PacketTransfer : MonoBehaviour
 		RewardData reward = Global.me.eventArena.entranceCost_;
 		if (reward.type == REWARD_TYPE.ITEM)
 		{
-			MyItem my = Global.me.GetInvenotry().GetItem(reward.value, reward.qty);
-			if (my != null)
+			MyItem ticket = Global.me.GetInvenotry().GetItem(reward.value, reward.qty);
+			if (ticket != null)
 			{
-				isn = my.isn;
+				isn = ticket.isn;
 			}
 		}
 
@@ -1355,8 +1355,8 @@ public partial class PacketTransfer : MonoBehaviour
 				}
 				else if (propertyName.Equals("oppositeData"))
 				{
-					var system = Global.userMgr.enemyData;
-					system.LoadJson(reader);
+					var enemyData = Global.userMgr.enemyData;
+					enemyData.LoadJson(reader);
 				}
 
 				// This is a separate if chain, so every key is also checked against the second

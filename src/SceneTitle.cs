@@ -57,13 +57,13 @@ public string gotoSceneNameWhenPatchEnded;
 			audio.Play();
 		}
 		
-		string text = Localization.Get("GAME_TITLE").Trim();
-		if(!Localization.Exists("GAME_TITLE") || string.IsNullOrEmpty(text))
+		string gameTitle = Localization.Get("GAME_TITLE").Trim();
+		if(!Localization.Exists("GAME_TITLE") || string.IsNullOrEmpty(gameTitle))
 			subTitle.SetActive(false);
 		else
 		{
-			UILabel label = subTitle.GetComponentInChildren<UILabel>() as UILabel;	
-			label.text = text;
+			UILabel label = subTitle.GetComponentInChildren<UILabel>();	
+			label.text = gameTitle;
 		}
 
 		// 버전뒤에 플랫폼구분자 붙임

@@ -106,11 +106,11 @@ public class PanelISO8Set : MonoBehaviour
                 {
                     // An isn above zero means this set piece is owned; only then is the check mark
                     // and set effect shown and the owned item's own tooltip used.
-                    bool b = list[i].isn > 0;
+                    bool isOwned = list[i].isn > 0;
                     Tooltip tt = slot.GetComponent<Tooltip>();
                     if (tt)
                     {
-                        if (b)
+                        if (isOwned)
                         {
                             MyItem myItem = Global.me.inventory.GetItem(list[i].isn);
                             if (myItem != null)
@@ -122,9 +122,9 @@ public class PanelISO8Set : MonoBehaviour
                         }
                     }
                     CommonUtil.SetExtendTexture(slot.texISO, item.Icon, item.Icon_Alpha, false);
-                    slot.objCheck.SetActive(b);
-                    slot.effectSet.SetActive(b);
-                    if (b)
+                    slot.objCheck.SetActive(isOwned);
+                    slot.effectSet.SetActive(isOwned);
+                    if (isOwned)
                     {
                         if (ps)
                         {

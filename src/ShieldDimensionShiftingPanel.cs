@@ -328,8 +328,8 @@ public class ShieldDimensionShiftingPanel : MonoBehaviour
 		{
 			// All slots are taken to share one parent, which is hidden when the mission is
 			// complete.
-			GameObject gameObject = this.listRegistedHero[0].gameObject.transform.parent.gameObject;
-			gameObject.SetActive(myMissionState != DIMENSION_SHIFTING_STATE.COMPLETE);
+			GameObject slotParent = this.listRegistedHero[0].gameObject.transform.parent.gameObject;
+			slotParent.SetActive(myMissionState != DIMENSION_SHIFTING_STATE.COMPLETE);
 		}
 		switch (myMissionState)
 		{
@@ -366,10 +366,10 @@ public class ShieldDimensionShiftingPanel : MonoBehaviour
 		}
 		case DIMENSION_SHIFTING_STATE.COMPLETE:
 		{
-			MyDimensionShiftingMissionInfo myMission2 = Global.me.shieldLabInfo.GetMyMission(this.missionData.missionId);
-			if (myMission2 != null)
+			MyDimensionShiftingMissionInfo completedMission = Global.me.shieldLabInfo.GetMyMission(this.missionData.missionId);
+			if (completedMission != null)
 			{
-				DIMENSION_SHIFTING_RESULT completeResult = myMission2.completeResult;
+				DIMENSION_SHIFTING_RESULT completeResult = completedMission.completeResult;
 				if (this.objFailed)
 				{
 					this.objFailed.SetActive(completeResult == DIMENSION_SHIFTING_RESULT.FAILED);
@@ -511,8 +511,8 @@ public class ShieldDimensionShiftingPanel : MonoBehaviour
 						UIListItem listitem = this.scrollViewHero.GetItem(j);
 						if (listitem != null)
 						{
-							DimensionShiftingHeroListItem content2 = listitem.GetContent<DimensionShiftingHeroListItem>();
-							content2.UpdateRemainTime();
+							DimensionShiftingHeroListItem heroListItem = listitem.GetContent<DimensionShiftingHeroListItem>();
+							heroListItem.UpdateRemainTime();
 						}
 					}
 				}

@@ -284,17 +284,17 @@ public class UIReuseScrollView : UIScrollView
 	/// </summary>
 	private int GetMakeCount()
 	{
-        int val = 0;
+        int cellCount = 0;
         if (Arrangement == EArrangement.Vertical)
         {
             // For example, 3 columns with 4 visible rows needs 3*(4+1)=15 cells.
-            val = maxCol * (maxRow + 1);
+            cellCount = maxCol * (maxRow + 1);
         }
         else
         {
-            val = (maxCol+1) * maxRow;
+            cellCount = (maxCol+1) * maxRow;
         }
-		return Mathf.Min(itemCount, val);
+		return Mathf.Min(itemCount, cellCount);
 	}
 	
 	int UpdateListCount()

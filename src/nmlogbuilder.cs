@@ -207,11 +207,11 @@ public class NMLogBuilder
 	/// </summary>
 	private void AddItemCountString (int itemId, ref StringBuilder sb)
 	{
-		int num = Global.me.inventory.GetItemCount (itemId);
+		int count = Global.me.inventory.GetItemCount (itemId);
 		if (sb.Length > 0) {
 			sb.Append (",");
 		}
-		sb.Append (itemId).Append ("-").Append (num);
+		sb.Append (itemId).Append ("-").Append (count);
 	}
 	
 	/// <summary>

@@ -13,16 +13,16 @@ public static class PacketErrorcode
 
 		switch (errorNo)
 		{
-		case 80002:
+		case (int)PErrorCode.NOT_ENOUGH_ENERGY:
 			Global.popup.ShowOkCancel(Localization.Get("SYS_NOTENOUGH_ENERGY"), Global.Root, "MoveToEnergyShop");
 			break;
-		case 80031:
+		case (int)PErrorCode.DAILYPLAYCOUNT_RESETOVER:
 			Global.popup.ShowOk(Localization.Get("SYS_12"));
 			break;
-		case 110011:
+		case (int)PErrorCode.MAX_FRIENDSHIPPOINT:
 			Global.popup.ShowOk(string.Format(Localization.Get("MAIL_2"), Global.constant.FriendshipPointMax));
 			break;
-		case 110021:
+		case (int)PErrorCode.MAX_DAILY_FRIENDSHIPPOINT:
 			Global.popup.ShowOk(string.Format(Localization.Get("MAIL_1"), Global.constant.FriendshipPointDailyMax));
 			break;
         case 190001:
@@ -78,8 +78,8 @@ public static class PacketErrorcode
 		case 40024:
 			Global.popup.ShowOkCancel(Localization.Get("SYS_NOTENOUGH_CASH"), Global.Root, "MoveToCashShop");
 			break;
-        case 40037:
-        case 40038:
+        case (int)PErrorCode.NOT_EXIST_CLEARTICKET:
+        case (int)PErrorCode.NOT_ENOUGH_CLEARTICKET:
             // If the stage was already sending its finish request, OK returns to the title through
             // "LoadTitle". Otherwise the player stays where they are and the renew data is
             // refreshed.
@@ -95,7 +95,7 @@ public static class PacketErrorcode
                 Global.me.UpdateRenewData(null);
             }
 			break;
-		case 80014:
+		case (int)PErrorCode.WEEK:
 			Global.popup.ShowOk(Localization.Get("LB_E0080014"));
 			Global.me.UpdateRenewData(null);
 			break;

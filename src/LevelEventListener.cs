@@ -434,7 +434,7 @@ public class LevelEventListener : MonoBehaviour {
 
         // A failed send with this RMI id cancels the pending retry preparation and hides the
         // progress indicator.
-        if ((int)rmi == 3029)
+        if (rmi == GameRoomServerC2S.Common.IsRetryGame)
         {
             Global.progress.Hide();
             LevelUIManager.Instance.MultiLevelResultPanel.CancelRetryGamePrepare();

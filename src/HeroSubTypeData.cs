@@ -372,7 +372,7 @@ public class HeroSubTypeData
 	public static AbilityGroupData GetMainAbility(SUBTYPE_TYPE subType)
 	{
 		// Subtype 0 never has a main ability.
-		if (subType == 0) return null;
+		if (subType == SUBTYPE_TYPE.None) return null;
 
 		if (Global.db.heroSubTypeData.skillData.ContainsKey(subType))
 		{

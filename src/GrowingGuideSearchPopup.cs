@@ -67,11 +67,11 @@ public class GrowingGuideSearchPopup : AbstractPopupUI<GrowingGuideSearchPopup>
 		Search(text);
 	}
 
-	public void OnClickFavorites(int num)
+	public void OnClickFavorites(int favoriteNo)
 	{
 		// Favorite buttons search the localized GUIDE_RESEARCH_nn text, e.g. 3 gives
 		// GUIDE_RESEARCH_03.
-		string text = Localization.Get(string.Format("GUIDE_RESEARCH_{0:00}", num));
+		string text = Localization.Get(string.Format("GUIDE_RESEARCH_{0:00}", favoriteNo));
 		Search(text);
 	}
 

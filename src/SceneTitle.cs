@@ -317,14 +317,14 @@ public string gotoSceneNameWhenPatchEnded;
 	void OnPatchDownloadProgress(float progress)
 	{
 		float oneFile = 100.0f / (totalPatchCount);
-		float value = Mathf.Lerp(oneFile * (curPatchCount - 1), oneFile * curPatchCount, progress);
+		float percent = Mathf.Lerp(oneFile * (curPatchCount - 1), oneFile * curPatchCount, progress);
 
-		if(value < 100)
-			labelProgress.text = string.Format(Localization.Get("PATCH3"), string.Format("{0:#0.00}", value));
+		if(percent < 100)
+			labelProgress.text = string.Format(Localization.Get("PATCH3"), string.Format("{0:#0.00}", percent));
 		else
 			labelProgress.text = Localization.Get("PATCH6");
   
-		downloadSlider.fillAmount = value * 0.01f;
+		downloadSlider.fillAmount = percent * 0.01f;
 	}
 
 	void OnPatchLoadProgress(float progress)

@@ -854,8 +854,8 @@ public class MyData : MonoBehaviour, IPlayer
 					}
 					if (reader.Token == JsonToken.Int || reader.Token == JsonToken.Long)
 					{
-						long valueLong = JsonUtil.GetValueLong(reader);
-						claimedNoticeList.Add(valueLong);
+						long noticeMailNo = JsonUtil.GetValueLong(reader);
+						claimedNoticeList.Add(noticeMailNo);
 					}
 				}
 			}

@@ -260,8 +260,7 @@ public class CustomBuff
             reader.Read();
             var buffer = new byte[ reader.Length ];
             reader.ReadValueRaw(buffer, 0, (int) reader.Length);
-            var value = System.Text.Encoding.UTF8.GetString(buffer, 0, buffer.Length);
-            return value;
+            return System.Text.Encoding.UTF8.GetString(buffer, 0, buffer.Length);
         }
         throw new System.FormatException();
     }

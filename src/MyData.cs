@@ -4271,8 +4271,7 @@ public class MyData : MonoBehaviour, IPlayer
 
 	public MyHeroInfo GetLeader()
 	{
-		MyHeroInfo result = Global.me.GetCurrentDeckHero(0);
-		return result;
+		return Global.me.GetCurrentDeckHero(0);
 	}
 
 	/// <summary>

@@ -105,7 +105,7 @@ public class HeroHotRankTeam
 							double ratio = (double)team.score / (double)t_sco;
 							// Use rate as a percentage, capped at 100, e.g. a score of 30 with
 							// tsco 120 gives 25.
-							team.useRate = Mathf.Min( 1.0f, (float)ratio ) * (float)100.0f;
+							team.useRate = Mathf.Min( 1.0f, (float)ratio ) * 100.0f;
 						}
 					}
 				}
@@ -181,7 +181,7 @@ public class HeroHotRankSingle
 							// Same percentage as for teams, capped at 100. It is only valid if
 							// tsco came before the list.
 							double ratio = (double)team.score / (double)t_sco;
-							team.usePercent = Mathf.Min( 1.0f, (float)ratio ) * (float)100.0f;
+							team.usePercent = Mathf.Min( 1.0f, (float)ratio ) * 100.0f;
 						}
 					}
 				}

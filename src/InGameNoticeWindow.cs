@@ -158,10 +158,10 @@ public class InGameNoticeWindow : MonoBehaviour
 
 	private void OnEventChatAppend(CustomEventObj obj)
 	{
-		CHAT_SERVER_TYPE chat_SERVER_TYPE = (CHAT_SERVER_TYPE)((int)obj.arguments["type"]);
+		CHAT_SERVER_TYPE serverType = (CHAT_SERVER_TYPE)((int)obj.arguments["type"]);
 		ChatData chatData = obj.arguments["data"] as ChatData;
 		// Multi-server chat and messages without preview are ignored.
-		if (chat_SERVER_TYPE == CHAT_SERVER_TYPE.MULTI)
+		if (serverType == CHAT_SERVER_TYPE.MULTI)
 		{
 			return;
 		}
@@ -169,7 +169,7 @@ public class InGameNoticeWindow : MonoBehaviour
 		{
 			return;
 		}
-		chatServerType = chat_SERVER_TYPE;
+		chatServerType = serverType;
 		currentChatData = chatData;
 	}
 

@@ -21,8 +21,8 @@ public class PVPLeagueData
 	public static void LoadCSV(string path, ref List<PVPLeagueData> list)
 	{
 		CSVReadValue rv = new CSVReadValue();
-		CSVLoader cSVLoader = new CSVLoader();
-		if (!cSVLoader.Load(ref rv, path))
+		CSVLoader loader = new CSVLoader();
+		if (!loader.Load(ref rv, path))
 		{
 			return;
 		}

@@ -137,10 +137,10 @@ public class ShareSNSPopup : AbstractPopupUI<ShareSNSPopup>
 			return;
 		}
 		string strB = ChatSystem.GetHeroLinkChat(this.GetChatType(), this.mMyHeroInfo.HeroId, ShareSNSPopup.UsedItemId, (this.shopItemData_ == null) ? 0 : this.shopItemData_.id);
-		CHAT_TYPE cHAT_TYPE = this.GetChatType();
+		CHAT_TYPE chatType = this.GetChatType();
 		// The button is disabled only when both the link text and the chat type match the previous
 		// post. The same hero shared for a different result stays postable.
-		if (ShareSNSPopup.allianceLastMsg == strB && cHAT_TYPE == ShareSNSPopup.allianceLastType)
+		if (ShareSNSPopup.allianceLastMsg == strB && chatType == ShareSNSPopup.allianceLastType)
 		{
 			this.btnAllianceChat.isEnabled = false;
 		}

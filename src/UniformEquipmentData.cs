@@ -16,8 +16,8 @@ public class UniformEquipmentData
 	public static void LoadCSV(string path, ref Dictionary<int, List<UniformEquipmentData>> table)
 	{
 		CSVReadValue stream = new CSVReadValue();
-		CSVLoader cSVLoader = new CSVLoader();
-		if (!cSVLoader.Load(ref stream, path))
+		CSVLoader loader = new CSVLoader();
+		if (!loader.Load(ref stream, path))
 		{
 			return;
 		}

@@ -23,19 +23,19 @@ public class AllianceLevelUpPopup : PopupBase
 		this.title.text = ((!levelUp) ? Localization.Get("ALLIANCE_TAB6") : Localization.Get("ALLIANCE_38"));
 		// Previous level's data gives the old point cap; at level 1 or with missing data the label
 		// is left empty.
-		AllianceLevelData allianceLevelData = AllianceLevelData.Get(alliance.level - 1);
-		AllianceLevelData allianceLevelData2 = AllianceLevelData.Get(alliance.level);
-		if (allianceLevelData != null)
+		AllianceLevelData oldLevelData = AllianceLevelData.Get(alliance.level - 1);
+		AllianceLevelData curLevelData = AllianceLevelData.Get(alliance.level);
+		if (oldLevelData != null)
 		{
-			this.oldPoint.text = allianceLevelData.maxPoint.ToString();
+			this.oldPoint.text = oldLevelData.maxPoint.ToString();
 		}
 		else
 		{
 			this.oldPoint.text = string.Empty;
 		}
-		if (allianceLevelData2 != null)
+		if (curLevelData != null)
 		{
-			this.curPoint.text = allianceLevelData2.maxPoint.ToString();
+			this.curPoint.text = curLevelData.maxPoint.ToString();
 		}
 		else
 		{
@@ -43,7 +43,7 @@ public class AllianceLevelUpPopup : PopupBase
 		}
 		// The ability list comes from the current level only; a null or empty list leaves the
 		// scroll view cleared.
-		this.UpdateAbilityList(allianceLevelData2);
+		this.UpdateAbilityList(curLevelData);
 		// Rewind before Play so the animation restarts from the beginning when the popup is shown
 		// again.
 		this.anim.Rewind();

@@ -26,10 +26,10 @@ public class SpecialEquipEnhancePopup : PopupBase
 		this.requireGold = totalGold;
 		this.normalEnhanceGoldLabel.text = CommonUtil.GetRequiredCoin(this.requireGold, false);
 		this.heroEnhanceGoldLabel.text = CommonUtil.GetRequiredCoin(this.requireGold, false);
-		ItemData itemData2 = Global.db.GetItemData(ITEM_TYPE.ConsumableHeroEquipSpecialBoost);
-		if (itemData2 != null)
+		ItemData boostItemData = Global.db.GetItemData(ITEM_TYPE.ConsumableHeroEquipSpecialBoost);
+		if (boostItemData != null)
 		{
-			CommonUtil.SetExtendTexture(this.materialTexture, ItemData.GetIcon(itemData2.iconName), ItemData.GetIconAlpha(itemData2.iconName), false);
+			CommonUtil.SetExtendTexture(this.materialTexture, ItemData.GetIcon(boostItemData.iconName), ItemData.GetIconAlpha(boostItemData.iconName), false);
 		}
 		if (enableHeroEnhance)
 		{

@@ -22,18 +22,18 @@ public static class StageResultDialog
 		DialogGroupData dialogGroupData = Global.db.GetDialogGroupData(LevelPlayData.StageIndex, DIALOG_POINT.STAGE_CLEAR);
 		if (dialogGroupData != null && dialogGroupData.IsEnable())
 		{
-			CharacterController[] componentsInChildren = LevelManager.Instance.UnitGroup.GetComponentsInChildren<CharacterController>();
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			CharacterController[] characters = LevelManager.Instance.UnitGroup.GetComponentsInChildren<CharacterController>();
+			for (int i = 0; i < characters.Length; i++)
 			{
-				Transform[] componentsInChildren2 = componentsInChildren[i].gameObject.GetComponentsInChildren<Transform>();
-				for (int j = 0; j < componentsInChildren2.Length; j++)
+				Transform[] descendants = characters[i].gameObject.GetComponentsInChildren<Transform>();
+				for (int j = 0; j < descendants.Length; j++)
 				{
 					// Every descendant except the character root and any AudioListener is hidden,
 					// so the root stays active and sound keeps a listener while the dialogue
 					// plays.
-					if (!(componentsInChildren2[j].gameObject == componentsInChildren[i].gameObject) && !(componentsInChildren2[j].GetComponent<AudioListener>() != null))
+					if (!(descendants[j].gameObject == characters[i].gameObject) && !(descendants[j].GetComponent<AudioListener>() != null))
 					{
-						componentsInChildren2[j].gameObject.SetActive(false);
+						descendants[j].gameObject.SetActive(false);
 					}
 				}
 			}

@@ -50,13 +50,13 @@ public class FriendListItem : MonoBehaviour
 	{
 		if (this.imgGrade.Count == 0)
 		{
-			UISprite[] componentsInChildren = this.starList.GetComponentsInChildren<UISprite>(true);
+			UISprite[] stars = this.starList.GetComponentsInChildren<UISprite>(true);
 			// Stars are ordered by name, so the child names must sort in display order.
-			Array.Sort<UISprite>(componentsInChildren, (UISprite lhs, UISprite rhs) => lhs.name.CompareTo(rhs.name));
-			int starCount = componentsInChildren.Length;
+			Array.Sort<UISprite>(stars, (UISprite lhs, UISprite rhs) => lhs.name.CompareTo(rhs.name));
+			int starCount = stars.Length;
 			for (int i = 0; i < starCount; i++)
 			{
-				this.imgGrade.Add(componentsInChildren[i]);
+				this.imgGrade.Add(stars[i]);
 			}
 			if (starCount > 0)
 			{

@@ -30,21 +30,21 @@ public class ISOSetItem : cUIScrollListBase
 		// are textures.
 		if (this.listTexture.Count == 0)
 		{
-			UITexture[] componentsInChildren = base.GetComponentsInChildren<UITexture>(true);
-			this.listTexture.AddRange(componentsInChildren);
+			UITexture[] textures = base.GetComponentsInChildren<UITexture>(true);
+			this.listTexture.AddRange(textures);
 		}
 		for (int i = 0; i < this.listTexture.Count; i++)
 		{
-			ITEM_TYPE item_TYPE = setData.itemType[i];
-			GameObject gameObject = this.listTexture[i].parent.gameObject;
-			gameObject.SetActive(item_TYPE != ITEM_TYPE.None);
-			if (item_TYPE != ITEM_TYPE.None)
+			ITEM_TYPE itemType = setData.itemType[i];
+			GameObject slot = this.listTexture[i].parent.gameObject;
+			slot.SetActive(itemType != ITEM_TYPE.None);
+			if (itemType != ITEM_TYPE.None)
 			{
 				ItemData itemData = Global.db.GetItemData(setData.itemType[i]);
 				if (itemData != null)
 				{
 					CommonUtil.SetExtendTexture(this.listTexture[i], itemData.Icon, itemData.Icon_Alpha, false);
-					Tooltip component = gameObject.GetComponent<Tooltip>();
+					Tooltip component = slot.GetComponent<Tooltip>();
 					if (component)
 					{
 						component.SetData(itemData.Name, string.Empty, null);

@@ -49,12 +49,12 @@ public class SpecialMissionSelectPopup : PopupBase
 			SpecialMissionSelectScrollItem content = mList[0].GetContent<SpecialMissionSelectScrollItem>();
 			if (content != null)
 			{
-				UIButton componentInChildren = content.GetComponentInChildren<UIButton>();
-				if (componentInChildren != null)
+				UIButton battleButton = content.GetComponentInChildren<UIButton>();
+				if (battleButton != null)
 				{
-					evt.onClickTarget = componentInChildren.gameObject;
-					evt.arrowTarget = componentInChildren.transform;
-					evt.cutoutTarget = componentInChildren.gameObject;
+					evt.onClickTarget = battleButton.gameObject;
+					evt.arrowTarget = battleButton.transform;
+					evt.cutoutTarget = battleButton.gameObject;
 				}
 			}
 		}

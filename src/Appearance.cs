@@ -38,14 +38,14 @@ public class Appearance : State
 
 	private void OnDisable()
 	{
-		// Passing true skips the move to the next state, because the component is being turned
-		// off.
-		Stop(true);
 		if(playing && !renderable)
 		{
 			CommonUtil.SetRenderable(ai.GetRootGameObject(), true);
 			renderable = true;
 		}
+		// Passing true skips the move to the next state, because the component is being turned
+		// off.
+		Stop(true);
 	}
 
 	private void Update()

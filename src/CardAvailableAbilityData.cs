@@ -30,8 +30,8 @@ public class CardAvailableAbilityData
     }
 
     /// <summary>
-    /// Clears the card quality and random option tables, then builds the list from the now-emptied
-    /// quality table and writes it out.
+    /// Clears the card quality and random option tables, so that both load again from their files
+    /// when next read, then builds the list from the reloaded quality table and writes it out.
     /// </summary>
     public static void CreateCSV()
     {

@@ -69,11 +69,8 @@ namespace Monster
         public List<PkSceneObjectInfo> sceneObjects
         {
             get { return mSceneObjects; }
-            // Setting the list also replaces the room info with a blank one, dropping owner, stage
-            // and room number.
             set
             {
-                mRoomInfo = new PktRoomInfo();
                 mSceneObjects.Clear();
 
                 mSceneObjects.AddRange(value);

@@ -228,13 +228,12 @@ public class PanelPVPStart : MonoBehaviour
 
     void DisplayEnemyHeroes()
     {
-        // With no enemy data the profile is left unchanged, but DisplayEnemyCharacterView is still
-        // called with that same value.
+        // With no enemy data the profile and the enemy heroes are left unchanged.
         if (Global.userMgr.enemyData != null)
         {
             enemyTeam.SetData(Global.userMgr.enemyData.userId, Global.userMgr.enemyData.nick, Global.userMgr.enemyData.profileImageUrl, Global.userMgr.enemyData.score);
+            DisplayEnemyCharacterView(Global.userMgr.enemyData);
         }
-        DisplayEnemyCharacterView(Global.userMgr.enemyData);
     }
     void DisplayEnemyCharacterView(IPlayer player)
     {

@@ -144,8 +144,7 @@ public class TimerData : System.ICloneable
 
 	public void Setup(float sec)
 	{
-		// The cast comes before the multiply, so 2.7 becomes 2000 ms.
-		remainTick = (long)sec * 1000L;
+		remainTick = (long)(sec * 1000L);
 		timeStampTick = realtimeSinceStartupTick;		
 	}
 

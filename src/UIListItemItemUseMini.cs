@@ -118,8 +118,8 @@ public class UIListItemItemUseMini : MonoBehaviour
 		}
 
 		StopCoroutine("UseItemRoutine");
-		// flag stays true once the hold routine has used an item in its last cycle, so release
-		// does not add another tap use.
+		// flag is set once the hold routine has used an item, so release does not add another tap
+		// use.
 		if (isPress && !flag && !scrollView.isDragging)
 		{
 			UseItem();
@@ -143,11 +143,11 @@ public class UIListItemItemUseMini : MonoBehaviour
 
 	IEnumerator UseItemRoutine()
 	{
+		flag = false;
 		yield return new WaitForSeconds(startPressTime);
 		var time = new WaitForSeconds(pressTime);
 		while (true)
 		{
-			flag = false;
 			yield return time;
 			if (scrollView.isDragging)
 				break;

@@ -190,7 +190,7 @@ public class SceneIso8 : SceneBase<SceneIso8>
 
 		// curTab still holds the previous tab here, so sell selection is cancelled when leaving
 		// the sell tab.
-		if( curTab == TAB.SELL )
+		if( curTab == TAB.SELL && tab != TAB.SELL )
 			panelItemList.OnClickSellCancel();
 
 		panelEquipped.gameObject.SetActive(tab == TAB.MANAGE);

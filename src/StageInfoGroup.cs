@@ -73,6 +73,7 @@ public class StageInfoGroup : MonoBehaviour {
                 {
                     case STAGE_INFO.MOB:
                     case STAGE_INFO.BOSS:
+                    case STAGE_INFO.SUB_BOSS:
                         // Listed mobs missing from the stage's mob table are reported and left out
                         // of the list.
                         if (mobInfoList.ContainsKey(infoData.infoValue))

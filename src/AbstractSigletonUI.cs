@@ -155,9 +155,11 @@ public abstract class AbstractSigletonUI<T> : MonoBehaviour where T : Component
 	/// </summary>
 	public static void ForceClose()
 	{
-		// Unlike OnClose, this sends no event to the listener.
+		// Unlike OnClose, this sends no event to the listener. A popup still pops the cameras it
+		// pushed on show.
 		if(IsExist())
 		{
+			instance_.SendMessage("HidePopup", SendMessageOptions.DontRequireReceiver);
 			Destroy(instance_.gameObject);
 			instance_ = null;
 		}

@@ -115,17 +115,14 @@ public class EffectController : MonoBehaviour
         }
         else
         {
-			// On re-enable, the existing instances are stopped but kept. Audio clips are cleared.
+			// On re-enable, the existing instances are stopped but kept, and so are their audio
+			// clips.
 			StopAllEffects ();
         }
  
 		if (tableAudioClip == null)
 		{
 			tableAudioClip = new MultiMap<string, AudioClip>();
-		}
-		else
-		{
-			tableAudioClip.Clear ();
 		}
 	}
 

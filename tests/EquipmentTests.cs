@@ -175,11 +175,15 @@ public class EquipmentTests
             SceneIso8 iso = game.Open<SceneIso8>(SCENE.ISO8);
             iso.OnClickTapButton2();
             Assert.Equal(2, iso.panelItemList.scrollView.ItemCount);
+            // The sell tab's button clicked again while on it: the rows still offer selling, not wearing.
+            iso.OnClickTapButton2();
+            UIListItemISO8[] rows = iso.panelItemList.scrollView.mList.Take(2).Select(i => i.GetContent<UIListItemISO8>()).ToArray();
+            Assert.All(rows, r => Assert.Equal((true, false), (r.buttonSell.gameObject.activeSelf, r.buttonWear.gameObject.activeSelf)));
 
             // Both pieces picked in the list, sold from the tray and confirmed.
             int coin = Global.me.Coin;
             for (int i = 0; i < 2; i++)
-                iso.panelItemList.scrollView.mList[i].GetContent<UIListItemISO8>().OnClickSell();
+                rows[i].OnClickSell();
             iso.panelSell.OnClickSell();
             Global.GetPrefab<CashPopup>().OnClickUse();
             game.StepUntil(() => !Global.me.inventory.myItems.Any(i => i.itemType == ITEM_TYPE.ISO8_WEAPON));

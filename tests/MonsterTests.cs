@@ -85,6 +85,12 @@ public class MonsterTests
             PumpUntil(() => bob.peer.networkVieweList.Count == 1 && alice.peer.networkVieweList.Count == 1, alice, bob);
             int viewId = new List<int>(alice.peer.networkVieweList.Keys)[0];
             Assert.Equal(7, (int)bob.View(viewId).parameters[0]);
+            // Taking a received scene object list keeps the joined room's owner and number.
+            Room bobsRoom = bob.peer.currentRoom;
+            bobsRoom.sceneObjects = new List<PkSceneObjectInfo>(bobsRoom.sceneObjects);
+            Assert.Single(bobsRoom.sceneObjects);
+            Assert.Equal(101UL, bobsRoom.ownerId);
+            Assert.Equal(MonsterNetwork.roomIndex, bobsRoom.roomNumber);
             RpcProbe heardByAlice = alice.View(viewId).gameObject.AddComponent<RpcProbe>();
             RpcProbe heardByBob = bob.View(viewId).gameObject.AddComponent<RpcProbe>();
 

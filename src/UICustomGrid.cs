@@ -131,10 +131,10 @@ public class UICustomGrid  : UIGrid
             // Advance the position
             if (maxPerLine < ++perLine)
             {
-                // The line step uses the size of the item that ended the line, and the next line
-                // starts again at its beginning.
-                if (arrangement == Arrangement.Vertical) { y += cellHeight; x = 0f; }
-                else if (arrangement == Arrangement.Horizontal) { x += cellWidth; y = 0f; }
+                // The line step uses the size of the item that ended the line. Within a line
+                // nothing moves forward, so items in the same line share a position.
+                if (arrangement == Arrangement.Vertical) y += cellHeight;
+                else if (arrangement == Arrangement.Horizontal) x += cellWidth;
                 
                 perLine = 1;
                 ++gridLine;
@@ -146,9 +146,6 @@ public class UICustomGrid  : UIGrid
                     indexInMaxPerLineList += 1;
                 }
             }
-            // Within a line each item moves on by its own size, across the line's direction.
-            else if (arrangement == Arrangement.Vertical) x += cellWidth;
-            else if (arrangement == Arrangement.Horizontal) y += cellHeight;
 
             if (animateSmoothly && Application.isPlaying)
             {

@@ -328,8 +328,9 @@ public class ItemsTests
         // The cards' random option: attack +30 (RANDOM_OPTION.csv group 2, ability 5).
         using (Game game = Game.ToLobby(p => p.Items.Where(i => i.Type == (int)ITEM_TYPE.ComicsCard).ToList().ForEach(i => i.Opt = "2-5-30")))
         {
-            // The card prefab a slot shows its card with, and the equip panel's six slots.
+            // The card prefab a slot shows its card with, the shop popup prefab's camera, and the equip panel's six slots.
             Player.PlaceholderLoaded += (path, prefab) => { if (path == "ui/ComicsCard") prefab.GetComponent<ComicsCard>(); };
+            Player.PlaceholderLoaded += (path, prefab) => { if (path == "ui/ShopPopup") Game.Part<UICamera>(prefab.transform); };
             Game.OnScene<SceneComicsCard>(s => { for (int i = 0; i < 6; i++) Game.Part<ComicsCardSlot>(s.panelManageEquipCard.grid); });
             SceneComicsCard cards = game.Open<SceneComicsCard>(SCENE.ComicsCard);
             ComicsCardSlot[] slots = cards.panelManageEquipCard.grid.GetComponentsInChildren<ComicsCardSlot>(true);
@@ -341,6 +342,14 @@ public class ItemsTests
             game.StepUntil(() => shop.GetComponentsInChildren<ShopGoodsIcon>().Any(i => i.icon.gameObject.activeSelf));
             Assert.Equal(new[] { 302 }, shop.GetComponentsInChildren<ShopGoodsGridItem>().Select(g => g.Data.id));
             shop.OnClose();
+
+            // Shown again, the popup takes the touches from the top bar; closed by force, it gives back the cameras it took.
+            cards.panelManageEquipCard.OnClickShowCardShop();
+            game.StepUntil(() => AbstractSigletonUI<ShopPopup>.instance.GetComponentsInChildren<ShopGoodsGridItem>().Any());
+            Assert.False(Global.sceneMgr.topMenu.uiCamera.IsCollisionEnabled());
+            AbstractSigletonUI<ShopPopup>.ForceClose();
+            Assert.True(Global.sceneMgr.topMenu.uiCamera.IsCollisionEnabled());
+            Assert.True(Global.UiCollisionManager.IsEmpty);
 
             cards.OnClickTab2();
             cards.panelCardList.scrollView.mList[0].GetContent<ComicsCard>().OnClick();

@@ -629,6 +629,59 @@ public class BattlesTests
         }
     }
     [Fact]
+    public void AHeroTaggedBackInAfterTheReviveStillSoundsTheHitsOnIt()
+    {
+        // Past the shield level that revives for free, a revive costs the stage's cash.
+        using (Game game = Game.ToLobby(p => p.ShieldLevel = 16))
+        {
+            // The common effects' hit effect carries a sound: a hit on a hero plays it from the hero's audio source, at the
+            // effects volume of the options (here 0.8).
+            Battle.Lay();
+            Player.PlaceholderLoaded += (path, prefab) =>
+            {
+                if (path == "fx/common_effect")
+                    prefab.GetComponent<CommonEffect>().effectList = new[] { new EffectData { id = "hit", audioName = "hit01", PrefabPath = "fx/hit01" } };
+            };
+            Global.audioMgr.sfxVolume = 0.8f;
+            LevelPlayData.StageIndex = 10101;
+            game.Open<SceneStageReady>(SCENE.StageReady).OnClickStart();
+            game.StepUntil(() => LevelManager.Instance != null && LevelManager.Instance.isControlEnabled()
+                && LevelRoundData.Instance.GetMobAIList().Count == 2);
+            AI first = LevelManager.Instance.GetActiveHeroAI();
+            AudioSource source = first.aniCtrl.GetComponent<AudioSource>();
+            // The hero in play strikes a mob, and the player lets go of the pad: the mobs fight back.
+            AI Strike()
+            {
+                AI fighter = LevelManager.Instance.GetActiveHeroAI();
+                int mobs = LevelRoundData.Instance.GetMobAIList().Sum(m => m.GetHP());
+                Battle.HoldAttack();
+                game.StepUntil(() => LevelRoundData.Instance.GetMobAIList().Sum(m => m.GetHP()) < mobs, 1200);
+                Battle.HoldAttack(false);
+                return fighter;
+            }
+            // The mobs beat each hero of the team of three in turn, as they tag in; the hits on the first one sounded.
+            while (LevelPlayData.levelResult == LEVEL_RESULT.None)
+            {
+                AI fighter = Strike();
+                game.StepUntil(() => fighter.IsDead() && (LevelManager.Instance.GetActiveHeroAI() != fighter
+                    || LevelPlayData.levelResult != LEVEL_RESULT.None), 6000);
+            }
+            Assert.Equal((LEVEL_RESULT.Fail, 0.8f), (LevelPlayData.levelResult, source.volume));
+            // Revived, the team's tag buttons bring the first hero back in; the effects volume turned down, the mobs' hits
+            // on it sound at the new volume.
+            LevelResultPanel result = LevelUIManager.Instance.ResultPanel;
+            game.StepUntil(() => result.gameObject.activeInHierarchy);
+            result.OnClickRevival();
+            game.StepUntil(() => LevelManager.Instance.isControlEnabled() && !result.gameObject.activeInHierarchy);
+            LevelUIManager.Instance.tagButtonList.Single(b => b.heroId == first.characterId).SendMessage("OnClick");
+            game.StepUntil(() => LevelManager.Instance.GetActiveHeroAI() == first && first.GetRootGameObject().activeSelf);
+            Global.audioMgr.sfxVolume = 0.5f;
+            int hp = Strike().GetHP();
+            game.StepUntil(() => first.GetHP() < hp, 3000);
+            Assert.Equal(0.5f, source.volume);
+        }
+    }
+    [Fact]
     public void TheSpecialMissionHotTimeIsEntered()
     {
         // Act 2's attainment is full: the special mission tab offers its hot time.

@@ -631,8 +631,7 @@ public class BattlesTests
     [Fact]
     public void AHeroTaggedBackInAfterTheReviveStillSoundsTheHitsOnIt()
     {
-        // Past the shield level that revives for free, a revive costs the stage's cash.
-        using (Game game = Game.ToLobby(p => p.ShieldLevel = 16))
+        using (Game game = Game.ToLobby())
         {
             // The common effects' hit effect carries a sound: a hit on a hero plays it from the hero's audio source, at the
             // effects volume of the options (here 0.8).
